@@ -1,0 +1,9 @@
+namespace Kingdee.ERP.HRMS.Base.Workflow
+{
+    public class TransitionRestriction 
+    {
+        public TransitionRestriction()
+        {            
+        }
+    }
+}
