@@ -1,0 +1,12 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Assistant
+{
+    public enum CoreModuleSelfHandlerType
+    {
+        WorkflowAudit,
+        WorkflowAudited,
+        WorkItemAssigned,
+        WorkItemCompleted
+    }
+}

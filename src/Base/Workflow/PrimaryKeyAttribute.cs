@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Base.Workflow
+{
+    public class PrimaryKeyAttribute : System.Attribute
+    {
+
+    }
+}

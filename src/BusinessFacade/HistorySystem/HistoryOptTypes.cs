@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
+{
+    public enum HistoryOptTypes
+    {
+        UnToIn
+    }
+}

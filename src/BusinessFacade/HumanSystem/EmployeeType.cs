@@ -1,0 +1,10 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
+{
+    public enum EmployeeType
+    {
+        Regular,
+        Intern
+    }
+}

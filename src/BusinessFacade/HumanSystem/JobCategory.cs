@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
+{
+    public class JobCategory
+    {
+        public string Name { get; set; }
+    }
+}

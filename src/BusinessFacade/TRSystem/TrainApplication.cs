@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
+{
+    public class TrainApplication
+    {
+        public static void UpdateStatus(string v1, int v2) { throw new NotImplementedException(); }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.BusinessFacade.UserSystem
+{
+    public class FieldRight
+    {
+        public static void DeleteFieldRightOfEmployee(Guid empID) { throw new NotImplementedException(); }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Common
+{
+    public enum ActivityState
+    {
+        NotActive,
+        Accept
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Common.Schedule
+{
+    public interface IScheduledJob
+    {
+        void Execute(JobEntry job);
+    }
+}

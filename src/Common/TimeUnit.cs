@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Common
+{
+    public enum TimeUnit
+    {
+        Hour
+    }
+}

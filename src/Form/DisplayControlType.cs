@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Form
+{
+    public enum DisplayControlType
+    {
+        SelectControl
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Form.Html
+{
+    public class HtmlInputRadioButton : Kingdee.ERP.HRMS.Form.Html.HtmlInputControl
+    {
+        public bool Checked { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Form.Html
+{
+    public class HtmlInputText : Kingdee.ERP.HRMS.Form.Html.HtmlInputControl
+    {
+        public int ControlSize { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Form.Html
+{
+    public class HtmlTableRow : Kingdee.ERP.HRMS.Form.Html.HtmlControl
+    {
+        public string Align { get; set; }
+        public string BgColor { get; set; }
+        public string BorderColor { get; set; }
+        public string Height { get; set; }
+        public string VAlign { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Form
+{
+    public enum InputMode
+    {
+        None,
+        FingerPrintID
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Form
+{
+    public enum IuputDataType
+    {
+        Date,
+        Time,
+        DateTime
+    }
+}

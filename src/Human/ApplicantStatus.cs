@@ -1,0 +1,10 @@
+using System;
+
+namespace Kingdee.ERP.HRMS.Human
+{
+    public enum ApplicantStatus
+    {
+        hired,
+        willingly
+    }
+}

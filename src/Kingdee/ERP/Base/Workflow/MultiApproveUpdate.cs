@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Specialized;
+using Kingdee.BOS.SystemFramework;
+
+namespace Kingdee.Erp.Base.Workflow
+{
+    public class MultiApproveUpdate
+    {
+        public void Add(KDConnectionInfo connInfo, ListDictionary listDictionary) { throw new NotImplementedException(); }
+        public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary) { throw new NotImplementedException(); }
+    }
+}

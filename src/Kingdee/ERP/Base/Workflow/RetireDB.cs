@@ -1,0 +1,17 @@
+using System;
+using System.Data;
+
+namespace Kingdee.Erp.Base.Workflow
+{
+    public class RetireDB
+    {
+        public static RetireDB Instance { get; set; }
+        public static DateTime GetEmployeeReitreDate(Guid emid) { throw new NotImplementedException(); }
+        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
+        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
+        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
+        public DataTable EmptyTable { get; set; }
+        public void Save(DataTable dt) { throw new NotImplementedException(); }
+        public void Delete(string v) { throw new NotImplementedException(); }
+    }
+}
