@@ -49,7 +49,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
       ServiceData2Table serviceData2Table = new ServiceData2Table(service, bizObejct, tableName);
 
       JobTransaction scheduler = new JobTransaction();
-      RunInTransaction tran = new RunInTransaction(serviceData2Table.Load);
+      RunInTransactionDelegate tran = new RunInTransactionDelegate(serviceData2Table.Load);
       scheduler.RunInTransaction(tran);
     }
 

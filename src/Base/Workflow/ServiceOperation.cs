@@ -39,7 +39,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             Kingdee.ERP.HRMS.Common.Schedule.JobTransaction trans = new Kingdee.ERP.HRMS.Common.Schedule.JobTransaction();
             ServiceOperation serviceOp = new ServiceOperation(data, service);
-            Kingdee.ERP.HRMS.Common.Schedule.RunInTransaction transDelegate = new Kingdee.ERP.HRMS.Common.Schedule.RunInTransaction(serviceOp.Submit);
+            Kingdee.ERP.HRMS.Common.RunInTransactionDelegate transDelegate = new Kingdee.ERP.HRMS.Common.RunInTransactionDelegate(serviceOp.Submit);
             trans.RunInTransaction(transDelegate);
         }
 
@@ -301,7 +301,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             {
                 CreateProcessTransaction tran = new ServiceOperation.CreateProcessTransaction(service, guid, name);
                 Kingdee.ERP.HRMS.Common.Schedule.JobTransaction trans = new Kingdee.ERP.HRMS.Common.Schedule.JobTransaction();
-                Kingdee.ERP.HRMS.Common.Schedule.RunInTransaction transDelegate = new Kingdee.ERP.HRMS.Common.Schedule.RunInTransaction(tran.CreateProcess);
+                Kingdee.ERP.HRMS.Common.RunInTransactionDelegate transDelegate = new Kingdee.ERP.HRMS.Common.RunInTransactionDelegate(tran.CreateProcess);
                 trans.RunInTransaction(transDelegate);
                 process = tran.GetCreatedProcess();
             }
