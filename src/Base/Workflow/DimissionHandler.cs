@@ -6,7 +6,7 @@ using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Common.Schedule;
 using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
-using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Speciality;
+using EmployeeSpeciality = Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Speciality.EmployeeSpeciality;
 using Kingdee.ERP.HRMS.WebUI;
 using Kingdee.ERP.HRMS.BusinessFacade;
 using Kingdee.ERP.HRMS.BusinessFacade.HistorySystem;

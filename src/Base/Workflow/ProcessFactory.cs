@@ -19,7 +19,6 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 	using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
 	using Kingdee.ERP.HRMS.Application;
 	using Kingdee.ERP.HRMS.Base.Workflow;
-	using Kingdee.ERP.HRMS.Base.Workflow.Common;
 
 	/// <summary>
 	///   PUBLIC CLASS <c>ProcessFactory</c> 流程工厂

@@ -1,5 +1,4 @@
 using System;
-using Kingdee.ERP.HRMS.Base.Workflow.Common;
 using Kingdee.ERP.HRMS.Common;
 
 namespace Kingdee.ERP.HRMS.Base.Workflow

@@ -7,7 +7,6 @@ using System.Web;
 using System.Data.SqlClient;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Common;
-using Kingdee.ERP.HRMS.Base.Workflow.Common;
 using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.PersonalAffairsSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.OrganizationSystem;

@@ -9,7 +9,6 @@ using System;
 using System.Data;
 using System.Security.Principal;
 using Kingdee.ERP.HRMS.Data;
-using Kingdee.ERP.HRMS.Base.Workflow.Data;
 using Kingdee.ERP.HRMS.Base.Workflow.Security;
 
 namespace Kingdee.ERP.HRMS.Base.Workflow
