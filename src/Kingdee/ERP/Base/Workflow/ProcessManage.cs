@@ -975,9 +975,9 @@ public class ProcessManage
         WfBusinessManager.GetFirstToolActivity(processDefinition.StartActivity, out toolTyoeActivities);
         if (toolTyoeActivities.Count > 0)
         {
-            ParticipantCollection performers = ((Activity)toolTyoeActivities[0]).Performers;
+            Model.ParticipantCollection performers = ((Model.Activity)toolTyoeActivities[0]).Performers;
             if (performers.Count > 0
-                && performers[0].ParticipantType == ParticipantType.Employee        //参与者类型为HMemployee
+                && performers[0].ParticipantType == Model.ParticipantType.Employee        //参与者类型为HMemployee
                 && performers[0].RelationType == RelationType.Self)                 //类型为自己
             {
                 return true;
