@@ -75,7 +75,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// <param name="item"></param>
         /// <param name="data"></param>
         /// <returns></returns>
-        public override object GetRefData(FormItem item, Kingdee.ERP.HRMS.Form.ProcessFormData data)
+        public override object GetRefData(FormItem item, Kingdee.ERP.HRMS.Base.Workflow.ProcessFormData data)
         {
             if (entryDate == DateTime.MinValue)
             {
@@ -98,7 +98,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// <param name="item"></param>
         /// <param name="data"></param>
         /// <returns></returns>
-        public override string GetRefDataName(FormItem item, Kingdee.ERP.HRMS.Form.ProcessFormData data)
+        public override string GetRefDataName(FormItem item, Kingdee.ERP.HRMS.Base.Workflow.ProcessFormData data)
         {
             object date = GetRefData(item, data);
             if (date != null)

@@ -88,7 +88,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow ///concrete component
             ID = id;
             // Only this constructor loads the case row that the withdraw methods and SaveWithTrans
             // read.
-            _dtIndueInfo = Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.EmployInDueHandler.GetIndueInfo(id);
+            _dtIndueInfo = Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler.GetIndueInfo(id);
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             get { return "Select in retirement type"; }
         }
 
-        public override Kingdee.ERP.HRMS.Form.ISystemDataTree NewInstance
+        public override Kingdee.ERP.HRMS.Base.Workflow.ISystemDataTree NewInstance
         {
             get { return new RetireTypeList(); }
         }

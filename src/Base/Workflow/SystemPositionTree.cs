@@ -97,7 +97,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             get { return "Seleect in position system"; }
         }
 
-        public override Kingdee.ERP.HRMS.Form.ISystemDataTree NewInstance
+        public override Kingdee.ERP.HRMS.Base.Workflow.ISystemDataTree NewInstance
         {
             get { return new SystemPositionTree(); }
         }

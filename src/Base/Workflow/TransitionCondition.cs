@@ -42,7 +42,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     if (this.m_transition == null)
                     {
-                        this.m_transition = Kingdee.ERP.HRMS.Base.TransitionFactory.Instance.GetTransition(this.TransitionId);
+                        this.m_transition = Kingdee.ERP.HRMS.Base.Workflow.TransitionFactory.Instance.GetTransition(this.TransitionId);
                     }
                     return this.m_transition;
                 }

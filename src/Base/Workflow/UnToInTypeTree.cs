@@ -47,7 +47,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             get { return "Select in Category of Out of Position to be In Position"; }
         }
 
-        public override Kingdee.ERP.HRMS.Form.ISystemDataTree NewInstance
+        public override Kingdee.ERP.HRMS.Base.Workflow.ISystemDataTree NewInstance
         {
             get { return new UnToInTypeTree(); }
         }
