@@ -5,7 +5,6 @@ using Kingdee.ERP.HRMS.Base.Workflow.Enactment;
 using Kingdee.ERP.HRMS.Common;
 namespace Kingdee.ERP.HRMS.Base.Workflow
 {
-	public enum PublicationStatus {Released,UnderTest,UnderRevision}
 	/// <summary> 关于版本的工具类
 	/// </summary>
 	public abstract class PublicationStatusUtils
