@@ -568,7 +568,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// <returns></returns>
 		internal bool IsValidToMakeInstance(ProcessInstance procInst){
 			//如果指定了不允许重复创建同一个环节
-			if(this.InstanceMode == ActivityInstanceMode.Single && procInst.GetActivityInstanceList(this).Count >0){
+			if(this.InstanceMode == ActivityInstanceMode.Once && procInst.GetActivityInstanceList(this).Count >0){
 				//不允许再次创建该环节的实例。
 				return false;
 			}

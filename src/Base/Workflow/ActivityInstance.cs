@@ -144,7 +144,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				return;
 			}
 			SetState(ActivityInstanceState.Inactive);
-			if (Definition.StartMode == StartMode.Automatic)
+			if (Definition.StartMode == AutomationMode.Automatic)
 			{
 				Active();
 			}
@@ -309,7 +309,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             }
             else
             {
-                if (this.Definition.FinishMode == FinishMode.Automatic)
+                if (this.Definition.FinishMode == AutomationMode.Automatic)
                 {
                     Trans(activeNext);
                 }

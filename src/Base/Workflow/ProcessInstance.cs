@@ -796,7 +796,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// </summary>
 		public ActivityInstanceCollection GetActiveActivityInstances()
 		{
-			return ActivityInstanceFactory.Instance.GetActivityInstanceList(this, ActivityInstanceState.Active, ActivityInstanceState.Initiated, ActivityInstanceState.Active);
+			return ActivityInstanceFactory.Instance.GetActivityInstanceList(this, ActivityInstanceState.Active, ActivityInstanceState.Inactive, ActivityInstanceState.Active);
 		}
 
 		/// <summary>

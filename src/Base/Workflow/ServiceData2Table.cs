@@ -232,7 +232,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         AppendField4Guid(buffer, keyData);
         AppendField4String(buffer, keyData, 50);
       }
-      else if (keyData.DataType == DataType.PrimaryKey)
+      else if (keyData.DataType == DataType.Guid)
       {
         AppendField4Guid(buffer, keyData);
       }

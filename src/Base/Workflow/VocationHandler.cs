@@ -516,7 +516,7 @@ VALUES (?, ?, ?, ?, ?, ?, ?, ?,?, ?, ?, ?, ?, ?, ?)
                 title = Common.HRResource.GetResource("请审批请假申请！","009004025629");
                 message = this.MakeMessageBody(activityInst);
 
-                if (activityInst.State == ActivityInstanceState.Dormant)
+                if (activityInst.State == ActivityInstanceState.Inactive)
                 {
                     activityInst.ClearWorkItem();
                     activityInst.Active();

@@ -118,7 +118,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public WorkItemCollection GetUserWorkItemList(User user)
 		{
 			// Pending means still Initialized or already Read but not yet acted on.
-			return GetUserWorkItemList(user, WorkItemStatus.Initialized, WorkItemStatus.Read);
+			return GetUserWorkItemList(user, WorkItemStatus.UnReade, WorkItemStatus.Read);
 		}
 
         public WorkItemCollection GetUserActedWorkItemList(User user)
@@ -127,7 +127,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         }
         public WorkItemCollection GetUserUnReadWorkItemList(User user)
         {
-            return GetUserWorkItemList(user, WorkItemStatus.Initialized);
+            return GetUserWorkItemList(user, WorkItemStatus.UnReade);
         }
         public WorkItemCollection GetUserAllWorkItemList(User user)
         {
