@@ -386,7 +386,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             foreach (ActivityInstance activityIns in coll)
             {
                 string messageBody = MakeMessageBody(activityIns, title, content);
-                if (activityIns.State == ActivityState.NotActive)
+                if (activityIns.State == ActivityInstanceState.Inactive)
                 {
                     activityIns.ClearWorkItem();
                     activityIns.Active();
@@ -429,7 +429,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             foreach (ActivityInstance activityIns in coll)
             {
                 string messageBody = MakeMessageBody(activityIns, title, content);
-                if (activityIns.State == ActivityState.NotActive)
+                if (activityIns.State == ActivityInstanceState.Inactive)
                 {
                     activityIns.ClearWorkItem();
                     activityIns.Active();
@@ -533,7 +533,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 dt.Columns.Add("ProcessID");
                 dt.Columns.Add("Name");
                 dt.Columns.Add("DataType");
-                dt.Rows.Add(Guid.NewGuid(), process.Id, name, (int)DataType.Date);
+                dt.Rows.Add(Guid.NewGuid(), process.Id, name, (int)DataType.DateTime);
                 keyData = new ProcessFormKeyData(dt.Rows[0]);
             }
 

@@ -570,7 +570,7 @@ where ID = ?  ";
 			{
                 string title = HRResource.GetResource("请审批销假申请！", "009004025909");
                 string msg = this.MakeMessageBody(actInstance);
-                if (actInstance.State == ActivityState.Accept)
+                if (actInstance.State == ActivityInstanceState.Inactive)
 				{
 					actInstance.ClearWorkItem();
 					actInstance.Active();
