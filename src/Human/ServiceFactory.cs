@@ -471,7 +471,7 @@ ORDER BY Name
 			// published.
 			Process process = GetProcessInternal(service, employee );
 
-			if(process != null && process.PublicationStatus == PublicationStatus.UnPublished)
+			if(process != null && process.PublicationStatus == PublicationStatus.UnderRevision)
 			{
 				process = null;
 			}
@@ -579,7 +579,7 @@ ORDER BY Name
 			// fallback here.
 			Process process = GetProcessInternal(service, position);
 
-			if(process != null && process.PublicationStatus == PublicationStatus.UnPublished)
+			if(process != null && process.PublicationStatus == PublicationStatus.UnderRevision)
 			{
 				process = null;
 			}
@@ -625,7 +625,7 @@ ORDER BY Name
 			// Same rule as for positions: an unpublished process is returned as null.
 			Process process = GetProcessInternal(service, job);
 
-			if(process != null && process.PublicationStatus == PublicationStatus.UnPublished)
+			if(process != null && process.PublicationStatus == PublicationStatus.UnderRevision)
 			{
 				process = null;
 			}
@@ -673,7 +673,7 @@ ORDER BY Name
 
 			Process process = GetProcessInternal(service, organizationalUnit);
 
-			if(process != null && process.PublicationStatus == PublicationStatus.UnPublished)
+			if(process != null && process.PublicationStatus == PublicationStatus.UnderRevision)
 			{
 				process = null;
 			}
