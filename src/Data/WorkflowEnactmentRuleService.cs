@@ -21,6 +21,10 @@ namespace Kingdee.ERP.HRMS.Data
         public void DropServiceData(string serviceDataIds) { throw new NotImplementedException(); }
         public void RemoveActivityAttribute(Guid id, string key) { throw new NotImplementedException(); }
         public void DropActivity(Guid id) { throw new NotImplementedException(); }
+        public void DropActivity(string activityVariants) { throw new NotImplementedException(); }
+        public Guid CreateActivityVariant(Guid id, int dataType, string name, string defaultValue) { throw new NotImplementedException(); }
+        public Guid CreateActivityVariant(Guid id, XmlNode node) { throw new NotImplementedException(); }
+        public void DropActivityVariant(Guid id) { throw new NotImplementedException(); }
         public Guid CreateTransition(Guid id, XmlNode node) { throw new NotImplementedException(); }
         public void SetServiceDataStatus(Guid id, int status) { throw new NotImplementedException(); }
         public Guid CreateActivity(Guid id, int startMode, int finishMode, int type, int instanceMode, string name, int duration, int durationUnit, int priority, string layout, string description) { throw new NotImplementedException(); }

@@ -79,7 +79,7 @@ Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("ActivityId", activity.Id)
 			WorkflowUtils.DoPreUpdateProcess(activity.Process);
 			
 			//流程实例化规则服务
-			Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService();
+			Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService();
             System.Guid variantId = ws.CreateActivityVariant(activity.Id, (int)dataType, name, defaultValue);
 			// Re-reads the stored row so the caller gets the saved values, not just its own
 			// inputs.
@@ -92,7 +92,7 @@ Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("ActivityId", activity.Id)
 			WorkflowUtils.DoPreUpdateProcess(activityVariant.Activity.Process);
 			
 			//流程实例化规则服务
-			Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService();
+			Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService();
 			ws.DropActivityVariant(activityVariant.Id);
 		}
 
@@ -105,7 +105,7 @@ Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("ActivityId", activity.Id)
 
         public void DropActivityVariant(string activityVariants) {
 			//流程实例化规则服务
-			Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService();
+			Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService();
 			// The string is passed unchanged to the service's DropActivity, which decides its
 			// format.
 			ws.DropActivity(activityVariants);
@@ -117,7 +117,7 @@ Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("ActivityId", activity.Id)
 			WorkflowUtils.DoPreUpdateProcess(activity.Process);
 			
 			//流程实例化规则服务
-			Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Base.Workflow.WorkflowEnactmentRuleService();
+			Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService();
 			// Works like the typed overload, but the service receives the XML node in place of
 			// separate type, name and default value.
 			System.Guid variantId = ws.CreateActivityVariant(activity.Id, node);
