@@ -1080,7 +1080,7 @@ namespace Kingdee.ERP.HRMS.KDHRWebControls
 		{
 			string inputValue = string.Empty;
 			//取得当前控件设计值
-			Form.HtmlInputControl currentCtrl = (Form.HtmlInputControl)item;
+			Form.Html.HtmlInputControl currentCtrl = (Form.Html.HtmlInputControl)item;
 			//取得Input控件组数据
 			FormItemCollection items = HtmlInputControlFactory.Instance.GetInputControlGroup(currentCtrl.InputName);
 
@@ -1103,7 +1103,7 @@ namespace Kingdee.ERP.HRMS.KDHRWebControls
 		{
 
 			string inputValue = string.Empty;
-			Form.HtmlInputControl currentCtrl = (Form.HtmlInputControl)item;
+			Form.Html.HtmlInputControl currentCtrl = (Form.Html.HtmlInputControl)item;
 			//取得Input控件组数据
 			FormItemCollection items = HtmlInputControlFactory.Instance.GetInputControlGroup(currentCtrl.InputName);
 

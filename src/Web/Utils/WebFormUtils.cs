@@ -1,6 +1,7 @@
 using System;
 using System.Web.UI;
 using Kingdee.ERP.HRMS.Form;
+using Kingdee.ERP.HRMS.Form.Html;
 using System.Data;
 
 using Microsoft.Web.UI.WebControls;
