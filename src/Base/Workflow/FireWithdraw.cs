@@ -10,6 +10,7 @@ using Kingdee.Erp.Base.Workflow;
 using Kingdee.ERP.HRMS.Common.Runtime;
 using Kingdee.ERP.HRMS.Common.Language;
 using Kingdee.K3.HR.Common;
+using Log = Kingdee.K3.HR.Common.Log;
 
 namespace Kingdee.ERP.HRMS.Base.Workflow
 {

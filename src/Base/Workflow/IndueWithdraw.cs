@@ -14,6 +14,7 @@ using Kingdee.ERP.HRMS.BusinessFacade.OrganizationSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.RankAndPaySystem;
 using Kingdee.ERP.HRMS.Common;
 using Hireing.Data;
+using Kingdee.ERP.HRMS.Data;
 using Kingdee.K3.HR.Common.Log;
 
 namespace Kingdee.ERP.HRMS.Base.Workflow ///concrete component 

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Common.Language;
 using Kingdee.ERP.HRMS.Data;
 
