@@ -322,7 +322,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Job job = null;
             OrganizationalUnit org = GetOrgUnit(PositionKeyData, data, out job);
             string Salary = data.GetString(GetKeyData(processIns.ProcessId, "借调后调回的薪资"));
-            object obj;
+            IDbDataParameter obj;
             if (IsNotNull(Salary))
             {
                 obj = DbUtils.MakeDecimalInParam("", decimal.Parse(Salary));
@@ -498,7 +498,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Job job = null;
             OrganizationalUnit org = GetOrgUnit(PositionKeyData, data, out job);
             string salary = data.GetString(GetKeyData(processIns.ProcessId, "借调后调回的薪资"));
-            object salaryParam;
+            IDbDataParameter salaryParam;
             if (IsNotNull(salary))
             {
                 salaryParam = DbUtils.MakeDecimalInParam("", decimal.Parse(salary));
