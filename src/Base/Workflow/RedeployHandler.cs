@@ -414,7 +414,7 @@ INSERT INTO Wf_biz_RedployInfo
 
             ProcessFormKeyData keyEmp, keyAfterPosition, keyAfterTitle, keyAfterJobLevel;
             ProcessFormKeyData keyBeforePosition, keyBeforeTitle, keyBeforeJobLevel;
-            ProcessDefinition pd = processIns.Definition;
+            Process pd = processIns.Definition;
             DataTable vtable = ProcessFormKeyData.GetProcessVariants(processIns.ProcessId);
             if (vtable == null || vtable.Rows.Count == 0)
             {
