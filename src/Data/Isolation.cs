@@ -8,7 +8,7 @@ namespace Kingdee.ERP.HRMS.Data
         ReadCommitted,
         None,
         ReadUncommitted,
-        READ_UNCOMMITTED,
+        READ_UNCOMMITTED = ReadUncommitted,
         Serializable
     }
 }

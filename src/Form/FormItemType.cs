@@ -4,11 +4,6 @@ namespace Kingdee.ERP.HRMS.Form
 {
     public enum FormItemType
     {
-        InputText,
-        TextArea,
-        Radio,
-        CheckBox,
-        Select,
         FormItemType_Literal,
         FormItemType_HtmlTable,
         FormItemType_HtmlTableRow,
@@ -20,6 +15,12 @@ namespace Kingdee.ERP.HRMS.Form
         FormItemType_HtmlInputFile,
         FormItemType_HtmlImage,
         FormItemType_HtmlSelect,
-        FormItemType_HtmlTextArea
+        FormItemType_HtmlTextArea,
+        // FormBuilder.SetValue names the input kinds without the prefix; same items, same values.
+        InputText = FormItemType_HtmlInputText,
+        TextArea = FormItemType_HtmlTextArea,
+        Radio = FormItemType_HtmlInputRadioButton,
+        CheckBox = FormItemType_HtmlInputCheckBox,
+        Select = FormItemType_HtmlSelect
     }
 }
