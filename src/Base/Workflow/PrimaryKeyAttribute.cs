@@ -4,6 +4,5 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 {
     public class PrimaryKeyAttribute : System.Attribute
     {
-
     }
 }

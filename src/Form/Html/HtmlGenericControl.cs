@@ -4,6 +4,5 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlGenericControl : Kingdee.ERP.HRMS.Form.Html.HtmlControl
     {
-
     }
 }

@@ -5,6 +5,5 @@ namespace Kingdee.K3.HR.Common
 {
     public class HRLogin
     {
-
     }
 }

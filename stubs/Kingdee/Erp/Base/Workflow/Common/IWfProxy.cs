@@ -5,6 +5,5 @@ namespace Kingdee.Erp.Base.Workflow.Common
 {
     public interface IWfProxy
     {
-
     }
 }
