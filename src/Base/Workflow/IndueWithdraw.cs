@@ -14,6 +14,7 @@ using Kingdee.ERP.HRMS.BusinessFacade.OrganizationSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.RankAndPaySystem;
 using Kingdee.ERP.HRMS.Common;
 using Hireing.Data;
+using Kingdee.ERP.HRMS.Data;
 using Kingdee.K3.HR.Common.Log;
 
 namespace Kingdee.ERP.HRMS.Base.Workflow ///concrete component 
@@ -88,7 +89,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow ///concrete component
             ID = id;
             // Only this constructor loads the case row that the withdraw methods and SaveWithTrans
             // read.
-            _dtIndueInfo = Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.EmployInDueHandler.GetIndueInfo(id);
+            _dtIndueInfo = Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler.GetIndueInfo(id);
         }
 
         /// <summary>

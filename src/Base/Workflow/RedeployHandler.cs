@@ -7,7 +7,6 @@ using System.Web;
 using System.Data.SqlClient;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Common;
-using Kingdee.ERP.HRMS.Base.Workflow.Common;
 using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.PersonalAffairsSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.OrganizationSystem;
@@ -415,7 +414,7 @@ INSERT INTO Wf_biz_RedployInfo
 
             ProcessFormKeyData keyEmp, keyAfterPosition, keyAfterTitle, keyAfterJobLevel;
             ProcessFormKeyData keyBeforePosition, keyBeforeTitle, keyBeforeJobLevel;
-            ProcessDefinition pd = processIns.Definition;
+            Process pd = processIns.Definition;
             DataTable vtable = ProcessFormKeyData.GetProcessVariants(processIns.ProcessId);
             if (vtable == null || vtable.Rows.Count == 0)
             {
