@@ -2,8 +2,12 @@ using System;
 
 namespace Kingdee.ERP.HRMS.Common
 {
-    public interface IEntry
-    {
-        System.Guid ID { get; }
-    }
+	/// <summary>
+	/// An entity kept as a row of an <see cref="EntryCollection"/>; its ID is how the collection
+	/// finds it again.
+	/// </summary>
+	public interface IEntry
+	{
+		Guid ID { get; }
+	}
 }
