@@ -141,7 +141,6 @@ namespace SqlServerStandIn
         }
 
         static List<Node> Parse(string text) { int m = 0; return Tree(Lex(text, ref m)); }
-
         static string Flat(List<Node> l) { return Flat(l, 0, l.Count - 1); }
 
         static string Flat(List<Node> l, int a, int b)
@@ -157,11 +156,8 @@ namespace SqlServerStandIn
         }
 
         static bool Sig(Node n) { return n.Kind != K.Ws && n.Kind != K.Comment; }
-
         static int Next(List<Node> l, int i) { for (i++; i >= 0 && i < l.Count; i++) if (Sig(l[i])) return i; return -1; }
-
         static int Prev(List<Node> l, int i) { for (i--; i >= 0 && i < l.Count; i--) if (Sig(l[i])) return i; return -1; }
-
         // first significant index in [a,b], or -1
         static int First(List<Node> l, int a, int b) { int f = Next(l, a - 1); return f >= 0 && f <= b ? f : -1; }
 
@@ -173,9 +169,7 @@ namespace SqlServerStandIn
         }
 
         static bool P(List<Node> l, int i, string p) { return i >= 0 && i < l.Count && l[i].Kind == K.Punct && l[i].Text == p; }
-
         static Node Grp(List<Node> kids) { return new Node { Kind = K.Group, Text = "(", Kids = kids, Closed = true }; }
-
         static void Replace(List<Node> l, int a, int b, List<Node> with) { l.RemoveRange(a, b - a + 1); l.InsertRange(a, with); }
 
         // the [start,end] ranges between the top-level commas of l[a..b]
