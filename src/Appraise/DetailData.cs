@@ -61,5 +61,14 @@ namespace Kingdee.ERP.HRMS.Appraise
 				return _point;
 			}
 		}
+
+		// Writes the row's columns back; EntryCollection.BaseAdd uses it.
+		public void CopyTo(DataRow dataRow)
+		{
+			dataRow["ID"] = _id;
+			dataRow["MainID"] = _mainDataId;
+			dataRow["TargetID"] = _targetId;
+			dataRow["Point"] = _point;
+		}
 	}
 }

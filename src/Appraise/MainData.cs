@@ -14,7 +14,7 @@ namespace Kingdee.ERP.HRMS.Appraise
         private Guid _evId;
         private Guid _activityId;
         private Guid _actorId;
-        private int _totalPoint;
+        private decimal _totalPoint;
         private string _comment;
         private string _feedback;
         private int _follow;
@@ -164,6 +164,20 @@ namespace Kingdee.ERP.HRMS.Appraise
         public void SetFlag(int flag)
         {
             MainDataFactory.Instance.SetFlag(this, flag);
+        }
+        // Writes the row's columns back; EntryCollection.BaseAdd uses it.
+        public void CopyTo(DataRow dataRow)
+        {
+            dataRow["Id"] = _id;
+            dataRow["EvID"] = _evId;
+            dataRow["NodeID"] = _activityId;
+            dataRow["ActorId"] = _actorId;
+            dataRow["TotalPoint"] = _totalPoint;
+            dataRow["Comment_"] = _comment;
+            dataRow["Feedback"] = _feedback;
+            dataRow["Follow"] = _follow;
+            dataRow["NodeStatus"] = _nodeStatus;
+            dataRow["Flag"] = _flag;
         }
     }
 }
