@@ -1,9 +1,16 @@
 using System;
+using Kingdee.ERP.HRMS.Data;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
 {
-    public class TrainApplication
-    {
-        public static void UpdateStatus(string v1, int v2) { throw new NotImplementedException(); }
-    }
+	/// <summary>A training application (TR_TrainApplication). Status: 2 approved, 3 rejected or broken off.</summary>
+	public class TrainApplication
+	{
+		/// <summary>Sets the status of the application whose id the text holds.</summary>
+		public static void UpdateStatus(string v1, int v2)
+		{
+			DbUtils.RunCommand("UPDATE TR_TrainApplication SET Status = ? WHERE ID = ?",
+				DbUtils.MakeInt32InParam("Status", v2), DbUtils.MakeGuidInParam("ID", new Guid(v1)));
+		}
+	}
 }

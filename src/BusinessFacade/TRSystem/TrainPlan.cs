@@ -1,9 +1,15 @@
 using System;
+using Kingdee.ERP.HRMS.Data;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
 {
-    public class TrainPlan
-    {
-        public static void UpdateStatus(Guid dataId, int v) { throw new NotImplementedException(); }
-    }
+	/// <summary>A training plan (TR_TrainPlan). Status: 2 approved, 3 rejected or broken off.</summary>
+	public class TrainPlan
+	{
+		public static void UpdateStatus(Guid dataId, int v)
+		{
+			DbUtils.RunCommand("UPDATE TR_TrainPlan SET Status = ? WHERE ID = ?",
+				DbUtils.MakeInt32InParam("Status", v), DbUtils.MakeGuidInParam("ID", dataId));
+		}
+	}
 }

@@ -1,0 +1,185 @@
+using System;
+using System.Data;
+using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.Data;
+using Kingdee.ERP.HRMS.Human;
+using Xunit;
+
+namespace WorkflowBF.Tests
+{
+	// XB16: what another module's bill looks like after its workflow completes or breaks off.
+	public class ServiceProcessEndTests
+	{
+		private static IDbDataParameter[] Params(object[] values)
+		{
+			IDbDataParameter[] result = new IDbDataParameter[values.Length];
+			for (int i = 0; i < values.Length; i++)
+			{
+				object v = values[i];
+				if (v is Guid) result[i] = DbUtils.MakeGuidInParam("", (Guid)v);
+				else if (v is int) result[i] = DbUtils.MakeInt32InParam("", (int)v);
+				else if (v is DateTime) result[i] = DbUtils.MakeDateTimeInParam("", (DateTime)v);
+				else if (v is decimal) result[i] = DbUtils.MakeDecimalInParam("", (decimal)v);
+				else result[i] = DbUtils.MakeNVarCharInParam("", (string)v, 200);
+			}
+			return result;
+		}
+
+		private static void Run(string sql, params object[] values)
+		{
+			DbUtils.RunCommand(sql, Params(values));
+		}
+
+		private static object Scalar(string sql, params object[] values)
+		{
+			return DbUtils.GetValue(DbUtils.RunScalarCommand(sql, Params(values)));
+		}
+
+		private static void Complete(string serviceId, Guid dataId)
+		{
+			WorkflowWebUtils.OnServiceProcessComplete(serviceId, dataId, Guid.NewGuid(), "agreed");
+		}
+
+		[Fact]
+		public void XB16_Planning_AYearlyHRPlanAndItsPositionsAreApprovedOrRejected()
+		{
+			Guid approved = Guid.NewGuid(), broken = Guid.NewGuid(), position = Guid.NewGuid();
+			foreach (Guid plan in new[] { approved, broken })
+				Run("INSERT INTO RC_HRPlan (ID, ApproveStatus) VALUES (?, 1)", plan);
+			Run("INSERT INTO RC_HRPlanPosition (ID, PlanID, ApproveStatus) VALUES (?, ?, 1)", position, approved);
+			Run("INSERT INTO RC_HRPlanPosition (ID, PlanID, ApproveStatus) VALUES (?, ?, 1)", Guid.NewGuid(), approved);
+
+			Complete(BuildInService.HRPlan.ToLower(), approved);
+			WorkflowWebUtils.OnServiceProcessBreak(BuildInService.HRPlan, broken);
+
+			Assert.Equal(2, Scalar("SELECT ApproveStatus FROM RC_HRPlan WHERE ID = ?", approved));
+			Assert.True((DateTime)Scalar("SELECT ApproveDate FROM RC_HRPlan WHERE ID = ?", approved) > DateTime.Now.AddMinutes(-5));
+			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM RC_HRPlanPosition WHERE PlanID = ? AND ApproveStatus = 2", approved));
+			Assert.Equal(3, Scalar("SELECT ApproveStatus FROM RC_HRPlan WHERE ID = ?", broken));
+			Assert.Null(Scalar("SELECT ApproveDate FROM RC_HRPlan WHERE ID = ?", broken));
+		}
+
+		[Fact]
+		public void XB16_Recruitment_TalentRequestsAndRecruitPlansAreApprovedOrRejected()
+		{
+			Guid request = Guid.NewGuid(), rejected = Guid.NewGuid(), plan = Guid.NewGuid(), brokenPlan = Guid.NewGuid();
+			foreach (Guid r in new[] { request, rejected })
+			{
+				Run("INSERT INTO RC_ReqApplication (ID, Status) VALUES (?, 0)", r);
+				Run("INSERT INTO RC_ReqApplicationPosition (ID, ReqAppID, Status) VALUES (?, ?, 0)", Guid.NewGuid(), r);
+			}
+			foreach (Guid p in new[] { plan, brokenPlan })
+				Run("INSERT INTO RC_RecruitPlan (ID, ApproveStatus) VALUES (?, 1)", p);
+
+			Complete(BuildInService.RequireApplicantion, request);
+			WorkflowWebUtils.OnServiceProcessBreak(BuildInService.RequireApplicantion, rejected);
+			Complete(BuildInService.RecruitPlan, plan);
+			WorkflowWebUtils.OnServiceProcessBreak(BuildInService.RecruitPlan, brokenPlan);
+
+			Assert.Equal(1, Scalar("SELECT Status FROM RC_ReqApplication WHERE ID = ?", request));
+			Assert.Equal(1, Scalar("SELECT Status FROM RC_ReqApplicationPosition WHERE ReqAppID = ?", request));
+			Assert.Equal(3, Scalar("SELECT Status FROM RC_ReqApplication WHERE ID = ?", rejected));
+			Assert.Equal(3, Scalar("SELECT Status FROM RC_ReqApplicationPosition WHERE ReqAppID = ?", rejected));
+			Assert.Equal(2, Scalar("SELECT ApproveStatus FROM RC_RecruitPlan WHERE ID = ? AND ApproveDate IS NOT NULL", plan));
+			Assert.Equal(3, Scalar("SELECT ApproveStatus FROM RC_RecruitPlan WHERE ID = ?", brokenPlan));
+		}
+
+		[Fact]
+		public void XB16_Training_ApplicationsSummariesPlansAndNoticesGetTheirStatus()
+		{
+			var bills = new[] {
+				new { Service = BuildInService.TrainApplication, Table = "TR_TrainApplication" },
+				new { Service = BuildInService.TrainSummary, Table = "TR_ActivitySummary" },
+				new { Service = BuildInService.TrainPlan, Table = "TR_TrainPlan" } };
+			foreach (var bill in bills)
+			{
+				Guid done = Guid.NewGuid(), broken = Guid.NewGuid();
+				Run("INSERT INTO " + bill.Table + " (ID, Status) VALUES (?, 1)", done);
+				Run("INSERT INTO " + bill.Table + " (ID, Status) VALUES (?, 1)", broken);
+				Complete(bill.Service, done);
+				WorkflowWebUtils.OnServiceProcessBreak(bill.Service, broken);
+				Assert.Equal(2, Scalar("SELECT Status FROM " + bill.Table + " WHERE ID = ?", done));
+				Assert.Equal(3, Scalar("SELECT Status FROM " + bill.Table + " WHERE ID = ?", broken));
+			}
+
+			Guid notice = Guid.NewGuid();
+			Run("INSERT INTO TR_TrainActivity (ID, RunStatus) VALUES (?, 1)", notice);
+			WorkflowWebUtils.OnServiceProcessBreak(BuildInService.TrainActivity, notice);
+			Assert.Equal(3, Scalar("SELECT RunStatus FROM TR_TrainActivity WHERE ID = ?", notice));
+		}
+
+		[Fact]
+		public void XB16_Training_AnApprovedNoticeGivesEachParticipantATrainingRecord()
+		{
+			Guid activity = Guid.NewGuid(), cls = Guid.NewGuid(), course = Guid.NewGuid(), teacher = Guid.NewGuid(), channel = Guid.NewGuid();
+			Guid emp1 = Guid.NewGuid(), emp2 = Guid.NewGuid();
+			DateTime start = new DateTime(2024, 3, 4, 9, 0, 0);
+			Run("INSERT INTO TR_TrainActivity (ID, RunStatus) VALUES (?, 1)", activity);
+			Run(@"INSERT INTO TR_TrainActivityClass (Id, ActivityId, ClassId, PlanStartDate, PlanEndDate, ClassCharacter, TrainCharacter,
+				PlanHours, TrainPlace, HasCertificate, HasContract) VALUES (?, ?, ?, ?, NULL, 2, 5, ?, ?, 1, 0)",
+				cls, activity, course, start, 12.5m, new string('x', 60));
+			Run("INSERT INTO TR_ClassParticipator (ID, ActivityClassID, EmployeeID) VALUES (?, ?, ?)", Guid.NewGuid(), cls, emp1);
+			Run("INSERT INTO TR_ClassParticipator (ID, ActivityClassID, EmployeeID) VALUES (?, ?, ?)", Guid.NewGuid(), cls, emp2);
+			Run("INSERT INTO TR_ClassTeacher (ClassID, TeacherID, IsMain) VALUES (?, ?, 0)", cls, Guid.NewGuid());
+			Run("INSERT INTO TR_ClassTeacher (ClassID, TeacherID, IsMain) VALUES (?, ?, 1)", cls, teacher);
+			Run("INSERT INTO TR_ClassChannel (ClassID, ChannelID, IsMain) VALUES (?, ?, 1)", cls, channel);
+
+			Complete(BuildInService.TrainActivity, activity);
+
+			Assert.Equal(2, Scalar("SELECT RunStatus FROM TR_TrainActivity WHERE ID = ? AND ApproveDate IS NOT NULL", activity));
+			DataTable notes;
+			DbUtils.RunSelectCommand("SELECT * FROM TR_EmpTrainNote WHERE ActivityID = ? ORDER BY EmployeeID", out notes, DbUtils.MakeGuidInParam("", activity));
+			Assert.Equal(2, notes.Rows.Count);
+			DataRow note = notes.Rows[0];
+			Assert.Equal(course, note["ClassID"]);
+			Assert.Equal(start, note["StartDate"]);
+			Assert.Equal(DBNull.Value, note["EndDate"]);
+			Assert.Equal(2, note["ClassType"]);
+			Assert.Equal(5, note["TrainType"]);
+			Assert.Equal(12.5m, note["ClassHours"]);
+			Assert.Equal(50, ((string)note["TrainPlace"]).Length);
+			Assert.Equal(1, note["HasCertificate"]);
+			Assert.Equal(0, note["HasContract"]);
+			Assert.Equal(-1, note["IsPass"]);
+			Assert.Equal(teacher, note["TeacherID"]);
+			Assert.Equal(channel, note["ChannelID"]);
+		}
+
+		[Fact]
+		public void XB16_Training_ANoticeWhoseRecordsFailLeavesNothingBehind()
+		{
+			Guid activity = Guid.NewGuid(), emp = Guid.NewGuid();
+			// classes come in Id order: the good one's records are written before the second one fails
+			Guid good = new Guid("0" + Guid.NewGuid().ToString().Substring(1)), bad = new Guid("f" + Guid.NewGuid().ToString().Substring(1));
+			Run("INSERT INTO TR_TrainActivity (ID, RunStatus) VALUES (?, 1)", activity);
+			Run("INSERT INTO TR_TrainActivityClass (Id, ActivityId, ClassId, TrainPlace) VALUES (?, ?, ?, 'room')", good, activity, Guid.NewGuid());
+			Run("INSERT INTO TR_TrainActivityClass (Id, ActivityId, ClassId, TrainPlace) VALUES (?, ?, NULL, 'room')", bad, activity);
+			Run("INSERT INTO TR_ClassParticipator (ID, ActivityClassID, EmployeeID) VALUES (?, ?, ?)", Guid.NewGuid(), good, emp);
+
+			Assert.Throws<FormatException>(() => Complete(BuildInService.TrainActivity, activity));
+
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM TR_EmpTrainNote WHERE ActivityID = ?", activity));
+			Assert.Equal(1, Scalar("SELECT RunStatus FROM TR_TrainActivity WHERE ID = ?", activity));
+		}
+
+		[Fact]
+		public void XB16_Salary_SalaryBillsAndTheirLayoutAmountsGetTheBillStatus()
+		{
+			Guid wage = Guid.NewGuid(), adjustment = Guid.NewGuid();
+			foreach (Guid bill in new[] { wage, adjustment })
+			{
+				Run("INSERT INTO HR_PL_WfSalaryBill (ID, FState) VALUES (?, 1)", bill);
+				Run("INSERT INTO HR_PL_SalaryLayout_DefAmount (FID, FBillID, FStatus) VALUES (?, ?, 1)", Guid.NewGuid(), bill);
+				Run("INSERT INTO HR_PL_SalaryLayout_DefAmount (FID, FBillID, FStatus) VALUES (?, ?, 1)", Guid.NewGuid(), bill);
+			}
+
+			Complete(BuildInService.WAGEAPPLY, wage);
+			WorkflowWebUtils.OnServiceProcessBreak(BuildInService.ADJUSTMENTAPPLY, adjustment);
+
+			Assert.Equal(4, Scalar("SELECT FState FROM HR_PL_WfSalaryBill WHERE ID = ?", wage));
+			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM HR_PL_SalaryLayout_DefAmount WHERE FBillID = ? AND FStatus = 4", wage));
+			Assert.Equal(3, Scalar("SELECT FState FROM HR_PL_WfSalaryBill WHERE ID = ?", adjustment));
+			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM HR_PL_SalaryLayout_DefAmount WHERE FBillID = ? AND FStatus = 3", adjustment));
+		}
+	}
+}
