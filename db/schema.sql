@@ -14,3 +14,1308 @@ CREATE VIEW sysobjects AS
 CREATE VIEW syscolumns AS
   SELECT CRC32(table_name) AS id, column_name AS name, ordinal_position AS colid
   FROM information_schema.columns WHERE table_schema = DATABASE();
+
+-- =============================================================================================
+-- Tables the code's SQL names (106), in groups. Ids are CHAR(36) (read back as Guid), except the
+-- XPDL engine's string ids; bit flags TINYINT(1); flags the code reads as int (IsValidStatus, ...) INT.
+-- =============================================================================================
+
+-- engine definitions (in-house engine)
+CREATE TABLE Wf_ProcessPackages (
+  Id CHAR(36) NOT NULL,
+  Name VARCHAR(50),
+  Description VARCHAR(255),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_Processes (
+  Id CHAR(36) NOT NULL,
+  FormId CHAR(36),
+  Name VARCHAR(50),
+  OwnerType INT,
+  PackageId CHAR(36),
+  PublicationStatus INT,
+  Version INT,
+  AuthorId CHAR(36),
+  StartActivityId CHAR(36),
+  ResponsibleId CHAR(36),
+  IsCrossCompany TINYINT(1),
+  DataSchema LONGTEXT,
+  Layout LONGTEXT,
+  Description VARCHAR(255),
+  CreationTime DATETIME(3),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_Activities (
+  Id CHAR(36) NOT NULL,
+  Name VARCHAR(50),
+  ProcessId CHAR(36),
+  FormId CHAR(36),
+  Description VARCHAR(255),
+  Duration INT,
+  DurationUnit INT,
+  InstanceMode INT,
+  StartMode INT,
+  FinishMode INT,
+  ActivityType INT,
+  Layout LONGTEXT,
+  Priority INT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_Transitions (
+  Id CHAR(36) NOT NULL,
+  FromActivityId CHAR(36),
+  IsBackTransition TINYINT(1),
+  ProcessId CHAR(36),
+  ToActivityId CHAR(36),
+  Name VARCHAR(255),
+  Description VARCHAR(255),
+  Layout LONGTEXT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_Participants (
+  Id CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  ProcessId CHAR(36),
+  Name_CHT VARCHAR(255),
+  Name_EN VARCHAR(255),
+  Description VARCHAR(255),
+  ParticipantId CHAR(36),
+  ParticipantType INT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ActivityParticipants (
+  ActivityId CHAR(36),
+  Description VARCHAR(4000),
+  ParticipantId CHAR(36)
+);
+CREATE TABLE Wf_ProcessAttributes (
+  AttributeKey VARCHAR(50),
+  AttributeValue VARCHAR(300),
+  DataType INT,
+  ProcessId CHAR(36)
+);
+CREATE TABLE Wf_ActivityAttributes (
+  ActivityId CHAR(36),
+  AttributeKey VARCHAR(50),
+  AttributeValue VARCHAR(300),
+  DataType INT,
+  ProcessId CHAR(36)
+);
+CREATE TABLE Wf_ProcesseVariants (
+  Id CHAR(36) NOT NULL,
+  DataType INT,
+  DefaultValue LONGTEXT,
+  Name VARCHAR(50),
+  Name_CHT VARCHAR(50),
+  Name_EN VARCHAR(50),
+  ProcessId CHAR(36),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ActivityVaraints (
+  Id CHAR(36) NOT NULL,
+  ActivityId CHAR(36),
+  Name VARCHAR(255),
+  Name_CHT VARCHAR(255),
+  Name_EN VARCHAR(255),
+  DataType INT,
+  DefaultValue LONGTEXT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_serviceVariants (
+  Id CHAR(36) NOT NULL,
+  DataType INT,
+  IsAllowChange TINYINT(1),
+  Name VARCHAR(50),
+  ServiceID CHAR(36),
+  Name_CHT VARCHAR(255),
+  Name_EN VARCHAR(255),
+  DefaultValue LONGTEXT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_WorkItemTemplates (
+  Id CHAR(36) NOT NULL,
+  ActivityId CHAR(36),
+  Subject VARCHAR(255),
+  Content LONGTEXT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ProcessCategories (
+  Id CHAR(36) NOT NULL,
+  Name VARCHAR(50),
+  Name_CHT VARCHAR(255),
+  Name_EN VARCHAR(255),
+  Description VARCHAR(255),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ProcessGagoryMembers (
+  CategoryId CHAR(36),
+  ProcessId CHAR(36)
+);
+CREATE TABLE Wf_ProcessOverReceivers (
+  ID CHAR(36) NOT NULL,
+  ProcessId CHAR(36),
+  ReceiverID CHAR(36),
+  ReceiverType INT,
+  `Condition` VARCHAR(255),
+  FIsCanViewBill INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_ServiceProcesses (
+  ownerId CHAR(36),
+  OwnerType INT,
+  ProcessId CHAR(36),
+  ServiceID CHAR(36)
+);
+
+-- engine run time
+CREATE TABLE Wf_ProcessInstances (
+  Id CHAR(36) NOT NULL,
+  CreationTime DATETIME(3),
+  DefinitionId CHAR(36),
+  FBizInfoID CHAR(36),
+  FormData LONGTEXT,
+  FProcessEmpID CHAR(36),
+  InitiatorEmId CHAR(36),
+  InstanceData LONGTEXT,
+  State INT,
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ActivityInstances (
+  Id CHAR(36) NOT NULL,
+  CreationTime DATETIME(3),
+  DefinitionId CHAR(36),
+  ProcessInstId CHAR(36),
+  State INT,
+  InstanceData LONGTEXT,
+  FormData LONGTEXT,
+  OperationType INT,
+  OperationTime DATETIME(3),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_TransitionInstances (
+  Id CHAR(36) NOT NULL,
+  DefinitionId CHAR(36),
+  FromActivityInstId CHAR(36),
+  ProcessInstId CHAR(36),
+  ToActivityInstId CHAR(36),
+  CreationTime DATETIME(3),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ActivityInstanceActors (
+  ActivityInstId CHAR(36),
+  ActorId CHAR(36)
+);
+CREATE TABLE Wf_WorkItems (
+  Id CHAR(36) NOT NULL,
+  ActivityInstId CHAR(36),
+  Subject VARCHAR(255),
+  Content LONGTEXT,
+  Data LONGTEXT,
+  Status INT,
+  CreationTime DATETIME(3),
+  ExpiringTime DATETIME(3),
+  FinishedTime DATETIME(3),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_WorkItemParticipants (
+  ParticipantId CHAR(36),
+  WorkItemId CHAR(36)
+);
+CREATE TABLE Wf_ProcesseVariantInstances (
+  Id CHAR(36) NOT NULL,
+  DefinitionId CHAR(36),
+  ProcessInstId CHAR(36),
+  InstanceValue LONGTEXT,
+  CreationTime DATETIME(3),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Wf_ActivityVaraintInstances (
+  Id CHAR(36) NOT NULL,
+  ActivityInstId CHAR(36),
+  DefinitionId CHAR(36),
+  InstanceValue LONGTEXT,
+  CreationTime DATETIME(3),
+  PRIMARY KEY (Id)
+);
+
+-- XPDL engine t_wf_* (process ids kept as strings)
+CREATE TABLE t_Wf_defProcess (
+  FProcessID VARCHAR(255) NOT NULL,
+  FormId CHAR(36),
+  FServiceID CHAR(36),
+  FCode VARCHAR(255),
+  FName VARCHAR(255),
+  FDescription VARCHAR(255),
+  FProcessXml LONGTEXT,
+  FCreateDate DATETIME(3),
+  FAuthorID VARCHAR(255),
+  FPublishStatus INT,
+  FVersion VARCHAR(50),
+  FValidFrom DATETIME(3),
+  FValidTo DATETIME(3),
+  FSystemVersion VARCHAR(50),
+  BuiltIn TINYINT(1),
+  PRIMARY KEY (FProcessID)
+);
+CREATE TABLE t_wf_runobject (
+  FKey VARCHAR(255) NOT NULL,
+  FState VARCHAR(100),
+  PRIMARY KEY (FKey)
+);
+CREATE TABLE t_wf_runassignment (
+  FCreationDateTime DATETIME(3),
+  FProcessInstID VARCHAR(255),
+  FResourceID VARCHAR(255),
+  FResourceName VARCHAR(255),
+  FStatus INT
+);
+CREATE TABLE T_WF_BusinessObject (
+  FName VARCHAR(255),
+  FRelativeTable VARCHAR(255),
+  FNumber VARCHAR(255),
+  FAlias VARCHAR(255),
+  FAssemblyName VARCHAR(255),
+  FFullClassName VARCHAR(255),
+  FBusinessTypeID VARCHAR(255),
+  FIsSysData INT
+);
+
+-- people / organisation
+CREATE TABLE HM_Employees (
+  EM_ID CHAR(36) NOT NULL,
+  Code VARCHAR(255),
+  EngagerType INT,
+  IsDataChange TINYINT(1),
+  Mobile VARCHAR(255),
+  Name VARCHAR(255),
+  ProcessStatus INT,
+  ReInPosType INT,
+  Sex INT,
+  Status INT,
+  PRIMARY KEY (EM_ID)
+);
+CREATE TABLE hm_em_workinfo (
+  EM_ID CHAR(36) NOT NULL,
+  EnterDate DATETIME(3),
+  EnterDeptDate DATETIME(3),
+  FInJobLevelDate DATETIME(3),
+  GradeID CHAR(36),
+  IndueDate DATETIME(3),
+  InJobDate DATETIME(3),
+  InPositionDate DATETIME(3),
+  ProbationTerm INT,
+  Type_ TINYINT UNSIGNED,
+  EnterGroupDate DATETIME(3),
+  PRIMARY KEY (EM_ID)
+);
+CREATE TABLE hm_em_worktype (
+  ID TINYINT UNSIGNED NOT NULL,
+  FInPosition INT,
+  InPositionNumber INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HM_EM_Contracts (
+  BeginDate DATETIME(3),
+  EM_ID CHAR(36),
+  EndDate DATETIME(3),
+  IsDefaultSingletonValue INT
+);
+CREATE TABLE HM_EM_Speciality (
+  ID CHAR(36) NOT NULL,
+  Index_ INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HM_EM_Speciality_Employee (
+  AwardDate DATETIME(3),
+  EM_ID CHAR(36),
+  SpecialityID CHAR(36)
+);
+CREATE TABLE HM_EmployeeSkillSet (
+  EmID CHAR(36),
+  IsInherits TINYINT(1),
+  Level_ INT,
+  Skillid CHAR(36)
+);
+CREATE TABLE hm_em_outofpositionmanageunit (
+  EM_ID CHAR(36),
+  IsCurStatus TINYINT(1)
+);
+CREATE TABLE HM_EM_Code_DimmissionReason (
+  ID CHAR(36) NOT NULL,
+  Code VARCHAR(255),
+  Index_ INT,
+  IsNeverUse TINYINT(1),
+  Name VARCHAR(255),
+  Description VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HM_EM_Code_InUnActServReason (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_Users (
+  ID CHAR(36) NOT NULL,
+  Account VARCHAR(50),
+  deleted TINYINT(1),
+  FEmpID CHAR(36),
+  isstop TINYINT(1),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_Unit (
+  ID CHAR(36) NOT NULL,
+  Code VARCHAR(255),
+  FullName VARCHAR(255),
+  Name VARCHAR(255),
+  StatusID INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_Position (
+  ID CHAR(36) NOT NULL,
+  IsDelete TINYINT(1),
+  IsPrincipal TINYINT(1),
+  Name VARCHAR(255),
+  UnitID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE org_position_employee (
+  EmID CHAR(36),
+  Index_ INT,
+  IsInludedInPositionSetting TINYINT(1),
+  IsInludedInUnitCount TINYINT(1),
+  IsPrimary TINYINT(1),
+  PositionID CHAR(36),
+  TempTransferType INT
+);
+CREATE TABLE ORG_Position_EmpCountChangeInfo (
+  ID CHAR(36) NOT NULL,
+  PositionID CHAR(36),
+  reengageInNumberOwner INT DEFAULT 0,
+  reengageOwner INT DEFAULT 0,
+  tempTransBackInInNumberOwner INT DEFAULT 0,
+  tempTransBackInOwner INT DEFAULT 0,
+  tempTransBackOutInNumberOwner INT DEFAULT 0,
+  tempTransBackOutOwner INT DEFAULT 0,
+  tempTransInInNumberOwner INT DEFAULT 0,
+  tempTransInOwner INT DEFAULT 0,
+  tempTransOutInNumberOwner INT DEFAULT 0,
+  tempTransOutOwner INT DEFAULT 0,
+  unToInActInNumberOwner INT DEFAULT 0,
+  unToInActOwner INT DEFAULT 0,
+  dimissionInNumberOwner INT DEFAULT 0,
+  dimissionOwner INT DEFAULT 0,
+  fireInNumberOwner INT DEFAULT 0,
+  fireOwner INT DEFAULT 0,
+  retireInNumberOwner INT DEFAULT 0,
+  retireOwner INT DEFAULT 0,
+  redployOutInNumberOwner INT DEFAULT 0,
+  redployOutOwner INT DEFAULT 0,
+  redployInInNumberOwner INT DEFAULT 0,
+  redployInOwner INT DEFAULT 0,
+  inToUnActInNumberOwner INT DEFAULT 0,
+  inToUnActOwner INT DEFAULT 0,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_PositionDescription (
+  ID CHAR(36) NOT NULL,
+  PositionID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_PDescriptionSkillSet (
+  PositionDescriptionID CHAR(36),
+  SkillId CHAR(36)
+);
+CREATE TABLE Org_JobClass (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_EmployeeRight_Table (
+  EM_ID CHAR(36)
+);
+CREATE TABLE HRMS_EmployeeRight_Field (
+  EM_ID CHAR(36)
+);
+CREATE TABLE HR_PA_ItemTempData (
+  EM_ID CHAR(36),
+  FAffairID CHAR(36),
+  FBatchID CHAR(36)
+);
+CREATE TABLE HR_PA_ItemHistory (
+  FBatchID CHAR(36)
+);
+
+-- HR business records wf_biz_* and their type lists
+CREATE TABLE Wf_biz_DimissionInfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  DepartmentID CHAR(36),
+  DeptName VARCHAR(50),
+  Description VARCHAR(2000),
+  DimissionDate DATETIME(3),
+  DimissionType VARCHAR(50),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  FPAEffectiveDate DATETIME(3),
+  FSourceType INT,
+  IsValidStatus INT,
+  JobID CHAR(36),
+  JobLevelID CHAR(36),
+  JobLevelName VARCHAR(50),
+  JobName VARCHAR(50),
+  JobTitle VARCHAR(50),
+  JobTitleClass VARCHAR(50),
+  JobTitleClassID CHAR(36),
+  JobTitleID CHAR(36),
+  NoticeDate DATETIME(3),
+  OutOfPositionManageUnitID CHAR(36),
+  PositionID CHAR(36),
+  PositionName VARCHAR(50),
+  ProcessInsID CHAR(36),
+  Reason CHAR(36),
+  TypeID CHAR(36),
+  FDisposeState INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_FireInfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  Description VARCHAR(2000),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  FireDate DATETIME(3),
+  FireReason CHAR(36),
+  FireType VARCHAR(50),
+  FPAEffectiveDate DATETIME(3),
+  FProcessInsID CHAR(36),
+  FSourceType INT,
+  IsValidStatus INT,
+  JobID CHAR(36),
+  JobLevelID CHAR(36),
+  JobLevelName VARCHAR(50),
+  JobName VARCHAR(50),
+  JobTitle VARCHAR(50),
+  JobTitleClass VARCHAR(50),
+  JobTitleClassID CHAR(36),
+  JobTitleID CHAR(36),
+  NoticeDate DATETIME(3),
+  OutOfPositionManageUnitID CHAR(36),
+  Position VARCHAR(50),
+  PositionID CHAR(36),
+  TypeID CHAR(36),
+  Unit VARCHAR(50),
+  UnitID CHAR(36),
+  FDisposeState INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_RetireInfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  Description VARCHAR(2000),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  FPAEffectiveDate DATETIME(3),
+  FSourceType INT,
+  IsValidStatus INT,
+  JobID CHAR(36),
+  JobLevelID CHAR(36),
+  JobLevelName VARCHAR(50),
+  JobName VARCHAR(50),
+  JobTitle VARCHAR(50),
+  JobTitleClass VARCHAR(50),
+  JobTitleClassID CHAR(36),
+  JobTitleID CHAR(36),
+  OutOfPositionManageUnitID CHAR(36),
+  Position VARCHAR(50),
+  PositionID CHAR(36),
+  RetireDate DATETIME(3),
+  RetireReason CHAR(36),
+  RetireType VARCHAR(50),
+  TypeID CHAR(36),
+  Unit VARCHAR(50),
+  UnitID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_RedployInfo (
+  ID CHAR(36) NOT NULL,
+  A_EnterCompanyDate DATETIME(3),
+  A_EnterDepartmentDate DATETIME(3),
+  A_JobGradeID CHAR(36),
+  A_JobGradeName VARCHAR(255),
+  A_JobID CHAR(36),
+  A_JobLevelID CHAR(36),
+  A_JobLevelName VARCHAR(255),
+  A_JobName VARCHAR(255),
+  A_OrgUnitCode VARCHAR(200),
+  A_OrgUnitID CHAR(36),
+  A_OrgUnitName VARCHAR(255),
+  A_PositionID CHAR(36),
+  A_PositionName VARCHAR(255),
+  A_Salary DECIMAL(18,4),
+  A_TitleID VARCHAR(50),
+  A_TitleName VARCHAR(255),
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  B_JobGradeID CHAR(36),
+  B_JobGradeName VARCHAR(255),
+  B_JobID CHAR(36),
+  B_JobLevelID CHAR(36),
+  B_JobLevelName VARCHAR(255),
+  B_JobName VARCHAR(255),
+  B_OrgUnitCode VARCHAR(200),
+  B_OrgUnitID CHAR(36),
+  B_OrgUnitName VARCHAR(255),
+  B_PositionID CHAR(36),
+  B_PositionName VARCHAR(255),
+  B_Salary DECIMAL(18,4),
+  B_TitleID VARCHAR(50),
+  B_TitleName VARCHAR(255),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(255),
+  FA_PositionPropertyID CHAR(36),
+  FA_PositionPropertyName VARCHAR(255),
+  FB_PositionPropertyID CHAR(36),
+  FB_PositionPropertyName VARCHAR(255),
+  FInJobLevelDate DATETIME(3),
+  FPAEffectiveDate DATETIME(3),
+  InJobDate DATETIME(3),
+  IsValidStatus INT,
+  ProcessInsID CHAR(36),
+  Reason VARCHAR(2000),
+  RedeployID CHAR(36),
+  RedployDate DATETIME(3),
+  RedployType VARCHAR(50),
+  FDisposeState INT,
+  RedeployType VARCHAR(50),
+  RedeployDate DATETIME(3),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_ReEngageInfo (
+  ID CHAR(36) NOT NULL,
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(255),
+  IsValidStatus INT,
+  ReEngageDate DATETIME(3),
+  ReEngageReason VARCHAR(2000),
+  TransferOutType CHAR(36),
+  ReEngageType CHAR(36),
+  Sex INT,
+  BirthDay DATETIME(3),
+  EmpType INT,
+  IsContinueReEngage INT,
+  RetireDate DATETIME(3),
+  ReEngageBeginDate DATETIME(3),
+  ReEngageEndDate DATETIME(3),
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  FPAEffectiveDate DATETIME(3),
+  A_UnitID CHAR(36),
+  A_UnitName VARCHAR(255),
+  A_PositionID CHAR(36),
+  A_PositionName VARCHAR(255),
+  A_JobID CHAR(36),
+  A_JobName VARCHAR(255),
+  A_JobLevelID CHAR(36),
+  A_JobLevelName VARCHAR(255),
+  A_JobTitleID CHAR(36),
+  A_JobTitleName VARCHAR(255),
+  A_Salary DECIMAL(18,4),
+  B_UnitID CHAR(36),
+  B_UnitName VARCHAR(255),
+  B_PositionID CHAR(36),
+  B_PositionName VARCHAR(255),
+  B_JobID CHAR(36),
+  B_JobName VARCHAR(255),
+  B_JobLevelID CHAR(36),
+  B_JobLevelName VARCHAR(255),
+  B_JobTitleID CHAR(36),
+  B_JobTitleName VARCHAR(255),
+  B_Salary DECIMAL(18,4),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_TransferOutInfo (
+  ID CHAR(36) NOT NULL,
+  A_JobID CHAR(36),
+  A_JobLevelID CHAR(36),
+  A_JobLevelName VARCHAR(255),
+  A_JobName VARCHAR(255),
+  A_JobTitleID CHAR(36),
+  A_JobTitleName VARCHAR(255),
+  A_PositionID CHAR(36),
+  A_PositionName VARCHAR(255),
+  A_Salary DECIMAL(18,4),
+  A_UnitID CHAR(36),
+  A_UnitName VARCHAR(255),
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  B_JobID CHAR(36),
+  B_JobLevelID CHAR(36),
+  B_JobLevelName VARCHAR(255),
+  B_JobName VARCHAR(255),
+  B_JobTitleID CHAR(36),
+  B_JobTitleName VARCHAR(255),
+  B_PositionID CHAR(36),
+  B_PositionName VARCHAR(255),
+  B_Salary DECIMAL(18,4),
+  B_UnitID CHAR(36),
+  B_UnitName VARCHAR(255),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(255),
+  FPAEffectiveDate DATETIME(3),
+  IsNoneUnitCount INT,
+  IsNoneUnitPosSetting INT,
+  IsTransferIn INT,
+  IsValidStatus INT,
+  LeaveDate DATETIME(3),
+  ReckonDate DATETIME(3),
+  TransferOutDate DATETIME(3),
+  TransferOutIdea VARCHAR(2000),
+  TransferOutReason VARCHAR(2000),
+  TransferOutType CHAR(36),
+  TransferOutUnit INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_TransferInInfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  C_JobID CHAR(36),
+  C_JobLevelID CHAR(36),
+  C_JobLevelName VARCHAR(255),
+  C_JobName VARCHAR(255),
+  C_JobTitleID CHAR(36),
+  C_JobTitleName VARCHAR(255),
+  C_PositionID CHAR(36),
+  C_PositionName VARCHAR(255),
+  C_Salary DECIMAL(18,4),
+  C_UnitID CHAR(36),
+  C_UnitName VARCHAR(255),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(255),
+  FPAEffectiveDate DATETIME(3),
+  IsValidStatus INT,
+  ReckonDate DATETIME(3),
+  Remark VARCHAR(2000),
+  TransferInDate DATETIME(3),
+  TransferInType CHAR(36),
+  TransferInWorkResult VARCHAR(2000),
+  TransferOutID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE wf_biz_inunactivatedserviceinfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  Description VARCHAR(2000),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  EmpType INT,
+  FPAEffectiveDate DATETIME(3),
+  InUnActivatedServiceDate DATETIME(3),
+  InUnActivatedServiceReason CHAR(36),
+  InUnActivatedServiceType INT,
+  IsValidStatus INT,
+  JobID CHAR(36),
+  JobLevelID CHAR(36),
+  JobLevelName VARCHAR(50),
+  JobName VARCHAR(50),
+  JobTitle VARCHAR(50),
+  JobTitleClass VARCHAR(50),
+  JobTitleClassID CHAR(36),
+  JobTitleID CHAR(36),
+  NoticeDate DATETIME(3),
+  OutOfPositionManageUnitID CHAR(36),
+  Position VARCHAR(50),
+  PositionID CHAR(36),
+  UnitID CHAR(36),
+  UnitName VARCHAR(50),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE wf_biz_inActiveServiceInfo (
+  ID CHAR(36) NOT NULL,
+  A_JobID CHAR(36),
+  A_JobLevelID CHAR(36),
+  A_JobLevelName VARCHAR(255),
+  A_JobName VARCHAR(255),
+  A_JobTitleID CHAR(36),
+  A_JobTitleName VARCHAR(255),
+  A_PositionID CHAR(36),
+  A_PositionName VARCHAR(255),
+  A_Salary DECIMAL(18,4),
+  A_UnitID CHAR(36),
+  A_UnitName VARCHAR(255),
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  B_JobID CHAR(36),
+  B_JobLevelID CHAR(36),
+  B_JobLevelName VARCHAR(255),
+  B_JobName VARCHAR(255),
+  B_JobTitleID CHAR(36),
+  B_JobTitleName VARCHAR(255),
+  B_PositionID CHAR(36),
+  B_PositionName VARCHAR(255),
+  B_Salary DECIMAL(18,4),
+  B_UnitID CHAR(36),
+  B_UnitName VARCHAR(255),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(255),
+  EmpType INT,
+  FPAEffectiveDate DATETIME(3),
+  InActiveServiceDate DATETIME(3),
+  InActiveServiceReason VARCHAR(2000),
+  InActiveServiceType CHAR(36),
+  IsValidStatus INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HR_Wf_biz_RankChangeInfo (
+  ID CHAR(36) NOT NULL,
+  EM_ID CHAR(36),
+  FApplicationDate DATETIME(3),
+  FDisposeState INT,
+  FEmployeeName VARCHAR(50),
+  FIsValidStatus INT,
+  FJobID CHAR(36),
+  FJobName VARCHAR(50),
+  FNewJobLevelID CHAR(36),
+  FNewJobLevelName VARCHAR(100),
+  FOldJobLevelID CHAR(36),
+  FOldJobLevelName VARCHAR(100),
+  FOrgUnitFullName VARCHAR(800),
+  FOrgUnitID CHAR(36),
+  FOrgUnitName VARCHAR(50),
+  FPAEffectiveDate DATETIME(3),
+  FPositionID CHAR(36),
+  FPositionName VARCHAR(50),
+  FProcessInsID CHAR(36),
+  FRankChangeType CHAR(36),
+  FRankChangeTypeName VARCHAR(50),
+  FReason VARCHAR(2000),
+  FValidDate DATETIME(3),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_EmployeeIndueInfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  DepartmentID CHAR(36),
+  DeptName VARCHAR(50),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  EntryDate DATETIME(3),
+  FJobLevelChangeCategoryID CHAR(36),
+  FJobLevelChangeCategoryName VARCHAR(50),
+  FJobLevelIDAfterIndue CHAR(36),
+  FJobLevelNameAfterIndue VARCHAR(50),
+  FPAEffectiveDate DATETIME(3),
+  IndueDate DATETIME(3),
+  IsValidStatus INT,
+  JobID CHAR(36),
+  JobLevelID CHAR(36),
+  JobLevelName VARCHAR(50),
+  JobName VARCHAR(50),
+  PositionID CHAR(36),
+  PositionName VARCHAR(50),
+  ProcessInsID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE wf_biz_inpositioninfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  DimissionDate DATETIME(3),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  EnterCompanyDate DATETIME(3),
+  EnterDeptDate DATETIME(3),
+  EnterGroupDate DATETIME(3),
+  EnterType CHAR(36),
+  FTransferRoot CHAR(36),
+  FUnitFullName VARCHAR(800),
+  InPositionDate DATETIME(3),
+  IsCurStatus TINYINT(1),
+  IsInludedInPositionSetting TINYINT(1),
+  IsInludedInUnitCount TINYINT(1),
+  IsPrimary TINYINT(1),
+  ParentPositionID CHAR(36),
+  PositionID CHAR(36),
+  PositionName VARCHAR(150),
+  RejoinGroupDate DATETIME(3),
+  TempTransferType INT,
+  UnitCode VARCHAR(150),
+  UnitID CHAR(36),
+  UnitName VARCHAR(150),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_InDutyInfo (
+  ID CHAR(36) NOT NULL,
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  InPosDate DATETIME(3),
+  PositionID CHAR(36),
+  PositionName VARCHAR(50),
+  UnitID CHAR(36),
+  UnitName VARCHAR(50),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HR_WF_Biz_RECEmploymentInfo (
+  ID CHAR(36) NOT NULL,
+  FBirthday DATETIME(3),
+  FGraduateSchool VARCHAR(255),
+  FInterviewID CHAR(36),
+  FMainDiplomaID CHAR(36),
+  FPositionID CHAR(36),
+  FSex INT,
+  FSpeciality VARCHAR(255),
+  FToPositionDate DATETIME(3),
+  FUnitID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_VacationInfo (
+  ID CHAR(36) NOT NULL,
+  AnnualVacationID CHAR(36),
+  ApplicantID CHAR(36),
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  BeginTime DATETIME(3),
+  ConfirmVacationID CHAR(36),
+  EM_ID CHAR(36),
+  EmplyeeName VARCHAR(50),
+  EndTime DATETIME(3),
+  OrgUnitID CHAR(36),
+  OrgUnitName VARCHAR(50),
+  PositionID CHAR(36),
+  PositionName VARCHAR(50),
+  ProcessInsID CHAR(36),
+  VacationInterval DECIMAL(18,4),
+  VacationType VARCHAR(50),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_ConfirmVacationInfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  BeginTime DATETIME(3),
+  EM_ID CHAR(36),
+  EmplyeeName VARCHAR(50),
+  EndTime DATETIME(3),
+  OrgUnitID CHAR(36),
+  OrgUnitName VARCHAR(50),
+  PositionID CHAR(36),
+  PositionName VARCHAR(50),
+  ProcessInsID CHAR(36),
+  VacationInterval DECIMAL(18,4),
+  VacationType VARCHAR(50),
+  VocationTypeID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_DemissionType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_FireType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_RetireType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_RedeployType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(50),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE Wf_biz_InUnActivatedServiceType (
+  ID INT NOT NULL,
+  Name VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE rec_interview (
+  ID CHAR(36) NOT NULL,
+  FEmploymentWorkflowStatus INT,
+  PRIMARY KEY (ID)
+);
+
+-- services / dictionary
+CREATE TABLE HRMS_Services (
+  Id CHAR(36) NOT NULL,
+  Description VARCHAR(255),
+  FTopClassID INT,
+  FType INT,
+  HandlerID INT,
+  IsBuildIn INT,
+  IsUseWorkflow INT,
+  Name VARCHAR(50),
+  Sequence INT,
+  TableID CHAR(36),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE HRMS_ServiceDatas_Main (
+  Id CHAR(36) NOT NULL,
+  ServiceID CHAR(36),
+  ProcInstId CHAR(36),
+  ApplicantId CHAR(36),
+  BeginTime DATETIME(3),
+  Location VARCHAR(255),
+  Status INT,
+  DataId CHAR(36),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE HRMS_ServiceDatas_Detail (
+  Id CHAR(36) NOT NULL,
+  ActorId CHAR(36),
+  MainDataId CHAR(36),
+  NodeId CHAR(36),
+  Sequence INT,
+  Feedback LONGTEXT,
+  NodeStatus INT,
+  OperationTable VARCHAR(255),
+  OperationRowId CHAR(36),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE HRMS_Tables (
+  ID CHAR(36) NOT NULL,
+  Built_in TINYINT(1),
+  Category VARCHAR(255),
+  Description VARCHAR(500),
+  IsAllowAddNew TINYINT(1),
+  IsAllowEditField TINYINT(1),
+  IsEditOption TINYINT(1),
+  IsLocked TINYINT(1),
+  IsView TINYINT(1),
+  Name VARCHAR(100),
+  Name_CHT VARCHAR(100),
+  Name_EN VARCHAR(100),
+  PrimaryKeyID CHAR(36),
+  sys_table_name VARCHAR(255),
+  TableType INT,
+  ViewStatus INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE hrms_fields (
+  ID CHAR(36) NOT NULL,
+  AllowNull TINYINT(1),
+  Built_in TINYINT(1),
+  DataLength INT,
+  DataType VARCHAR(50),
+  FIsWorkFlowLock INT,
+  FWeiSu INT,
+  ImpPaDisPlay TINYINT(1),
+  InputType VARCHAR(50),
+  IsLocked TINYINT(1),
+  Name VARCHAR(50),
+  Name_CHT VARCHAR(100),
+  Name_EN VARCHAR(100),
+  RefFieldID CHAR(36),
+  RefShowFieldID CHAR(36),
+  Remark VARCHAR(500),
+  sys_field_name_ VARCHAR(255),
+  TableID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_TableCategories (
+  ID CHAR(36) NOT NULL,
+  Class VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_TableCategoryMembers (
+  CategoryID CHAR(36),
+  TableID CHAR(36)
+);
+CREATE TABLE t_tableDescription (
+  FTableID INT,
+  FTableName VARCHAR(255)
+);
+CREATE TABLE t_fieldDescription (
+  FFieldName VARCHAR(255),
+  FTableID INT
+);
+CREATE TABLE PUB_ReportFieldMembers (
+  FieldID CHAR(36),
+  ReportName VARCHAR(255),
+  Status INT
+);
+CREATE TABLE Frm_FormItems (
+  Id CHAR(36) NOT NULL,
+  FormId CHAR(36),
+  KeyDataID CHAR(36),
+  SystemRefObject VARCHAR(255),
+  SystemTableField VARCHAR(255),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE Frm_FormItemActivities (
+  ActivityId CHAR(36),
+  AllowEdit TINYINT(1),
+  FormItemId CHAR(36)
+);
+CREATE TABLE hr_base_publiccode (
+  FID CHAR(36) NOT NULL,
+  FName VARCHAR(255),
+  FName_CHT VARCHAR(255),
+  FName_EN VARCHAR(255),
+  FCategoryTypeID CHAR(36),
+  PRIMARY KEY (FID)
+);
+CREATE TABLE HR_Base_CategoryType (
+  FID CHAR(36) NOT NULL,
+  FNumber VARCHAR(80),
+  PRIMARY KEY (FID)
+);
+CREATE TABLE HR_Base_Item (
+  FItemID CHAR(36) NOT NULL,
+  FItemclassID CHAR(36),
+  FName VARCHAR(255),
+  FNumber VARCHAR(80),
+  PRIMARY KEY (FItemID)
+);
+CREATE TABLE HR_Base_Itemclass (
+  FItemClassID CHAR(36) NOT NULL,
+  FTableID CHAR(36),
+  PRIMARY KEY (FItemClassID)
+);
+CREATE TABLE HR_Base_ItemRef (
+  FItemID CHAR(36),
+  FRefID VARCHAR(200)
+);
+
+-- proxies / scheduler
+CREATE TABLE HR_WF_Proxy (
+  FID CHAR(36) NOT NULL,
+  FEndDate DATETIME(3),
+  FStatus INT,
+  FAgentID CHAR(36),
+  FPrincipalID CHAR(36),
+  FStartDate DATETIME(3),
+  FCreateDate DATETIME(3),
+  FNote VARCHAR(2000),
+  FCreatorID CHAR(36),
+  PRIMARY KEY (FID)
+);
+CREATE TABLE HRMS_JobSchedulers (
+  ID CHAR(36) NOT NULL,
+  Args LONGTEXT,
+  ConnectionString VARCHAR(1000),
+  FCreateTime DATETIME(3),
+  FPriority INT,
+  StartAtTime DATETIME(3),
+  TaskName VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+
+-- attendance
+CREATE TABLE HRMS_VocationTypes (
+  VocationTypeID CHAR(36) NOT NULL,
+  Index_ INT,
+  IsLimited TINYINT(1),
+  Name VARCHAR(50),
+  PRIMARY KEY (VocationTypeID)
+);
+CREATE TABLE hrms_vocationtypequota (
+  ID CHAR(36) NOT NULL,
+  BeginDate DATETIME(3),
+  EM_ID CHAR(36),
+  EndDate DATETIME(3),
+  VocationTypeID CHAR(36),
+  VocationTypeRemainDays DECIMAL(18,4),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HR_ATS_Holiday (
+  FHolidayID CHAR(36) NOT NULL,
+  FEmpID CHAR(36),
+  FIsAgree TINYINT(1),
+  FStatus INT,
+  FSubBillID CHAR(36),
+  FBillID CHAR(36),
+  FLeaveDate DATETIME(3),
+  FEndTime DATETIME(3),
+  PRIMARY KEY (FHolidayID)
+);
+CREATE TABLE HR_ATS_Trip (
+  FTripID CHAR(36) NOT NULL,
+  FIsAgree TINYINT(1),
+  FStatus INT,
+  FSubBillID CHAR(36),
+  FBillID CHAR(36),
+  FEmpID CHAR(36),
+  FTripDate DATETIME(3),
+  FEndTime DATETIME(3),
+  PRIMARY KEY (FTripID)
+);
+CREATE TABLE HR_ATS_OvertimeInfo (
+  FOverTimeID CHAR(36) NOT NULL,
+  FIsAgree TINYINT(1),
+  FStatus INT,
+  FSubBillID CHAR(36),
+  FBillID CHAR(36),
+  FEmpID CHAR(36),
+  FDateTime DATETIME(3),
+  FEndTime DATETIME(3),
+  PRIMARY KEY (FOverTimeID)
+);
+CREATE TABLE HR_ATS_EmpEditAttend (
+  FID CHAR(36) NOT NULL,
+  FIsAgree TINYINT(1),
+  FStatus INT,
+  FSubBillID CHAR(36),
+  FBillID CHAR(36),
+  FEmpID CHAR(36),
+  FAttendDay DATETIME(3),
+  PRIMARY KEY (FID)
+);
+CREATE TABLE HR_ATS_EmpCalcAttend (
+  FAttendDay DATETIME(3),
+  FEmpID CHAR(36),
+  FStatus INT
+);
+CREATE TABLE HR_WF_Bill (
+  FBillID CHAR(36) NOT NULL,
+  FStatus INT,
+  PRIMARY KEY (FBillID)
+);
+
+-- salary and appraisal periods, as far as referenced
+CREATE TABLE HR_PL_WfSalaryBill (
+  ID CHAR(36) NOT NULL,
+  FState INT,
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HR_PL_SalaryLayout_DefAmount (
+  FBillID CHAR(36),
+  FStatus INT
+);
+CREATE TABLE AP_Solutions (
+  Id CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  Status INT,
+  valid_from DATETIME(3),
+  PRIMARY KEY (Id)
+);
+CREATE TABLE AP_Periods (
+  solution_id CHAR(36),
+  Status INT
+);
+
+-- appraisal BM_Ev_*
+CREATE TABLE BM_Ev_Main (
+  ID CHAR(36) NOT NULL,
+  ActorId CHAR(36),
+  Comment_ LONGTEXT,
+  EvID CHAR(36),
+  Feedback LONGTEXT,
+  Flag INT,
+  Follow INT,
+  NodeID CHAR(36),
+  NodeStatus INT,
+  TotalPoint DECIMAL(18,4),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE BM_Ev_Detail (
+  ID CHAR(36) NOT NULL,
+  MainID CHAR(36),
+  Point DECIMAL(18,4),
+  TargetID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE BM_Ev_ScoreSet (
+  ID CHAR(36) NOT NULL,
+  Follow INT,
+  UnitID CHAR(36),
+  LevelText VARCHAR(255),
+  LevelValue DECIMAL(18,4),
+  PRIMARY KEY (ID)
+);
+
+-- ---------------------------------------------------------------------------------------------
+-- Seed rows: only rows that the code looks up by a fixed name or a fixed GUID.
+-- ---------------------------------------------------------------------------------------------
+
+-- PackageFactory.cs:170 (Global property) loads the package named 'Global'.
+INSERT INTO Wf_ProcessPackages (Id, Name, Description) VALUES
+  ('326AB41C-DF0E-426A-9DDB-FCC5C1A907DD', 'Global', NULL);
+
+-- ProcessCategoryFactory.cs:241/256/271 look categories up by these names; RecruiteCategory.Id is
+-- dereferenced without a null check at WorkflowEnactmentServiceProvider.cs:108.
+-- 5AECB506-...: ProcessInstanceFactory.cs:694/723 filter on this category id, and
+-- ServiceOperation.cs:445 files every built-in one-step process under it (ProcessCategoryFactory.cs:73
+-- joins the category row). Its name is not in the code.
+INSERT INTO Wf_ProcessCategories (Id, Name, Name_CHT, Name_EN, Description) VALUES
+  ('FA3EE66E-F3A4-491A-9CAF-EFEF29347E7B', '绩效评估', NULL, NULL, NULL),
+  ('97B3F565-CEDB-4D94-959B-426C40AF1229', '审批', NULL, NULL, NULL),
+  ('8957B802-61D7-45B8-AFAF-EC81B518E024', '面试', NULL, NULL, NULL),
+  ('5AECB506-68A9-4D32-B9ED-6E3710C35CBB', '内置流程', NULL, NULL, NULL);
+
+-- ServiceFactory.cs:352 (GetHumanServices) lists exactly these 28 service ids, ordered by Sequence,
+-- and GetService(int) searches that list by handler; ServiceFactory.cs:302 always adds 149AD230-...
+-- Names come from the comments/resources beside each id where the code gives one (NULL where it
+-- gives none). HandlerID is the Index of the handler whose record table the code ties to the id
+-- (ProcessInstanceFactory.cs:519-564, ServiceData2Table.cs:121-157); the others get 0 (NullHandler).
+-- IsUseWorkflow is set because ProcessManage.cs:1480 casts it to int without a null check.
+INSERT INTO HRMS_Services (Id, Name, Description, HandlerID, IsBuildIn, IsUseWorkflow, Sequence, TableID, FTopClassID, FType) VALUES
+  ('0FD0D226-6C6C-47DF-83E0-CC138203C18B', '转正', NULL, 2, 1, 1, 1, NULL, 40, NULL),
+  ('B313C077-9F2E-4229-A385-88F26E8A8383', '调动申请', NULL, 4, 1, 1, 2, NULL, 40, NULL),
+  ('F0BE0253-9325-49BD-810F-7D81A5FAFD55', '请假', NULL, 1, 1, 1, 3, NULL, 40, NULL),
+  ('E868EBFA-3527-46DD-90E3-1B19B05F4BEA', '销假', NULL, 7, 1, 1, 4, NULL, 40, NULL),
+  ('859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '离职申请', NULL, 3, 1, 1, 5, NULL, 40, NULL),
+  ('E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退', NULL, 5, 1, 1, 6, NULL, 40, NULL),
+  ('01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退休', NULL, 6, 1, 1, 7, NULL, 40, NULL),
+  ('2260C7D0-9A6B-4905-A277-31DCAC29E4E1', '外聘任务', NULL, 0, 1, 1, 8, NULL, 40, NULL),
+  ('B8EB5BF4-6EA4-4D4C-885D-A0291BDDBB48', 'HRPlan', NULL, 0, 1, 1, 9, NULL, 40, NULL),
+  ('D08A65FE-E8D0-4FC9-940D-8B6ABC1255AA', NULL, NULL, 0, 1, 1, 10, NULL, 40, NULL),
+  ('063CC463-F5B4-4865-ADD7-963206A57EE8', 'RecruitPlan', NULL, 0, 1, 1, 11, NULL, 40, NULL),
+  ('847AE1BB-F261-4C74-B2DB-766812011B2C', 'TrainSummary', NULL, 0, 1, 1, 12, NULL, 40, NULL),
+  ('CC23E83E-4E41-42B1-82BA-4C113949D92E', 'TrainPlan', NULL, 0, 1, 1, 13, NULL, 40, NULL),
+  ('1C879F98-047A-4F52-9169-A2735DDE5EE6', 'TrainActivity', NULL, 0, 1, 1, 14, NULL, 40, NULL),
+  ('68074E60-F860-414D-A846-D206B0834A8D', '在职转不在职', NULL, 8, 1, 1, 15, NULL, 40, NULL),
+  ('F2441AB5-E15E-4E2C-844C-FC2E7E28AAAD', '不在职转在职', NULL, 9, 1, 1, 16, NULL, 40, NULL),
+  ('9921E892-A3D2-4876-A899-4BEF52F469E3', '调出', NULL, 10, 1, 1, 17, NULL, 40, NULL),
+  ('3DA11C5D-F378-45DA-B27A-7FD587DFA266', '调入', NULL, 11, 1, 1, 18, NULL, 40, NULL),
+  ('CBE42D56-7537-4704-BCB6-DC36B5B9FAAD', NULL, NULL, 0, 1, 1, 19, NULL, 40, NULL),
+  ('ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '再入职', NULL, 13, 1, 1, 20, NULL, 40, NULL),
+  ('FA952CF9-604D-4B24-9702-3D9E1D8174EF', NULL, NULL, 0, 1, 1, 21, NULL, 40, NULL),
+  ('51B0029C-391B-43C1-BAB9-141BA9EA9DB9', '上传请假调整文件', NULL, 0, 1, 1, 22, NULL, 40, NULL),
+  ('29C816CC-658A-4E89-B19D-2B212FA7280D', '上传launch文件', NULL, 0, 1, 1, 23, NULL, 40, NULL),
+  ('EFBC1D1D-8B93-494F-8D29-354D885996BC', '上传加班数据', NULL, 0, 1, 1, 24, NULL, 40, NULL),
+  ('BE2C4910-6C78-4094-9C2A-4EC4B502E755', '上传薪资申请单', NULL, 0, 1, 1, 25, NULL, 40, NULL),
+  ('289F8476-BE8A-4EB3-8D84-6C1EE86E2516', '上传调薪单', NULL, 0, 1, 1, 26, NULL, 40, NULL),
+  ('4B472EDB-8AB3-4BFA-BA16-5CED7FAD41DA', NULL, NULL, 0, 1, 1, 27, NULL, 40, NULL),
+  ('D460DDC9-7C88-4B2E-B6B3-3FDD969CD13F', '上传修订考勤数据', NULL, 0, 1, 1, 28, NULL, 40, NULL),
+  ('149AD230-9097-4428-B344-C830E8F0734F', NULL, NULL, 0, 1, 1, 29, NULL, 40, NULL);
+
+-- RedeployWithdraw.cs:198 left-joins the redeploy type of a record and excludes these two ids
+-- (comments there: position move, organisation-unit move).
+INSERT INTO Wf_biz_RedeployType (ID, Name) VALUES
+  ('F0C37EF2-52E8-43F8-91D9-6628F3BD05EC', '职位移动'),
+  ('A4CBE662-16B9-4137-9FB5-55A24D63BCC0', '组织单元移动');
+
+-- ---------------------------------------------------------------------------------------------
+-- SP_HR_InPositionhistoryInfo(@OptType, @EmpID, @AppDate, @EnterType): 8 callers (Dimission, Fire,
+-- Retire, Redeploy, InToUn, EmployInDue, UnToIn, ReEngage handlers), each right after the business
+-- record is set effective; the comments at the calls say "add a record to the position change
+-- history" / "insert history record". Its body is not in the code. This one adds one history row
+-- to wf_biz_inpositioninfo for the employee's primary position, dated AppDate, with the given
+-- EnterType (NULL for the empty GUID). The row is not current (IsCurStatus = 0), so the queries on
+-- current positions (IsCurStatus = 1) are not affected. OptType is accepted and not stored: the
+-- table has no column for it. CHAR(36) parameters: MySqlConnector 2.4 cannot read UUID ones.
+-- ---------------------------------------------------------------------------------------------
+DELIMITER //
+CREATE PROCEDURE SP_HR_InPositionhistoryInfo(IN OptType INT, IN EmpID CHAR(36), IN AppDate DATETIME(3), IN EnterType CHAR(36))
+BEGIN
+  INSERT INTO wf_biz_inpositioninfo
+    (ID, EM_ID, EmployeeName, PositionID, PositionName, UnitID, UnitName, UnitCode, FUnitFullName,
+     InPositionDate, ApplicationDate, ApproveDate, EnterType, IsPrimary, IsCurStatus)
+  SELECT UUID(), e.EM_ID, e.Name, p.ID, p.Name, u.ID, u.Name, u.Code, u.FullName,
+         AppDate, AppDate, NOW(3), NULLIF(EnterType, '00000000-0000-0000-0000-000000000000'), 1, 0
+  FROM HM_Employees e
+    LEFT JOIN org_position_employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1
+    LEFT JOIN ORG_Position p ON p.ID = pe.PositionID
+    LEFT JOIN ORG_Unit u ON u.ID = p.UnitID
+  WHERE e.EM_ID = EmpID
+  LIMIT 1;
+END //
+DELIMITER ;
