@@ -194,7 +194,8 @@ namespace SqlServerStandIn
             StatementFix(l);
         }
 
-        // [x] -> `x`; dbo. removed; ISNULL( -> IFNULL(; "--comment" -> "-- comment" (MariaDB wants the space)
+        // [x] -> `x`; dbo. removed; ISNULL( -> IFNULL(; "--comment" -> "-- comment" (MariaDB wants the space);
+        // Condition, a column name in SQL Server and a reserved word in MariaDB -> `Condition`
         static void Tokens(List<Node> l)
         {
             for (int i = 0; i < l.Count; i++)
@@ -207,6 +208,7 @@ namespace SqlServerStandIn
                     string inner = n.Text.Substring(1, n.Text.Length - (n.Text.EndsWith("]", StringComparison.Ordinal) ? 2 : 1)).Replace("]]", "]");
                     n.Text = "`" + inner.Replace("`", "``") + "`";
                 }
+                if (n.Kind == K.Word && n.Text.Equals("Condition", StringComparison.OrdinalIgnoreCase)) n.Text = "`" + n.Text + "`";
                 bool dbo = (n.Kind == K.Word && n.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase)) || (n.Kind == K.Ident && n.Text.Equals("`dbo`", StringComparison.OrdinalIgnoreCase));
                 if (dbo && P(l, i + 1, ".") && i + 2 < l.Count && (l[i + 2].Kind == K.Word || l[i + 2].Kind == K.Ident)) { l.RemoveRange(i, 2); i--; continue; }
                 int g = Next(l, i);
