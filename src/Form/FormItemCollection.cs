@@ -3,11 +3,34 @@ using System.Collections;
 
 namespace Kingdee.ERP.HRMS.Form
 {
+    /// <summary>Form items in document order.</summary>
     public class FormItemCollection : System.Collections.IEnumerable
     {
-        public FormItem this[int index] { get { throw new NotImplementedException(); } }
-        public FormItem this[FormItemType type] { get { throw new NotImplementedException(); } }
-        public int Count { get { throw new NotImplementedException(); } }
-        public System.Collections.IEnumerator GetEnumerator() { throw new NotImplementedException(); }
+        private readonly ArrayList _list = new ArrayList();
+
+        public FormItem this[int index] { get { return (FormItem)_list[index]; } }
+
+        /// <summary>The first item of that type, or null.</summary>
+        public FormItem this[FormItemType type]
+        {
+            get
+            {
+                foreach (FormItem item in _list)
+                {
+                    if (item.FormItemType == type)
+                        return item;
+                }
+                return null;
+            }
+        }
+
+        public int Count { get { return _list.Count; } }
+
+        internal void Add(FormItem item)
+        {
+            _list.Add(item);
+        }
+
+        public System.Collections.IEnumerator GetEnumerator() { return _list.GetEnumerator(); }
     }
 }

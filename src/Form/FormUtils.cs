@@ -5,6 +5,17 @@ namespace Kingdee.ERP.HRMS.Form
 {
     public class FormUtils
     {
-        public static DataTable CreateDataTable(string v) { throw new NotImplementedException(); }
+        /// <summary>An empty table of form values: one row per item (ItemId, ItemName, ItemValue, ItemValueID).</summary>
+        public static DataTable CreateDataTable(string v)
+        {
+            DataTable table = new DataTable(v);
+            DataColumn column = table.Columns.Add("ItemId", typeof(Guid));
+            column.AllowDBNull = false;
+            column.Unique = true;
+            table.Columns.Add("ItemName", typeof(string));
+            table.Columns.Add("ItemValue", typeof(string));
+            table.Columns.Add("ItemValueID", typeof(string));
+            return table;
+        }
     }
 }

@@ -4,7 +4,7 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlInputFile : Kingdee.ERP.HRMS.Form.Html.HtmlInputControl
     {
-        public string Accept { get; set; }
-        public int ControlSize { get; set; }
+        public string Accept { get { return GetAttribute("accept"); } }
+        public int ControlSize { get { return GetIntAttribute("size"); } }
     }
 }

@@ -4,6 +4,6 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlInputRadioButton : Kingdee.ERP.HRMS.Form.Html.HtmlInputControl
     {
-        public bool Checked { get; set; }
+        public bool Checked { get { return HasAttribute("checked"); } }
     }
 }

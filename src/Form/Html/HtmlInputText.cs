@@ -4,6 +4,6 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlInputText : Kingdee.ERP.HRMS.Form.Html.HtmlInputControl
     {
-        public int ControlSize { get; set; }
+        public int ControlSize { get { return GetIntAttribute("size"); } }
     }
 }

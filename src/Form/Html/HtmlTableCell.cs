@@ -4,14 +4,14 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlTableCell : Kingdee.ERP.HRMS.Form.Html.HtmlControl
     {
-        public string Align { get; set; }
-        public string BgColor { get; set; }
-        public string BorderColor { get; set; }
-        public string Height { get; set; }
-        public string VAlign { get; set; }
-        public int ColSpan { get; set; }
-        public int RowSpan { get; set; }
-        public string Width { get; set; }
-        public bool NoWrap { get; set; }
+        public string Align { get { return GetAttribute("align"); } }
+        public string BgColor { get { return GetAttribute("bgcolor"); } }
+        public string BorderColor { get { return GetAttribute("bordercolor"); } }
+        public string Height { get { return GetAttribute("height"); } }
+        public string VAlign { get { return GetAttribute("valign"); } }
+        public int ColSpan { get { return GetIntAttribute("colspan"); } }
+        public int RowSpan { get { return GetIntAttribute("rowspan"); } }
+        public string Width { get { return GetAttribute("width"); } }
+        public bool NoWrap { get { return HasAttribute("nowrap"); } }
     }
 }

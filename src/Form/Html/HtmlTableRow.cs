@@ -4,10 +4,10 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlTableRow : Kingdee.ERP.HRMS.Form.Html.HtmlControl
     {
-        public string Align { get; set; }
-        public string BgColor { get; set; }
-        public string BorderColor { get; set; }
-        public string Height { get; set; }
-        public string VAlign { get; set; }
+        public string Align { get { return GetAttribute("align"); } }
+        public string BgColor { get { return GetAttribute("bgcolor"); } }
+        public string BorderColor { get { return GetAttribute("bordercolor"); } }
+        public string Height { get { return GetAttribute("height"); } }
+        public string VAlign { get { return GetAttribute("valign"); } }
     }
 }

@@ -4,8 +4,17 @@ namespace Kingdee.ERP.HRMS.Form.Html
 {
     public class HtmlTextArea : Kingdee.ERP.HRMS.Form.Html.HtmlControl
     {
-        public int TextCols { get; set; }
-        public int TextRows { get; set; }
-        public string InputValue { get; set; }
+        public int TextCols { get { return GetIntAttribute("cols"); } }
+        public int TextRows { get { return GetIntAttribute("rows"); } }
+
+        /// <summary>The text between the tags: its Literal child, or null.</summary>
+        public string InputValue
+        {
+            get
+            {
+                Literal text = Items[FormItemType.FormItemType_Literal] as Literal;
+                return text == null ? null : text.Text;
+            }
+        }
     }
 }
