@@ -15,7 +15,8 @@ CREATE VIEW syscolumns AS
   SELECT CRC32(table_name) AS id, column_name AS name, ordinal_position AS colid
   FROM information_schema.columns WHERE table_schema = DATABASE();
 
--- ======================================================================================-- Tables the code's SQL names (106), in groups. Ids are CHAR(36) (read back as Guid), except the
+-- ======================================================================================
+-- Tables the code's SQL names (106), in groups. Ids are CHAR(36) (read back as Guid), except the
 -- XPDL engine's string ids; bit flags TINYINT(1); flags the code reads as int (IsValidStatus, ...) INT.
 -- =============================================================================================
 
@@ -1305,7 +1306,7 @@ BEGIN
   LIMIT 1;
 END //
 DELIMITER ;
-=======
+
 -- Workflow forms (Kingdee.ERP.HRMS.Form): a form is a tree of items (HTML elements and the text
 -- between them) in document order; Wf_Processes/t_wf_defProcess/Wf_Activities.FormId point at it.
 CREATE TABLE Frm_Forms (

@@ -2,7 +2,7 @@
 # Starts a private MariaDB server on 127.0.0.1 (stands in for SQL Server) and loads db/schema.sql
 # into the database "hrms". Data and socket live under db/data and db/run; port: $HRMS_DB_PORT or 3307.
 # Run again, it reloads the schema into a fresh database.
-set -eu
+set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 port=${HRMS_DB_PORT:-3307}
 data=$here/data
