@@ -169,8 +169,8 @@ namespace WorkflowBF.Tests
 			foreach (Guid bill in new[] { wage, adjustment })
 			{
 				Run("INSERT INTO HR_PL_WfSalaryBill (ID, FState) VALUES (?, 1)", bill);
-				Run("INSERT INTO HR_PL_SalaryLayout_DefAmount (FID, FBillID, FStatus) VALUES (?, ?, 1)", Guid.NewGuid(), bill);
-				Run("INSERT INTO HR_PL_SalaryLayout_DefAmount (FID, FBillID, FStatus) VALUES (?, ?, 1)", Guid.NewGuid(), bill);
+				Run("INSERT INTO HR_PL_SalaryLayout_DefAmount (FBillID, FStatus) VALUES (?, 1)", bill);
+				Run("INSERT INTO HR_PL_SalaryLayout_DefAmount (FBillID, FStatus) VALUES (?, 1)", bill);
 			}
 
 			Complete(BuildInService.WAGEAPPLY, wage);
