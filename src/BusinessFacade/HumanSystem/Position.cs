@@ -1,31 +1,186 @@
 using System;
 using System.Data;
+using Kingdee.ERP.HRMS.Data;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 {
-    public class Position
-    {
-        public Guid ID { get; set; }
-        public bool HasJob { get; set; }
-        public Job Job { get; set; }
-        public string Name { get; set; }
-        public static Position GetPosition(Guid guid) { throw new NotImplementedException(); }
-        public static DataTable GetPositionPlanInfo(string strOrgUnitCode) { throw new NotImplementedException(); }
-        public static void SetHrPlanCheckStatus(Guid positionID, int status) { throw new NotImplementedException(); }
-        public static bool IsExist(Guid participantId) { throw new NotImplementedException(); }
-        public EmployeeCollection Owners { get; set; }
-        public Position(Guid receiverID) { throw new NotImplementedException(); }
-        public Position HigherUp { get; set; }
-        public PositionCollection NextPositions { get; set; }
-        public static string IsEnableToChangeEmpTypeToInPosNumType(System.Guid iD, string value1, string value2) { throw new NotImplementedException(); }
-        public Guid OrgUnitID { get; set; }
-        public static string GetJobSystemName(Guid positionIDAfter) { throw new NotImplementedException(); }
-        public static Guid GetCompanyID(Guid b_PositionID) { throw new NotImplementedException(); }
-        public PositionCollection SubPositions { get; set; }
-        public string PositionTypeID { get; set; }
-        public string PositionTypeName { get; set; }
-        public string FullName { get; set; }
-        public OrganizationalUnit OrganizationalUnit { get; set; }
-        public static string IsEnableToAddEmp(Guid guid, string v1, string v2, string v3) { throw new NotImplementedException(); }
-    }
+	/// <summary>
+	/// A position (a row of ORG_Position). Positions form a reporting tree: HigherUp is the parent
+	/// position (ParentID), NextPositions the positions directly below. Owners are the employees
+	/// holding the position (ORG_Position_Employee), primary or part-time.
+	/// </summary>
+	public class Position
+	{
+		private Guid _parentId;
+		private Guid _jobId;
+		private OrganizationalUnit _unit;
+
+		/// <summary>The position with this ID, or null.</summary>
+		public static Position GetPosition(Guid guid)
+		{
+			DataRow row = Load(guid);
+			return row == null ? null : new Position(row);
+		}
+
+		public static bool IsExist(Guid participantId)
+		{
+			return Load(participantId) != null;
+		}
+
+		private static DataRow Load(Guid id)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand("SELECT * FROM ORG_Position WHERE ID = ?", out table, DbUtils.MakeGuidInParam("ID", id));
+			return table.Rows.Count == 0 ? null : table.Rows[0];
+		}
+
+		/// <summary>The positions of a query on ORG_Position.</summary>
+		internal static PositionCollection List(string sql, params IDbDataParameter[] parameters)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand(sql, out table, parameters);
+			PositionCollection positions = new PositionCollection();
+			foreach (DataRow row in table.Rows)
+			{
+				positions.Add(new Position(row));
+			}
+			return positions;
+		}
+
+		/// <summary>From a row of ORG_Position.</summary>
+		internal Position(DataRow row)
+		{
+			ID = DbUtils.GetGuidValue(row["ID"]);
+			Name = DbUtils.GetStringValue(row["Name"]);
+			OrgUnitID = DbUtils.GetGuidValue(row["UnitID"]);
+			_parentId = DbUtils.GetGuidValue(row["ParentID"]);
+			_jobId = DbUtils.GetGuidValue(row["JobID"]);
+			Guid typeId = DbUtils.GetGuidValue(row["PositionTypeID"]);
+			PositionTypeID = typeId == Guid.Empty ? null : typeId.ToString();
+			IsPrincipal = DbUtils.GetInt32Value(row["IsPrincipal"]) == 1;
+		}
+
+		/// <summary>Loads the position; an unknown ID throws ArgumentException.</summary>
+		public Position(Guid receiverID) : this(LoadExisting(receiverID))
+		{
+		}
+
+		private static DataRow LoadExisting(Guid id)
+		{
+			DataRow row = Load(id);
+			if (row == null)
+			{
+				throw new ArgumentException("No position with ID " + id + ".", "receiverID");
+			}
+			return row;
+		}
+
+		public Guid ID { get; set; }
+		public string Name { get; set; }
+		public Guid OrgUnitID { get; set; }
+		/// <summary>The position property's ID as text, null when the position has none.</summary>
+		public string PositionTypeID { get; set; }
+		/// <summary>Whether this is the head position of its unit.</summary>
+		public bool IsPrincipal { get; set; }
+		/// <summary>Set on the positions of Employee.Positions: whether the employee holds this one as primary.</summary>
+		internal bool HeldAsPrimary { get; set; }
+
+		public bool HasJob
+		{
+			get { return _jobId != Guid.Empty; }
+		}
+
+		/// <summary>The job of the position, or null.</summary>
+		public Job Job
+		{
+			get { return HasJob ? new Job(_jobId) : null; }
+		}
+
+		/// <summary>The position this one reports to, or null at the top.</summary>
+		public Position HigherUp
+		{
+			get { return _parentId == Guid.Empty ? null : GetPosition(_parentId); }
+		}
+
+		/// <summary>The positions reporting directly to this one.</summary>
+		public PositionCollection NextPositions
+		{
+			get { return List("SELECT * FROM ORG_Position WHERE ParentID = ? ORDER BY Name", DbUtils.MakeGuidInParam("ParentID", ID)); }
+		}
+
+		/// <summary>Same as NextPositions.</summary>
+		public PositionCollection SubPositions
+		{
+			get { return NextPositions; }
+		}
+
+		/// <summary>The employees holding the position, read on each call.</summary>
+		public EmployeeCollection Owners
+		{
+			get
+			{
+				DataTable table;
+				DbUtils.RunSelectCommand(@"SELECT e.* FROM HM_Employees e
+					INNER JOIN ORG_Position_Employee pe ON pe.EmID = e.EM_ID
+					WHERE pe.PositionID = ? ORDER BY pe.IsPrimary DESC, e.Code", out table, DbUtils.MakeGuidInParam("PositionID", ID));
+				return new EmployeeCollection(table);
+			}
+		}
+
+		public OrganizationalUnit OrganizationalUnit
+		{
+			get
+			{
+				if (_unit == null && OrgUnitID != Guid.Empty)
+				{
+					_unit = OrganizationalUnit.GetOrganizationalUnit(OrgUnitID);
+				}
+				return _unit;
+			}
+		}
+
+		/// <summary>The unit's full name and the position's name: "Company/Sales/Clerk".</summary>
+		public string FullName
+		{
+			get { return OrganizationalUnit == null ? Name : OrganizationalUnit.FullName + "/" + Name; }
+		}
+
+		/// <summary>The name of the position property (ORG_PositionType), or null.</summary>
+		public string PositionTypeName
+		{
+			get
+			{
+				if (PositionTypeID == null)
+				{
+					return null;
+				}
+				object name = DbUtils.RunScalarCommand("SELECT Name FROM ORG_PositionType WHERE ID = ?",
+					DbUtils.MakeGuidInParam("ID", new Guid(PositionTypeID)));
+				return name == null ? null : DbUtils.GetStringValue(name);
+			}
+		}
+
+		/// <summary>The ID of the company the position's unit belongs to, Guid.Empty when none.</summary>
+		public static Guid GetCompanyID(Guid b_PositionID)
+		{
+			Position position = GetPosition(b_PositionID);
+			Company company = position == null || position.OrgUnitID == Guid.Empty ? null : Company.GetCompany(position.OrgUnitID);
+			return company == null ? Guid.Empty : company.ID;
+		}
+
+		/// <summary>The name of the job system of the position's job (job, category, system), or an empty string.</summary>
+		public static string GetJobSystemName(Guid positionIDAfter)
+		{
+			return DbUtils.GetStringValue(DbUtils.RunScalarCommand(@"SELECT s.Name FROM ORG_Position p
+				INNER JOIN ORG_Job j ON j.ID = p.JobID
+				INNER JOIN ORG_JobCategory c ON c.ID = j.CategoryID
+				INNER JOIN ORG_JobSystem s ON s.ID = c.JobSystemID
+				WHERE p.ID = ?", DbUtils.MakeGuidInParam("ID", positionIDAfter)));
+		}
+
+		public static DataTable GetPositionPlanInfo(string strOrgUnitCode) { throw new NotImplementedException(); }
+		public static void SetHrPlanCheckStatus(Guid positionID, int status) { throw new NotImplementedException(); }
+		public static string IsEnableToChangeEmpTypeToInPosNumType(System.Guid iD, string value1, string value2) { throw new NotImplementedException(); }
+		public static string IsEnableToAddEmp(Guid guid, string v1, string v2, string v3) { throw new NotImplementedException(); }
+	}
 }

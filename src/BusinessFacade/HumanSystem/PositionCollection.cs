@@ -3,12 +3,34 @@ using System.Collections;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 {
-    public class PositionCollection : System.Collections.IEnumerable
-    {
-        public Position this[int index] { get { throw new NotImplementedException(); } }
-        public int Count { get { throw new NotImplementedException(); } }
-        public System.Collections.IEnumerator GetEnumerator() { throw new NotImplementedException(); }
-        public void Add(Position position) { throw new NotImplementedException(); }
-        public void AddRang(PositionCollection positionCollection) { throw new NotImplementedException(); }
-    }
+	/// <summary>A list of positions in the order added; it keeps what it is given, null included.</summary>
+	public class PositionCollection : System.Collections.IEnumerable
+	{
+		private readonly ArrayList _positions = new ArrayList();
+
+		public Position this[int index]
+		{
+			get { return (Position)_positions[index]; }
+		}
+
+		public int Count
+		{
+			get { return _positions.Count; }
+		}
+
+		public System.Collections.IEnumerator GetEnumerator()
+		{
+			return _positions.GetEnumerator();
+		}
+
+		public void Add(Position position)
+		{
+			_positions.Add(position);
+		}
+
+		public void AddRang(PositionCollection positionCollection)
+		{
+			_positions.AddRange(positionCollection._positions);
+		}
+	}
 }

@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
+using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
+using Kingdee.ERP.HRMS.Common;
+using Kingdee.ERP.HRMS.Data;
+using Kingdee.ERP.HRMS.WebUI;
+using Xunit;
+
+namespace WorkflowBF.Tests
+{
+	/// <summary>
+	/// People, organisation and the current user (issue 4): a small organisation put into the
+	/// tables by each test, with fresh IDs.
+	///   company (IsCompany) ─ dept
+	///   Director (company, principal) ← Manager (dept, principal) ← Clerk, Auditor (dept)
+	/// Dora holds Director, Max Manager, Carl Clerk (primary) and Auditor (part-time),
+	/// Ann Auditor (primary, no account).
+	/// </summary>
+	public class PeopleTests
+	{
+		private class Org
+		{
+			public Guid Company = Guid.NewGuid(), Dept = Guid.NewGuid();
+			public Guid Director = Guid.NewGuid(), Manager = Guid.NewGuid(), Clerk = Guid.NewGuid(), Auditor = Guid.NewGuid();
+			public Guid Dora = Guid.NewGuid(), Max = Guid.NewGuid(), Carl = Guid.NewGuid(), Ann = Guid.NewGuid();
+			public Guid DoraUser = Guid.NewGuid(), MaxUser = Guid.NewGuid(), CarlUser = Guid.NewGuid();
+			public string Tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+		}
+
+		private static Org MakeOrg()
+		{
+			Org o = new Org();
+			AddUnit(o.Company, Guid.Empty, "C" + o.Tag, "Company " + o.Tag, true);
+			AddUnit(o.Dept, o.Company, "C" + o.Tag + ".01", "Sales " + o.Tag, false);
+			AddPosition(o.Director, o.Company, Guid.Empty, "Director", true);
+			AddPosition(o.Manager, o.Dept, o.Director, "Manager", true);
+			AddPosition(o.Clerk, o.Dept, o.Manager, "Clerk", false);
+			AddPosition(o.Auditor, o.Dept, o.Manager, "Auditor", false);
+			AddEmployee(o.Dora, "1", "Dora " + o.Tag, o.Director, o.DoraUser);
+			AddEmployee(o.Max, "2", "Max " + o.Tag, o.Manager, o.MaxUser);
+			AddEmployee(o.Carl, "3", "Carl " + o.Tag, o.Clerk, o.CarlUser);
+			AddEmployee(o.Ann, "4", "Ann " + o.Tag, o.Auditor, Guid.Empty);
+			Hold(o.Auditor, o.Carl, false);
+			return o;
+		}
+
+		private static void AddUnit(Guid id, Guid parent, string code, string name, bool company)
+		{
+			DbUtils.RunCommand("INSERT INTO ORG_Unit (ID, ParentID, Code, Name, FullName, IsCompany) VALUES (?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", id), OrNull(parent), DbUtils.MakeNVarCharInParam("", code, 150),
+				DbUtils.MakeNVarCharInParam("", name, 150), DbUtils.MakeNVarCharInParam("", name, 800), DbUtils.MakeBitInParam("", company));
+		}
+
+		private static void AddPosition(Guid id, Guid unit, Guid parent, string name, bool principal)
+		{
+			DbUtils.RunCommand("INSERT INTO ORG_Position (ID, UnitID, ParentID, Name, IsPrincipal) VALUES (?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeGuidInParam("", unit), OrNull(parent),
+				DbUtils.MakeNVarCharInParam("", name, 150), DbUtils.MakeBitInParam("", principal));
+		}
+
+		private static void AddEmployee(Guid id, string code, string name, Guid primaryPosition, Guid user)
+		{
+			DbUtils.RunCommand("INSERT INTO HM_Employees (EM_ID, Code, Name) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", id),
+				DbUtils.MakeNVarCharInParam("", code, 50), DbUtils.MakeNVarCharInParam("", name, 100));
+			Hold(primaryPosition, id, true);
+			if (user != Guid.Empty)
+			{
+				DbUtils.RunCommand("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", user),
+					DbUtils.MakeNVarCharInParam("", "u" + user.ToString("N"), 50), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeGuidInParam("", id));
+			}
+		}
+
+		private static void Hold(Guid position, Guid employee, bool primary)
+		{
+			DbUtils.RunCommand("INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", position), DbUtils.MakeGuidInParam("", employee), DbUtils.MakeBitInParam("", primary));
+		}
+
+		private static IDbDataParameter OrNull(Guid value)
+		{
+			return value == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", value);
+		}
+
+		private static Participant MakeParticipant(ParticipantType type, Guid id)
+		{
+			Participant participant = new Participant();
+			participant.Id = Guid.NewGuid();
+			participant.Type = type;
+			participant.ParticipantId = id;
+			return participant;
+		}
+
+		private static List<Guid> Ids(UserCollection users)
+		{
+			List<Guid> ids = new List<Guid>();
+			foreach (User user in users)
+			{
+				ids.Add(user.ID);
+			}
+			return ids;
+		}
+
+		private static Guid Owner(Guid service, int type, Guid owner)
+		{
+			Guid process = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_ServiceProcesses (ServiceID, ProcessID, OwnerID, OwnerType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", service), DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", owner), DbUtils.MakeInt32InParam("", type));
+			return process;
+		}
+
+		private static object[] Row(DataTable table)
+		{
+			Assert.Equal(1, table.Rows.Count);
+			return table.Rows[0].ItemArray;
+		}
+
+		[Fact]
+		public void DEF12_ProcessOwnerFactory_ListsOwnersOfEachType()
+		{
+			Org o = MakeOrg();
+			Guid job = Guid.NewGuid(), service = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO ORG_Job (ID, Name) VALUES (?, ?)", DbUtils.MakeGuidInParam("", job), DbUtils.MakeNVarCharInParam("", "Accountant", 100));
+			ProcessOwnerFactory factory = ProcessOwnerFactory.Instance;
+
+			// a position with its holders, the primary holder first
+			Assert.Equal(new object[] { "Auditor", "( Ann " + o.Tag + " ) ( Carl " + o.Tag + " ) ", o.Auditor.ToString() },
+				Row(factory.GetProcessOwnerTypeList(Owner(service, 14, o.Auditor), "")));
+			// an employee with the primary position first, then the part-time ones
+			Assert.Equal(new object[] { "Carl " + o.Tag, "Clerk,Auditor" + HRResource.GetResource("[兼职] ", "009004025515"), o.Carl.ToString() },
+				Row(factory.GetProcessOwnerTypeList(Owner(service, 13, o.Carl), "")));
+			Assert.Equal(new object[] { "Accountant", job.ToString() },
+				Row(factory.GetProcessOwnerTypeList(Owner(service, 16, job), "")));
+			Assert.Equal(new object[] { "Sales " + o.Tag, o.Dept.ToString() },
+				Row(factory.GetProcessOwnerTypeList(Owner(service, 15, o.Dept), "")));
+		}
+
+		[Fact]
+		public void RUN4_ParticipantUtils_ResolvesPositionHoldersDirectSuperiorAndUnitMembers()
+		{
+			Org o = MakeOrg();
+			Employee carl = Employee.GetEmployee(o.Carl);
+
+			// the holders of a position: Ann has no account, so only Carl's is there
+			Assert.Equal(new[] { o.CarlUser }, Ids(ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Position, o.Auditor), carl)));
+			// the direct superior: the holder of the position above Carl's primary one
+			Assert.Equal(new[] { o.MaxUser }, Ids(ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Relation, Participant.Relation.Supervisor.Id), carl)));
+			// the indirect superior: two levels up, in the parent unit
+			Assert.Equal(new[] { o.DoraUser }, Ids(ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Relation, Participant.Relation.UpSupervisor.Id), carl)));
+			// a unit: the accounts of everyone holding one of its positions, each once
+			List<Guid> members = Ids(ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.OrganizationalUnit, o.Dept), carl));
+			members.Sort();
+			List<Guid> expected = new List<Guid> { o.MaxUser, o.CarlUser };
+			expected.Sort();
+			Assert.Equal(expected, members);
+		}
+
+		[Fact]
+		public void RUN4_TopAndMissingParticipantsResolveToNoOne()
+		{
+			Org o = MakeOrg();
+			Employee dora = Employee.GetEmployee(o.Dora);
+			Assert.Equal(0, ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Relation, Participant.Relation.Supervisor.Id), dora).Count);
+			Assert.Equal(0, ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Position, Guid.NewGuid()), dora).Count);
+			Assert.Equal(0, ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.User, Guid.NewGuid()), dora).Count);
+			// the subordinates of the manager: the holders of the positions below, with accounts
+			Employee max = Employee.GetEmployee(o.Max);
+			Assert.Equal(new[] { o.CarlUser, o.CarlUser }, Ids(ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Relation, Participant.Relation.Subordinate.Id), max)));
+		}
+
+		[Fact]
+		public void RUN4_UserGroupMembersAndParticipantNames()
+		{
+			Org o = MakeOrg();
+			Guid group = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_UserGroups (ID, Name) VALUES (?, ?)", DbUtils.MakeGuidInParam("", group), DbUtils.MakeNVarCharInParam("", "Approvers", 100));
+			DbUtils.RunCommand("INSERT INTO HRMS_UserGroupMembers (GroupID, UserID) VALUES (?, ?), (?, ?)", DbUtils.MakeGuidInParam("", group),
+				DbUtils.MakeGuidInParam("", o.DoraUser), DbUtils.MakeGuidInParam("", group), DbUtils.MakeGuidInParam("", o.MaxUser));
+			Employee carl = Employee.GetEmployee(o.Carl);
+
+			UserCollection users = ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.UserGroup, group), carl);
+			Assert.Equal(2, users.Count);
+			Assert.True(users.Contains(User.GetUser(o.MaxUser)));
+
+			Assert.Equal("Approvers", ParticipantUtils.GetParticipantName(MakeParticipant(ParticipantType.UserGroup, group)));
+			Assert.Equal("u" + o.CarlUser.ToString("N"), ParticipantUtils.GetParticipantName(MakeParticipant(ParticipantType.User, o.CarlUser)));
+			Assert.Equal("Carl " + o.Tag, ParticipantUtils.GetParticipantName(MakeParticipant(ParticipantType.Employee, o.Carl)));
+			Assert.Equal("Manager", ParticipantUtils.GetParticipantName(MakeParticipant(ParticipantType.Position, o.Manager)));
+			Assert.Equal("", ParticipantUtils.GetParticipantName(MakeParticipant(ParticipantType.Position, Guid.NewGuid())));
+			Assert.Null(ParticipantUtils.GetParticipantName(MakeParticipant(ParticipantType.User, Guid.NewGuid())));
+		}
+
+		[Fact]
+		public void Company_IsTheNearestUnitUpTheTreeMarkedAsCompany()
+		{
+			Org o = MakeOrg();
+			Assert.Equal(o.Company, Position.GetCompanyID(o.Clerk));
+			Assert.Equal(o.Company, Employee.GetEmployee(o.Carl).Company.ID);
+			Assert.Equal(Guid.Empty, Position.GetCompanyID(Guid.NewGuid()));
+		}
+
+		[Fact]
+		public void WebUtils_TheSessionUserIsTheCurrentUserWithItsPermissionCodes()
+		{
+			Org o = MakeOrg();
+			Guid permission = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_EmployeeRight_Table (EM_ID, PermissionID, UnitID) VALUES (?, ?, ?), (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", permission), DbUtils.MakeGuidInParam("", o.Dept),
+				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", permission), DbUtils.MakeGuidInParam("", o.Company));
+
+			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
+			// read App.config outside a web host; the client one is put back.
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+			try
+			{
+				SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+					new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
+				if (configSystem != null) configSystem.SetValue(null, clientConfig);
+				Assert.Null(WebUtils.GetCurrentUserName());
+				Assert.Empty(WebUtils.GetPermissionCode(permission));
+
+				WebUtils.CurrentUser = User.GetUser(o.CarlUser);
+				Assert.Equal("u" + o.CarlUser.ToString("N"), WebUtils.GetCurrentUserName());
+				Assert.Equal(o.Carl, WebUtils.CurrentEmployee.ID);
+				Assert.Equal("C" + o.Tag + ",C" + o.Tag + ".01", WebUtils.GetPermissionCodeString(permission));
+				Assert.Equal("", WebUtils.GetPermissionCodeString(permission, o.Max));
+
+				// a leaver's permissions go
+				TableRight.DeleteTableRightOfEmployee(o.Carl);
+				Assert.Equal("", WebUtils.GetPermissionCodeString(permission));
+			}
+			finally
+			{
+				HttpContext.Current = null;
+			}
+		}
+	}
+}
