@@ -169,12 +169,12 @@ CREATE TABLE ORG_JobGrade (
 );
 
 -- Which employee (13), position (14), unit (15) or job (16) uses which process for a service (ProcessOwnerFactory).
-CREATE TABLE HRMS_ServiceProcesses (
-  ServiceID CHAR(36) NOT NULL,
-  ProcessID CHAR(36) NOT NULL,
-  OwnerID CHAR(36) NOT NULL,
-  OwnerType INT NOT NULL,
-  KEY (ProcessID), KEY (OwnerID, ServiceID)
+-- The services branch defines the same table; IF NOT EXISTS lets whichever comes first stand.
+CREATE TABLE IF NOT EXISTS HRMS_ServiceProcesses (
+  ServiceId CHAR(36) NOT NULL,
+  ProcessId CHAR(36) NOT NULL,
+  OwnerId CHAR(36) NOT NULL,
+  OwnerType INT NOT NULL
 );
 
 -- In-position records: one row per period an employee holds a position (IsCurStatus 1 while it lasts).
