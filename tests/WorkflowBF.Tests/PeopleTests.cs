@@ -170,7 +170,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(0, ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Relation, Participant.Relation.Supervisor.Id), dora).Count);
 			Assert.Equal(0, ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Position, Guid.NewGuid()), dora).Count);
 			Assert.Equal(0, ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.User, Guid.NewGuid()), dora).Count);
-			// the subordinates of the manager: the holders of the positions below, with accounts
+			// the manager's subordinates: the holders of each position below (Carl holds both, Ann has no account)
 			Employee max = Employee.GetEmployee(o.Max);
 			Assert.Equal(new[] { o.CarlUser, o.CarlUser }, Ids(ParticipantUtils.GetUserList(MakeParticipant(ParticipantType.Relation, Participant.Relation.Subordinate.Id), max)));
 		}
