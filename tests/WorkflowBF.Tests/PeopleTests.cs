@@ -26,7 +26,7 @@ namespace WorkflowBF.Tests
 	/// </summary>
 	public class PeopleTests
 	{
-		private class Org
+		internal class Org
 		{
 			public Guid Company = Guid.NewGuid(), Dept = Guid.NewGuid();
 			public Guid Director = Guid.NewGuid(), Manager = Guid.NewGuid(), Clerk = Guid.NewGuid(), Auditor = Guid.NewGuid();
@@ -35,7 +35,7 @@ namespace WorkflowBF.Tests
 			public string Tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 		}
 
-		private static Org MakeOrg()
+		internal static Org MakeOrg()
 		{
 			Org o = new Org();
 			AddUnit(o.Company, Guid.Empty, "C" + o.Tag, "Company " + o.Tag, true);
@@ -205,11 +205,25 @@ namespace WorkflowBF.Tests
 			Assert.Equal(o.Company, Employee.GetEmployee(o.Carl).Company.ID);
 			Assert.Equal(Guid.Empty, Position.GetCompanyID(Guid.NewGuid()));
 		}
+	}
 
+	/// <summary>
+	/// Under Mono, creating an HttpContext swaps in System.Web's configuration system for a moment,
+	/// and a database call on another thread then finds no connection string; so the tests that
+	/// create one run alone, after the others.
+	/// </summary>
+	[CollectionDefinition("System.Web", DisableParallelization = true)]
+	public class SystemWebCollection
+	{
+	}
+
+	[Collection("System.Web")]
+	public class WebUtilsTests
+	{
 		[Fact]
-		public void WebUtils_TheSessionUserIsTheCurrentUserWithItsPermissionCodes()
+		public void TheSessionUserIsTheCurrentUserWithItsPermissionCodes()
 		{
-			Org o = MakeOrg();
+			PeopleTests.Org o = PeopleTests.MakeOrg();
 			Guid permission = Guid.NewGuid();
 			DbUtils.RunCommand("INSERT INTO HRMS_EmployeeRight_Table (EM_ID, PermissionID, UnitID) VALUES (?, ?, ?), (?, ?, ?)",
 				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", permission), DbUtils.MakeGuidInParam("", o.Dept),
