@@ -163,6 +163,29 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void RUN4_RelationToAUnitStepCountsFromTheUnitsPrincipal()
+		{
+			Org o = MakeOrg();
+			Guid process = Guid.NewGuid(), unitStep = Guid.NewGuid(), step = Guid.NewGuid(), unitParticipant = Guid.NewGuid();
+			foreach (Guid activity in new[] { unitStep, step })
+			{
+				DbUtils.RunCommand("INSERT INTO Wf_Activities (Id, Name, ProcessId) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", activity),
+					DbUtils.MakeNVarCharInParam("", "step", 50), DbUtils.MakeGuidInParam("", process));
+			}
+			DbUtils.RunCommand("INSERT INTO Wf_Participants (Id, ProcessId, ParticipantId, ParticipantType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", unitParticipant), DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", o.Dept),
+				DbUtils.MakeInt32InParam("", (int)ParticipantType.OrganizationalUnit));
+			Participant supervisor = MakeParticipant(ParticipantType.Relation, Participant.Relation.Supervisor.Id);
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, NULL), (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", unitStep), DbUtils.MakeGuidInParam("", unitParticipant),
+				DbUtils.MakeGuidInParam("", step), DbUtils.MakeGuidInParam("", supervisor.Id), DbUtils.MakeNVarCharInParam("", unitStep + ",activity", 4000));
+
+			// the superior of the unit step's performer, the step not yet run: the unit's principal
+			// position is Manager, so the superior is Dora (Director), not the Manager above Clerk and Auditor
+			Assert.Equal(new[] { o.DoraUser }, Ids(ParticipantUtils.GetUserList(supervisor, ActivityFactory.Instance.GetActivity(step), new ProcessInstance(), false)));
+		}
+
+		[Fact]
 		public void RUN4_TopAndMissingParticipantsResolveToNoOne()
 		{
 			Org o = MakeOrg();
