@@ -186,6 +186,33 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void RUN4_IndirectSuperiorOfAStepsPerformerIsTwoLevelsUp()
+		{
+			Org o = MakeOrg();
+			Guid process = Guid.NewGuid(), apply = Guid.NewGuid(), approve = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_Processes (Id, Name) VALUES (?, ?)", DbUtils.MakeGuidInParam("", process), DbUtils.MakeNVarCharInParam("", "p", 50));
+			foreach (Guid activity in new[] { apply, approve })
+			{
+				DbUtils.RunCommand("INSERT INTO Wf_Activities (Id, Name, ProcessId) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", activity),
+					DbUtils.MakeNVarCharInParam("", activity.ToString("N"), 50), DbUtils.MakeGuidInParam("", process));
+			}
+			Guid upSupervisor = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_Participants (Id, ProcessId, ParticipantId, ParticipantType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeGuidInParam("", process),
+				DbUtils.MakeGuidInParam("", Participant.Relation.UpSupervisor.Id), DbUtils.MakeInt32InParam("", (int)ParticipantType.Relation));
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", approve), DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeNVarCharInParam("", apply + ",activity", 4000));
+			Activity applyStep = ActivityFactory.Instance.GetActivity(apply);
+
+			// Carl's indirect superior is Dora; Max has a direct superior (Dora) but no indirect one
+			UserCollection carl = new UserCollection(), max = new UserCollection();
+			carl.Add(User.GetUser(o.CarlUser));
+			max.Add(User.GetUser(o.MaxUser));
+			Assert.True(ParticipantUtils.HasRelationPositionList(carl, applyStep));
+			Assert.False(ParticipantUtils.HasRelationPositionList(max, applyStep));
+		}
+
+		[Fact]
 		public void RUN4_TopAndMissingParticipantsResolveToNoOne()
 		{
 			Org o = MakeOrg();
