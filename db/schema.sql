@@ -292,6 +292,11 @@ CREATE TABLE HM_Employees (
   ReInPosType INT,
   Sex INT,
   Status INT,
+  IDCardID VARCHAR(50),
+  Passport VARCHAR(50),
+  Birthday DATETIME(3),
+  RetirementDate DATETIME(3),
+  Pay DECIMAL(18,2),
   PRIMARY KEY (EM_ID)
 );
 CREATE TABLE hm_em_workinfo (
@@ -306,6 +311,7 @@ CREATE TABLE hm_em_workinfo (
   ProbationTerm INT,
   Type_ TINYINT UNSIGNED,
   EnterGroupDate DATETIME(3),
+  IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (EM_ID)
 );
 CREATE TABLE hm_em_worktype (
@@ -323,6 +329,13 @@ CREATE TABLE HM_EM_Contracts (
 CREATE TABLE HM_EM_Speciality (
   ID CHAR(36) NOT NULL,
   Index_ INT,
+  Name VARCHAR(100),
+  CategoryID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HM_EM_Speciality_Category (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
   PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Speciality_Employee (
@@ -360,7 +373,19 @@ CREATE TABLE HRMS_Users (
   deleted TINYINT(1),
   FEmpID CHAR(36),
   isstop TINYINT(1),
+  Name VARCHAR(100),
+  PRIMARY KEY (ID),
+  KEY (Account), KEY (FEmpID)
+);
+CREATE TABLE HRMS_UserGroups (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
   PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_UserGroupMembers (
+  GroupID CHAR(36) NOT NULL,
+  UserID CHAR(36) NOT NULL,
+  PRIMARY KEY (GroupID, UserID)
 );
 CREATE TABLE ORG_Unit (
   ID CHAR(36) NOT NULL,
@@ -368,6 +393,8 @@ CREATE TABLE ORG_Unit (
   FullName VARCHAR(255),
   Name VARCHAR(255),
   StatusID INT,
+  ParentID CHAR(36),
+  IsCompany TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (ID)
 );
 CREATE TABLE ORG_Position (
@@ -376,6 +403,15 @@ CREATE TABLE ORG_Position (
   IsPrincipal TINYINT(1),
   Name VARCHAR(255),
   UnitID CHAR(36),
+  ParentID CHAR(36),
+  JobID CHAR(36),
+  PositionTypeID CHAR(36),
+  PRIMARY KEY (ID),
+  KEY (UnitID), KEY (ParentID)
+);
+CREATE TABLE ORG_PositionType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
   PRIMARY KEY (ID)
 );
 CREATE TABLE org_position_employee (
@@ -428,10 +464,36 @@ CREATE TABLE ORG_PDescriptionSkillSet (
 CREATE TABLE Org_JobClass (
   ID CHAR(36) NOT NULL,
   Name VARCHAR(255),
+  GradeID CHAR(36),
   PRIMARY KEY (ID)
 );
+CREATE TABLE ORG_JobGrade (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_Job (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  CategoryID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_JobCategory (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  JobSystemID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_JobSystem (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+-- An employee's table-view permissions: PermissionID granted on the unit UnitID and the units below it.
 CREATE TABLE HRMS_EmployeeRight_Table (
-  EM_ID CHAR(36)
+  EM_ID CHAR(36),
+  PermissionID CHAR(36),
+  UnitID CHAR(36)
 );
 CREATE TABLE HRMS_EmployeeRight_Field (
   EM_ID CHAR(36)
