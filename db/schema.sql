@@ -409,6 +409,12 @@ CREATE TABLE ORG_Position (
   PRIMARY KEY (ID),
   KEY (UnitID), KEY (ParentID)
 );
+-- next year's HR plan line of a position (Position.GetPositionPlanInfo, SetHrPlanCheckStatus)
+CREATE TABLE ORG_PositionPlan (
+  PositionID CHAR(36) NOT NULL,
+  CheckStatus INT,
+  PRIMARY KEY (PositionID)
+);
 CREATE TABLE ORG_PositionType (
   ID CHAR(36) NOT NULL,
   Name VARCHAR(100),

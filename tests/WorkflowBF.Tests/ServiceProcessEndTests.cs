@@ -3,6 +3,7 @@ using System.Data;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Human;
+using MySqlConnector;
 using Xunit;
 
 namespace WorkflowBF.Tests
@@ -57,6 +58,33 @@ namespace WorkflowBF.Tests
 			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM RC_HRPlanPosition WHERE PlanID = ? AND ApproveStatus = 2", approved));
 			Assert.Equal(3, Scalar("SELECT ApproveStatus FROM RC_HRPlan WHERE ID = ?", broken));
 			Assert.Null(Scalar("SELECT ApproveDate FROM RC_HRPlan WHERE ID = ?", broken));
+		}
+
+		[Fact]
+		public void XB16_Planning_NextYearsPlanOfAUnitIsCheckedForItsPositionsAndThoseBelow()
+		{
+			string code = Guid.NewGuid().ToString("N").Substring(0, 12);
+			Guid unit = Guid.NewGuid(), subUnit = Guid.NewGuid(), otherUnit = Guid.NewGuid();
+			Run("INSERT INTO ORG_Unit (ID, Code, Name) VALUES (?, ?, 'planned')", unit, code);
+			Run("INSERT INTO ORG_Unit (ID, Code, Name) VALUES (?, ?, 'below')", subUnit, code + "01");
+			Run("INSERT INTO ORG_Unit (ID, Code, Name) VALUES (?, ?, 'other')", otherUnit, "X" + code);
+			Guid[] positions = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+			Guid[] units = { unit, subUnit, otherUnit };
+			for (int i = 0; i < 3; i++)
+			{
+				Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'p')", positions[i], units[i]);
+				Run("INSERT INTO ORG_PositionPlan (PositionID, CheckStatus) VALUES (?, 1)", positions[i]);
+			}
+			const string NextYearPlan = "753AC3D9-0190-4C87-8020-8933F78F62E9";
+
+			Complete(NextYearPlan, unit);
+			Assert.Equal(2, Scalar("SELECT CheckStatus FROM ORG_PositionPlan WHERE PositionID = ?", positions[0]));
+			Assert.Equal(2, Scalar("SELECT CheckStatus FROM ORG_PositionPlan WHERE PositionID = ?", positions[1]));
+			Assert.Equal(1, Scalar("SELECT CheckStatus FROM ORG_PositionPlan WHERE PositionID = ?", positions[2]));
+
+			WorkflowWebUtils.OnServiceProcessBreak(NextYearPlan, subUnit);
+			Assert.Equal(2, Scalar("SELECT CheckStatus FROM ORG_PositionPlan WHERE PositionID = ?", positions[0]));
+			Assert.Equal(3, Scalar("SELECT CheckStatus FROM ORG_PositionPlan WHERE PositionID = ?", positions[1]));
 		}
 
 		[Fact]
@@ -180,6 +208,113 @@ namespace WorkflowBF.Tests
 			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM HR_PL_SalaryLayout_DefAmount WHERE FBillID = ? AND FStatus = 4", wage));
 			Assert.Equal(3, Scalar("SELECT FState FROM HR_PL_WfSalaryBill WHERE ID = ?", adjustment));
 			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM HR_PL_SalaryLayout_DefAmount WHERE FBillID = ? AND FStatus = 3", adjustment));
+		}
+
+		// A sub bill of an attendance bill with one line per employee: {employee, agreed (1/0)}.
+		private static Guid SubBill(string table, string idColumn, string dateColumn, Guid bill, DateTime day, params object[][] lines)
+		{
+			Guid sub = Guid.NewGuid();
+			string end = table == "HR_ATS_EmpEditAttend" ? "" : ", FEndTime";
+			foreach (object[] line in lines)
+				Run("INSERT INTO " + table + " (" + idColumn + ", FBillID, FSubBillID, FEmpID, FIsAgree, FStatus, " + dateColumn + end + ") VALUES (?, ?, ?, ?, ?, 1, ?"
+					+ (end.Length > 0 ? ", ?)" : ")"), Guid.NewGuid(), bill, sub, line[0], line[1], day, day.AddHours(8));
+			return sub;
+		}
+
+		private static Guid NewBill()
+		{
+			Guid bill = Guid.NewGuid();
+			Run("INSERT INTO HR_WF_Bill (FBillID, FStatus) VALUES (?, 1)", bill);
+			return bill;
+		}
+
+		[Fact]
+		public void XB16_Attendance_LeaveBillsSetLineAndBillStatusPostAgreedLinesAndRecalculateHolidayLimits()
+		{
+			Guid emp1 = Guid.NewGuid(), emp2 = Guid.NewGuid(), locked = Guid.NewGuid();
+			DateTime day = new DateTime(2024, 5, 6, 9, 0, 0);
+			Guid bill1 = NewBill(), bill2 = NewBill();
+			Guid approved = SubBill("HR_ATS_Holiday", "FHolidayID", "FLeaveDate", bill1, day, new object[] { emp1, 1 }, new object[] { emp2, 0 }, new object[] { locked, 1 });
+			Guid broken = SubBill("HR_ATS_Holiday", "FHolidayID", "FLeaveDate", bill2, day, new object[] { emp1, 1 }, new object[] { emp2, 1 });
+			// the locked employee's attendance of that day is already calculated and closed
+			Run("INSERT INTO HR_ATS_EmpCalcAttend (FEmpID, FAttendDay, FStatus) VALUES (?, ?, 2)", locked, day.AddHours(1));
+
+			// the holiday-limit formula: a procedure that records the arguments it gets
+			string suffix = Guid.NewGuid().ToString("N").Substring(0, 12);
+			int formula = new Random().Next(1000000, int.MaxValue);
+			using (MySqlConnection connection = new MySqlConnection(DbUtils.ConnectionString))
+			{
+				connection.Open();
+				new MySqlCommand("CREATE TABLE calls_" + suffix + " (b DATETIME, e DATETIME, emps LONGTEXT)", connection).ExecuteNonQuery();
+				new MySqlCommand("CREATE PROCEDURE limit_" + suffix + "(b DATETIME, e DATETIME, emps LONGTEXT) INSERT INTO calls_" + suffix + " VALUES (b, e, emps)", connection).ExecuteNonQuery();
+			}
+			try
+			{
+				Run("INSERT INTO HR_ATS_Formula (FID, FName, FProcName) VALUES (?, 'holiday limits', ?)", formula, "limit_" + suffix);
+				for (int i = 1; i <= 3; i++)
+					Run("INSERT INTO HR_ATS_FormulaParameter (FID, FFormulaID, FIndex) VALUES (?, ?, ?)", formula - i, formula, i);
+				Run("DELETE FROM HR_ATS_SysParam WHERE FKey = 'HolidayLimitFormula'");
+				Run("INSERT INTO HR_ATS_SysParam (FKey, FValue) VALUES ('HolidayLimitFormula', ?)", formula.ToString());
+
+				Complete(BuildInService.ATSHOLIDAY, approved);
+				WorkflowWebUtils.OnServiceProcessBreak(BuildInService.ATSHOLIDAY, broken);
+			}
+			finally
+			{
+				Run("DELETE FROM HR_ATS_SysParam WHERE FKey = 'HolidayLimitFormula'");
+				using (MySqlConnection connection = new MySqlConnection(DbUtils.ConnectionString))
+				{
+					connection.Open();
+					new MySqlCommand("DROP PROCEDURE limit_" + suffix, connection).ExecuteNonQuery();
+				}
+			}
+
+			string line = "SELECT FStatus FROM HR_ATS_Holiday WHERE FSubBillID = ? AND FEmpID = ?";
+			Assert.Equal(5, Scalar(line, approved, emp1));
+			Assert.Equal(6, Scalar(line, approved, emp2));
+			Assert.Equal(4, Scalar(line, approved, locked));
+			Assert.Equal(6, Scalar(line, broken, emp1));
+			// a bill with a locked line keeps its status; the broken-off one is rejected
+			Assert.Equal(1, Scalar("SELECT FStatus FROM HR_WF_Bill WHERE FBillID = ?", bill1));
+			Assert.Equal(3, Scalar("SELECT FStatus FROM HR_WF_Bill WHERE FBillID = ?", bill2));
+			Assert.Equal(2, Scalar("SELECT COUNT(*) FROM HR_ATS_BalanceDetail WHERE FSubBillID = ? AND FBillType = 1 AND FEmpID <> ?", approved, emp2));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HR_ATS_BalanceDetail WHERE FSubBillID = ?", broken));
+
+			DataTable calls;
+			DbUtils.RunSelectCommand("SELECT b, e, emps FROM calls_" + suffix + " ORDER BY LENGTH(emps)", out calls);
+			Run("DROP TABLE calls_" + suffix);
+			Assert.Equal(2, calls.Rows.Count);
+			// after an approval only the employees whose line was not agreed; after a break-off all of them
+			Assert.Equal(emp2.ToString(), ((string)calls.Rows[0]["emps"]).ToLower());
+			Assert.Equal(new DateTime(DateTime.Now.Year - 1, 1, 1), calls.Rows[0]["b"]);
+			Assert.Equal(new DateTime(DateTime.Now.Year + 1, 12, 31), calls.Rows[0]["e"]);
+			Assert.Equal(2, ((string)calls.Rows[1]["emps"]).Split(',').Length);
+		}
+
+		[Fact]
+		public void XB16_Attendance_TripOvertimeAndAttendanceEditBillsAreApprovedOrRejected()
+		{
+			var kinds = new[] {
+				new { Service = BuildInService.ATSTRIP, Table = "HR_ATS_Trip", Id = "FTripID", Date = "FTripDate" },
+				new { Service = BuildInService.ATSOVERTIME, Table = "HR_ATS_OvertimeInfo", Id = "FOverTimeID", Date = "FDateTime" },
+				new { Service = BuildInService.ATSEDITATTEND, Table = "HR_ATS_EmpEditAttend", Id = "FID", Date = "FAttendDay" } };
+			DateTime day = new DateTime(2024, 7, 1);
+			foreach (var kind in kinds)
+			{
+				Guid emp = Guid.NewGuid(), bill1 = NewBill(), bill2 = NewBill();
+				Guid approved = SubBill(kind.Table, kind.Id, kind.Date, bill1, day, new object[] { emp, 1 });
+				Guid broken = SubBill(kind.Table, kind.Id, kind.Date, bill2, day, new object[] { emp, 1 });
+
+				Complete(kind.Service, approved);
+				WorkflowWebUtils.OnServiceProcessBreak(kind.Service, broken);
+
+				Assert.Equal(5, Scalar("SELECT FStatus FROM " + kind.Table + " WHERE FSubBillID = ?", approved));
+				Assert.Equal(6, Scalar("SELECT FStatus FROM " + kind.Table + " WHERE FSubBillID = ?", broken));
+				Assert.Equal(2, Scalar("SELECT FStatus FROM HR_WF_Bill WHERE FBillID = ?", bill1));
+				Assert.Equal(3, Scalar("SELECT FStatus FROM HR_WF_Bill WHERE FBillID = ?", bill2));
+				// only an approved trip is posted to the balance
+				Assert.Equal(kind.Table == "HR_ATS_Trip" ? 1 : 0, Scalar("SELECT COUNT(*) FROM HR_ATS_BalanceDetail WHERE FSubBillID = ? AND FEmpID = ?", approved, emp));
+			}
 		}
 	}
 }

@@ -178,8 +178,27 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 				WHERE p.ID = ?", DbUtils.MakeGuidInParam("ID", positionIDAfter)));
 		}
 
-		public static DataTable GetPositionPlanInfo(string strOrgUnitCode) { throw new NotImplementedException(); }
-		public static void SetHrPlanCheckStatus(Guid positionID, int status) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The next year's HR plan lines (ORG_PositionPlan: PositionID, CheckStatus) of the positions in
+		/// the unit with this code and the units below it (codes that start with it).
+		/// </summary>
+		public static DataTable GetPositionPlanInfo(string strOrgUnitCode)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand(@"SELECT pp.PositionID, pp.CheckStatus FROM ORG_PositionPlan pp
+				INNER JOIN ORG_Position p ON p.ID = pp.PositionID
+				INNER JOIN ORG_Unit u ON u.ID = p.UnitID
+				WHERE u.Code LIKE ?", out table, DbUtils.MakeNVarCharInParam("Code", strOrgUnitCode + "%", 255));
+			return table;
+		}
+
+		/// <summary>Sets the check status of the position's plan line: 2 approved, 3 rejected or broken off.</summary>
+		public static void SetHrPlanCheckStatus(Guid positionID, int status)
+		{
+			DbUtils.RunCommand("UPDATE ORG_PositionPlan SET CheckStatus = ? WHERE PositionID = ?",
+				DbUtils.MakeInt32InParam("CheckStatus", status), DbUtils.MakeGuidInParam("PositionID", positionID));
+		}
+
 		public static string IsEnableToChangeEmpTypeToInPosNumType(System.Guid iD, string value1, string value2) { throw new NotImplementedException(); }
 		public static string IsEnableToAddEmp(Guid guid, string v1, string v2, string v3) { throw new NotImplementedException(); }
 	}
