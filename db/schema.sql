@@ -14,3 +14,36 @@ CREATE VIEW sysobjects AS
 CREATE VIEW syscolumns AS
   SELECT CRC32(table_name) AS id, column_name AS name, ordinal_position AS colid
   FROM information_schema.columns WHERE table_schema = DATABASE();
+
+-- Scheduled jobs (SimpleSchedulerService): TaskName "Full.Type.Name,Assembly"; ConnectionString is the
+-- row's state, 0 queued, 5 lost (the job threw)
+CREATE TABLE HRMS_JobSchedulers (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  TaskName VARCHAR(255) NOT NULL,
+  StartAtTime DATETIME(3) NOT NULL,
+  Args LONGTEXT,
+  ConnectionString INT NOT NULL DEFAULT 0,
+  FCreateTime DATETIME(3),
+  FPriority INT,
+  KEY (StartAtTime)
+);
+
+-- Approval proxies (ProxyDB); FStatus 0 planning, 1 started, 2 stopped, 3 expired
+CREATE TABLE HR_WF_Proxy (
+  FID CHAR(36) NOT NULL PRIMARY KEY,
+  FAgentID CHAR(36),
+  FPrincipalID CHAR(36),
+  FStartDate DATETIME(3),
+  FEndDate DATETIME(3),
+  FCreateDate DATETIME(3),
+  FNote VARCHAR(500),
+  FCreatorID CHAR(36),
+  FStatus INT NOT NULL DEFAULT 0
+);
+
+-- The processes a proxy covers
+CREATE TABLE HR_WF_ProxyProcess (
+  FProxyID CHAR(36) NOT NULL,
+  FProcessID CHAR(36) NOT NULL,
+  PRIMARY KEY (FProxyID, FProcessID)
+);

@@ -2,10 +2,21 @@ using System;
 
 namespace Kingdee.ERP.HRMS.Common.Schedule
 {
-    public class JobEntry
-    {
-        public string ArgsString { get; set; }
-        public DateTime StartAtTime { get; set; }
-        public JobEntry(DateTime time, Type type, string v) { throw new NotImplementedException(); }
-    }
+	/// <summary>
+	/// A job to run at a given time: the IScheduledJob type that runs it and its argument string
+	/// (comma separated; each job reads its own arguments out of it).
+	/// </summary>
+	public class JobEntry
+	{
+		public string ArgsString { get; set; }
+		public DateTime StartAtTime { get; set; }
+		public Type JobType { get; set; }
+
+		public JobEntry(DateTime time, Type type, string v)
+		{
+			StartAtTime = time;
+			JobType = type;
+			ArgsString = v;
+		}
+	}
 }

@@ -4,9 +4,18 @@ using Kingdee.ERP.HRMS.Human;
 
 namespace Kingdee.ERP.HRMS.Common.Schedule
 {
-    public class JobTransaction
-    {
-        public void RunInTransaction(RunInTransactionWithParams op, Service service) { throw new NotImplementedException(); }
-        public void RunInTransaction(RunInTransactionDelegate tran) { throw new NotImplementedException(); }
-    }
+	/// <summary>Runs a method in one database transaction (see RunInTransaction).</summary>
+	public class JobTransaction
+	{
+		/// <summary>Runs op with the service as its first argument.</summary>
+		public void RunInTransaction(RunInTransactionWithParams op, Service service)
+		{
+			new RunInTransaction().Run(new RunInTransactionWithParamsDelegate(op), service);
+		}
+
+		public void RunInTransaction(RunInTransactionDelegate tran)
+		{
+			new RunInTransaction().Run(tran);
+		}
+	}
 }
