@@ -47,3 +47,21 @@ CREATE TABLE HR_WF_ProxyProcess (
   FProcessID CHAR(36) NOT NULL,
   PRIMARY KEY (FProxyID, FProcessID)
 );
+
+-- Alerts kept for their receivers (Message.InsertAlertMessage); users are HRMS_Users ids
+CREATE TABLE HRMS_Messages (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FReceiverID CHAR(36),
+  FSenderID CHAR(36),
+  FTitle VARCHAR(500),
+  FContent LONGTEXT,
+  FKind VARCHAR(20),
+  FCreateTime DATETIME(3)
+);
+
+-- Process definitions of the XPDL engine, as far as the proxy mail reads them
+CREATE TABLE t_wf_DefProcess (
+  FProcessID CHAR(36) NOT NULL PRIMARY KEY,
+  FName VARCHAR(255),
+  FCreateDate DATETIME(3)
+);

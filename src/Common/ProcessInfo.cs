@@ -19,6 +19,14 @@ namespace Kingdee.ERP.HRMS.Common
         public static bool IsExistSameName(string name) { throw new NotImplementedException(); }
         public static bool IsExistSameCode(string code) { throw new NotImplementedException(); }
         public static bool IsExistedProcessInstance(Guid processID) { throw new NotImplementedException(); }
-        public static DataTable GetProcessByIDsOrderByCreateDate(Guid[] guids) { throw new NotImplementedException(); }
+        /// <summary>The definitions (t_wf_DefProcess rows, FName among them) of the given ids, oldest first.</summary>
+        public static DataTable GetProcessByIDsOrderByCreateDate(Guid[] guids)
+        {
+            DataTable table;
+            Kingdee.ERP.HRMS.Data.DbUtils.RunSelectCommand(
+                "SELECT * FROM t_wf_DefProcess WHERE FProcessID IN (" + string.Join(", ", Array.ConvertAll(guids, g => "?")) + ") ORDER BY FCreateDate",
+                out table, Array.ConvertAll(guids, g => Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", g)));
+            return table;
+        }
     }
 }

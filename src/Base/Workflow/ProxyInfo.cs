@@ -198,6 +198,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ((ProcessList)this.ProcessList).Read();
             ProxyInfo pi = this.MemberwiseClone() as ProxyInfo;
             pi.ID = Guid.NewGuid();
+            pi.Status = ProxyStatus.Planning;
             pi.StartDate = DateTime.Today;
             pi.EndDate = DateTime.Today.AddDays(1);
             return pi;
@@ -470,8 +471,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 AddField(info);
 
                 db.Update(fields);
+                ArrayList processes = new ArrayList();
+                foreach (Guid id in info.ProcessList) processes.Add(id); // read before the links are cleared
                 db.ClearProcess(new Guid[] { info.ID });
-                foreach (Guid id in info.ProcessList)
+                foreach (Guid id in processes)
                 {
                     db.AddProcess(info.ID, id);
                 }
@@ -621,7 +624,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// </summary>
         public ProxyInfo CopyAndSave(ProxyInfo info)
         {
-            return Save(info);
+            Insert(info); // the copy has its new ID already
+            return info;
         }
 
         #endregion
