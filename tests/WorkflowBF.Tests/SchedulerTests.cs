@@ -33,10 +33,11 @@ namespace WorkflowBF.Tests
 			return (int)DbUtils.RunScalarCommand("SELECT FStatus FROM HR_WF_Proxy WHERE FID = ?", DbUtils.MakeGuidInParam("", proxyId));
 		}
 
-		private static object JobState(string taskName, string args)
+		private static int? JobState(string taskName, string args)
 		{
-			return DbUtils.RunScalarCommand("SELECT ConnectionString FROM HRMS_JobSchedulers WHERE TaskName = ? AND Args = ?",
+			object state = DbUtils.RunScalarCommand("SELECT ConnectionString FROM HRMS_JobSchedulers WHERE TaskName = ? AND Args = ?",
 				DbUtils.MakeNVarCharInParam("", taskName, 255), DbUtils.MakeTextInParam("", args));
+			return state == null ? (int?)null : Convert.ToInt32(state);
 		}
 
 		[Fact]
