@@ -26,7 +26,7 @@ namespace WorkflowBF.Tests
 	/// </summary>
 	public class PeopleTests
 	{
-		private class Org
+		internal class Org
 		{
 			public Guid Company = Guid.NewGuid(), Dept = Guid.NewGuid();
 			public Guid Director = Guid.NewGuid(), Manager = Guid.NewGuid(), Clerk = Guid.NewGuid(), Auditor = Guid.NewGuid();
@@ -35,7 +35,7 @@ namespace WorkflowBF.Tests
 			public string Tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 		}
 
-		private static Org MakeOrg()
+		internal static Org MakeOrg()
 		{
 			Org o = new Org();
 			AddUnit(o.Company, Guid.Empty, "C" + o.Tag, "Company " + o.Tag, true);
@@ -163,6 +163,56 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void RUN4_RelationToAUnitStepCountsFromTheUnitsPrincipal()
+		{
+			Org o = MakeOrg();
+			Guid process = Guid.NewGuid(), unitStep = Guid.NewGuid(), step = Guid.NewGuid(), unitParticipant = Guid.NewGuid();
+			foreach (Guid activity in new[] { unitStep, step })
+			{
+				DbUtils.RunCommand("INSERT INTO Wf_Activities (Id, Name, ProcessId) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", activity),
+					DbUtils.MakeNVarCharInParam("", "step", 50), DbUtils.MakeGuidInParam("", process));
+			}
+			DbUtils.RunCommand("INSERT INTO Wf_Participants (Id, ProcessId, ParticipantId, ParticipantType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", unitParticipant), DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", o.Dept),
+				DbUtils.MakeInt32InParam("", (int)ParticipantType.OrganizationalUnit));
+			Participant supervisor = MakeParticipant(ParticipantType.Relation, Participant.Relation.Supervisor.Id);
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, NULL), (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", unitStep), DbUtils.MakeGuidInParam("", unitParticipant),
+				DbUtils.MakeGuidInParam("", step), DbUtils.MakeGuidInParam("", supervisor.Id), DbUtils.MakeNVarCharInParam("", unitStep + ",activity", 4000));
+
+			// the superior of the unit step's performer, the step not yet run: the unit's principal
+			// position is Manager, so the superior is Dora (Director), not the Manager above Clerk and Auditor
+			Assert.Equal(new[] { o.DoraUser }, Ids(ParticipantUtils.GetUserList(supervisor, ActivityFactory.Instance.GetActivity(step), new ProcessInstance(), false)));
+		}
+
+		[Fact]
+		public void RUN4_IndirectSuperiorOfAStepsPerformerIsTwoLevelsUp()
+		{
+			Org o = MakeOrg();
+			Guid process = Guid.NewGuid(), apply = Guid.NewGuid(), approve = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_Processes (Id, Name) VALUES (?, ?)", DbUtils.MakeGuidInParam("", process), DbUtils.MakeNVarCharInParam("", "p", 50));
+			foreach (Guid activity in new[] { apply, approve })
+			{
+				DbUtils.RunCommand("INSERT INTO Wf_Activities (Id, Name, ProcessId) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", activity),
+					DbUtils.MakeNVarCharInParam("", activity.ToString("N"), 50), DbUtils.MakeGuidInParam("", process));
+			}
+			Guid upSupervisor = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_Participants (Id, ProcessId, ParticipantId, ParticipantType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeGuidInParam("", process),
+				DbUtils.MakeGuidInParam("", Participant.Relation.UpSupervisor.Id), DbUtils.MakeInt32InParam("", (int)ParticipantType.Relation));
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", approve), DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeNVarCharInParam("", apply + ",activity", 4000));
+			Activity applyStep = ActivityFactory.Instance.GetActivity(apply);
+
+			// Carl's indirect superior is Dora; Max has a direct superior (Dora) but no indirect one
+			UserCollection carl = new UserCollection(), max = new UserCollection();
+			carl.Add(User.GetUser(o.CarlUser));
+			max.Add(User.GetUser(o.MaxUser));
+			Assert.True(ParticipantUtils.HasRelationPositionList(carl, applyStep));
+			Assert.False(ParticipantUtils.HasRelationPositionList(max, applyStep));
+		}
+
+		[Fact]
 		public void RUN4_TopAndMissingParticipantsResolveToNoOne()
 		{
 			Org o = MakeOrg();
@@ -205,11 +255,25 @@ namespace WorkflowBF.Tests
 			Assert.Equal(o.Company, Employee.GetEmployee(o.Carl).Company.ID);
 			Assert.Equal(Guid.Empty, Position.GetCompanyID(Guid.NewGuid()));
 		}
+	}
 
+	/// <summary>
+	/// Under Mono, creating an HttpContext swaps in System.Web's configuration system for a moment,
+	/// and a database call on another thread then finds no connection string; so the tests that
+	/// create one run alone, after the others.
+	/// </summary>
+	[CollectionDefinition("System.Web", DisableParallelization = true)]
+	public class SystemWebCollection
+	{
+	}
+
+	[Collection("System.Web")]
+	public class WebUtilsTests
+	{
 		[Fact]
-		public void WebUtils_TheSessionUserIsTheCurrentUserWithItsPermissionCodes()
+		public void TheSessionUserIsTheCurrentUserWithItsPermissionCodes()
 		{
-			Org o = MakeOrg();
+			PeopleTests.Org o = PeopleTests.MakeOrg();
 			Guid permission = Guid.NewGuid();
 			DbUtils.RunCommand("INSERT INTO HRMS_EmployeeRight_Table (EM_ID, PermissionID, UnitID) VALUES (?, ?, ?), (?, ?, ?)",
 				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", permission), DbUtils.MakeGuidInParam("", o.Dept),
