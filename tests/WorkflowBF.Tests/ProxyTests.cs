@@ -41,10 +41,16 @@ namespace WorkflowBF.Tests
 					new Thread(() => Serve(client)) { IsBackground = true }.Start();
 				}
 			}
-			catch (SocketException) { }
+			catch (Exception) { } // stopped
 		}
 
 		private void Serve(TcpClient client)
+		{
+			try { Talk(client); }
+			catch (IOException) { } // the client went away
+		}
+
+		private void Talk(TcpClient client)
 		{
 			using (client)
 			using (StreamReader reader = new StreamReader(client.GetStream(), Encoding.ASCII))
