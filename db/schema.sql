@@ -292,6 +292,7 @@ CREATE TABLE HM_Employees (
   ReInPosType INT,
   Sex INT,
   Status INT,
+  Email VARCHAR(100),
   IDCardID VARCHAR(50),
   Passport VARCHAR(50),
   Birthday DATETIME(3),
@@ -1152,6 +1153,13 @@ CREATE TABLE HR_WF_Proxy (
   FCreatorID CHAR(36),
   PRIMARY KEY (FID)
 );
+-- the processes a proxy covers
+CREATE TABLE HR_WF_ProxyProcess (
+  FProxyID CHAR(36) NOT NULL,
+  FProcessID CHAR(36) NOT NULL,
+  PRIMARY KEY (FProxyID, FProcessID)
+);
+-- TaskName "Full.Type.Name,Assembly"; ConnectionString is the row's state: 0 queued, 5 lost (the job threw)
 CREATE TABLE HRMS_JobSchedulers (
   ID CHAR(36) NOT NULL,
   Args LONGTEXT,
@@ -1160,6 +1168,17 @@ CREATE TABLE HRMS_JobSchedulers (
   FPriority INT,
   StartAtTime DATETIME(3),
   TaskName VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+-- alerts kept for their receivers (Message.InsertAlertMessage); sender and receiver are HRMS_Users ids
+CREATE TABLE HRMS_Messages (
+  ID CHAR(36) NOT NULL,
+  FReceiverID CHAR(36),
+  FSenderID CHAR(36),
+  FTitle VARCHAR(500),
+  FContent LONGTEXT,
+  FKind VARCHAR(20),
+  FCreateTime DATETIME(3),
   PRIMARY KEY (ID)
 );
 
