@@ -14,3 +14,147 @@ CREATE VIEW sysobjects AS
 CREATE VIEW syscolumns AS
   SELECT CRC32(table_name) AS id, column_name AS name, ordinal_position AS colid
   FROM information_schema.columns WHERE table_schema = DATABASE();
+
+-- Services and their data tables (src/Human, the dictionary)
+CREATE TABLE HRMS_Services (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  Name VARCHAR(50),
+  Description VARCHAR(500),
+  HandlerID INT,
+  IsBuildIn TINYINT(1) NOT NULL DEFAULT 0,
+  IsUseWorkflow INT,
+  Sequence INT,
+  TableID CHAR(36),
+  FTopClassID INT,
+  FType INT
+);
+CREATE TABLE HRMS_ServiceProcesses (
+  ServiceId CHAR(36) NOT NULL,
+  ProcessId CHAR(36) NOT NULL,
+  OwnerId CHAR(36) NOT NULL,
+  OwnerType INT NOT NULL
+);
+CREATE TABLE HRMS_ServiceDatas_Main (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  ProcInstId CHAR(36),
+  ServiceId CHAR(36),
+  ApplicantId CHAR(36),
+  BeginTime DATETIME(3),
+  Location VARCHAR(255),
+  Status INT,
+  DataId CHAR(36)
+);
+CREATE TABLE HRMS_ServiceDatas_Detail (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  MainDataId CHAR(36) NOT NULL,
+  NodeId CHAR(36),
+  ActorId CHAR(36),
+  Sequence INT,
+  Feedback LONGTEXT,
+  NodeStatus INT,
+  OperationTable VARCHAR(100),
+  OperationRowId CHAR(36)
+);
+-- The data dictionary: tables and fields the program knows by name, and the tables it creates (HRMS_UserTable_n)
+CREATE TABLE HRMS_Tables (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Name VARCHAR(50),
+  Name_CHT VARCHAR(100),
+  Name_EN VARCHAR(100),
+  sys_table_name VARCHAR(50) NOT NULL,
+  Description VARCHAR(500),
+  Built_in TINYINT(1) NOT NULL DEFAULT 0,
+  PrimaryKeyID CHAR(36),
+  IsView TINYINT(1) NOT NULL DEFAULT 0,
+  IsAllowAddNew TINYINT(1) NOT NULL DEFAULT 0,
+  IsAllowEditField TINYINT(1) NOT NULL DEFAULT 0,
+  IsEditOption TINYINT(1) NOT NULL DEFAULT 0,
+  ViewStatus INT NOT NULL DEFAULT 0,
+  IsLocked TINYINT(1) NOT NULL DEFAULT 0,
+  TableType INT,
+  Category VARCHAR(50)
+);
+CREATE TABLE HRMS_Fields (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Name VARCHAR(50),
+  Name_CHT VARCHAR(100),
+  Name_EN VARCHAR(100),
+  sys_field_name_ VARCHAR(50) NOT NULL,
+  DataType VARCHAR(50),
+  DataLength INT,
+  TableID CHAR(36) NOT NULL,
+  RefFieldID CHAR(36),
+  RefShowFieldID CHAR(36),
+  AllowNull TINYINT(1) NOT NULL DEFAULT 1,
+  InputType VARCHAR(50),
+  Remark VARCHAR(500),
+  Built_in TINYINT(1) NOT NULL DEFAULT 0,
+  FWeiSu INT,
+  IsLocked TINYINT(1) NOT NULL DEFAULT 0,
+  ImpPaDisPlay TINYINT(1) NOT NULL DEFAULT 0,
+  FIsWorkFlowLock TINYINT(1) NOT NULL DEFAULT 0
+);
+CREATE TABLE HRMS_TableCategoryMembers (
+  TableID CHAR(36) NOT NULL,
+  CategoryID CHAR(36) NOT NULL,
+  PRIMARY KEY (TableID, CategoryID)
+);
+CREATE TABLE HRMS_TableCategories (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Class VARCHAR(100)
+);
+-- which report shows a field (1 salary file, 2 employee file, 4 employee post)
+CREATE TABLE PUB_ReportFieldMembers (
+  FieldID CHAR(36) NOT NULL,
+  ReportName VARCHAR(100) NOT NULL,
+  Status INT NOT NULL
+);
+-- the report system's data sources: one row per dictionary table and language (DictReport)
+CREATE TABLE PUB_Report (
+  FID CHAR(36) NOT NULL PRIMARY KEY,
+  FLanguage VARCHAR(10) NOT NULL,
+  FTableID CHAR(36) NOT NULL,
+  FSourceID CHAR(36) NOT NULL,
+  FName VARCHAR(100)
+);
+-- the attendance module's own table descriptions, which DictTable keeps its names clear of
+CREATE TABLE t_tableDescription (
+  FTableID INT NOT NULL PRIMARY KEY,
+  FTableName VARCHAR(50) NOT NULL
+);
+CREATE TABLE t_fieldDescription (
+  FTableID INT NOT NULL,
+  FFieldName VARCHAR(50) NOT NULL
+);
+-- the employee table as the dictionary describes it (a custom service's applicant field refers to EM_ID/Name)
+INSERT INTO HRMS_Tables (ID, Name, Name_CHT, Name_EN, sys_table_name, Description, Built_in, PrimaryKeyID, TableType, Category)
+  VALUES ('2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1001', '员工基本信息', '員工基本信息', 'Employee', 'HM_Employees', '', 1,
+          '2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1002', 1, 'Human.Employee');
+INSERT INTO HRMS_Fields (ID, Name, Name_CHT, Name_EN, sys_field_name_, DataType, DataLength, TableID, AllowNull, Built_in)
+  VALUES ('2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1002', '员工内码', '員工內碼', 'Employee ID', 'EM_ID', 'uniqueidentifier', 16,
+          '2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1001', 0, 1),
+         ('2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1003', '姓名', '姓名', 'Name', 'Name', 'nvarchar', 50,
+          '2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1001', 0, 1);
+-- the workflow business objects (bill types) and their operations; a custom service's table is one
+CREATE TABLE T_WF_BusinessObject (
+  FID CHAR(36) NOT NULL PRIMARY KEY,
+  FNumber VARCHAR(100),
+  FName VARCHAR(100),
+  FAlias VARCHAR(100),
+  FRelativeTable VARCHAR(100),
+  FFullClassName VARCHAR(255),
+  FAssemblyName VARCHAR(255),
+  FBusinessTypeID CHAR(36),
+  FIsSysData INT NOT NULL DEFAULT 0
+);
+CREATE TABLE T_WF_Operate (
+  FID CHAR(36) NOT NULL PRIMARY KEY,
+  FName VARCHAR(100),
+  FAlias VARCHAR(100),
+  FDescription VARCHAR(255),
+  FSequence INT,
+  FOperateType INT,
+  FUrl VARCHAR(255),
+  FMethodID CHAR(36),
+  FBizObjID CHAR(36)
+);
