@@ -28,11 +28,31 @@ CREATE TABLE HRMS_Services (
   FTopClassID INT,
   FType INT
 );
+-- the built-in services whose handler, one-step process and data table the code fixes
+INSERT INTO HRMS_Services (Id, Name, Description, HandlerID, IsBuildIn, IsUseWorkflow, Sequence, TableID, FTopClassID) VALUES
+  ('0FD0D226-6C6C-47DF-83E0-CC138203C18B', '转正', NULL, 2, 1, 1, 1, 'F05AEF23-7ECC-4BA6-BB6C-B16C8B6842D0', 40),
+  ('B313C077-9F2E-4229-A385-88F26E8A8383', '异动', NULL, 4, 1, 1, 2, '34150C0A-7F18-4B44-B889-3164BB7BE347', 40),
+  ('F0BE0253-9325-49BD-810F-7D81A5FAFD55', '请假', NULL, 1, 1, 1, 3, '1A3B7D50-A026-4FFA-A3AB-1584B2BE5185', 40),
+  ('E868EBFA-3527-46DD-90E3-1B19B05F4BEA', '销假', NULL, 7, 1, 1, 4, 'D14935A1-CEED-424A-A195-829D9BD591CF', 40),
+  ('859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '辞职', NULL, 3, 1, 1, 5, '6525F732-64BF-4466-A993-CD9CF462C89A', 40),
+  ('E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退', NULL, 5, 1, 1, 6, '9EC564A9-7B6C-4E72-B009-45803D2CEEA1', 40),
+  ('01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退休', NULL, 6, 1, 1, 7, 'AF00948B-C645-4C23-B162-2D3B8812F91B', 40);
 CREATE TABLE HRMS_ServiceProcesses (
   ServiceId CHAR(36) NOT NULL,
   ProcessId CHAR(36) NOT NULL,
   OwnerId CHAR(36) NOT NULL,
   OwnerType INT NOT NULL
+);
+-- the variables of a service (the workflow definition's table; a custom service's data table has a column per variable)
+CREATE TABLE Wf_serviceVariants (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  ServiceID CHAR(36) NOT NULL,
+  Name VARCHAR(50),
+  Name_CHT VARCHAR(50),
+  Name_EN VARCHAR(50),
+  DataType INT NOT NULL,
+  DefaultValue LONGTEXT,
+  IsAllowChange TINYINT(1) NOT NULL DEFAULT 1
 );
 CREATE TABLE HRMS_ServiceDatas_Main (
   Id CHAR(36) NOT NULL PRIMARY KEY,
@@ -157,4 +177,16 @@ CREATE TABLE T_WF_Operate (
   FUrl VARCHAR(255),
   FMethodID CHAR(36),
   FBizObjID CHAR(36)
+);
+-- payroll solutions and their periods (the salary upload services pick a solution)
+CREATE TABLE AP_Solutions (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  name VARCHAR(100),
+  status INT,
+  valid_from DATETIME(3)
+);
+CREATE TABLE AP_Periods (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  solution_id CHAR(36) NOT NULL,
+  status INT
 );

@@ -367,18 +367,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     #endregion
 					
                     //如果是人员内码字段则不删除
-					#region if (tbleFieldName.ToUpper() == "EM_ID")
-                    if (tableFieldName.ToUpper() == "EM_ID")
+					#region if (DbTable.Rows[i]["sys_field_name_"].ToString().ToUpper() == "EM_ID")
+                    if (DbTable.Rows[i]["sys_field_name_"].ToString().ToUpper() == "EM_ID")
                     {
                         tag = false;
                         break;
                     }
                     #endregion
 					
-                    #region if (htPrimaryKey.ContainsKey(tableField.Name))
-                    if (htPrimaryKey.ContainsKey(tableField.Name))
+                    #region if (htPrimaryKey.ContainsKey(tableFieldName))
+                    if (htPrimaryKey.ContainsKey(tableFieldName))
                     {
-                        if ((bool)htPrimaryKey[tableField.Name])
+                        if ((bool)htPrimaryKey[tableFieldName])
                         {
                             tag = false;
                             break;
@@ -386,8 +386,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     }
                     else
                     {
-                        bool IsAllowChanged = !IsAllowChange(guidServerID, tableField.Name);
-                        htPrimaryKey.Add(tableField.Name, IsAllowChanged);
+                        bool IsAllowChanged = !IsAllowChange(guidServerID, tableFieldName);
+                        htPrimaryKey.Add(tableFieldName, IsAllowChanged);
                         if (IsAllowChanged == true)
                         {
                             tag = false;

@@ -1,0 +1,235 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+using Kingdee.BOS.SystemFramework;
+using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.Data;
+using Kingdee.ERP.HRMS.Human;
+using Xunit;
+
+namespace WorkflowBF.Tests
+{
+	public class ServicesTests : IDisposable
+	{
+		public void Dispose()
+		{
+			HttpContext.Current = null;
+		}
+
+		// A web request whose session holds the connection info, as the service pages have it.
+		private static void WithSession()
+		{
+			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			context.Session["ConnectionInfo"] = new KDConnectionInfo { ConnectionString = connectionString };
+			HttpContext.Current = context;
+		}
+
+		private static Guid AddVariant(Service service, string name, DataType type, bool allowChange = true)
+		{
+			Guid id = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, Name_CHT, Name_EN, DataType, IsAllowChange) VALUES (?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeGuidInParam("", service.Id), DbUtils.MakeNVarCharInParam("", name, 50),
+				DbUtils.MakeNVarCharInParam("", name, 50), DbUtils.MakeNVarCharInParam("", name + " en", 50),
+				DbUtils.MakeInt32InParam("", (int)type), DbUtils.MakeBitInParam("", allowChange));
+			return id;
+		}
+
+		private static ProcessServiceVariant Variant(Guid id)
+		{
+			return ProcessServiceVariantFactory.Instance.GetProcessServiceVariant(id);
+		}
+
+		private static string Columns(string table)
+		{
+			DataTable dt;
+			DbUtils.RunSelectCommand("SELECT name FROM syscolumns WHERE id = (SELECT id FROM sysobjects WHERE name = ?) ORDER BY colid", out dt,
+				DbUtils.MakeNVarCharInParam("", table, 50));
+			string[] names = new string[dt.Rows.Count];
+			for (int i = 0; i < names.Length; i++)
+				names[i] = dt.Rows[i][0].ToString();
+			return string.Join(",", names);
+		}
+
+		private static Service Reread(Service service)
+		{
+			return ServiceFactory.Instance.GetService(service.Id);
+		}
+
+		[Fact]
+		public void SV4_CustomServiceGetsItsOwnTableAndAddingAVariableAltersIt()
+		{
+			WithSession();
+			string name = "sv4 " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Service service = ServiceFactory.Instance.CreateService(name, "leave");
+			Guid applicant = AddVariant(service, "申请人", DataType.Employee);
+			AddVariant(service, "事由", DataType.String);
+			AddVariant(service, "日期", DataType.DateTime);
+
+			ServiceData2Table.Load(service, Variant(applicant), name);
+
+			service = Reread(service);
+			string table = service.Table.SysName;
+			Assert.StartsWith("HRMS_UserTable_", table);
+			Assert.Equal("ID,HRMS_UserField_1,HRMS_UserField_2,EM_ID,HRMS_UserField_4", Columns(table));
+
+			AddVariant(service, "天数", DataType.Integer);
+			ServiceData2Table.Load(service, Variant(applicant), name);
+
+			Assert.Equal("ID,HRMS_UserField_1,HRMS_UserField_2,EM_ID,HRMS_UserField_4,HRMS_UserField_5", Columns(table));
+			Assert.Equal(table, Reread(service).Table.SysName);
+		}
+
+		[Fact]
+		public void SV4_RemovedVariableLosesItsColumnWhileBuiltInOnesStay()
+		{
+			WithSession();
+			string name = "sv4 " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Service service = ServiceFactory.Instance.CreateService(name, "");
+			Guid applicant = AddVariant(service, "申请人", DataType.Employee, false);
+			Guid reason = AddVariant(service, "事由", DataType.String);
+			AddVariant(service, "编号", DataType.Integer, false);
+			ServiceData2Table.Load(service, Variant(applicant), name);
+			service = Reread(service);
+			string table = service.Table.SysName;
+			Assert.Equal("ID,EM_ID,HRMS_UserField_2,HRMS_UserField_3,HRMS_UserField_4", Columns(table));
+
+			DbUtils.RunCommand("DELETE FROM Wf_serviceVariants WHERE Id = ?", DbUtils.MakeGuidInParam("", reason));
+			ServiceData2Table.Load(service, Variant(applicant), name);
+
+			Assert.Equal("ID,EM_ID,HRMS_UserField_2,HRMS_UserField_3", Columns(table));
+		}
+
+		private static string NewName(string job)
+		{
+			return job + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+		}
+
+		private static int Count(string sql, object id)
+		{
+			return (int)DbUtils.RunScalarCommand(sql, DbUtils.MakeNVarCharInParam("", id.ToString(), 50));
+		}
+
+		[Fact]
+		public void SV2_ServiceIsCreatedRenamedAndDroppedWithItsBusinessObjectAndTable()
+		{
+			WithSession();
+			string name = NewName("sv2");
+			Service service = ServiceFactory.Instance.CreateService(name, "first");
+			Assert.Equal(name, service.Name);
+			Assert.False(service.IsBuildIn);
+			Assert.True(ServiceFactory.Instance.Exists(name));
+
+			string renamed = NewName("sv2 renamed");
+			ServiceFactory.Instance.UpdateService(service.Id, renamed, "second");
+			Assert.Equal("second", ServiceFactory.Instance.GetService(renamed).Description);
+			Assert.False(ServiceFactory.Instance.Exists(service.Id, renamed));
+			Assert.True(ServiceFactory.Instance.Exists(Guid.NewGuid(), renamed));
+
+			Guid applicant = AddVariant(service, "申请人", DataType.Employee);
+			ServiceData2Table.Load(service, Variant(applicant), renamed);
+			service = Reread(service);
+			Guid tableId = service.Table.ID;
+			string table = service.Table.SysName;
+			Assert.Equal(1, Count("SELECT count(*) FROM T_WF_BusinessObject WHERE FRelativeTable = ?", tableId));
+
+			ServiceFactory.Instance.DropService(service);
+
+			Assert.Null(ServiceFactory.Instance.GetService(service.Id));
+			Assert.Equal(0, Count("SELECT count(*) FROM sysobjects WHERE name = ?", table));
+			Assert.Equal(0, Count("SELECT count(*) FROM HRMS_Tables WHERE ID = ?", tableId));
+			Assert.Equal(0, Count("SELECT count(*) FROM HRMS_Fields WHERE TableID = ?", tableId));
+			Assert.Equal(0, Count("SELECT count(*) FROM T_WF_BusinessObject WHERE FID = ?", service.Id));
+			Assert.Equal(0, Count("SELECT count(*) FROM T_WF_Operate WHERE FID = ?", service.Id));
+			Assert.Equal(0, Count("SELECT count(*) FROM PUB_Report WHERE FTableID = ?", tableId));
+		}
+
+		[Fact]
+		public void SV2_DropOutsideAWebRequestFailsAndLeavesTheServiceInPlace()
+		{
+			Service service = ServiceFactory.Instance.CreateService(NewName("sv2"), "");
+			HttpContext.Current = null;
+
+			Assert.ThrowsAny<Exception>(() => ServiceFactory.Instance.DropService(service.Id + ","));
+
+			Assert.NotNull(ServiceFactory.Instance.GetService(service.Id));
+		}
+
+		private static Service NewBuiltInService(string name)
+		{
+			Guid id = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Services (Id, Name, HandlerID, IsBuildIn, IsUseWorkflow, FTopClassID) VALUES (?, ?, 0, 1, 1, 40)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeNVarCharInParam("", name, 50));
+			return ServiceFactory.Instance.GetService(id);
+		}
+
+		private static bool IsOpened(Service service)
+		{
+			return ServiceFactory.Instance.GetOpenedServiceList().Select("Id = '" + service.Id + "'").Length == 1;
+		}
+
+		[Fact]
+		public void SV3_WorkflowUseIsTurnedOffAndOnForABuiltInService()
+		{
+			Service service = NewBuiltInService(NewName("sv3"));
+			Assert.Equal(1, service.IsUseWorkflow);
+
+			ServiceFactory.Instance.SetIsUseWorkFlow(service, ServiceOperationType.IsNotUseWorkflow);
+			Assert.Equal(0, Reread(service).IsUseWorkflow);
+			Assert.False(IsOpened(service));
+
+			ServiceFactory.Instance.SetIsUseWorkFlow(service, ServiceOperationType.IsUseBoth);
+			Assert.Equal(2, Reread(service).IsUseWorkflow);
+			Assert.True(IsOpened(service));
+		}
+
+		[Fact]
+		public void SV3_CustomServiceAlwaysUsesWorkflow()
+		{
+			Service service = ServiceFactory.Instance.CreateService(NewName("sv3"), "");
+
+			ServiceFactory.Instance.SetIsUseWorkFlow(service, ServiceOperationType.IsNotUseWorkflow);
+
+			Assert.Equal(1, Reread(service).IsUseWorkflow);
+		}
+
+		[Fact]
+		public void SV7_BuiltInServicesAreFoundByTheirHandler()
+		{
+			Service leave = ServiceFactory.Instance.GetService(1);
+			Assert.Equal(new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55"), leave.Id);
+			Assert.True(leave.IsBuildIn);
+			Assert.IsType<VocationHandler>(leave.BizInfoHandler);
+			Assert.Equal("0FD0D226-6C6C-47DF-83E0-CC138203C18B", ServiceFactory.Instance.GetHumanServices()[0].Id.ToString().ToUpper());
+			Assert.Null(ServiceFactory.Instance.GetService(99));
+
+			Assert.False(ServiceFactory.IsNeedForm(new Guid(BuildInService.RecruitPlan)));
+			Assert.True(ServiceFactory.IsNeedForm(leave.Id));
+			Assert.False(ServiceFactory.CanSetMoreOwner(new Guid(BuildInService.TrainSummary)));
+			Assert.True(ServiceFactory.CanSetMoreOwner(new Guid(BuildInService.ATSHOLIDAY)));
+		}
+
+		[Fact]
+		public void SV7_PayrollSolutionsWithAClosedPeriodAreListedForTheSalaryServices()
+		{
+			Guid open = Guid.NewGuid(), stopped = Guid.NewGuid();
+			foreach (Guid id in new[] { open, stopped })
+			{
+				DbUtils.RunCommand("INSERT INTO AP_Solutions (Id, name, status, valid_from) VALUES (?, 'solution', ?, NOW())",
+					DbUtils.MakeGuidInParam("", id), DbUtils.MakeInt32InParam("", id == open ? 1 : 0));
+				DbUtils.RunCommand("INSERT INTO AP_Periods (Id, solution_id, status) VALUES (?, ?, 2), (?, ?, 1)",
+					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", id),
+					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", id));
+			}
+
+			DataTable solutions = ServiceFactory.Instance.GetSolutionListData();
+
+			Assert.Single(solutions.Select("Id = '" + open + "'"));
+			Assert.Empty(solutions.Select("Id = '" + stopped + "'"));
+		}
+	}
+}
