@@ -221,9 +221,8 @@ namespace WorkflowBF.Tests
 			{
 				DbUtils.RunCommand("INSERT INTO AP_Solutions (Id, name, status, valid_from) VALUES (?, 'solution', ?, NOW())",
 					DbUtils.MakeGuidInParam("", id), DbUtils.MakeInt32InParam("", id == open ? 1 : 0));
-				DbUtils.RunCommand("INSERT INTO AP_Periods (Id, solution_id, status) VALUES (?, ?, 2), (?, ?, 1)",
-					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", id),
-					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", id));
+				DbUtils.RunCommand("INSERT INTO AP_Periods (solution_id, status) VALUES (?, 2), (?, 1)",
+					DbUtils.MakeGuidInParam("", id), DbUtils.MakeGuidInParam("", id));
 			}
 
 			DataTable solutions = ServiceFactory.Instance.GetSolutionListData();
