@@ -359,9 +359,18 @@ CREATE TABLE HM_EmployeeSkillSet (
   Level_ INT,
   Skillid CHAR(36)
 );
+-- The unit managing an employee after he left his post (OutOfPositionManageUnit): one current row
+-- (IsCurStatus 1) per employee; OutOfPositionType as in OutOfPositionType, ProcessID the business record.
 CREATE TABLE hm_em_outofpositionmanageunit (
+  ID CHAR(36) NOT NULL,
   EM_ID CHAR(36),
-  IsCurStatus TINYINT(1)
+  ManageUnitID CHAR(36),
+  OutOfPositionType VARCHAR(10),
+  ProcessID CHAR(36),
+  IsCurStatus TINYINT(1),
+  CreateTime DATETIME(3),
+  PRIMARY KEY (ID),
+  KEY (EM_ID)
 );
 CREATE TABLE HM_EM_Code_DimmissionReason (
   ID CHAR(36) NOT NULL,
@@ -519,6 +528,92 @@ CREATE TABLE HR_PA_ItemTempData (
 );
 CREATE TABLE HR_PA_ItemHistory (
   FBatchID CHAR(36)
+);
+-- The payroll's inbox of HR businesses that take effect on pay (SynchronizeSalaryAffair.Execute);
+-- FOpType/FSyncType are the names of AffairOperationType/SalarySyncType members.
+CREATE TABLE HR_PA_AffairSync (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FAffairID CHAR(36),
+  EM_ID CHAR(36),
+  FLanguage VARCHAR(20),
+  FOpType VARCHAR(50),
+  FSyncType VARCHAR(50),
+  FEffectiveDate DATETIME(3),
+  FSyncTime DATETIME(3),
+  KEY (FAffairID)
+);
+
+-- history (HistorySystem)
+-- EmployeeRecorder: employees leaving, coming back, moving between positions; FChangeType is the
+-- recorder method (OuterCompany, ReEnterCompany, ChangePosition, ChangeTransferPosition, ChangeEndTransferPosition).
+CREATE TABLE HM_EM_ChangeRecord (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EM_ID CHAR(36) NOT NULL,
+  FChangeType VARCHAR(30),
+  FOldPositionID CHAR(36),
+  FOldPositionName VARCHAR(150),
+  FOldUnitID CHAR(36),
+  FOldUnitName VARCHAR(150),
+  FNewPositionID CHAR(36),
+  FNewPositionName VARCHAR(150),
+  FNewUnitID CHAR(36),
+  FNewUnitName VARCHAR(150),
+  FEffectDate DATETIME(3),
+  FReason VARCHAR(500),
+  FOperatorID CHAR(36),
+  FLanguage VARCHAR(20),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- JobLevelRecorder: one row per period an employee holds a job level, FEndDate NULL while it lasts.
+CREATE TABLE HM_EM_JobLevelHistory (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EM_ID CHAR(36) NOT NULL,
+  FJobName VARCHAR(100),
+  FJobLevelName VARCHAR(100),
+  FJobCategoryName VARCHAR(100),
+  FJobSystem VARCHAR(100),
+  FJobLevelRangeName VARCHAR(100),
+  FStartDate DATETIME(3),
+  FEndDate DATETIME(3),
+  FEndRemark VARCHAR(500),
+  FOperatorID CHAR(36),
+  FEndOperatorID CHAR(36),
+  FLanguage VARCHAR(20),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- HistoryControl.Save: one row per business that took effect; FTypeID one of HistoryControl's type ids.
+CREATE TABLE HRMS_BizHistory (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FTypeID CHAR(36),
+  FObjectID CHAR(36),
+  EM_ID CHAR(36),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- HistoryControl.RecordEmp: the entry/exit ledger, a snapshot of the employee row keyed by ID card number.
+CREATE TABLE HM_EM_EmpHistory (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EM_ID CHAR(36),
+  FIDNumber VARCHAR(50),
+  FTypeID CHAR(36),
+  FName VARCHAR(100),
+  FCode VARCHAR(50),
+  FStatus INT,
+  FOperatorID CHAR(36),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- HistoryControl.RecordWithdrawLog: withdrawn business records.
+CREATE TABLE HRMS_WithdrawLog (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FRecordID CHAR(36),
+  FOperatorType CHAR(36),
+  FReason VARCHAR(2000),
+  FOperatorID CHAR(36),
+  FCreateTime DATETIME(3),
+  KEY (FRecordID)
 );
 
 -- HR business records wf_biz_* and their type lists
@@ -1394,29 +1489,56 @@ INSERT INTO Wf_biz_RedeployType (ID, Name) VALUES
   ('A4CBE662-16B9-4137-9FB5-55A24D63BCC0', '组织单元移动');
 
 -- ---------------------------------------------------------------------------------------------
--- SP_HR_InPositionhistoryInfo(@OptType, @EmpID, @AppDate, @EnterType): 8 callers (Dimission, Fire,
--- Retire, Redeploy, InToUn, EmployInDue, UnToIn, ReEngage handlers), each right after the business
--- record is set effective; the comments at the calls say "add a record to the position change
--- history" / "insert history record". Its body is not in the code. This one adds one history row
--- to wf_biz_inpositioninfo for the employee's primary position, dated AppDate, with the given
--- EnterType (NULL for the empty GUID). The row is not current (IsCurStatus = 0), so the queries on
--- current positions (IsCurStatus = 1) are not affected. OptType is accepted and not stored: the
--- table has no column for it. CHAR(36) parameters: MySqlConnector 2.4 cannot read UUID ones.
+-- SP_HR_InPositionhistoryInfo(@OptType, @EmpID, @AppDate, @EnterType): the handlers call it right
+-- after a business record is set effective ("add a record to the position change history"), to bring
+-- the employee's in-position records (wf_biz_inpositioninfo) into line with his primary post
+-- (org_position_employee IsPrimary 1). OptType, as the callers pass it:
+--   21  he leaves (resignation EmployeeOptType.OptTypeDimission, dismissal, retirement): his current
+--       primary record is closed on AppDate (IsCurStatus 0, DimissionDate AppDate); with none open, a
+--       closed record of his primary post is added. A resignation withdraw opens it again.
+--   22, 25, 26  he takes up his primary post on AppDate (redeployment; FrameworkOpType.OpTypeReEnter,
+--       re-engagement; HistoryOptTypes.UnToIn, back in service): a current primary record on another post
+--       is closed, and unless one is open on his post a current record is added with EnterType (NULL
+--       for the empty GUID).
+--   others (23 in to not in service, 24 confirmation): his post stays; a history record of it dated
+--       AppDate is added (IsCurStatus 0).
+-- CHAR(36) parameters: MySqlConnector 2.4 cannot read UUID ones.
 -- ---------------------------------------------------------------------------------------------
 DELIMITER //
 CREATE PROCEDURE SP_HR_InPositionhistoryInfo(IN OptType INT, IN EmpID CHAR(36), IN AppDate DATETIME(3), IN EnterType CHAR(36))
 BEGIN
-  INSERT INTO wf_biz_inpositioninfo
-    (ID, EM_ID, EmployeeName, PositionID, PositionName, UnitID, UnitName, UnitCode, FUnitFullName,
-     InPositionDate, ApplicationDate, ApproveDate, EnterType, IsPrimary, IsCurStatus)
-  SELECT UUID(), e.EM_ID, e.Name, p.ID, p.Name, u.ID, u.Name, u.Code, u.FullName,
-         AppDate, AppDate, NOW(3), NULLIF(EnterType, '00000000-0000-0000-0000-000000000000'), 1, 0
-  FROM HM_Employees e
-    LEFT JOIN org_position_employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1
-    LEFT JOIN ORG_Position p ON p.ID = pe.PositionID
-    LEFT JOIN ORG_Unit u ON u.ID = p.UnitID
-  WHERE e.EM_ID = EmpID
-  LIMIT 1;
+  DECLARE pos CHAR(36);
+  DECLARE closing INT DEFAULT 0;
+  SET pos = (SELECT PositionID FROM org_position_employee WHERE EmID = EmpID AND IsPrimary = 1 LIMIT 1);
+  IF OptType = 21 THEN
+    UPDATE wf_biz_inpositioninfo SET IsCurStatus = 0, DimissionDate = AppDate
+      WHERE EM_ID = EmpID AND IsPrimary = 1 AND IsCurStatus = 1;
+    SET closing = IF(ROW_COUNT() = 0, 1, 0);
+  ELSEIF OptType IN (22, 25, 26) THEN
+    UPDATE wf_biz_inpositioninfo SET IsCurStatus = 0, DimissionDate = AppDate
+      WHERE EM_ID = EmpID AND IsPrimary = 1 AND IsCurStatus = 1 AND (pos IS NULL OR PositionID <> pos);
+  END IF;
+  IF closing = 1 OR OptType NOT IN (21, 22, 25, 26)
+     OR (OptType IN (22, 25, 26) AND NOT EXISTS (SELECT 1 FROM wf_biz_inpositioninfo
+          WHERE EM_ID = EmpID AND IsPrimary = 1 AND IsCurStatus = 1)) THEN
+    INSERT INTO wf_biz_inpositioninfo
+      (ID, EM_ID, EmployeeName, PositionID, PositionName, ParentPositionID, UnitID, UnitName, UnitCode,
+       FUnitFullName, InPositionDate, DimissionDate, ApplicationDate, ApproveDate, EnterType, IsPrimary,
+       IsInludedInPositionSetting, IsInludedInUnitCount, IsCurStatus)
+    SELECT UUID(), e.EM_ID, e.Name, p.ID, p.Name, p.ParentID, u.ID, u.Name, u.Code, u.FullName,
+           CASE WHEN OptType = 21 THEN w.InPositionDate ELSE AppDate END,
+           CASE WHEN OptType = 21 THEN AppDate END,
+           AppDate, NOW(3), NULLIF(EnterType, '00000000-0000-0000-0000-000000000000'), 1,
+           pe.IsInludedInPositionSetting, pe.IsInludedInUnitCount,
+           CASE WHEN OptType IN (22, 25, 26) THEN 1 ELSE 0 END
+    FROM HM_Employees e
+      LEFT JOIN hm_em_workinfo w ON w.EM_ID = e.EM_ID
+      LEFT JOIN org_position_employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1
+      LEFT JOIN ORG_Position p ON p.ID = pe.PositionID
+      LEFT JOIN ORG_Unit u ON u.ID = p.UnitID
+    WHERE e.EM_ID = EmpID
+    LIMIT 1;
+  END IF;
 END //
 DELIMITER ;
 

@@ -92,8 +92,6 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             Speciality jobTitleClassEntity = empJobTitleInfo == null ? null : empJobTitleInfo.Title;
             SpecialCategory jobTitleClass = jobTitleClassEntity == null ? null : jobTitleClassEntity.Category;
 
-			ProcessFormKeyData dimissionReasonFormKey = GetKeyData(process,"辞退原因");
-			Guid dimissionReasonID = data.GetID(dimissionReasonFormKey);
 
 			ProcessFormKeyData typeKeyData = GetKeyData(process,"辞职类别");
 			Guid typeid =data.GetID(typeKeyData);

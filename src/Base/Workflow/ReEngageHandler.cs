@@ -515,7 +515,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             reEngage.PAEffectiveDate = GetSynPaDate(processIns.ProcessId, data, "返聘开始日期");
             reEngage.Save();
             //调整员工类别，人数加1
-            UpdateEmpContInfo(data.GetID(keyNewPosition), Convert.ToInt32(data.GetStringID(GetKeyData(process, "返聘后员工类别"))), false);
+            UpdateEmpContInfo(data.GetID(keyNewPosition), Convert.ToInt32(data.GetStringID(GetKeyData(process, "返聘后职员类型"))), false);
             LogProxy.Info("HRC00257", string.Format(HRResource.GetResource("申请返聘：{0}({1})", "009004054775"), emp.Name, emp.Code));
         }
 
@@ -602,7 +602,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             reEngage.B_JobTitleName = (keyNewJobLevel != null) ? data.GetString(keyNewJobLevel) : null;
             reEngage.B_Salary = newSalary;
             reEngage.ReEngageType = data.GetID(GetKeyData(process, "返聘类型"));
-            reEngage.EmpType = Convert.ToInt32(data.GetStringID(GetKeyData(process, "返聘后员工类别")));
+            reEngage.EmpType = Convert.ToInt32(data.GetStringID(GetKeyData(process, "返聘后职员类型")));
             reEngage.ReEngageReason = data.GetString(GetKeyData(process, "返聘原因"));
             reEngage.ReEngageBeginDate = DateTime.Parse(data.GetString(GetKeyData(process, "返聘开始日期")));
 
@@ -627,7 +627,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             reEngage.IsValidStatus = 0;
             reEngage.Save();
             //调整员工类别，人数加1
-            UpdateEmpContInfo(data.GetID(keyNewPosition), Convert.ToInt32(data.GetStringID(GetKeyData(process, "返聘后员工类别"))), false);
+            UpdateEmpContInfo(data.GetID(keyNewPosition), Convert.ToInt32(data.GetStringID(GetKeyData(process, "返聘后职员类型"))), false);
             LogProxy.Info("HRC00257", string.Format(HRResource.GetResource("申请返聘：{0}({1})", "009004054775"), emp.Name, emp.Code));
         }
 

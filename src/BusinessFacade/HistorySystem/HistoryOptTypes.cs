@@ -2,8 +2,9 @@ using System;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 {
+    // OptType of SP_HR_InPositionhistoryInfo for an employee back in service (see FrameworkOpType).
     public enum HistoryOptTypes
     {
-        UnToIn
+        UnToIn = 26
     }
 }

@@ -222,12 +222,88 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 			}
 		}
 
-		public static void SetDimission(ArrayList empIDList, DateTime fireDate) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The employees (ids as Guids or their text) leave the company: Status 2 (1 is in service,
+		/// 3 retired) and their accounts stopped. Their positions and in-position records are left to
+		/// the caller (the handlers' counters still read the primary assignment afterwards;
+		/// SP_HR_InPositionhistoryInfo closes the records), and a withdraw can undo this
+		/// (DimissionWithdrawDB.UpdateEmployeeInfo).
+		/// </summary>
+		public static void SetDimission(ArrayList empIDList, DateTime fireDate)
+		{
+			foreach (object id in empIDList)
+			{
+				Guid empId = new Guid(id.ToString());
+				DbUtils.RunCommand("UPDATE HM_Employees SET Status = 2 WHERE EM_ID = ?", DbUtils.MakeGuidInParam("", empId));
+				DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
+			}
+		}
 		public static string GetEmployeeProcessStatus(Guid empID) { throw new NotImplementedException(); }
 		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v) { throw new NotImplementedException(); }
 		public static void InDue(ArrayList empIds) { throw new NotImplementedException(); }
-		public static DataTable GetStatusOfWorkflowByEmpId(Guid empId) { throw new NotImplementedException(); }
-		public static void SetRetirement(string[] retiredID, DateTime dt) { throw new NotImplementedException(); }
-		public static DataTable GetCheckEmployeePositionDateInfo(string strBossEmpId, DateTime dateEff) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The employee's pending business records (IsValidStatus 0), one row each: ID (text) and Type,
+		/// '1' resignation, '2' dismissal, '3' in to not in service, '4' redeployment, '5' retirement,
+		/// '6' secondment back, '7' secondment out, '8' job-level change.
+		/// </summary>
+		public static DataTable GetStatusOfWorkflowByEmpId(Guid empId)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand(@"SELECT CONCAT(ID, '') AS ID, '1' AS Type FROM Wf_biz_DimissionInfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '2' FROM Wf_biz_FireInfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '3' FROM wf_biz_inunactivatedserviceinfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '4' FROM Wf_biz_RedployInfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '5' FROM Wf_biz_RetireInfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '6' FROM Wf_biz_TransferInInfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '7' FROM Wf_biz_TransferOutInfo WHERE EM_ID = ? AND IsValidStatus = 0
+				UNION ALL SELECT CONCAT(ID, ''), '8' FROM HR_Wf_biz_RankChangeInfo WHERE EM_ID = ? AND FIsValidStatus = 0",
+				out table, Ids(empId, 8));
+			return table;
+		}
+
+		private static System.Data.IDbDataParameter[] Ids(Guid id, int count)
+		{
+			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[count];
+			for (int i = 0; i < count; i++)
+			{
+				parameters[i] = DbUtils.MakeGuidInParam("", id);
+			}
+			return parameters;
+		}
+		/// <summary>
+		/// The employees retire on dt: Status 3, RetirementDate dt (NULL for DateTime.MinValue), their
+		/// accounts stopped. Positions are left to the caller, as in SetDimission.
+		/// </summary>
+		public static void SetRetirement(string[] retiredID, DateTime dt)
+		{
+			foreach (string id in retiredID)
+			{
+				Guid empId = new Guid(id);
+				DbUtils.RunCommand("UPDATE HM_Employees SET Status = 3, RetirementDate = ? WHERE EM_ID = ?",
+					dt == DateTime.MinValue ? DbUtils.MakeNVarCharInParam("", null, 1) : DbUtils.MakeDateTimeInParam("", dt),
+					DbUtils.MakeGuidInParam("", empId));
+				DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
+			}
+		}
+		/// <summary>
+		/// Of the employees in strBossEmpId (ids in single quotes, comma separated), those who took
+		/// their present position (HM_EM_WorkInfo.InPositionDate) after dateEff: EM_ID, InPositionDate.
+		/// </summary>
+		public static DataTable GetCheckEmployeePositionDateInfo(string strBossEmpId, DateTime dateEff)
+		{
+			string[] ids = strBossEmpId.Split(',');
+			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[ids.Length + 1];
+			string markers = "";
+			for (int i = 0; i < ids.Length; i++)
+			{
+				parameters[i] = DbUtils.MakeGuidInParam("", new Guid(ids[i].Trim().Trim('\'')));
+				markers += i == 0 ? "?" : ", ?";
+			}
+			parameters[ids.Length] = DbUtils.MakeDateTimeInParam("", dateEff);
+			DataTable table;
+			DbUtils.RunSelectCommand("SELECT EM_ID, InPositionDate FROM HM_EM_WorkInfo WHERE EM_ID IN (" + markers + ") AND InPositionDate > ?",
+				out table, parameters);
+			return table;
+		}
 	}
 }

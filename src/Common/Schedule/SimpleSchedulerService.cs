@@ -92,7 +92,11 @@ namespace Kingdee.ERP.HRMS.Common.Schedule
 					Guid id = DbUtils.GetGuidValue(row["ID"]);
 					try
 					{
-						Type type = Type.GetType(row["TaskName"].ToString(), true);
+						// This module also carries classes the product kept in other assemblies (the payroll's
+						// SynchronizeSalaryAffair): a type its named assembly does not give is looked for here.
+						string taskName = row["TaskName"].ToString();
+						Type type = Type.GetType(taskName, false)
+							?? typeof(SimpleSchedulerService).Assembly.GetType(taskName.Split(',')[0].Trim(), true);
 						JobEntry job = new JobEntry((DateTime)row["StartAtTime"], type, DbUtils.GetStringValue(row["Args"]));
 						new RunInTransaction().Run(new RunInTransactionDelegate(delegate
 						{

@@ -3,14 +3,18 @@ using System.Data;
 
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class DimissionDB
-    {
-        public static DimissionDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable currentTable) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
-    }
+	/// <summary>The Dimission records (Wf_biz_DimissionInfo); see BizRecordDB.</summary>
+	public class DimissionDB : BizRecordDB
+	{
+		private static readonly DimissionDB instance = new DimissionDB();
+
+		private DimissionDB() : base("Wf_biz_DimissionInfo")
+		{
+		}
+
+		public static DimissionDB Instance
+		{
+			get { return instance; }
+		}
+	}
 }

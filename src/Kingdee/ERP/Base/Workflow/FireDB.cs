@@ -3,14 +3,18 @@ using System.Data;
 
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class FireDB
-    {
-        public static FireDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable dt) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
-    }
+	/// <summary>The Fire records (Wf_biz_FireInfo); see BizRecordDB.</summary>
+	public class FireDB : BizRecordDB
+	{
+		private static readonly FireDB instance = new FireDB();
+
+		private FireDB() : base("Wf_biz_FireInfo")
+		{
+		}
+
+		public static FireDB Instance
+		{
+			get { return instance; }
+		}
+	}
 }

@@ -3,14 +3,18 @@ using System.Data;
 
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class ReEngageDB
-    {
-        public static ReEngageDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable table) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
-    }
+	/// <summary>The ReEngage records (wf_biz_reengageinfo); see BizRecordDB.</summary>
+	public class ReEngageDB : BizRecordDB
+	{
+		private static readonly ReEngageDB instance = new ReEngageDB();
+
+		private ReEngageDB() : base("wf_biz_reengageinfo")
+		{
+		}
+
+		public static ReEngageDB Instance
+		{
+			get { return instance; }
+		}
+	}
 }
