@@ -269,7 +269,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				return;
 			}
-			SetState(ActivityInstanceState.Inactive);
+			SetState(ActivityInstanceState.Suspended);
 		}
 		
  

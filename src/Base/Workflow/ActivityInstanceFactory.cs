@@ -357,7 +357,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public void SetFormData(ActivityInstance instance, string formData) 
 		{
 			WorkflowExecuteRuleService ser = new WorkflowExecuteRuleService();
-			ser.SetActivityInstanceData(instance.Id, formData);
+			ser.SetActivityInstanceFormData(instance.Id, formData);
 		}
 
 		/// <summary>

@@ -760,6 +760,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		{
 			WorkflowExecuteRuleService service = new WorkflowExecuteRuleService();
 			service.SetProcessInstanceState(this.Id,(int)state);
+			_state = (int)state;
 		}
 
 		/// <summary>

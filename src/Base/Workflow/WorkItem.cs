@@ -148,11 +148,22 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
         public void ClearParticipant()
         {
-            throw new Exception("TODO");
+            new WorkflowExecuteRuleService().ClearWorkItemParticipants(this.Id);
         }
 
+        /// <summary>
+        /// Hands sourceUser's part of the work item to targetUser; the other participants stay.
+        /// </summary>
         public void Reassign(User sourceUser, User targetUser)
         {
+            UserCollection users = new UserCollection();
+            foreach (User u in Participants)
+            {
+                if (!u.Equals(sourceUser))
+                    users.Add(u);
+            }
+            users.Add(targetUser);
+            Reassign(users);
         }
 
         #region IEntry 成员
