@@ -1156,6 +1156,28 @@ CREATE TABLE HRMS_JobSchedulers (
   TaskName VARCHAR(255),
   PRIMARY KEY (ID)
 );
+-- messages, tasks and alerts kept for their receivers (MessageSystem.Message); FKind 'message', 'task' or 'alert';
+-- sender and receiver are HRMS_Users ids; a task links to its page (FUrl) and the object it is about (FSourceID)
+CREATE TABLE HRMS_Messages (
+  ID CHAR(36) NOT NULL,
+  FReceiverID CHAR(36),
+  FSenderID CHAR(36),
+  FTitle VARCHAR(500),
+  FContent LONGTEXT,
+  FKind VARCHAR(20),
+  FCreateTime DATETIME(3),
+  FUrl VARCHAR(1000),
+  FSourceID CHAR(36),
+  PRIMARY KEY (ID)
+);
+-- text messages handed to the SMS gateway (MessageSystem.SynSendToSmsTask)
+CREATE TABLE HRMS_SmsOutbox (
+  ID CHAR(36) NOT NULL,
+  FMobile VARCHAR(255),
+  FContent LONGTEXT,
+  FCreateTime DATETIME(3),
+  PRIMARY KEY (ID)
+);
 
 -- attendance
 CREATE TABLE HRMS_VocationTypes (
@@ -1298,6 +1320,10 @@ INSERT INTO Wf_ProcessCategories (Id, Name, Name_CHT, Name_EN, Description) VALU
   ('97B3F565-CEDB-4D94-959B-426C40AF1229', '审批', NULL, NULL, NULL),
   ('8957B802-61D7-45B8-AFAF-EC81B518E024', '面试', NULL, NULL, NULL),
   ('5AECB506-68A9-4D32-B9ED-6E3710C35CBB', '内置流程', NULL, NULL, NULL);
+
+-- WorkflowUtils.cs:135-173 send workflow messages and tasks from the account named 'Workflow'.
+INSERT INTO HRMS_Users (ID, Account, Name, FEmpID) VALUES
+  ('7C1E5A8B-3F2D-4E6A-9B0C-D4E5F6A7B8C9', 'Workflow', 'Workflow', NULL);
 
 -- ServiceFactory.cs:352 (GetHumanServices) lists exactly these 28 service ids, ordered by Sequence,
 -- and GetService(int) searches that list by handler; ServiceFactory.cs:302 always adds 149AD230-...

@@ -21,10 +21,13 @@ namespace Kingdee.ERP.HRMS.Data
 			return id;
 		}
 
-		/// <summary>Creates the instance under an id the caller chose.</summary>
+		/// <summary>
+		/// Creates the instance under an id the caller chose. Its form data starts empty, not NULL:
+		/// ProcessInstanceFactory.GetProcessInstanceFormData casts the stored value to string.
+		/// </summary>
 		public void CreateProcessInstance(Guid id, Guid processId, string instanceData, int state)
 		{
-			DbUtils.RunCommand("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, InstanceData, State, CreationTime) VALUES (?, ?, ?, ?, ?)",
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, InstanceData, FormData, State, CreationTime) VALUES (?, ?, ?, '', ?, ?)",
 				DbUtils.MakeGuidInParam("Id", id),
 				DbUtils.MakeGuidInParam("DefinitionId", processId),
 				DbUtils.MakeLongVarWCharInParam("InstanceData", instanceData),

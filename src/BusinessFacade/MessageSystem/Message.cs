@@ -1,15 +1,81 @@
 using System;
 using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
+using Kingdee.ERP.HRMS.Data;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.MessageSystem
 {
+    /// <summary>
+    /// Internal messages, tasks and alerts, kept in HRMS_Messages for their receivers (HRMS_Users
+    /// ids). A task also names the page that handles it and the object it is about.
+    /// </summary>
     public class Message
     {
-        public static void InsertWorkflowCommonMessage(Guid guid1, Guid guid2, Guid empty, string subject, string messageInfo, bool v) { throw new NotImplementedException(); }
-        public static void SendMessages(UserCollection participants, System.Guid iD, string subject, string messageBody) { throw new NotImplementedException(); }
-        public static void SendTasks(UserCollection participants, System.Guid iD, string subject, string messageBody, string v, Guid id) { throw new NotImplementedException(); }
-        public static void SendMessageForSingle(System.Guid iD1, System.Guid iD2, string subject, string body) { throw new NotImplementedException(); }
-        public static void SendTaskForSingle(Guid recieverId, Guid senderId, string title, string message, string url, Guid sourceId) { throw new NotImplementedException(); }
-        public static void InsertAlertMessage(Guid guid, System.Guid iD1, System.Guid iD2, string mailtitle, string mailcontent, bool v) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Keeps a workflow message (id, receiver user, sender user or Guid.Empty, subject, text)
+        /// for the receiver. The flag is not kept (its one caller passes true).
+        /// </summary>
+        public static void InsertWorkflowCommonMessage(Guid guid1, Guid guid2, Guid empty, string subject, string messageInfo, bool v)
+        {
+            Insert(guid1, guid2, empty, subject, messageInfo, "message", null, Guid.Empty);
+        }
+
+        /// <summary>One message to each of the users.</summary>
+        public static void SendMessages(UserCollection participants, System.Guid iD, string subject, string messageBody)
+        {
+            foreach (User user in participants)
+            {
+                SendMessageForSingle(user.ID, iD, subject, messageBody);
+            }
+        }
+
+        /// <summary>One task to each of the users: url is the page that handles it, id the object it is about.</summary>
+        public static void SendTasks(UserCollection participants, System.Guid iD, string subject, string messageBody, string v, Guid id)
+        {
+            foreach (User user in participants)
+            {
+                SendTaskForSingle(user.ID, iD, subject, messageBody, v, id);
+            }
+        }
+
+        public static void SendMessageForSingle(System.Guid iD1, System.Guid iD2, string subject, string body)
+        {
+            Insert(Guid.NewGuid(), iD1, iD2, subject, body, "message", null, Guid.Empty);
+        }
+
+        public static void SendTaskForSingle(Guid recieverId, Guid senderId, string title, string message, string url, Guid sourceId)
+        {
+            Insert(Guid.NewGuid(), recieverId, senderId, title, message, "task", url, sourceId);
+        }
+
+        /// <summary>
+        /// Keeps an alert (id, receiver user, sender user, title, HTML content) for the receiver in
+        /// HRMS_Messages. The flag is not kept (its one caller passes false and mails by itself).
+        /// </summary>
+        public static void InsertAlertMessage(Guid guid, System.Guid iD1, System.Guid iD2, string mailtitle, string mailcontent, bool v)
+        {
+            Kingdee.ERP.HRMS.Data.DbUtils.RunCommand(
+                "INSERT INTO HRMS_Messages (ID, FReceiverID, FSenderID, FTitle, FContent, FKind, FCreateTime) VALUES (?, ?, ?, ?, ?, 'alert', ?)",
+                Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", guid),
+                Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", iD1),
+                Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", iD2),
+                Kingdee.ERP.HRMS.Data.DbUtils.MakeNVarCharInParam("", mailtitle, 500),
+                Kingdee.ERP.HRMS.Data.DbUtils.MakeTextInParam("", mailcontent),
+                Kingdee.ERP.HRMS.Data.DbUtils.MakeDateTimeInParam("", DateTime.Now));
+        }
+
+        private static void Insert(Guid id, Guid receiverId, Guid senderId, string title, string content, string kind, string url, Guid sourceId)
+        {
+            DbUtils.RunCommand(
+                "INSERT INTO HRMS_Messages (ID, FReceiverID, FSenderID, FTitle, FContent, FKind, FCreateTime, FUrl, FSourceID) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                DbUtils.MakeGuidInParam("ID", id),
+                DbUtils.MakeGuidInParam("FReceiverID", receiverId),
+                DbUtils.MakeGuidInParam("FSenderID", senderId),
+                DbUtils.MakeNVarCharInParam("FTitle", title, 500),
+                DbUtils.MakeTextInParam("FContent", content),
+                DbUtils.MakeNVarCharInParam("FKind", kind, 20),
+                DbUtils.MakeDateTimeInParam("FCreateTime", DateTime.Now),
+                DbUtils.MakeNVarCharInParam("FUrl", url, 1000),
+                DbUtils.MakeGuidInParam("FSourceID", sourceId));
+        }
     }
 }
