@@ -282,43 +282,43 @@ CREATE TABLE T_WF_BusinessObject (
 
 -- people / organisation
 CREATE TABLE HM_Employees (
-  EM_ID CHAR(36) NOT NULL PRIMARY KEY,
-  Code VARCHAR(50) NULL,
-  Name VARCHAR(100) NULL,
-  Sex INT NULL,
-  Birthday DATETIME(3) NULL,
-  IDCardID VARCHAR(50) NULL,
-  Passport VARCHAR(50) NULL,
-  Mobile VARCHAR(255) NULL,
-  Status INT NULL,
-  EngagerType INT NULL,
-  ReInPosType INT NULL,
-  ProcessStatus INT NULL,
-  IsDataChange TINYINT(1) NULL,
-  RetirementDate DATETIME(3) NULL,
-  Pay DECIMAL(18,2) NULL
+  EM_ID CHAR(36) NOT NULL,
+  Code VARCHAR(255),
+  EngagerType INT,
+  IsDataChange TINYINT(1),
+  Mobile VARCHAR(255),
+  Name VARCHAR(255),
+  ProcessStatus INT,
+  ReInPosType INT,
+  Sex INT,
+  Status INT,
+  IDCardID VARCHAR(50),
+  Passport VARCHAR(50),
+  Birthday DATETIME(3),
+  RetirementDate DATETIME(3),
+  Pay DECIMAL(18,2),
+  PRIMARY KEY (EM_ID)
 );
--- GradeID holds the employee's job level (Org_JobClass.ID).
-CREATE TABLE HM_EM_WorkInfo (
-  EM_ID CHAR(36) NOT NULL PRIMARY KEY,
-  Type_ INT NULL,
-  GradeID CHAR(36) NULL,
-  FInJobLevelDate DATETIME(3) NULL,
-  InPositionDate DATETIME(3) NULL,
-  EnterDate DATETIME(3) NULL,
-  EnterDeptDate DATETIME(3) NULL,
-  EnterGroupDate DATETIME(3) NULL,
-  InJobDate DATETIME(3) NULL,
-  IndueDate DATETIME(3) NULL,
-  ProbationTerm INT NULL,
-  IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0
+CREATE TABLE hm_em_workinfo (
+  EM_ID CHAR(36) NOT NULL,
+  EnterDate DATETIME(3),
+  EnterDeptDate DATETIME(3),
+  FInJobLevelDate DATETIME(3),
+  GradeID CHAR(36),
+  IndueDate DATETIME(3),
+  InJobDate DATETIME(3),
+  InPositionDate DATETIME(3),
+  ProbationTerm INT,
+  Type_ TINYINT UNSIGNED,
+  EnterGroupDate DATETIME(3),
+  IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (EM_ID)
 );
--- Employee types (HM_EM_WorkInfo.Type_): whether the type counts against position and unit headcount.
-CREATE TABLE HM_EM_WorkType (
-  ID INT NOT NULL PRIMARY KEY,
-  Name VARCHAR(50) NULL,
-  InPositionNumber INT NOT NULL DEFAULT 0,
-  FInPosition INT NOT NULL DEFAULT 0
+CREATE TABLE hm_em_worktype (
+  ID TINYINT UNSIGNED NOT NULL,
+  FInPosition INT,
+  InPositionNumber INT,
+  PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Contracts (
   BeginDate DATETIME(3),
@@ -327,16 +327,21 @@ CREATE TABLE HM_EM_Contracts (
   IsDefaultSingletonValue INT
 );
 CREATE TABLE HM_EM_Speciality (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL,
-  CategoryID CHAR(36) NULL,
-  Index_ INT NULL
+  ID CHAR(36) NOT NULL,
+  Index_ INT,
+  Name VARCHAR(100),
+  CategoryID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HM_EM_Speciality_Category (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Speciality_Employee (
-  EM_ID CHAR(36) NOT NULL,
-  SpecialityID CHAR(36) NOT NULL,
-  AwardDate DATETIME(3) NULL,
-  KEY (EM_ID)
+  AwardDate DATETIME(3),
+  EM_ID CHAR(36),
+  SpecialityID CHAR(36)
 );
 CREATE TABLE HM_EmployeeSkillSet (
   EmID CHAR(36),
@@ -362,83 +367,67 @@ CREATE TABLE HM_EM_Code_InUnActServReason (
   Name VARCHAR(255),
   PRIMARY KEY (ID)
 );
--- Sign-in accounts; FEmpID is the employee behind the account.
 CREATE TABLE HRMS_Users (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Account VARCHAR(50) NOT NULL,
-  Name VARCHAR(100) NULL,
-  FEmpID CHAR(36) NULL,
-  deleted TINYINT(1) NOT NULL DEFAULT 0,
-  isstop TINYINT(1) NOT NULL DEFAULT 0,
+  ID CHAR(36) NOT NULL,
+  Account VARCHAR(50),
+  deleted TINYINT(1),
+  FEmpID CHAR(36),
+  isstop TINYINT(1),
+  Name VARCHAR(100),
+  PRIMARY KEY (ID),
   KEY (Account), KEY (FEmpID)
 );
 CREATE TABLE HRMS_UserGroups (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NOT NULL
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
 );
 CREATE TABLE HRMS_UserGroupMembers (
   GroupID CHAR(36) NOT NULL,
   UserID CHAR(36) NOT NULL,
   PRIMARY KEY (GroupID, UserID)
 );
-CREATE TABLE HM_EM_Speciality_Category (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL
-);
-CREATE TABLE ORG_PositionType (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL
-);
-CREATE TABLE ORG_JobSystem (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL
-);
-CREATE TABLE ORG_JobCategory (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL,
-  JobSystemID CHAR(36) NULL
-);
-CREATE TABLE ORG_Job (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL,
-  CategoryID CHAR(36) NULL
-);
-CREATE TABLE ORG_JobGrade (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL
-);
--- Units form a tree through ParentID; IsCompany marks the units that are companies.
 CREATE TABLE ORG_Unit (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  ParentID CHAR(36) NULL,
-  Code VARCHAR(150) NULL,
-  Name VARCHAR(150) NULL,
-  FullName VARCHAR(800) NULL,
-  StatusID INT NOT NULL DEFAULT 1,
-  IsCompany TINYINT(1) NOT NULL DEFAULT 0
+  ID CHAR(36) NOT NULL,
+  Code VARCHAR(255),
+  FullName VARCHAR(255),
+  Name VARCHAR(255),
+  StatusID INT,
+  ParentID CHAR(36),
+  IsCompany TINYINT(1) NOT NULL DEFAULT 0,
+  PRIMARY KEY (ID)
 );
--- Positions form a reporting tree through ParentID; IsPrincipal marks the head position of its unit.
 CREATE TABLE ORG_Position (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  UnitID CHAR(36) NULL,
-  ParentID CHAR(36) NULL,
-  JobID CHAR(36) NULL,
-  PositionTypeID CHAR(36) NULL,
-  Name VARCHAR(150) NULL,
-  IsPrincipal TINYINT(1) NOT NULL DEFAULT 0,
-  IsDelete TINYINT(1) NOT NULL DEFAULT 0,
+  ID CHAR(36) NOT NULL,
+  IsDelete TINYINT(1),
+  IsPrincipal TINYINT(1),
+  Name VARCHAR(255),
+  UnitID CHAR(36),
+  ParentID CHAR(36),
+  JobID CHAR(36),
+  PositionTypeID CHAR(36),
+  PRIMARY KEY (ID),
   KEY (UnitID), KEY (ParentID)
 );
--- Who holds which position: one primary position per employee, the others part-time.
-CREATE TABLE ORG_Position_Employee (
+-- next year's HR plan line of a position (Position.GetPositionPlanInfo, SetHrPlanCheckStatus)
+CREATE TABLE ORG_PositionPlan (
   PositionID CHAR(36) NOT NULL,
-  EmID CHAR(36) NOT NULL,
-  IsPrimary TINYINT(1) NOT NULL DEFAULT 0,
-  IsInludedInPositionSetting INT NULL,
-  IsInludedInUnitCount INT NULL,
-  tempTransfertype INT NULL,
-  Index_ INT NULL,
-  KEY (PositionID), KEY (EmID)
+  CheckStatus INT,
+  PRIMARY KEY (PositionID)
+);
+CREATE TABLE ORG_PositionType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE org_position_employee (
+  EmID CHAR(36),
+  Index_ INT,
+  IsInludedInPositionSetting TINYINT(1),
+  IsInludedInUnitCount TINYINT(1),
+  IsPrimary TINYINT(1),
+  PositionID CHAR(36),
+  TempTransferType INT
 );
 CREATE TABLE ORG_Position_EmpCountChangeInfo (
   ID CHAR(36) NOT NULL,
@@ -478,24 +467,42 @@ CREATE TABLE ORG_PDescriptionSkillSet (
   PositionDescriptionID CHAR(36),
   SkillId CHAR(36)
 );
--- Job levels; GradeID is the job grade the level belongs to.
 CREATE TABLE Org_JobClass (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  Name VARCHAR(100) NULL,
-  GradeID CHAR(36) NULL
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(255),
+  GradeID CHAR(36),
+  PRIMARY KEY (ID)
 );
--- An employee's table-view permissions: each row grants PermissionID on the unit UnitID and the units below it.
+CREATE TABLE ORG_JobGrade (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_Job (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  CategoryID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_JobCategory (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  JobSystemID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_JobSystem (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+-- An employee's table-view permissions: PermissionID granted on the unit UnitID and the units below it.
 CREATE TABLE HRMS_EmployeeRight_Table (
-  EM_ID CHAR(36) NOT NULL,
-  PermissionID CHAR(36) NOT NULL,
-  UnitID CHAR(36) NOT NULL,
-  KEY (EM_ID)
+  EM_ID CHAR(36),
+  PermissionID CHAR(36),
+  UnitID CHAR(36)
 );
 CREATE TABLE HRMS_EmployeeRight_Field (
-  EM_ID CHAR(36) NOT NULL,
-  PermissionID CHAR(36) NOT NULL,
-  FieldID CHAR(36) NOT NULL,
-  KEY (EM_ID)
+  EM_ID CHAR(36)
 );
 CREATE TABLE HR_PA_ItemTempData (
   EM_ID CHAR(36),
@@ -882,34 +889,33 @@ CREATE TABLE Wf_biz_EmployeeIndueInfo (
   ProcessInsID CHAR(36),
   PRIMARY KEY (ID)
 );
--- In-position records: one row per period an employee holds a position (IsCurStatus 1 while it lasts).
-CREATE TABLE Wf_biz_InPositionInfo (
-  ID CHAR(36) NOT NULL PRIMARY KEY,
-  EM_ID CHAR(36) NOT NULL,
-  EmployeeName VARCHAR(50) NULL,
-  PositionID CHAR(36) NULL,
-  PositionName VARCHAR(150) NULL,
-  ParentPositionID CHAR(36) NULL,
-  UnitID CHAR(36) NULL,
-  UnitName VARCHAR(150) NULL,
-  UnitCode VARCHAR(150) NULL,
-  FUnitFullName VARCHAR(800) NULL,
-  FTransferRoot CHAR(36) NULL,
-  InPositionDate DATETIME(3) NULL,
-  DimissionDate DATETIME(3) NULL,
-  ApplicationDate DATETIME(3) NULL,
-  ApproveDate DATETIME(3) NULL,
-  EnterType CHAR(36) NULL,
-  IsPrimary INT NULL,
-  IsInludedInPositionSetting INT NULL,
-  IsInludedInUnitCount INT NULL,
-  tempTransferType INT NULL,
-  IsCurStatus INT NULL,
-  EnterGroupDate DATETIME(3) NULL,
-  EnterCompanyDate DATETIME(3) NULL,
-  EnterDeptDate DATETIME(3) NULL,
-  RejoinGroupDate DATETIME(3) NULL,
-  KEY (EM_ID)
+CREATE TABLE wf_biz_inpositioninfo (
+  ID CHAR(36) NOT NULL,
+  ApplicationDate DATETIME(3),
+  ApproveDate DATETIME(3),
+  DimissionDate DATETIME(3),
+  EM_ID CHAR(36),
+  EmployeeName VARCHAR(50),
+  EnterCompanyDate DATETIME(3),
+  EnterDeptDate DATETIME(3),
+  EnterGroupDate DATETIME(3),
+  EnterType CHAR(36),
+  FTransferRoot CHAR(36),
+  FUnitFullName VARCHAR(800),
+  InPositionDate DATETIME(3),
+  IsCurStatus TINYINT(1),
+  IsInludedInPositionSetting TINYINT(1),
+  IsInludedInUnitCount TINYINT(1),
+  IsPrimary TINYINT(1),
+  ParentPositionID CHAR(36),
+  PositionID CHAR(36),
+  PositionName VARCHAR(150),
+  RejoinGroupDate DATETIME(3),
+  TempTransferType INT,
+  UnitCode VARCHAR(150),
+  UnitID CHAR(36),
+  UnitName VARCHAR(150),
+  PRIMARY KEY (ID)
 );
 CREATE TABLE Wf_biz_InDutyInfo (
   ID CHAR(36) NOT NULL,
@@ -1249,6 +1255,34 @@ CREATE TABLE HR_WF_Bill (
   FStatus INT,
   PRIMARY KEY (FBillID)
 );
+-- approved leave and trip lines posted to the employees' balances
+CREATE TABLE HR_ATS_BalanceDetail (
+  FID CHAR(36) NOT NULL PRIMARY KEY,
+  FEmpID CHAR(36) NULL,
+  FBillType INT NOT NULL,
+  FSourceID CHAR(36) NOT NULL,
+  FSubBillID CHAR(36) NOT NULL,
+  FBeginTime DATETIME(3) NULL,
+  FEndTime DATETIME(3) NULL,
+  KEY (FSubBillID)
+);
+-- attendance system parameters (FKey 'HolidayLimitFormula': the id of the formula that sums up holiday limits)
+CREATE TABLE HR_ATS_SysParam (
+  FKey VARCHAR(50) NOT NULL PRIMARY KEY,
+  FValue VARCHAR(255) NULL
+);
+-- a formula is calculated by its stored procedure; its parameters are passed in FIndex order
+CREATE TABLE HR_ATS_Formula (
+  FID INT NOT NULL PRIMARY KEY,
+  FName VARCHAR(100) NULL,
+  FProcName VARCHAR(128) NOT NULL
+);
+CREATE TABLE HR_ATS_FormulaParameter (
+  FID INT NOT NULL PRIMARY KEY,
+  FFormulaID INT NOT NULL,
+  FIndex INT NOT NULL,
+  KEY (FFormulaID)
+);
 
 -- salary and appraisal periods, as far as referenced
 CREATE TABLE HR_PL_WfSalaryBill (
@@ -1272,7 +1306,111 @@ CREATE TABLE AP_Periods (
   Status INT
 );
 
+-- planning, recruitment and training bills (BusinessFacade.RCSystem, TRSystem), updated when their workflow ends
+CREATE TABLE RC_HRPlan (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ApproveStatus INT NULL,
+  ApproveDate DATETIME(3) NULL
+);
+CREATE TABLE RC_HRPlanPosition (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  PlanID CHAR(36) NOT NULL,
+  ApproveStatus INT NULL,
+  KEY (PlanID)
+);
+CREATE TABLE RC_ReqApplication (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE RC_ReqApplicationPosition (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ReqAppID CHAR(36) NOT NULL,
+  Status INT NULL,
+  KEY (ReqAppID)
+);
+CREATE TABLE RC_RecruitPlan (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ApproveStatus INT NULL,
+  ApproveDate DATETIME(3) NULL
+);
+CREATE TABLE TR_TrainApplication (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE TR_ActivitySummary (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE TR_TrainPlan (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE TR_TrainActivity (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  RunStatus INT NULL,
+  ApproveDate DATETIME(3) NULL
+);
+CREATE TABLE TR_TrainActivityClass (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  ActivityId CHAR(36) NOT NULL,
+  ClassId CHAR(36) NULL,
+  PlanStartDate DATETIME(3) NULL,
+  PlanEndDate DATETIME(3) NULL,
+  ClassCharacter INT NULL,
+  TrainCharacter INT NULL,
+  PlanHours DECIMAL(18,2) NULL,
+  TrainPlace VARCHAR(200) NULL,
+  HasCertificate TINYINT(1) NULL,
+  HasContract TINYINT(1) NULL,
+  KEY (ActivityId)
+);
+CREATE TABLE TR_ClassParticipator (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ActivityClassID CHAR(36) NOT NULL,
+  EmployeeID CHAR(36) NOT NULL,
+  KEY (ActivityClassID)
+);
+CREATE TABLE TR_ClassChannel (
+  ClassID CHAR(36) NOT NULL,
+  ChannelID CHAR(36) NOT NULL,
+  IsMain INT NULL
+);
+CREATE TABLE TR_ClassTeacher (
+  ClassID CHAR(36) NOT NULL,
+  TeacherID CHAR(36) NOT NULL,
+  IsMain INT NULL
+);
+CREATE TABLE TR_EmpTrainNote (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EmployeeID CHAR(36) NOT NULL,
+  ActivityID CHAR(36) NULL,
+  ClassID CHAR(36) NULL,
+  CreateDate DATETIME(3) NULL,
+  HasAttended INT NULL,
+  StartDate DATETIME(3) NULL,
+  EndDate DATETIME(3) NULL,
+  NoteStatus INT NULL,
+  ClassType INT NULL,
+  TrainType INT NULL,
+  ClassHours DECIMAL(18,2) NULL,
+  IsPass INT NULL,
+  TrainPlace VARCHAR(50) NULL,
+  HasCertificate INT NULL,
+  HasContract INT NULL,
+  ChannelID CHAR(36) NULL,
+  TeacherID CHAR(36) NULL,
+  KEY (ActivityID)
+);
+
 -- appraisal BM_Ev_*
+-- an evaluation runs in one workflow instance; each of its steps gets a BM_Ev_Main row
+CREATE TABLE BM_Evaluation (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ProcInstID CHAR(36) NULL
+);
+CREATE TABLE BM_Target (
+  ID CHAR(36) NOT NULL PRIMARY KEY
+);
 CREATE TABLE BM_Ev_Main (
   ID CHAR(36) NOT NULL,
   ActorId CHAR(36),
