@@ -1,79 +1,1078 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Xml;
+using Kingdee.ERP.HRMS.Common;
+using Kingdee.ERP.HRMS.Xml;
 
 namespace Kingdee.ERP.HRMS.Data
 {
-    public class WorkflowEnactmentRuleService
-    {
-        public void UpdateServiceProcess(Guid serviceId, Guid processId, Guid ownerId, int ownerType) { throw new NotImplementedException(); }
-        public void CreateServiceProcess(Guid serviceId, Guid processId, Guid ownerId, int ownerType) { throw new NotImplementedException(); }
-        public void UpdateService(Guid serviceId, string name, string desc) { throw new NotImplementedException(); }
-        public Guid CreateService(string name, string desc, int handler) { throw new NotImplementedException(); }
-        public void DropService(Guid iD) { throw new NotImplementedException(); }
-        public void UpdateActivityAttribute(Guid id, string key, string v1, int v2) { throw new NotImplementedException(); }
-        public void AddActivityAttribute(Guid id, string key, string v1, int v2) { throw new NotImplementedException(); }
-        public void UpdateProcess(Guid[] ids, Guid id) { throw new NotImplementedException(); }
-        public void DropTransition(Guid id) { throw new NotImplementedException(); }
-        public Guid CreateTransition(Guid id1, Guid id2, Guid id3, string name, string layout, string desc) { throw new NotImplementedException(); }
-        public Guid CreateTransition(Guid id1, Guid id2, Guid id3, string name, string layout, string desc, bool v) { throw new NotImplementedException(); }
-        public Guid CreateServiceData(Guid id1, Guid id2, System.Guid iD, DateTime beginTime, string location, int status, Guid dataId) { throw new NotImplementedException(); }
-        public void DropServiceData(Guid serviceDataId) { throw new NotImplementedException(); }
-        public void DropServiceData(string serviceDataIds) { throw new NotImplementedException(); }
-        public void RemoveActivityAttribute(Guid id, string key) { throw new NotImplementedException(); }
-        public void DropActivity(Guid id) { throw new NotImplementedException(); }
-        public void DropActivity(string activityVariants) { throw new NotImplementedException(); }
-        public Guid CreateActivityVariant(Guid id, int dataType, string name, string defaultValue) { throw new NotImplementedException(); }
-        public Guid CreateActivityVariant(Guid id, XmlNode node) { throw new NotImplementedException(); }
-        public void DropActivityVariant(Guid id) { throw new NotImplementedException(); }
-        public Guid CreateTransition(Guid id, XmlNode node) { throw new NotImplementedException(); }
-        public void SetServiceDataStatus(Guid id, int status) { throw new NotImplementedException(); }
-        public Guid CreateActivity(Guid id, int startMode, int finishMode, int type, int instanceMode, string name, int duration, int durationUnit, int priority, string layout, string description) { throw new NotImplementedException(); }
-        public Guid CreateActivity(Guid id, XmlNode node) { throw new NotImplementedException(); }
-        public void AddParticipantToActivity(Guid id, Guid participantId) { throw new NotImplementedException(); }
-        public void AddParticipantToActivity(Guid id, Guid participantId, string desc) { throw new NotImplementedException(); }
-        public Guid CreateServiceDataDetail(Guid id1, Guid id2, Guid actorId, int sequence, string feedback, int nodeStatus, string operationTable, Guid operationDataId) { throw new NotImplementedException(); }
-        public void DropServiceDataDetail(Guid serviceDataDetailId) { throw new NotImplementedException(); }
-        public void DropServiceDataDetail(string serviceDataDetailIds) { throw new NotImplementedException(); }
-        public void UpdateServiceDataDetail(Guid id, string feedback, int nodestatus, string operationTable, Guid operationRowId) { throw new NotImplementedException(); }
-        public void SetActivityForm(Guid id1, System.Guid id2) { throw new NotImplementedException(); }
-        public void DropParticipant(Guid id) { throw new NotImplementedException(); }
-        public void DropParticipant(string participantIds) { throw new NotImplementedException(); }
-        public Guid CreateParticipant(Guid id, Guid participantId, int participantType, string name, string description) { throw new NotImplementedException(); }
-        public Guid CreateParticipant(Guid id, XmlNode node) { throw new NotImplementedException(); }
-        public void UpdateProcessAttribute(Guid id, string key, string v1, int v2) { throw new NotImplementedException(); }
-        public void AddProcessAttribute(Guid id, string key, string v1, int v2) { throw new NotImplementedException(); }
-        public void RemoveProcessAttribute(Guid id, string key) { throw new NotImplementedException(); }
-        public void AddProcessToCategory(Guid id1, Guid id2) { throw new NotImplementedException(); }
-        public void DropProcessCategory(Guid id) { throw new NotImplementedException(); }
-        public void RemoveProcessFromCategory(Guid id1, Guid id2) { throw new NotImplementedException(); }
-        public Guid CreateProcessCategory(string name, string desc) { throw new NotImplementedException(); }
-        public Guid CreateProcess(Guid packageId, Guid authorId, string name, int underRevision, bool isCrossCompany, string description, int version, string layout) { throw new NotImplementedException(); }
-        public Guid CreateProcess(XmlDocument xmlDoc) { throw new NotImplementedException(); }
-        public Guid CreateProcess(XmlDocument xmlDoc, bool isUseNewID) { throw new NotImplementedException(); }
-        public void DropPackageAllProcess(Guid id) { throw new NotImplementedException(); }
-        public void DropProcess(Guid processId) { throw new NotImplementedException(); }
-        public void ChangeProcessPulicationsStatus(Guid id, int status) { throw new NotImplementedException(); }
-        public Guid CreateProcessVariant(Guid id, int dataType, string name, string defaultValue) { throw new NotImplementedException(); }
-        public Guid CreateProcessServiceVariant(Guid serviceId, int dataType, string name, string defaultValue) { throw new NotImplementedException(); }
-        public Guid CreateProcessVariant(Guid id, int dataType, string name, string name_cht, string name_en, string defaultValue) { throw new NotImplementedException(); }
-        public Guid CreateProcessServiceVariant(Guid id, XmlNode node) { throw new NotImplementedException(); }
-        public Guid CloneProcess(Guid id) { throw new NotImplementedException(); }
-        public void CloneProcessServiceVariant(Guid sourceServiceId, Guid serviceId) { throw new NotImplementedException(); }
-        public Guid CreateProcessVariant(string connInfo, Guid guid, int dataType, string name, string name_cht, string name_en, string defaultValue) { throw new NotImplementedException(); }
-        public void DropProcessServiceVariant(Guid variantId) { throw new NotImplementedException(); }
-        public void DropProcessVariant(Guid id) { throw new NotImplementedException(); }
-        public void SetProcessForm(Guid id1, System.Guid id2) { throw new NotImplementedException(); }
-        public void SetProcessResponsible(Guid id, Guid responsibleId) { throw new NotImplementedException(); }
-        public void SetProcessStartActivity(Guid id1, Guid id2) { throw new NotImplementedException(); }
-        public Guid CreateProcessVariant(Guid id, XmlNode node) { throw new NotImplementedException(); }
-        public Guid CreateProcessPackage(string packageName, string packageDesc) { throw new NotImplementedException(); }
-        public void DropProcessPackage(string packageName) { throw new NotImplementedException(); }
-        public void DropProcessPackage(Guid id) { throw new NotImplementedException(); }
-        public void UpdateProcess(Guid id, XmlDocument xmlDoc) { throw new NotImplementedException(); }
-        public void CreateProcessOwner(Guid serviceId, Guid processId, Guid ownerId, int ownerType) { throw new NotImplementedException(); }
-        public void UpdateProcessOwnerType(string ownerType, Guid processId) { throw new NotImplementedException(); }
-        public void DeleteProcessOwner(Guid ownerId, Guid serviceId) { throw new NotImplementedException(); }
-        public Guid CreateWorkItemTemplate(Guid activityId, string subject, string content) { throw new NotImplementedException(); }
-        public void DropWorkItemTemplate(Guid templateId) { throw new NotImplementedException(); }
-    }
+	/// <summary>
+	/// Every write of the in-house engine's definitions (the Wf_* definition tables, process
+	/// categories, service variables and process owners). Each create returns the new row's id,
+	/// which the factories read back. Writes of several rows run in one transaction. The XML
+	/// read here is the form Process.ToXml writes:
+	/// &lt;Process&gt;&lt;Header&gt;Id, Name, Description, StartActivity (name), Responsible (participant name),
+	/// PublicationStatus, IsCrossCompany, Version, Layout, [PackageId], Participant*, Variant*, Attributes&lt;/Header&gt;
+	/// &lt;Body&gt;Activity* (with Attributes, WorkItemTemplate, Participant* by name), Transition* (From/To by
+	/// activity name, Condition*)&lt;/Body&gt;&lt;/Process&gt;.
+	/// </summary>
+	public class WorkflowEnactmentRuleService
+	{
+		#region Services (written with the services)
+		public void UpdateServiceProcess(Guid serviceId, Guid processId, Guid ownerId, int ownerType) { throw new NotImplementedException(); }
+		public void CreateServiceProcess(Guid serviceId, Guid processId, Guid ownerId, int ownerType) { throw new NotImplementedException(); }
+		public void UpdateService(Guid serviceId, string name, string desc) { throw new NotImplementedException(); }
+		public Guid CreateService(string name, string desc, int handler) { throw new NotImplementedException(); }
+		public void DropService(Guid iD) { throw new NotImplementedException(); }
+		public void UpdateProcess(Guid[] ids, Guid id) { throw new NotImplementedException(); }
+		public Guid CreateServiceData(Guid id1, Guid id2, System.Guid iD, DateTime beginTime, string location, int status, Guid dataId) { throw new NotImplementedException(); }
+		public void DropServiceData(Guid serviceDataId) { throw new NotImplementedException(); }
+		public void DropServiceData(string serviceDataIds) { throw new NotImplementedException(); }
+		public void SetServiceDataStatus(Guid id, int status) { throw new NotImplementedException(); }
+		public Guid CreateServiceDataDetail(Guid id1, Guid id2, Guid actorId, int sequence, string feedback, int nodeStatus, string operationTable, Guid operationDataId) { throw new NotImplementedException(); }
+		public void DropServiceDataDetail(Guid serviceDataDetailId) { throw new NotImplementedException(); }
+		public void DropServiceDataDetail(string serviceDataDetailIds) { throw new NotImplementedException(); }
+		public void UpdateServiceDataDetail(Guid id, string feedback, int nodestatus, string operationTable, Guid operationRowId) { throw new NotImplementedException(); }
+		#endregion
+
+		#region Packages
+
+		public Guid CreateProcessPackage(string packageName, string packageDesc)
+		{
+			Guid id = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessPackages (Id, Name, Description) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeNVarCharInParam("Name", packageName, 50),
+				DbUtils.MakeNVarCharInParam("Description", packageDesc, 1000));
+			return id;
+		}
+
+		/// <summary>Drops the package of that name with all its processes.</summary>
+		public void DropProcessPackage(string packageName)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand("SELECT Id FROM Wf_ProcessPackages WHERE Name = ?", out table,
+				DbUtils.MakeNVarCharInParam("Name", packageName, 50));
+			InTransaction(delegate
+			{
+				foreach (DataRow row in table.Rows)
+				{
+					DropPackageRows(DbUtils.GetGuidValue(row["Id"]));
+				}
+			});
+		}
+
+		/// <summary>Drops the package with all its processes.</summary>
+		public void DropProcessPackage(Guid id)
+		{
+			InTransaction(delegate { DropPackageRows(id); });
+		}
+
+		private void DropPackageRows(Guid packageId)
+		{
+			DropPackageProcesses(packageId);
+			DbUtils.RunCommand("DELETE FROM Wf_ProcessPackages WHERE Id = ?", DbUtils.MakeGuidInParam("Id", packageId));
+		}
+
+		#endregion
+
+		#region Processes
+
+		public Guid CreateProcess(Guid packageId, Guid authorId, string name, int underRevision, bool isCrossCompany, string description, int version, string layout)
+		{
+			Guid id = Guid.NewGuid();
+			InsertProcess(id, packageId, authorId, name, underRevision, isCrossCompany, description, version, layout);
+			return id;
+		}
+
+		/// <summary>Defines a process from its XML description, keeping the ids the XML gives.</summary>
+		public Guid CreateProcess(XmlDocument xmlDoc)
+		{
+			return CreateProcess(xmlDoc, false);
+		}
+
+		/// <summary>
+		/// Defines a process from its XML description. With isUseNewID the process and everything
+		/// in it get new ids; otherwise the ids the XML gives are kept (new ones only where an id is
+		/// missing). A header without PackageId puts the process into the Global package.
+		/// </summary>
+		public Guid CreateProcess(XmlDocument xmlDoc, bool isUseNewID)
+		{
+			XmlNode header = xmlDoc.SelectSingleNode("/Process/Header");
+			XmlNode body = xmlDoc.SelectSingleNode("/Process/Body");
+			Guid id = IdOf(header, isUseNewID);
+			Guid packageId = XmlUtils.GetGuid(header, "PackageId");
+			if (packageId == Guid.Empty)
+			{
+				packageId = DbUtils.GetGuidValue(DbUtils.RunScalarCommand(
+					"SELECT Id FROM Wf_ProcessPackages WHERE Name = ?", DbUtils.MakeNVarCharInParam("Name", "Global", 50)));
+			}
+			InTransaction(delegate
+			{
+				InsertProcess(id, packageId, Guid.Empty,
+					XmlUtils.GetString(header, "Name"),
+					XmlUtils.GetInt32(header, "PublicationStatus"),
+					GetBool(header, "IsCrossCompany"),
+					XmlUtils.GetString(header, "Description"),
+					XmlUtils.GetInt32(header, "Version"),
+					XmlUtils.GetString(header, "Layout"));
+				ImportDefinition(id, header, body, isUseNewID, null);
+			});
+			return id;
+		}
+
+		/// <summary>
+		/// Replaces a process's definition by an XML description: name, description, layout and
+		/// cross-company flag from the header; participants, variables, attributes and transitions
+		/// anew; activities whose Id the XML names are updated in place (keeping their form and
+		/// variables), the others created, and those the XML no longer has dropped. Package,
+		/// version, author and publication status stay.
+		/// </summary>
+		public void UpdateProcess(Guid id, XmlDocument xmlDoc)
+		{
+			XmlNode header = xmlDoc.SelectSingleNode("/Process/Header");
+			XmlNode body = xmlDoc.SelectSingleNode("/Process/Body");
+			InTransaction(delegate
+			{
+				DbUtils.RunCommand(@"UPDATE Wf_Processes SET Name = ?, Description = ?, IsCrossCompany = ?, Layout = ?,
+					StartActivityId = NULL, ResponsibleId = NULL WHERE Id = ?",
+					DbUtils.MakeNVarCharInParam("Name", XmlUtils.GetString(header, "Name"), 50),
+					DbUtils.MakeNVarCharInParam("Description", XmlUtils.GetString(header, "Description"), 1000),
+					DbUtils.MakeBitInParam("IsCrossCompany", GetBool(header, "IsCrossCompany")),
+					DbUtils.MakeLongVarWCharInParam("Layout", XmlUtils.GetString(header, "Layout")),
+					DbUtils.MakeGuidInParam("Id", id));
+				DropProcessParts(id);
+
+				HashSet<Guid> kept = new HashSet<Guid>();
+				if (body != null)
+				{
+					foreach (XmlNode node in body.SelectNodes("Activity"))
+					{
+						kept.Add(XmlUtils.GetGuid(node, "Id"));
+					}
+				}
+				HashSet<Guid> existing = new HashSet<Guid>();
+				foreach (Guid activityId in Ids("SELECT Id FROM Wf_Activities WHERE ProcessId = ?", id))
+				{
+					if (kept.Contains(activityId))
+					{
+						existing.Add(activityId);
+					}
+					else
+					{
+						DropActivityRows(activityId);
+					}
+				}
+				ImportDefinition(id, header, body, false, existing);
+			});
+		}
+
+		/// <summary>Drops the process with its whole definition, category memberships and owners.</summary>
+		public void DropProcess(Guid processId)
+		{
+			InTransaction(delegate { DropProcessRows(processId); });
+		}
+
+		public void DropPackageAllProcess(Guid id)
+		{
+			InTransaction(delegate { DropPackageProcesses(id); });
+		}
+
+		/// <summary>
+		/// Copies the process as the next version of its name in its package (UnderRevision, created
+		/// now): activities with their forms, attributes, variables, templates and participants,
+		/// transitions with their conditions, participants, process variables and attributes, and
+		/// category memberships. Activity references in participant descriptions follow the copy.
+		/// </summary>
+		public Guid CloneProcess(Guid id)
+		{
+			Guid copyId = Guid.NewGuid();
+			InTransaction(delegate
+			{
+				DataTable process = Select("SELECT * FROM Wf_Processes WHERE Id = ?", id);
+				if (process.Rows.Count == 0)
+				{
+					throw new ArgumentException("No process with id " + id);
+				}
+				DataRow p = process.Rows[0];
+				int version = DbUtils.GetInt32Value(DbUtils.RunScalarCommand(
+					"SELECT MAX(Version) FROM Wf_Processes WHERE PackageId = ? AND Name = ?",
+					DbUtils.MakeGuidInParam("PackageId", DbUtils.GetGuidValue(p["PackageId"])),
+					DbUtils.MakeNVarCharInParam("Name", DbUtils.GetStringValue(p["Name"]), 50))) + 1;
+				InsertProcess(copyId, DbUtils.GetGuidValue(p["PackageId"]), DbUtils.GetGuidValue(p["AuthorId"]),
+					DbUtils.GetStringValue(p["Name"]), 0, DbUtils.GetInt32Value(p["IsCrossCompany"]) != 0,
+					DbUtils.GetStringValue(p["Description"]), version, DbUtils.GetStringValue(p["Layout"]));
+				DbUtils.RunCommand("UPDATE Wf_Processes SET FormId = ?, DataSchema = ? WHERE Id = ?",
+					GuidOrNull("FormId", DbUtils.GetGuidValue(p["FormId"])),
+					DbUtils.MakeLongVarWCharInParam("DataSchema", DbUtils.GetValue(p["DataSchema"]) as string),
+					DbUtils.MakeGuidInParam("Id", copyId));
+
+				Dictionary<Guid, Guid> activities = new Dictionary<Guid, Guid>();
+				foreach (DataRow a in Select("SELECT * FROM Wf_Activities WHERE ProcessId = ?", id).Rows)
+				{
+					Guid from = DbUtils.GetGuidValue(a["Id"]);
+					Guid to = InsertActivity(Guid.NewGuid(), copyId, DbUtils.GetInt32Value(a["StartMode"]), DbUtils.GetInt32Value(a["FinishMode"]),
+						DbUtils.GetInt32Value(a["ActivityType"]), DbUtils.GetInt32Value(a["InstanceMode"]), DbUtils.GetStringValue(a["Name"]),
+						DbUtils.GetInt32Value(a["Duration"]), DbUtils.GetInt32Value(a["DurationUnit"]), DbUtils.GetInt32Value(a["Priority"]),
+						DbUtils.GetStringValue(a["Layout"]), DbUtils.GetStringValue(a["Description"]));
+					SetActivityForm(to, DbUtils.GetGuidValue(a["FormId"]));
+					activities.Add(from, to);
+				}
+
+				Dictionary<Guid, Guid> participants = new Dictionary<Guid, Guid>();
+				foreach (DataRow r in Select("SELECT * FROM Wf_Participants WHERE ProcessId = ?", id).Rows)
+				{
+					Guid to = Guid.NewGuid();
+					InsertParticipant(to, copyId, DbUtils.GetGuidValue(r["ParticipantId"]), DbUtils.GetInt32Value(r["ParticipantType"]),
+						DbUtils.GetStringValue(r["Name"]), DbUtils.GetValue(r["Name_CHT"]) as string, DbUtils.GetValue(r["Name_EN"]) as string,
+						DbUtils.GetStringValue(r["Description"]));
+					participants.Add(DbUtils.GetGuidValue(r["Id"]), to);
+				}
+
+				foreach (DataRow v in Select("SELECT * FROM Wf_ProcesseVariants WHERE ProcessId = ?", id).Rows)
+				{
+					InsertProcessVariant(DbUtils.ConnectionString, Guid.NewGuid(), copyId, DbUtils.GetInt32Value(v["DataType"]), DbUtils.GetStringValue(v["Name"]),
+						DbUtils.GetValue(v["Name_CHT"]) as string, DbUtils.GetValue(v["Name_EN"]) as string, DbUtils.GetValue(v["DefaultValue"]) as string);
+				}
+				foreach (DataRow r in Select("SELECT * FROM Wf_ProcessAttributes WHERE ProcessId = ?", id).Rows)
+				{
+					AddProcessAttribute(copyId, DbUtils.GetStringValue(r["AttributeKey"]), DbUtils.GetValue(r["AttributeValue"]) as string, DbUtils.GetInt32Value(r["DataType"]));
+				}
+				foreach (DataRow r in Select("SELECT CategoryId FROM Wf_ProcessGagoryMembers WHERE ProcessId = ?", id).Rows)
+				{
+					AddProcessToCategory(DbUtils.GetGuidValue(r["CategoryId"]), copyId);
+				}
+
+				foreach (KeyValuePair<Guid, Guid> a in activities)
+				{
+					foreach (DataRow r in Select("SELECT * FROM Wf_ActivityAttributes WHERE ActivityId = ?", a.Key).Rows)
+					{
+						AddActivityAttribute(a.Value, DbUtils.GetStringValue(r["AttributeKey"]), DbUtils.GetValue(r["AttributeValue"]) as string, DbUtils.GetInt32Value(r["DataType"]));
+					}
+					foreach (DataRow v in Select("SELECT * FROM Wf_ActivityVaraints WHERE ActivityId = ?", a.Key).Rows)
+					{
+						InsertActivityVariant(Guid.NewGuid(), a.Value, DbUtils.GetInt32Value(v["DataType"]), DbUtils.GetStringValue(v["Name"]),
+							DbUtils.GetValue(v["Name_CHT"]) as string, DbUtils.GetValue(v["Name_EN"]) as string, DbUtils.GetValue(v["DefaultValue"]) as string);
+					}
+					foreach (DataRow t in Select("SELECT * FROM Wf_WorkItemTemplates WHERE ActivityId = ?", a.Key).Rows)
+					{
+						InsertWorkItemTemplate(Guid.NewGuid(), a.Value, DbUtils.GetStringValue(t["Subject"]), DbUtils.GetValue(t["Content"]) as string);
+					}
+					foreach (DataRow r in Select("SELECT * FROM Wf_ActivityParticipants WHERE ActivityId = ?", a.Key).Rows)
+					{
+						Guid participant;
+						if (participants.TryGetValue(DbUtils.GetGuidValue(r["ParticipantId"]), out participant))
+						{
+							AddParticipantToActivity(a.Value, participant, ActivityReferenceFollowing(DbUtils.GetValue(r["Description"]) as string, activities));
+						}
+					}
+				}
+
+				foreach (DataRow t in Select("SELECT * FROM Wf_Transitions WHERE ProcessId = ?", id).Rows)
+				{
+					Guid from, to;
+					if (!activities.TryGetValue(DbUtils.GetGuidValue(t["FromActivityId"]), out from)
+						|| !activities.TryGetValue(DbUtils.GetGuidValue(t["ToActivityId"]), out to))
+					{
+						continue;
+					}
+					Guid transition = InsertTransition(Guid.NewGuid(), from, to, copyId, DbUtils.GetStringValue(t["Name"]),
+						DbUtils.GetStringValue(t["Layout"]), DbUtils.GetStringValue(t["Description"]), DbUtils.GetInt32Value(t["IsBackTransition"]) != 0);
+					foreach (DataRow c in Select("SELECT * FROM Wf_TransitionConditions WHERE TransitionId = ?", DbUtils.GetGuidValue(t["Id"])).Rows)
+					{
+						InsertCondition(Guid.NewGuid(), transition, DbUtils.GetStringValue(c["Name"]), DbUtils.GetValue(c["ValidateExpress"]) as string);
+					}
+				}
+
+				Guid start;
+				if (activities.TryGetValue(DbUtils.GetGuidValue(p["StartActivityId"]), out start))
+				{
+					SetProcessStartActivity(copyId, start);
+				}
+				Guid responsible;
+				if (participants.TryGetValue(DbUtils.GetGuidValue(p["ResponsibleId"]), out responsible))
+				{
+					SetProcessResponsible(copyId, responsible);
+				}
+			});
+			return copyId;
+		}
+
+		public void ChangeProcessPulicationsStatus(Guid id, int status)
+		{
+			DbUtils.RunCommand("UPDATE Wf_Processes SET PublicationStatus = ? WHERE Id = ?",
+				DbUtils.MakeInt32InParam("PublicationStatus", status),
+				DbUtils.MakeGuidInParam("Id", id));
+		}
+
+		public void SetProcessForm(Guid id1, System.Guid id2)
+		{
+			DbUtils.RunCommand("UPDATE Wf_Processes SET FormId = ? WHERE Id = ?", GuidOrNull("FormId", id2), DbUtils.MakeGuidInParam("Id", id1));
+		}
+
+		/// <summary>responsibleId is a participant of the process.</summary>
+		public void SetProcessResponsible(Guid id, Guid responsibleId)
+		{
+			DbUtils.RunCommand("UPDATE Wf_Processes SET ResponsibleId = ? WHERE Id = ?", GuidOrNull("ResponsibleId", responsibleId), DbUtils.MakeGuidInParam("Id", id));
+		}
+
+		public void SetProcessStartActivity(Guid id1, Guid id2)
+		{
+			DbUtils.RunCommand("UPDATE Wf_Processes SET StartActivityId = ? WHERE Id = ?", GuidOrNull("StartActivityId", id2), DbUtils.MakeGuidInParam("Id", id1));
+		}
+
+		private void InsertProcess(Guid id, Guid packageId, Guid authorId, string name, int status, bool isCrossCompany, string description, int version, string layout)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_Processes
+				(Id, PackageId, AuthorId, Name, PublicationStatus, IsCrossCompany, Description, Version, Layout, CreationTime)
+				VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				GuidOrNull("PackageId", packageId),
+				GuidOrNull("AuthorId", authorId),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeInt32InParam("PublicationStatus", status),
+				DbUtils.MakeBitInParam("IsCrossCompany", isCrossCompany),
+				DbUtils.MakeNVarCharInParam("Description", description, 1000),
+				DbUtils.MakeInt32InParam("Version", version),
+				DbUtils.MakeLongVarWCharInParam("Layout", layout),
+				DbUtils.MakeDateTimeInParam("CreationTime", DateTime.Now));
+		}
+
+		private void DropPackageProcesses(Guid packageId)
+		{
+			foreach (Guid processId in Ids("SELECT Id FROM Wf_Processes WHERE PackageId = ?", packageId))
+			{
+				DropProcessRows(processId);
+			}
+		}
+
+		private void DropProcessRows(Guid processId)
+		{
+			DropProcessParts(processId);
+			foreach (Guid activityId in Ids("SELECT Id FROM Wf_Activities WHERE ProcessId = ?", processId))
+			{
+				DropActivityRows(activityId);
+			}
+			ByProcess("DELETE FROM Wf_ProcessGagoryMembers WHERE ProcessId = ?", processId);
+			ByProcess("DELETE FROM HRMS_ServiceProcesses WHERE ProcessID = ?", processId);
+			ByProcess("DELETE FROM Wf_Processes WHERE Id = ?", processId);
+		}
+
+		/// <summary>
+		/// Everything of a process that its XML description holds besides the activities
+		/// themselves: transitions and their conditions, participants and their activity links,
+		/// process variables and attributes, activity attributes and message templates.
+		/// </summary>
+		private void DropProcessParts(Guid processId)
+		{
+			ByProcess("DELETE FROM Wf_TransitionConditions WHERE TransitionId IN (SELECT Id FROM Wf_Transitions WHERE ProcessId = ?)", processId);
+			ByProcess("DELETE FROM Wf_Transitions WHERE ProcessId = ?", processId);
+			ByProcess("DELETE FROM Wf_ActivityParticipants WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
+			ByProcess("DELETE FROM Wf_Participants WHERE ProcessId = ?", processId);
+			ByProcess("DELETE FROM Wf_ProcesseVariants WHERE ProcessId = ?", processId);
+			ByProcess("DELETE FROM Wf_ProcessAttributes WHERE ProcessId = ?", processId);
+			ByProcess("DELETE FROM Wf_ActivityAttributes WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
+			ByProcess("DELETE FROM Wf_WorkItemTemplates WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
+		}
+
+		/// <summary>
+		/// Header participants, variables and attributes, then the activities and transitions of
+		/// the body, then the start activity and the responsible by name. Activities in existing
+		/// are updated instead of inserted.
+		/// </summary>
+		private void ImportDefinition(Guid processId, XmlNode header, XmlNode body, bool useNewIds, HashSet<Guid> existing)
+		{
+			foreach (XmlNode node in header.SelectNodes("Participant"))
+			{
+				CreateParticipant(processId, node, useNewIds);
+			}
+			foreach (XmlNode node in header.SelectNodes("Variant"))
+			{
+				CreateProcessVariant(processId, node, useNewIds);
+			}
+			foreach (XmlNode item in header.SelectNodes("Attributes/Item"))
+			{
+				AddProcessAttribute(processId, XmlUtils.GetString(item, "Key"), XmlUtils.GetString(item, "Value"), XmlUtils.GetInt32(item, "DataType"));
+			}
+			if (body != null)
+			{
+				foreach (XmlNode node in body.SelectNodes("Activity"))
+				{
+					CreateActivity(processId, node, useNewIds, existing);
+				}
+				foreach (XmlNode node in body.SelectNodes("Transition"))
+				{
+					CreateTransition(processId, node, useNewIds);
+				}
+			}
+			string start = XmlUtils.GetString(header, "StartActivity");
+			if (!string.IsNullOrEmpty(start))
+			{
+				SetProcessStartActivity(processId, ActivityByName(processId, start));
+			}
+			string responsible = XmlUtils.GetString(header, "Responsible");
+			if (!string.IsNullOrEmpty(responsible))
+			{
+				SetProcessResponsible(processId, ParticipantByName(processId, responsible));
+			}
+		}
+
+		/// <summary>"&lt;old activity id&gt;,activity" becomes "&lt;its copy's id&gt;,activity"; anything else stays.</summary>
+		private static string ActivityReferenceFollowing(string description, Dictionary<Guid, Guid> activities)
+		{
+			if (string.IsNullOrEmpty(description))
+			{
+				return description;
+			}
+			string[] parts = description.Split(',');
+			Guid referred;
+			Guid copy;
+			if (Guid.TryParse(parts[0], out referred) && activities.TryGetValue(referred, out copy))
+			{
+				return copy + description.Substring(parts[0].Length);
+			}
+			return description;
+		}
+
+		#endregion
+
+		#region Activities
+
+		public Guid CreateActivity(Guid id, int startMode, int finishMode, int type, int instanceMode, string name, int duration, int durationUnit, int priority, string layout, string description)
+		{
+			return InsertActivity(Guid.NewGuid(), id, startMode, finishMode, type, instanceMode, name, duration, durationUnit, priority, layout, description);
+		}
+
+		/// <summary>
+		/// An activity from its XML node (new id), with its attributes, message template and the
+		/// participants it names (participants of the process, by name).
+		/// </summary>
+		public Guid CreateActivity(Guid id, XmlNode node)
+		{
+			Guid activityId = Guid.Empty;
+			InTransaction(delegate { activityId = CreateActivity(id, node, true, null); });
+			return activityId;
+		}
+
+		/// <summary>Drops the activity, its transitions, participant links, attributes, variables and message template.</summary>
+		public void DropActivity(Guid id)
+		{
+			InTransaction(delegate { DropActivityRows(id); });
+		}
+
+		public void SetActivityForm(Guid id1, System.Guid id2)
+		{
+			DbUtils.RunCommand("UPDATE Wf_Activities SET FormId = ? WHERE Id = ?", GuidOrNull("FormId", id2), DbUtils.MakeGuidInParam("Id", id1));
+		}
+
+		public void AddParticipantToActivity(Guid id, Guid participantId)
+		{
+			AddParticipantToActivity(id, participantId, null);
+		}
+
+		/// <summary>desc tells whom the participant is relative to ("&lt;activity id or name&gt;,activity", "&lt;variable&gt;,process.variant").</summary>
+		public void AddParticipantToActivity(Guid id, Guid participantId, string desc)
+		{
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("ActivityId", id),
+				DbUtils.MakeGuidInParam("ParticipantId", participantId),
+				DbUtils.MakeNVarCharInParam("Description", desc, 1000));
+		}
+
+		private Guid CreateActivity(Guid processId, XmlNode node, bool useNewIds, HashSet<Guid> existing)
+		{
+			Guid id = IdOf(node, useNewIds);
+			int startMode = XmlUtils.GetInt32(node, "StartMode");
+			int finishMode = XmlUtils.GetInt32(node, "FinishMode");
+			int type = XmlUtils.GetInt32(node, "ActivityType");
+			int instanceMode = XmlUtils.GetInt32(node, "InstanceMode");
+			string name = XmlUtils.GetString(node, "Name");
+			int duration = XmlUtils.GetInt32(node, "Duration");
+			int durationUnit = XmlUtils.GetInt32(node, "DurationUnit");
+			int priority = XmlUtils.GetInt32(node, "Priority");
+			string layout = XmlUtils.GetString(node, "Layout");
+			string description = XmlUtils.GetString(node, "Description");
+			if (existing != null && existing.Contains(id))
+			{
+				DbUtils.RunCommand(@"UPDATE Wf_Activities SET StartMode = ?, FinishMode = ?, ActivityType = ?, InstanceMode = ?, Name = ?,
+					Duration = ?, DurationUnit = ?, Priority = ?, Layout = ?, Description = ? WHERE Id = ?",
+					DbUtils.MakeInt32InParam("StartMode", startMode),
+					DbUtils.MakeInt32InParam("FinishMode", finishMode),
+					DbUtils.MakeInt32InParam("ActivityType", type),
+					DbUtils.MakeInt32InParam("InstanceMode", instanceMode),
+					DbUtils.MakeNVarCharInParam("Name", name, 50),
+					DbUtils.MakeInt32InParam("Duration", duration),
+					DbUtils.MakeInt32InParam("DurationUnit", durationUnit),
+					DbUtils.MakeInt32InParam("Priority", priority),
+					DbUtils.MakeLongVarWCharInParam("Layout", layout),
+					DbUtils.MakeNVarCharInParam("Description", description, 1000),
+					DbUtils.MakeGuidInParam("Id", id));
+			}
+			else
+			{
+				InsertActivity(id, processId, startMode, finishMode, type, instanceMode, name, duration, durationUnit, priority, layout, description);
+			}
+			foreach (XmlNode item in node.SelectNodes("Attributes/Item"))
+			{
+				AddActivityAttribute(id, XmlUtils.GetString(item, "Key"), XmlUtils.GetString(item, "Value"), XmlUtils.GetInt32(item, "DataType"));
+			}
+			XmlNode template = node.SelectSingleNode("WorkItemTemplate");
+			if (template != null)
+			{
+				InsertWorkItemTemplate(IdOf(template, useNewIds), id, XmlUtils.GetString(template, "Subject"), XmlUtils.GetString(template, "Content"));
+			}
+			foreach (XmlNode participant in node.SelectNodes("Participant"))
+			{
+				AddParticipantToActivity(id, ParticipantByName(processId, XmlUtils.GetString(participant, "Name")), XmlUtils.GetString(participant, "Description"));
+			}
+			return id;
+		}
+
+		private Guid InsertActivity(Guid id, Guid processId, int startMode, int finishMode, int type, int instanceMode, string name, int duration, int durationUnit, int priority, string layout, string description)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_Activities
+				(Id, ProcessId, StartMode, FinishMode, ActivityType, InstanceMode, Name, Duration, DurationUnit, Priority, Layout, Description)
+				VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ProcessId", processId),
+				DbUtils.MakeInt32InParam("StartMode", startMode),
+				DbUtils.MakeInt32InParam("FinishMode", finishMode),
+				DbUtils.MakeInt32InParam("ActivityType", type),
+				DbUtils.MakeInt32InParam("InstanceMode", instanceMode),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeInt32InParam("Duration", duration),
+				DbUtils.MakeInt32InParam("DurationUnit", durationUnit),
+				DbUtils.MakeInt32InParam("Priority", priority),
+				DbUtils.MakeLongVarWCharInParam("Layout", layout),
+				DbUtils.MakeNVarCharInParam("Description", description, 1000));
+			return id;
+		}
+
+		private void DropActivityRows(Guid activityId)
+		{
+			IDbDataParameter[] id = { DbUtils.MakeGuidInParam("ActivityId", activityId) };
+			DbUtils.RunCommand("DELETE FROM Wf_TransitionConditions WHERE TransitionId IN (SELECT Id FROM Wf_Transitions WHERE FromActivityId = ? OR ToActivityId = ?)",
+				DbUtils.MakeGuidInParam("From", activityId), DbUtils.MakeGuidInParam("To", activityId));
+			DbUtils.RunCommand("DELETE FROM Wf_Transitions WHERE FromActivityId = ? OR ToActivityId = ?",
+				DbUtils.MakeGuidInParam("From", activityId), DbUtils.MakeGuidInParam("To", activityId));
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityParticipants WHERE ActivityId = ?", id);
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityAttributes WHERE ActivityId = ?", id);
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityVaraints WHERE ActivityId = ?", id);
+			DbUtils.RunCommand("DELETE FROM Wf_WorkItemTemplates WHERE ActivityId = ?", id);
+			DbUtils.RunCommand("UPDATE Wf_Processes SET StartActivityId = NULL WHERE StartActivityId = ?", id);
+			DbUtils.RunCommand("DELETE FROM Wf_Activities WHERE Id = ?", id);
+		}
+
+		#endregion
+
+		#region Transitions
+
+		public Guid CreateTransition(Guid id1, Guid id2, Guid id3, string name, string layout, string desc)
+		{
+			return CreateTransition(id1, id2, id3, name, layout, desc, false);
+		}
+
+		/// <summary>A transition from activity id1 to activity id2 in process id3; v marks a back transition.</summary>
+		public Guid CreateTransition(Guid id1, Guid id2, Guid id3, string name, string layout, string desc, bool v)
+		{
+			return InsertTransition(Guid.NewGuid(), id1, id2, id3, name, layout, desc, v);
+		}
+
+		/// <summary>A transition from its XML node (new id): From and To name activities of the process; with its conditions.</summary>
+		public Guid CreateTransition(Guid id, XmlNode node)
+		{
+			Guid transitionId = Guid.Empty;
+			InTransaction(delegate { transitionId = CreateTransition(id, node, true); });
+			return transitionId;
+		}
+
+		public void DropTransition(Guid id)
+		{
+			InTransaction(delegate
+			{
+				DbUtils.RunCommand("DELETE FROM Wf_TransitionConditions WHERE TransitionId = ?", DbUtils.MakeGuidInParam("TransitionId", id));
+				DbUtils.RunCommand("DELETE FROM Wf_Transitions WHERE Id = ?", DbUtils.MakeGuidInParam("Id", id));
+			});
+		}
+
+		private Guid CreateTransition(Guid processId, XmlNode node, bool useNewIds)
+		{
+			Guid id = InsertTransition(IdOf(node, useNewIds),
+				ActivityByName(processId, XmlUtils.GetString(node, "From")),
+				ActivityByName(processId, XmlUtils.GetString(node, "To")),
+				processId,
+				XmlUtils.GetString(node, "Name"),
+				XmlUtils.GetString(node, "Layout"),
+				XmlUtils.GetString(node, "Description"),
+				GetBool(node, "IsBackTransition"));
+			foreach (XmlNode condition in node.SelectNodes("Condition"))
+			{
+				InsertCondition(IdOf(condition, useNewIds), id, XmlUtils.GetString(condition, "Name"), XmlUtils.GetString(condition, "ValidateExpress"));
+			}
+			return id;
+		}
+
+		private Guid InsertTransition(Guid id, Guid from, Guid to, Guid processId, string name, string layout, string desc, bool isBack)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_Transitions
+				(Id, ProcessId, Name, Description, FromActivityId, ToActivityId, Layout, IsBackTransition)
+				VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ProcessId", processId),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeNVarCharInParam("Description", desc, 1000),
+				DbUtils.MakeGuidInParam("FromActivityId", from),
+				DbUtils.MakeGuidInParam("ToActivityId", to),
+				DbUtils.MakeLongVarWCharInParam("Layout", layout),
+				DbUtils.MakeBitInParam("IsBackTransition", isBack));
+			return id;
+		}
+
+		private void InsertCondition(Guid id, Guid transitionId, string name, string express)
+		{
+			DbUtils.RunCommand("INSERT INTO Wf_TransitionConditions (Id, Name, TransitionId, ValidateExpress) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeGuidInParam("TransitionId", transitionId),
+				DbUtils.MakeLongVarWCharInParam("ValidateExpress", express));
+		}
+
+		#endregion
+
+		#region Participants
+
+		/// <summary>A participant of process id: participantId is the position, user, employee, relation ... of kind participantType.</summary>
+		public Guid CreateParticipant(Guid id, Guid participantId, int participantType, string name, string description)
+		{
+			Guid newId = Guid.NewGuid();
+			InsertParticipant(newId, id, participantId, participantType, name, null, null, description);
+			return newId;
+		}
+
+		public Guid CreateParticipant(Guid id, XmlNode node)
+		{
+			return CreateParticipant(id, node, true);
+		}
+
+		/// <summary>Drops the participant and its links to activities.</summary>
+		public void DropParticipant(Guid id)
+		{
+			InTransaction(delegate
+			{
+				IDbDataParameter[] p = { DbUtils.MakeGuidInParam("Id", id) };
+				DbUtils.RunCommand("DELETE FROM Wf_ActivityParticipants WHERE ParticipantId = ?", p);
+				DbUtils.RunCommand("UPDATE Wf_Processes SET ResponsibleId = NULL WHERE ResponsibleId = ?", p);
+				DbUtils.RunCommand("DELETE FROM Wf_Participants WHERE Id = ?", p);
+			});
+		}
+
+		/// <summary>Drops each participant of a comma-separated id list (empty entries skipped).</summary>
+		public void DropParticipant(string participantIds)
+		{
+			InTransaction(delegate
+			{
+				foreach (string id in participantIds.Split(','))
+				{
+					if (id.Trim().Length > 0)
+					{
+						DropParticipant(new Guid(id.Trim()));
+					}
+				}
+			});
+		}
+
+		private Guid CreateParticipant(Guid processId, XmlNode node, bool useNewIds)
+		{
+			Guid id = IdOf(node, useNewIds);
+			InsertParticipant(id, processId, XmlUtils.GetGuid(node, "ParticipantId"), XmlUtils.GetInt32(node, "ParticipantType"),
+				XmlUtils.GetString(node, "Name"), XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"),
+				XmlUtils.GetString(node, "Description"));
+			return id;
+		}
+
+		private void InsertParticipant(Guid id, Guid processId, Guid participantId, int participantType, string name, string nameCht, string nameEn, string description)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_Participants
+				(Id, ProcessId, Name, Name_CHT, Name_EN, Description, ParticipantId, ParticipantType)
+				VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ProcessId", processId),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeNVarCharInParam("Name_CHT", nameCht, 50),
+				DbUtils.MakeNVarCharInParam("Name_EN", nameEn, 50),
+				DbUtils.MakeNVarCharInParam("Description", description, 1000),
+				DbUtils.MakeGuidInParam("ParticipantId", participantId),
+				DbUtils.MakeInt32InParam("ParticipantType", participantType));
+		}
+
+		#endregion
+
+		#region Process, activity and service variables
+
+		public Guid CreateProcessVariant(Guid id, int dataType, string name, string defaultValue)
+		{
+			return CreateProcessVariant(id, dataType, name, null, null, defaultValue);
+		}
+
+		public Guid CreateProcessVariant(Guid id, int dataType, string name, string name_cht, string name_en, string defaultValue)
+		{
+			return CreateProcessVariant(DbUtils.ConnectionString, id, dataType, name, name_cht, name_en, defaultValue);
+		}
+
+		/// <summary>The same, written to the database the connection string connInfo names.</summary>
+		public Guid CreateProcessVariant(string connInfo, Guid guid, int dataType, string name, string name_cht, string name_en, string defaultValue)
+		{
+			return InsertProcessVariant(connInfo, Guid.NewGuid(), guid, dataType, name, name_cht, name_en, defaultValue);
+		}
+
+		/// <summary>A variable from its XML node (Name, Name_CHT, Name_EN, DataType, DefaultValue), with a new id.</summary>
+		public Guid CreateProcessVariant(Guid id, XmlNode node)
+		{
+			return CreateProcessVariant(id, node, true);
+		}
+
+		public void DropProcessVariant(Guid id)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ProcesseVariants WHERE Id = ?", DbUtils.MakeGuidInParam("Id", id));
+		}
+
+		public Guid CreateActivityVariant(Guid id, int dataType, string name, string defaultValue)
+		{
+			return InsertActivityVariant(Guid.NewGuid(), id, dataType, name, null, null, defaultValue);
+		}
+
+		public Guid CreateActivityVariant(Guid id, XmlNode node)
+		{
+			return InsertActivityVariant(Guid.NewGuid(), id, XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
+				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"));
+		}
+
+		public void DropActivityVariant(Guid id)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityVaraints WHERE Id = ?", DbUtils.MakeGuidInParam("Id", id));
+		}
+
+		/// <summary>A variable of the service, one its users may change (IsAllowChange 1).</summary>
+		public Guid CreateProcessServiceVariant(Guid serviceId, int dataType, string name, string defaultValue)
+		{
+			return InsertServiceVariant(Guid.NewGuid(), serviceId, dataType, name, null, null, defaultValue, true);
+		}
+
+		/// <summary>A variable from its XML node for the service that process id serves (HRMS_ServiceProcesses).</summary>
+		public Guid CreateProcessServiceVariant(Guid id, XmlNode node)
+		{
+			object serviceId = DbUtils.RunScalarCommand("SELECT ServiceID FROM HRMS_ServiceProcesses WHERE ProcessID = ?", DbUtils.MakeGuidInParam("ProcessID", id));
+			if (serviceId == null)
+			{
+				throw new ArgumentException("Process " + id + " serves no service.");
+			}
+			return InsertServiceVariant(Guid.NewGuid(), DbUtils.GetGuidValue(serviceId), XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
+				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"), true);
+		}
+
+		/// <summary>Copies every variable of the source service (built in or not) to the target service, with new ids.</summary>
+		public void CloneProcessServiceVariant(Guid sourceServiceId, Guid serviceId)
+		{
+			DataTable variants = Select("SELECT * FROM Wf_serviceVariants WHERE ServiceID = ?", sourceServiceId);
+			InTransaction(delegate
+			{
+				foreach (DataRow v in variants.Rows)
+				{
+					InsertServiceVariant(Guid.NewGuid(), serviceId, DbUtils.GetInt32Value(v["DataType"]), DbUtils.GetStringValue(v["Name"]),
+						DbUtils.GetValue(v["Name_CHT"]) as string, DbUtils.GetValue(v["Name_EN"]) as string,
+						DbUtils.GetValue(v["DefaultValue"]) as string, DbUtils.GetInt32Value(v["IsAllowChange"]) != 0);
+				}
+			});
+		}
+
+		public void DropProcessServiceVariant(Guid variantId)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_serviceVariants WHERE Id = ?", DbUtils.MakeGuidInParam("Id", variantId));
+		}
+
+		private Guid CreateProcessVariant(Guid processId, XmlNode node, bool useNewIds)
+		{
+			return InsertProcessVariant(DbUtils.ConnectionString, IdOf(node, useNewIds), processId, XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
+				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"));
+		}
+
+		private Guid InsertProcessVariant(string connInfo, Guid id, Guid processId, int dataType, string name, string nameCht, string nameEn, string defaultValue)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_ProcesseVariants
+				(Id, ProcessId, DataType, Name, Name_CHT, Name_EN, DefaultValue)
+				VALUES (?, ?, ?, ?, ?, ?, ?)",
+				connInfo,
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ProcessId", processId),
+				DbUtils.MakeInt32InParam("DataType", dataType),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeNVarCharInParam("Name_CHT", nameCht, 50),
+				DbUtils.MakeNVarCharInParam("Name_EN", nameEn, 50),
+				DbUtils.MakeLongVarWCharInParam("DefaultValue", defaultValue));
+			return id;
+		}
+
+		private Guid InsertActivityVariant(Guid id, Guid activityId, int dataType, string name, string nameCht, string nameEn, string defaultValue)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_ActivityVaraints
+				(Id, ActivityId, DataType, Name, Name_CHT, Name_EN, DefaultValue)
+				VALUES (?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ActivityId", activityId),
+				DbUtils.MakeInt32InParam("DataType", dataType),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeNVarCharInParam("Name_CHT", nameCht, 50),
+				DbUtils.MakeNVarCharInParam("Name_EN", nameEn, 50),
+				DbUtils.MakeLongVarWCharInParam("DefaultValue", defaultValue));
+			return id;
+		}
+
+		private Guid InsertServiceVariant(Guid id, Guid serviceId, int dataType, string name, string nameCht, string nameEn, string defaultValue, bool isAllowChange)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_serviceVariants
+				(Id, ServiceID, DataType, Name, Name_CHT, Name_EN, DefaultValue, IsAllowChange)
+				VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ServiceID", serviceId),
+				DbUtils.MakeInt32InParam("DataType", dataType),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeNVarCharInParam("Name_CHT", nameCht, 50),
+				DbUtils.MakeNVarCharInParam("Name_EN", nameEn, 50),
+				DbUtils.MakeLongVarWCharInParam("DefaultValue", defaultValue),
+				DbUtils.MakeBitInParam("IsAllowChange", isAllowChange));
+			return id;
+		}
+
+		#endregion
+
+		#region Attributes (value as text beside its DataType code)
+
+		public void AddProcessAttribute(Guid id, string key, string v1, int v2)
+		{
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessAttributes (ProcessId, AttributeKey, AttributeValue, DataType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("ProcessId", id),
+				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50),
+				DbUtils.MakeLongVarWCharInParam("AttributeValue", v1),
+				DbUtils.MakeInt32InParam("DataType", v2));
+		}
+
+		public void UpdateProcessAttribute(Guid id, string key, string v1, int v2)
+		{
+			DbUtils.RunCommand("UPDATE Wf_ProcessAttributes SET AttributeValue = ?, DataType = ? WHERE ProcessId = ? AND AttributeKey = ?",
+				DbUtils.MakeLongVarWCharInParam("AttributeValue", v1),
+				DbUtils.MakeInt32InParam("DataType", v2),
+				DbUtils.MakeGuidInParam("ProcessId", id),
+				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50));
+		}
+
+		public void RemoveProcessAttribute(Guid id, string key)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ProcessAttributes WHERE ProcessId = ? AND AttributeKey = ?",
+				DbUtils.MakeGuidInParam("ProcessId", id),
+				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50));
+		}
+
+		/// <summary>The row also records the activity's process.</summary>
+		public void AddActivityAttribute(Guid id, string key, string v1, int v2)
+		{
+			DbUtils.RunCommand(@"INSERT INTO Wf_ActivityAttributes (ActivityId, AttributeKey, AttributeValue, DataType, ProcessID)
+				SELECT ?, ?, ?, ?, (SELECT ProcessId FROM Wf_Activities WHERE Id = ?)",
+				DbUtils.MakeGuidInParam("ActivityId", id),
+				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50),
+				DbUtils.MakeNVarCharInParam("AttributeValue", v1, 300),
+				DbUtils.MakeInt32InParam("DataType", v2),
+				DbUtils.MakeGuidInParam("Id", id));
+		}
+
+		public void UpdateActivityAttribute(Guid id, string key, string v1, int v2)
+		{
+			DbUtils.RunCommand("UPDATE Wf_ActivityAttributes SET AttributeValue = ?, DataType = ? WHERE ActivityId = ? AND AttributeKey = ?",
+				DbUtils.MakeNVarCharInParam("AttributeValue", v1, 300),
+				DbUtils.MakeInt32InParam("DataType", v2),
+				DbUtils.MakeGuidInParam("ActivityId", id),
+				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50));
+		}
+
+		public void RemoveActivityAttribute(Guid id, string key)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityAttributes WHERE ActivityId = ? AND AttributeKey = ?",
+				DbUtils.MakeGuidInParam("ActivityId", id),
+				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50));
+		}
+
+		#endregion
+
+		#region Message templates of activities
+
+		public Guid CreateWorkItemTemplate(Guid activityId, string subject, string content)
+		{
+			return InsertWorkItemTemplate(Guid.NewGuid(), activityId, subject, content);
+		}
+
+		public void DropWorkItemTemplate(Guid templateId)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_WorkItemTemplates WHERE Id = ?", DbUtils.MakeGuidInParam("Id", templateId));
+		}
+
+		private Guid InsertWorkItemTemplate(Guid id, Guid activityId, string subject, string content)
+		{
+			DbUtils.RunCommand("INSERT INTO Wf_WorkItemTemplates (Id, ActivityId, Subject, Content) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeGuidInParam("ActivityId", activityId),
+				DbUtils.MakeNVarCharInParam("Subject", subject, 255),
+				DbUtils.MakeLongVarWCharInParam("Content", content));
+			return id;
+		}
+
+		#endregion
+
+		#region Categories
+
+		public Guid CreateProcessCategory(string name, string desc)
+		{
+			Guid id = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessCategories (Id, Name, Description) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("Id", id),
+				DbUtils.MakeNVarCharInParam("Name", name, 50),
+				DbUtils.MakeNVarCharInParam("Description", desc, 1000));
+			return id;
+		}
+
+		/// <summary>Drops the category and its memberships; the processes stay.</summary>
+		public void DropProcessCategory(Guid id)
+		{
+			InTransaction(delegate
+			{
+				DbUtils.RunCommand("DELETE FROM Wf_ProcessGagoryMembers WHERE CategoryId = ?", DbUtils.MakeGuidInParam("CategoryId", id));
+				DbUtils.RunCommand("DELETE FROM Wf_ProcessCategories WHERE Id = ?", DbUtils.MakeGuidInParam("Id", id));
+			});
+		}
+
+		public void AddProcessToCategory(Guid id1, Guid id2)
+		{
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessGagoryMembers (CategoryId, ProcessId) VALUES (?, ?)",
+				DbUtils.MakeGuidInParam("CategoryId", id1),
+				DbUtils.MakeGuidInParam("ProcessId", id2));
+		}
+
+		public void RemoveProcessFromCategory(Guid id1, Guid id2)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ProcessGagoryMembers WHERE CategoryId = ? AND ProcessId = ?",
+				DbUtils.MakeGuidInParam("CategoryId", id1),
+				DbUtils.MakeGuidInParam("ProcessId", id2));
+		}
+
+		#endregion
+
+		#region Process owners (HRMS_ServiceProcesses)
+
+		public void CreateProcessOwner(Guid serviceId, Guid processId, Guid ownerId, int ownerType)
+		{
+			DbUtils.RunCommand("INSERT INTO HRMS_ServiceProcesses (ServiceID, ProcessID, OwnerID, OwnerType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("ServiceID", serviceId),
+				DbUtils.MakeGuidInParam("ProcessID", processId),
+				DbUtils.MakeGuidInParam("OwnerID", ownerId),
+				DbUtils.MakeInt32InParam("OwnerType", ownerType));
+		}
+
+		/// <summary>Sets the owner type of every owner of the process.</summary>
+		public void UpdateProcessOwnerType(string ownerType, Guid processId)
+		{
+			DbUtils.RunCommand("UPDATE HRMS_ServiceProcesses SET OwnerType = ? WHERE ProcessID = ?",
+				DbUtils.MakeInt32InParam("OwnerType", DbUtils.GetInt32Value(ownerType)),
+				DbUtils.MakeGuidInParam("ProcessID", processId));
+		}
+
+		public void DeleteProcessOwner(Guid ownerId, Guid serviceId)
+		{
+			DbUtils.RunCommand("DELETE FROM HRMS_ServiceProcesses WHERE OwnerID = ? AND ServiceID = ?",
+				DbUtils.MakeGuidInParam("OwnerID", ownerId),
+				DbUtils.MakeGuidInParam("ServiceID", serviceId));
+		}
+
+		#endregion
+
+		#region Helpers
+
+		private static void InTransaction(RunInTransactionDelegate work)
+		{
+			new RunInTransaction().Run(work);
+		}
+
+		/// <summary>A new id, or with useNewId false the node's Id (a new one when it has none).</summary>
+		private static Guid IdOf(XmlNode node, bool useNewId)
+		{
+			Guid id = useNewId ? Guid.Empty : XmlUtils.GetGuid(node, "Id");
+			return id == Guid.Empty ? Guid.NewGuid() : id;
+		}
+
+		/// <summary>true/false (any case) or a number; missing or empty is false.</summary>
+		private static bool GetBool(XmlNode node, string name)
+		{
+			string text = XmlUtils.GetString(node, name);
+			if (text == null || text.Trim().Length == 0)
+			{
+				return false;
+			}
+			bool value;
+			return bool.TryParse(text.Trim(), out value) ? value : XmlUtils.GetInt32(node, name) != 0;
+		}
+
+		private static IDbDataParameter GuidOrNull(string name, Guid value)
+		{
+			IDbDataParameter parameter = DbUtils.MakeGuidInParam(name, value);
+			if (value == Guid.Empty)
+			{
+				parameter.Value = DBNull.Value;
+			}
+			return parameter;
+		}
+
+		private static DataTable Select(string sql, Guid id)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand(sql, out table, DbUtils.MakeGuidInParam("Id", id));
+			return table;
+		}
+
+		private static List<Guid> Ids(string sql, Guid id)
+		{
+			List<Guid> ids = new List<Guid>();
+			foreach (DataRow row in Select(sql, id).Rows)
+			{
+				ids.Add(DbUtils.GetGuidValue(row[0]));
+			}
+			return ids;
+		}
+
+		private static void ByProcess(string sql, Guid processId)
+		{
+			DbUtils.RunCommand(sql, DbUtils.MakeGuidInParam("ProcessId", processId));
+		}
+
+		private static Guid ActivityByName(Guid processId, string name)
+		{
+			object id = DbUtils.RunScalarCommand("SELECT Id FROM Wf_Activities WHERE ProcessId = ? AND Name = ?",
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeNVarCharInParam("Name", name, 50));
+			if (id == null)
+			{
+				throw new ArgumentException("The process has no activity named '" + name + "'.");
+			}
+			return DbUtils.GetGuidValue(id);
+		}
+
+		private static Guid ParticipantByName(Guid processId, string name)
+		{
+			object id = DbUtils.RunScalarCommand("SELECT Id FROM Wf_Participants WHERE ProcessId = ? AND Name = ?",
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeNVarCharInParam("Name", name, 50));
+			if (id == null)
+			{
+				throw new ArgumentException("The process has no participant named '" + name + "'.");
+			}
+			return DbUtils.GetGuidValue(id);
+		}
+
+		#endregion
+	}
 }
