@@ -3,13 +3,61 @@ using System.Collections;
 
 namespace Kingdee.ERP.HRMS.Data
 {
-    public class ProcessOverReceiverDacc
-    {
-        public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string v) { throw new NotImplementedException(); }
-        public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string v, int isCanViewBill) { throw new NotImplementedException(); }
-        public static bool RecordIsExistX(Guid processID, Guid receiverID) { throw new NotImplementedException(); }
-        public static void DeleteRecord(Guid guid) { throw new NotImplementedException(); }
-        public static void DeleteRecordOfProcess(Guid guid) { throw new NotImplementedException(); }
-        public static void DeleteAllRecord(ArrayList guids) { throw new NotImplementedException(); }
-    }
+	/// <summary>
+	/// Rows of Wf_ProcessOverReceivers: who receives the message that a process is over
+	/// (ReceiverType 0 node, 1 position, 2 employee; Condition holds the Conditions member name).
+	/// </summary>
+	public class ProcessOverReceiverDacc
+	{
+		public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string v)
+		{
+			return CreateRecordX(processID, receiverID, type, v, 0);
+		}
+
+		public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string v, int isCanViewBill)
+		{
+			Guid id = Guid.NewGuid();
+			DbUtils.RunCommand(@"INSERT INTO Wf_ProcessOverReceivers
+				(ID, ProcessID, ReceiverID, ReceiverType, Condition, FIsCanViewBill)
+				VALUES (?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("ID", id),
+				DbUtils.MakeGuidInParam("ProcessID", processID),
+				DbUtils.MakeGuidInParam("ReceiverID", receiverID),
+				DbUtils.MakeInt32InParam("ReceiverType", type),
+				DbUtils.MakeNVarCharInParam("Condition", v, 50),
+				DbUtils.MakeInt32InParam("FIsCanViewBill", isCanViewBill));
+			return id;
+		}
+
+		public static bool RecordIsExistX(Guid processID, Guid receiverID)
+		{
+			object count = DbUtils.RunScalarCommand("SELECT count(*) FROM Wf_ProcessOverReceivers WHERE ProcessID = ? AND ReceiverID = ?",
+				DbUtils.MakeGuidInParam("ProcessID", processID),
+				DbUtils.MakeGuidInParam("ReceiverID", receiverID));
+			return DbUtils.GetInt32Value(count) > 0;
+		}
+
+		public static void DeleteRecord(Guid guid)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ProcessOverReceivers WHERE ID = ?", DbUtils.MakeGuidInParam("ID", guid));
+		}
+
+		/// <summary>Deletes every receiver of the process.</summary>
+		public static void DeleteRecordOfProcess(Guid guid)
+		{
+			DbUtils.RunCommand("DELETE FROM Wf_ProcessOverReceivers WHERE ProcessID = ?", DbUtils.MakeGuidInParam("ProcessID", guid));
+		}
+
+		/// <summary>Deletes the receivers whose ids (Guids or their text) the list holds.</summary>
+		public static void DeleteAllRecord(ArrayList guids)
+		{
+			new Kingdee.ERP.HRMS.Common.RunInTransaction().Run(delegate()
+			{
+				foreach (object guid in guids)
+				{
+					DeleteRecord(DbUtils.GetGuidValue(guid));
+				}
+			});
+		}
+	}
 }
