@@ -8,6 +8,7 @@
 //
 // Rewritten forms: SELECT TOP n -> LIMIT n; CONVERT / CAST -> MariaDB CAST or DATE_FORMAT forms;
 // ISNULL -> IFNULL; 'alias' = expr -> expr AS `alias`; string '+' -> CONCAT; [x] -> `x`; dbo. removed;
+// Condition (reserved in MariaDB only) -> `Condition`;
 // DELETE t WHERE -> DELETE FROM t WHERE; statements separated only by white space get ';';
 // IF [NOT] EXISTS / DECLARE / BEGIN..END batches -> INSERT .. SELECT .. FROM DUAL WHERE [NOT] EXISTS, or
 // one BEGIN NOT ATOMIC .. END compound statement; SQL Server type names in CREATE TABLE / ALTER TABLE.
@@ -200,7 +201,11 @@ namespace SqlServerStandIn
             StatementFix(l);
         }
 
-        // [x] -> `x`; dbo. removed; ISNULL( -> IFNULL(; "--comment" -> "-- comment" (MariaDB wants the space)
+        // Column names that MariaDB reserves but SQL Server does not; written bare, they are quoted.
+        static readonly HashSet<string> ReservedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "Condition" };
+
+        // [x] -> `x`; dbo. removed; ISNULL( -> IFNULL(; "--comment" -> "-- comment" (MariaDB wants the space);
+        // a bare reserved name (ReservedNames) -> `name`
         static void Tokens(List<Node> l)
         {
             for (int i = 0; i < l.Count; i++)
@@ -217,6 +222,7 @@ namespace SqlServerStandIn
                 if (dbo && P(l, i + 1, ".") && i + 2 < l.Count && (l[i + 2].Kind == K.Word || l[i + 2].Kind == K.Ident)) { l.RemoveRange(i, 2); i--; continue; }
                 int g = Next(l, i);
                 if (W(l, i, "ISNULL") && g >= 0 && l[g].Kind == K.Group) { n.Text = "IFNULL"; l.RemoveRange(i + 1, g - i - 1); }
+                else if (n.Kind == K.Word && ReservedNames.Contains(n.Text)) n.Text = "`" + n.Text + "`";
             }
         }
 
