@@ -260,7 +260,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				if(_startActivity == null)
 				{
 					_startActivity = ActivityFactory.Instance.GetActivity(this._startActivityId);
-					_startActivity.Process = this;
+					if (_startActivity != null) _startActivity.Process = this;
 				}
 				return _startActivity;
 			}
