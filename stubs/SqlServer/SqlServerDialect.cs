@@ -8,7 +8,6 @@
 //
 // Rewritten forms: SELECT TOP n -> LIMIT n; CONVERT / CAST -> MariaDB CAST or DATE_FORMAT forms;
 // ISNULL -> IFNULL; 'alias' = expr -> expr AS `alias`; string '+' -> CONCAT; [x] -> `x`; dbo. removed;
-// Condition (reserved in MariaDB only) -> `Condition`;
 // DELETE t WHERE -> DELETE FROM t WHERE; statements separated only by white space get ';';
 // IF [NOT] EXISTS / DECLARE / BEGIN..END batches -> INSERT .. SELECT .. FROM DUAL WHERE [NOT] EXISTS, or
 // one BEGIN NOT ATOMIC .. END compound statement; SQL Server type names in CREATE TABLE / ALTER TABLE.
@@ -142,7 +141,6 @@ namespace SqlServerStandIn
         }
 
         static List<Node> Parse(string text) { int m = 0; return Tree(Lex(text, ref m)); }
-
         static string Flat(List<Node> l) { return Flat(l, 0, l.Count - 1); }
 
         static string Flat(List<Node> l, int a, int b)
@@ -158,11 +156,8 @@ namespace SqlServerStandIn
         }
 
         static bool Sig(Node n) { return n.Kind != K.Ws && n.Kind != K.Comment; }
-
         static int Next(List<Node> l, int i) { for (i++; i >= 0 && i < l.Count; i++) if (Sig(l[i])) return i; return -1; }
-
         static int Prev(List<Node> l, int i) { for (i--; i >= 0 && i < l.Count; i--) if (Sig(l[i])) return i; return -1; }
-
         // first significant index in [a,b], or -1
         static int First(List<Node> l, int a, int b) { int f = Next(l, a - 1); return f >= 0 && f <= b ? f : -1; }
 
@@ -174,9 +169,7 @@ namespace SqlServerStandIn
         }
 
         static bool P(List<Node> l, int i, string p) { return i >= 0 && i < l.Count && l[i].Kind == K.Punct && l[i].Text == p; }
-
         static Node Grp(List<Node> kids) { return new Node { Kind = K.Group, Text = "(", Kids = kids, Closed = true }; }
-
         static void Replace(List<Node> l, int a, int b, List<Node> with) { l.RemoveRange(a, b - a + 1); l.InsertRange(a, with); }
 
         // the [start,end] ranges between the top-level commas of l[a..b]
@@ -201,11 +194,8 @@ namespace SqlServerStandIn
             StatementFix(l);
         }
 
-        // Column names that MariaDB reserves but SQL Server does not; written bare, they are quoted.
-        static readonly HashSet<string> ReservedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "Condition" };
-
         // [x] -> `x`; dbo. removed; ISNULL( -> IFNULL(; "--comment" -> "-- comment" (MariaDB wants the space);
-        // a bare reserved name (ReservedNames) -> `name`
+        // Condition, a column name in SQL Server and a reserved word in MariaDB -> `Condition`
         static void Tokens(List<Node> l)
         {
             for (int i = 0; i < l.Count; i++)
@@ -218,11 +208,11 @@ namespace SqlServerStandIn
                     string inner = n.Text.Substring(1, n.Text.Length - (n.Text.EndsWith("]", StringComparison.Ordinal) ? 2 : 1)).Replace("]]", "]");
                     n.Text = "`" + inner.Replace("`", "``") + "`";
                 }
+                if (n.Kind == K.Word && n.Text.Equals("Condition", StringComparison.OrdinalIgnoreCase)) n.Text = "`" + n.Text + "`";
                 bool dbo = (n.Kind == K.Word && n.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase)) || (n.Kind == K.Ident && n.Text.Equals("`dbo`", StringComparison.OrdinalIgnoreCase));
                 if (dbo && P(l, i + 1, ".") && i + 2 < l.Count && (l[i + 2].Kind == K.Word || l[i + 2].Kind == K.Ident)) { l.RemoveRange(i, 2); i--; continue; }
                 int g = Next(l, i);
                 if (W(l, i, "ISNULL") && g >= 0 && l[g].Kind == K.Group) { n.Text = "IFNULL"; l.RemoveRange(i + 1, g - i - 1); }
-                else if (n.Kind == K.Word && ReservedNames.Contains(n.Text)) n.Text = "`" + n.Text + "`";
             }
         }
 
