@@ -72,6 +72,14 @@ CREATE TABLE Wf_Transitions (
   Layout LONGTEXT,
   PRIMARY KEY (Id)
 );
+-- conditions of a transition (TransitionConditionFactory)
+CREATE TABLE Wf_TransitionConditions (
+  Id CHAR(36) NOT NULL,
+  Name VARCHAR(50),
+  TransitionId CHAR(36),
+  ValidateExpress LONGTEXT,
+  PRIMARY KEY (Id)
+);
 CREATE TABLE Wf_Participants (
   Id CHAR(36) NOT NULL,
   Name VARCHAR(255),
@@ -165,6 +173,15 @@ CREATE TABLE HRMS_ServiceProcesses (
   OwnerType INT,
   ProcessId CHAR(36),
   ServiceID CHAR(36)
+);
+-- units (FRange = ORG_Unit.ID) a process owner may act on (WorkflowRightRangeDB)
+CREATE TABLE HR_WF_ProcessRange (
+  FID CHAR(36) NOT NULL,
+  FProcessID CHAR(36),
+  FOwnerID CHAR(36),
+  FOwnerType INT,
+  FRange CHAR(36),
+  PRIMARY KEY (FID)
 );
 
 -- engine run time
