@@ -191,6 +191,13 @@ namespace WorkflowBF.Tests
 			TransitionFactory.Instance.CreateTransition(process, check, spare, "on", null, "");
 			ProcessFactory.Instance.SetProcessStartActivity(process, fill);
 			ProcessFactory.Instance.SetResponsible(process, boss.Id);
+			Guid firstForm = Guid.NewGuid(), form = Guid.NewGuid();
+			foreach (Guid id in new[] { firstForm, form })
+				DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", id));
+			process.Form = Kingdee.ERP.HRMS.Form.FormFactory.Instance.GetForm(firstForm);
+			process.Form = Kingdee.ERP.HRMS.Form.FormFactory.Instance.GetForm(form);
+			check.Form = Kingdee.ERP.HRMS.Form.FormFactory.Instance.GetForm(form);
+			Assert.Null(Kingdee.ERP.HRMS.Form.FormFactory.Instance.GetForm(firstForm));
 
 			Assert.Equal(ActivityInstanceMode.Once, fill.InstanceMode);
 			Assert.Equal(AutomationMode.Manual, fill.StartMode);
@@ -207,6 +214,8 @@ namespace WorkflowBF.Tests
 			Process stored = ProcessFactory.Instance.GetProcess(process.Id);
 			Assert.Equal("Fill", stored.StartActivity.Name);
 			Assert.Equal("Boss", stored.Responsible.Name);
+			Assert.Equal(form, stored.Form.Id);
+			Assert.Equal(form, stored.GetActivity("Check").Form.Id);
 			Assert.Equal(2, stored.Activities.Count);
 			Assert.Single(stored.Transitions);
 			Assert.True(stored.Release());
@@ -223,6 +232,7 @@ namespace WorkflowBF.Tests
 			Assert.Throws<WorkflowException>(() => ParticipantFactory.Instance.RemoveParticipant(boss.Id));
 			Assert.Throws<WorkflowException>(() => ProcessFactory.Instance.SetProcessStartActivity(released, releasedCheck));
 			Assert.Throws<WorkflowException>(() => ProcessFactory.Instance.SetResponsible(released, Guid.Empty));
+			Assert.Throws<WorkflowException>(() => ActivityFactory.Instance.SetActivityForm(releasedFill, released.Form));
 			Assert.Equal(2, ProcessFactory.Instance.GetActivityNum(process.Id));
 			Assert.Equal("Fill", ProcessFactory.Instance.GetProcess(process.Id).StartActivity.Name);
 		}
