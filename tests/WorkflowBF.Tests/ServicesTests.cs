@@ -1,6 +1,8 @@
 using System;
+using System.Configuration;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.BOS.SystemFramework;
@@ -18,13 +20,18 @@ namespace WorkflowBF.Tests
 			HttpContext.Current = null;
 		}
 
-		// A web request whose session holds the connection info, as the service pages have it.
+		// A web request whose session holds the connection info, as the service pages have it. Under Mono,
+		// System.Web's first use swaps in the web configuration system, which cannot read App.config
+		// outside a web host; the client one is put back.
 		private static void WithSession()
 		{
-			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			string connectionString = DbUtils.ConnectionString;
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
 			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
 			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
 				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
 			context.Session["ConnectionInfo"] = new KDConnectionInfo { ConnectionString = connectionString };
 			HttpContext.Current = context;
 		}
