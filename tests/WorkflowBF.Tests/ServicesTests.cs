@@ -2,11 +2,13 @@ using System;
 using System.Configuration;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.BOS.SystemFramework;
 using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Human;
 using Xunit;
@@ -119,6 +121,44 @@ namespace WorkflowBF.Tests
 		private static int Count(string sql, object id)
 		{
 			return (int)DbUtils.RunScalarCommand(sql, DbUtils.MakeNVarCharInParam("", id.ToString(), 50));
+		}
+
+		private static Process NewProcess(PublicationStatus status)
+		{
+			Guid id = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'p', ?, 1)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeInt32InParam("", (int)status));
+			return ProcessFactory.Instance.GetProcess(id);
+		}
+
+		private static void Link(Service service, Process process, Guid ownerId, WorkflowOwnerType type)
+		{
+			DbUtils.RunCommand("INSERT INTO HRMS_ServiceProcesses (ServiceId, ProcessId, OwnerId, OwnerType) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", service.Id), DbUtils.MakeGuidInParam("", process.Id),
+				DbUtils.MakeGuidInParam("", ownerId), DbUtils.MakeInt32InParam("", (int)type));
+		}
+
+		[Fact]
+		public void SV1_ServiceIsFoundByIdNameAndProcess()
+		{
+			string name = NewName("sv1");
+			Service service = ServiceFactory.Instance.CreateService(name, "look up");
+			Process process = NewProcess(PublicationStatus.Released);
+			Link(service, process, Guid.NewGuid(), WorkflowOwnerType.Position);
+			string xpdlId = "sv1." + Guid.NewGuid().ToString("N");
+			DbUtils.RunCommand("INSERT INTO t_Wf_defProcess (FProcessID, FServiceID) VALUES (?, ?)",
+				DbUtils.MakeNVarCharInParam("", xpdlId, 255), DbUtils.MakeGuidInParam("", service.Id));
+
+			Assert.Equal("look up", ServiceFactory.Instance.GetService(service.Id).Description);
+			Assert.Equal(service.Id, ServiceFactory.Instance.GetService(name).Id);
+			Assert.Equal(service.Id, ServiceFactory.Instance.GetService(process).Id);
+			Assert.Equal(service.Id, ServiceFactory.Instance.GetServiceByProcessId(xpdlId).Id);
+			Assert.Single(ServiceFactory.Instance.GetProcessList(service));
+			Assert.True(IsOpened(service));
+			Assert.Single(ServiceFactory.Instance.GetCustomServiceList().Cast<Service>().Where(s => s.Id == service.Id));
+
+			Assert.Null(ServiceFactory.Instance.GetService(Guid.NewGuid()));
+			Assert.Null(ServiceFactory.Instance.GetServiceByProcessId(null));
 		}
 
 		[Fact]
