@@ -48,6 +48,7 @@ namespace Kingdee.ERP.HRMS.Human
 					__dt = new DataTable();
 					__dt.Columns.Add("Id", typeof(object));
 					__dt.Columns.Add("ProcInstId", typeof(object));
+					__dt.Columns.Add("ServiceId", typeof(object));
 					__dt.Columns.Add("ApplicantId", typeof(object));
 					__dt.Columns.Add("BeginTime", typeof(object));
 					__dt.Columns.Add("Location", typeof(object));

@@ -245,6 +245,81 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void SV5_ProcessOfAPositionAppliesToItsHolderWithNoneOfHisOwn()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			string name = NewName("sv5");
+			Service service = ServiceFactory.Instance.CreateService(name, "");
+			Process first = NewProcess(PublicationStatus.Released), second = NewProcess(PublicationStatus.Released);
+			Position clerk = Position.GetPosition(o.Clerk);
+
+			ServiceFactory.Instance.SetServiceProcess(service, first, clerk);
+			ServiceFactory.Instance.SetServiceProcess(service, second, clerk);
+
+			Employee carl = Employee.GetEmployee(o.Carl);
+			Assert.Equal(second.Id, ServiceFactory.Instance.GetProcess(service, carl).Id);
+			Assert.True(ServiceFactory.Instance.ExistProcess(service, clerk));
+			Assert.True(ServiceFactory.Instance.ExistProcess(name, carl));
+			Assert.Single(ServiceFactory.Instance.GetProcessList(service));
+			Assert.Null(ServiceFactory.Instance.GetProcess(service, Employee.GetEmployee(o.Max)));
+		}
+
+		[Fact]
+		public void SV5_UnpublishedProcessesCountAsNoneAndUnitsPassTheirsDown()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Service service = ServiceFactory.Instance.CreateService(NewName("sv5"), "");
+			Process draft = NewProcess(PublicationStatus.UnderRevision), company = NewProcess(PublicationStatus.Released);
+			Employee ann = Employee.GetEmployee(o.Ann);
+
+			ServiceFactory.Instance.SetServiceProcess(service, draft, ann);
+			Assert.Null(ServiceFactory.Instance.GetProcess(service, ann));
+
+			ServiceFactory.Instance.SetServiceProcess(service, company, OrganizationalUnit.GetOrganizationalUnit(o.Company));
+			Assert.Equal(company.Id, ServiceFactory.Instance.GetProcess(service, ann).Id);
+			Assert.True(ServiceFactory.Instance.ExistProcess(service, OrganizationalUnit.GetOrganizationalUnit(o.Dept)));
+			Assert.Null(ServiceFactory.Instance.GetProcess(service, Position.GetPosition(o.Auditor)));
+		}
+
+		[Fact]
+		public void SV6_ApplicationAndItsStepDetailsAreRecorded()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Service service = ServiceFactory.Instance.CreateService(NewName("sv6"), "");
+			Process process = NewProcess(PublicationStatus.Released);
+			Guid instanceId = Guid.NewGuid(), activityId = Guid.NewGuid(), dataId = Guid.NewGuid(), rowId = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, State, CreationTime) VALUES (?, ?, 1, NOW())",
+				DbUtils.MakeGuidInParam("", instanceId), DbUtils.MakeGuidInParam("", process.Id));
+			DbUtils.RunCommand("INSERT INTO Wf_Activities (Id, ProcessId, Name) VALUES (?, ?, 'approve')",
+				DbUtils.MakeGuidInParam("", activityId), DbUtils.MakeGuidInParam("", process.Id));
+			ProcessInstance instance = ProcessInstanceFactory.Instance.GetProcessInstance(instanceId);
+			Activity activity = ActivityFactory.Instance.GetActivity(activityId);
+			DateTime begin = new DateTime(2024, 3, 5, 9, 30, 0);
+
+			ServiceData data = ServiceDataFactory.Instance.CreateServiceData(instance, service, Employee.GetEmployee(o.Carl), begin, "Shenzhen", 1, dataId);
+			ServiceDataDetail detail = ServiceDataDetailFactory.Instance.CreateServiceDataDetail(data, activity, o.Max, 1, "seen", 1, "HRMS_UserTable_1", rowId);
+			detail.Update("agreed", 2, "HRMS_UserTable_1", rowId);
+			data.SetStatus(2);
+
+			data = Assert.Single(Reread(service).Datas.Cast<ServiceData>());
+			Assert.Equal(new object[] { instanceId, service.Id, o.Carl, begin, "Shenzhen", 2, dataId },
+				new object[] { data.ProcInstId, data.ServiceId, data.ApplicantId, data.BeginTime, data.Location, data.Status, data.DataId });
+			Assert.Equal(process.Id, data.Process.Id);
+			detail = ServiceDataDetailFactory.Instance.GetServiceDataDetail(data.Id, activityId, o.Max);
+			Assert.Equal("agreed", Assert.Single(data.Details.Cast<ServiceDataDetail>()).Feedback);
+			Assert.Equal(2, detail.NodeStatus);
+			Assert.Equal(data.Id, detail.MainData.Id);
+
+			ServiceDataCollection copies = new ServiceDataCollection();
+			copies.Add(data);
+			Assert.Equal(service.Id, copies[0].ServiceId);
+
+			ServiceDataFactory.Instance.DropServiceData(data.Id + ",");
+			Assert.Null(ServiceDataFactory.Instance.GetServiceData(data.Id));
+			Assert.Null(ServiceDataDetailFactory.Instance.GetServiceDataDetail(detail.Id));
+		}
+
+		[Fact]
 		public void SV7_BuiltInServicesAreFoundByTheirHandler()
 		{
 			Service leave = ServiceFactory.Instance.GetService(1);
