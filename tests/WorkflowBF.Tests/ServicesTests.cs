@@ -64,6 +64,11 @@ namespace WorkflowBF.Tests
 			return string.Join(",", names);
 		}
 
+		private static string NewName(string job)
+		{
+			return job + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
+		}
+
 		private static Service Reread(Service service)
 		{
 			return ServiceFactory.Instance.GetService(service.Id);
@@ -73,7 +78,7 @@ namespace WorkflowBF.Tests
 		public void SV4_CustomServiceGetsItsOwnTableAndAddingAVariableAltersIt()
 		{
 			WithSession();
-			string name = "sv4 " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string name = NewName("sv4");
 			Service service = ServiceFactory.Instance.CreateService(name, "leave");
 			Guid applicant = AddVariant(service, "申请人", DataType.Employee);
 			AddVariant(service, "事由", DataType.String);
@@ -94,10 +99,10 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void SV4_RemovedVariableLosesItsColumnWhileBuiltInOnesStay()
+		public void SV4_RemovedVariableLosesItsColumnAlsoBesideBuiltInVariables()
 		{
 			WithSession();
-			string name = "sv4 " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string name = NewName("sv4");
 			Service service = ServiceFactory.Instance.CreateService(name, "");
 			Guid applicant = AddVariant(service, "申请人", DataType.Employee, false);
 			Guid reason = AddVariant(service, "事由", DataType.String);
@@ -111,11 +116,6 @@ namespace WorkflowBF.Tests
 			ServiceData2Table.Load(service, Variant(applicant), name);
 
 			Assert.Equal("ID,EM_ID,HRMS_UserField_2,HRMS_UserField_3", Columns(table));
-		}
-
-		private static string NewName(string job)
-		{
-			return job + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
 		}
 
 		private static int Count(string sql, object id)
@@ -155,7 +155,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(service.Id, ServiceFactory.Instance.GetServiceByProcessId(xpdlId).Id);
 			Assert.Single(ServiceFactory.Instance.GetProcessList(service));
 			Assert.True(IsOpened(service));
-			Assert.Single(ServiceFactory.Instance.GetCustomServiceList().Cast<Service>().Where(s => s.Id == service.Id));
+			Assert.Single(ServiceFactory.Instance.GetCustomServiceList().Cast<Service>(), s => s.Id == service.Id);
 
 			Assert.Null(ServiceFactory.Instance.GetService(Guid.NewGuid()));
 			Assert.Null(ServiceFactory.Instance.GetServiceByProcessId(null));
@@ -201,7 +201,7 @@ namespace WorkflowBF.Tests
 			Service service = ServiceFactory.Instance.CreateService(NewName("sv2"), "");
 			HttpContext.Current = null;
 
-			Assert.ThrowsAny<Exception>(() => ServiceFactory.Instance.DropService(service.Id + ","));
+			Assert.Throws<NullReferenceException>(() => ServiceFactory.Instance.DropService(service.Id + ","));
 
 			Assert.NotNull(ServiceFactory.Instance.GetService(service.Id));
 		}
