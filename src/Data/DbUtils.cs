@@ -18,22 +18,14 @@ namespace Kingdee.ERP.HRMS.Data
 		/// <summary>Name of the connection string in the application's config file.</summary>
 		public const string ConnectionName = "HRMS";
 
-		/// <summary>
-		/// Read once and kept: under Mono, once System.Web has started outside a web host (a test that
-		/// builds an HttpContext), the config system no longer reads the application's config file.
-		/// </summary>
-		private static string s_connectionString;
-
 		public static string ConnectionString
 		{
 			get
 			{
-				if (s_connectionString != null)
-					return s_connectionString;
 				ConnectionStringSettings settings = ConfigurationManager.ConnectionStrings[ConnectionName];
 				if (settings == null)
 					throw new ConfigurationErrorsException("No connection string named '" + ConnectionName + "' in the application's config file.");
-				return s_connectionString = settings.ConnectionString;
+				return settings.ConnectionString;
 			}
 		}
 

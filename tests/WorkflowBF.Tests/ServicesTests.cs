@@ -15,6 +15,7 @@ using Xunit;
 
 namespace WorkflowBF.Tests
 {
+	[Collection("System.Web")]   // some tests build an HttpContext (see SystemWebCollection)
 	public class ServicesTests : IDisposable
 	{
 		public void Dispose()
