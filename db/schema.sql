@@ -270,6 +270,7 @@ CREATE TABLE t_wf_runassignment (
   FStatus INT
 );
 CREATE TABLE T_WF_BusinessObject (
+  FID CHAR(36) NOT NULL,
   FName VARCHAR(255),
   FRelativeTable VARCHAR(255),
   FNumber VARCHAR(255),
@@ -277,7 +278,20 @@ CREATE TABLE T_WF_BusinessObject (
   FAssemblyName VARCHAR(255),
   FFullClassName VARCHAR(255),
   FBusinessTypeID VARCHAR(255),
-  FIsSysData INT
+  FIsSysData INT,
+  PRIMARY KEY (FID)
+);
+CREATE TABLE T_WF_Operate (
+  FID CHAR(36) NOT NULL,
+  FName VARCHAR(255),
+  FAlias VARCHAR(255),
+  FDescription VARCHAR(255),
+  FSequence INT,
+  FOperateType INT,
+  FUrl VARCHAR(255),
+  FMethodID CHAR(36),
+  FBizObjID CHAR(36),
+  PRIMARY KEY (FID)
 );
 
 -- people / organisation
@@ -292,6 +306,11 @@ CREATE TABLE HM_Employees (
   ReInPosType INT,
   Sex INT,
   Status INT,
+  IDCardID VARCHAR(50),
+  Passport VARCHAR(50),
+  Birthday DATETIME(3),
+  RetirementDate DATETIME(3),
+  Pay DECIMAL(18,2),
   PRIMARY KEY (EM_ID)
 );
 CREATE TABLE hm_em_workinfo (
@@ -306,6 +325,7 @@ CREATE TABLE hm_em_workinfo (
   ProbationTerm INT,
   Type_ TINYINT UNSIGNED,
   EnterGroupDate DATETIME(3),
+  IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (EM_ID)
 );
 CREATE TABLE hm_em_worktype (
@@ -323,6 +343,13 @@ CREATE TABLE HM_EM_Contracts (
 CREATE TABLE HM_EM_Speciality (
   ID CHAR(36) NOT NULL,
   Index_ INT,
+  Name VARCHAR(100),
+  CategoryID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE HM_EM_Speciality_Category (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
   PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Speciality_Employee (
@@ -360,7 +387,19 @@ CREATE TABLE HRMS_Users (
   deleted TINYINT(1),
   FEmpID CHAR(36),
   isstop TINYINT(1),
+  Name VARCHAR(100),
+  PRIMARY KEY (ID),
+  KEY (Account), KEY (FEmpID)
+);
+CREATE TABLE HRMS_UserGroups (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
   PRIMARY KEY (ID)
+);
+CREATE TABLE HRMS_UserGroupMembers (
+  GroupID CHAR(36) NOT NULL,
+  UserID CHAR(36) NOT NULL,
+  PRIMARY KEY (GroupID, UserID)
 );
 CREATE TABLE ORG_Unit (
   ID CHAR(36) NOT NULL,
@@ -368,6 +407,8 @@ CREATE TABLE ORG_Unit (
   FullName VARCHAR(255),
   Name VARCHAR(255),
   StatusID INT,
+  ParentID CHAR(36),
+  IsCompany TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (ID)
 );
 CREATE TABLE ORG_Position (
@@ -376,6 +417,15 @@ CREATE TABLE ORG_Position (
   IsPrincipal TINYINT(1),
   Name VARCHAR(255),
   UnitID CHAR(36),
+  ParentID CHAR(36),
+  JobID CHAR(36),
+  PositionTypeID CHAR(36),
+  PRIMARY KEY (ID),
+  KEY (UnitID), KEY (ParentID)
+);
+CREATE TABLE ORG_PositionType (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
   PRIMARY KEY (ID)
 );
 CREATE TABLE org_position_employee (
@@ -428,10 +478,36 @@ CREATE TABLE ORG_PDescriptionSkillSet (
 CREATE TABLE Org_JobClass (
   ID CHAR(36) NOT NULL,
   Name VARCHAR(255),
+  GradeID CHAR(36),
   PRIMARY KEY (ID)
 );
+CREATE TABLE ORG_JobGrade (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_Job (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  CategoryID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_JobCategory (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  JobSystemID CHAR(36),
+  PRIMARY KEY (ID)
+);
+CREATE TABLE ORG_JobSystem (
+  ID CHAR(36) NOT NULL,
+  Name VARCHAR(100),
+  PRIMARY KEY (ID)
+);
+-- An employee's table-view permissions: PermissionID granted on the unit UnitID and the units below it.
 CREATE TABLE HRMS_EmployeeRight_Table (
-  EM_ID CHAR(36)
+  EM_ID CHAR(36),
+  PermissionID CHAR(36),
+  UnitID CHAR(36)
 );
 CREATE TABLE HRMS_EmployeeRight_Field (
   EM_ID CHAR(36)
@@ -1041,6 +1117,15 @@ CREATE TABLE PUB_ReportFieldMembers (
   ReportName VARCHAR(255),
   Status INT
 );
+-- the report system's data sources: a dictionary table once per language (DictReport)
+CREATE TABLE PUB_Report (
+  FID CHAR(36) NOT NULL,
+  FLanguage VARCHAR(10),
+  FTableID CHAR(36),
+  FSourceID CHAR(36),
+  FName VARCHAR(100),
+  PRIMARY KEY (FID)
+);
 CREATE TABLE hr_base_publiccode (
   FID CHAR(36) NOT NULL,
   FName VARCHAR(255),
@@ -1294,6 +1379,15 @@ INSERT INTO HRMS_Services (Id, Name, Description, HandlerID, IsBuildIn, IsUseWor
   ('4B472EDB-8AB3-4BFA-BA16-5CED7FAD41DA', NULL, NULL, 0, 1, 1, 27, NULL, 40, NULL),
   ('D460DDC9-7C88-4B2E-B6B3-3FDD969CD13F', '上传修订考勤数据', NULL, 0, 1, 1, 28, NULL, 40, NULL),
   ('149AD230-9097-4428-B344-C830E8F0734F', NULL, NULL, 0, 1, 1, 29, NULL, 40, NULL);
+
+-- ServiceData2Table.cs:299-301 refers a custom service's applicant field to hm_employees.EM_ID/Name, which
+-- DictField.GetReferenceInfo looks up in the dictionary (an invalid reference throws).
+INSERT INTO HRMS_Tables (ID, Name, Name_CHT, Name_EN, sys_table_name, Built_in, PrimaryKeyID, TableType, IsView, Category) VALUES
+  ('2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1001', '员工基本信息', '員工基本信息', 'Employee', 'HM_Employees', 1,
+   '2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1002', 1, 0, 'Human.Employee');
+INSERT INTO hrms_fields (ID, Name, Name_CHT, Name_EN, sys_field_name_, DataType, DataLength, TableID, AllowNull, Built_in) VALUES
+  ('2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1002', '员工内码', '員工內碼', 'Employee ID', 'EM_ID', 'uniqueidentifier', 16, '2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1001', 0, 1),
+  ('2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1003', '姓名', '姓名', 'Name', 'Name', 'nvarchar', 50, '2F1C7A30-6F4B-4C1E-9D61-3B0E5A6C1001', 0, 1);
 
 -- RedeployWithdraw.cs:198 left-joins the redeploy type of a record and excludes these two ids
 -- (comments there: position move, organisation-unit move).
