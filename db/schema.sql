@@ -178,6 +178,7 @@ CREATE TABLE Wf_ProcessInstances (
   InitiatorEmId CHAR(36),
   InstanceData LONGTEXT,
   State INT,
+  AppResourceId CHAR(36),
   PRIMARY KEY (Id)
 );
 CREATE TABLE Wf_ActivityInstances (
@@ -249,25 +250,39 @@ CREATE TABLE t_Wf_defProcess (
   FProcessXml LONGTEXT,
   FCreateDate DATETIME(3),
   FAuthorID VARCHAR(255),
-  FPublishStatus INT,
+  FPublishStatus INT NOT NULL DEFAULT 0,  -- 1 published
   FVersion VARCHAR(50),
   FValidFrom DATETIME(3),
   FValidTo DATETIME(3),
   FSystemVersion VARCHAR(50),
   BuiltIn TINYINT(1),
+  FClosed TINYINT(1) NOT NULL DEFAULT 0,  -- closed: nobody may start it
   PRIMARY KEY (FProcessID)
 );
+-- one row per running instance; FKey is the business object's id (= Wf_ProcessInstances.Id)
 CREATE TABLE t_wf_runobject (
   FKey VARCHAR(255) NOT NULL,
   FState VARCHAR(100),
+  FProcessID VARCHAR(255),
+  FBizObjName VARCHAR(255),
+  FTitle VARCHAR(255),
+  FUrl VARCHAR(1000),
+  FMessage VARCHAR(1000),
+  FInitiatorID VARCHAR(36),
+  FCreationDateTime DATETIME(3),
   PRIMARY KEY (FKey)
 );
+-- the work of one performer on one activity; FStatus 0 new (0, 1, 2 are open)
 CREATE TABLE t_wf_runassignment (
+  FID VARCHAR(36),
   FCreationDateTime DATETIME(3),
   FProcessInstID VARCHAR(255),
+  FActivityID VARCHAR(255),
+  FActivityName VARCHAR(255),
   FResourceID VARCHAR(255),
   FResourceName VARCHAR(255),
-  FStatus INT
+  FStatus INT,
+  KEY (FProcessInstID)
 );
 CREATE TABLE T_WF_BusinessObject (
   FID CHAR(36) NOT NULL,
@@ -292,6 +307,45 @@ CREATE TABLE T_WF_Operate (
   FMethodID CHAR(36),
   FBizObjID CHAR(36),
   PRIMARY KEY (FID)
+);
+CREATE TABLE T_WF_Method (
+  FID CHAR(36) NOT NULL,
+  FName VARCHAR(255),
+  FAlias VARCHAR(255),
+  FDescription VARCHAR(255),
+  FSequence INT,
+  FIsStatic INT,
+  PRIMARY KEY (FID)
+);
+-- FParentID: the method
+CREATE TABLE T_WF_Parameter (
+  FID CHAR(36) NOT NULL,
+  FName VARCHAR(255),
+  FAlias VARCHAR(255),
+  FDescription VARCHAR(255),
+  FSequence INT,
+  FDataType INT,
+  FParentID CHAR(36),
+  FInitValue VARCHAR(255),
+  FMode INT,
+  PRIMARY KEY (FID)
+);
+-- multi-level approval records (MultiApprove); FIsRejected 1 or 0
+CREATE TABLE T_WF_MultiApprove (
+  FID VARCHAR(36) NOT NULL,
+  FName VARCHAR(255),
+  FApprover VARCHAR(255),
+  FApproverId VARCHAR(36),
+  FBillId VARCHAR(36),
+  FCause VARCHAR(2000),
+  FApproveDate DATETIME(3),
+  FApproveOpinion INT,
+  FIsRejected INT,
+  FUrl VARCHAR(1000),
+  FActivityDefId VARCHAR(255),
+  FAgentID CHAR(36),
+  PRIMARY KEY (FID),
+  KEY (FBillId)
 );
 
 -- people / organisation

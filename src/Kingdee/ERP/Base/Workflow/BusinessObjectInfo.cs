@@ -7,8 +7,24 @@ namespace Kingdee.Erp.Base.Workflow
 {
     public class BusinessObjectInfo
     {
-        public static DataTable GetBusinessObject(KDConnectionInfo connInfo, string id) { throw new NotImplementedException(); }
-        public static DataTable GetList(KDConnectionInfo connInfo, string businessTypeId) { throw new NotImplementedException(); }
+        /// <summary>The business object's row of T_WF_BusinessObject (no row when there is none).</summary>
+        public static DataTable GetBusinessObject(KDConnectionInfo connInfo, string id)
+        {
+            DataTable dt;
+            DbUtils.RunSelectCommand("SELECT * FROM T_WF_BusinessObject WHERE FID = ?", connInfo.ConnectionString, out dt,
+                DbUtils.MakeNVarCharInParam("FID", id, 36));
+            return dt;
+        }
+
+        /// <summary>The business objects of a business type, by number.</summary>
+        public static DataTable GetList(KDConnectionInfo connInfo, string businessTypeId)
+        {
+            DataTable dt;
+            DbUtils.RunSelectCommand("SELECT * FROM T_WF_BusinessObject WHERE FBusinessTypeID = ? ORDER BY FNumber", connInfo.ConnectionString, out dt,
+                DbUtils.MakeNVarCharInParam("FBusinessTypeID", businessTypeId, 36));
+            return dt;
+        }
+
         /// <summary>Whether a business object stands on this dictionary table.</summary>
         public static bool IsExist(KDConnectionInfo connInfo, string tableId)
         {

@@ -27,7 +27,21 @@ namespace Kingdee.Erp.Base.Workflow
                 DbUtils.MakeInt32InParam("FIsSysData", (int)listDictionary["IsSysData"]));
         }
 
-        public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary) { throw new NotImplementedException(); }
+        /// <summary>Writes the fields over those of the business object with the Id.</summary>
+        public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary)
+        {
+            DbUtils.RunCommand("UPDATE T_WF_BusinessObject SET FNumber = ?, FName = ?, FAlias = ?, FRelativeTable = ?, FFullClassName = ?, FAssemblyName = ?, FBusinessTypeID = ?, FIsSysData = ? WHERE FID = ?",
+                connInfo.ConnectionString,
+                DbUtils.MakeNVarCharInParam("FNumber", (string)listDictionary["Code"], 100),
+                DbUtils.MakeNVarCharInParam("FName", (string)listDictionary["Name"], 100),
+                DbUtils.MakeNVarCharInParam("FAlias", (string)listDictionary["Alias"], 100),
+                DbUtils.MakeNVarCharInParam("FRelativeTable", (string)listDictionary["Table"], 100),
+                DbUtils.MakeNVarCharInParam("FFullClassName", (string)listDictionary["ClassName"], 255),
+                DbUtils.MakeNVarCharInParam("FAssemblyName", (string)listDictionary["AssemblyName"], 255),
+                DbUtils.MakeNVarCharInParam("FBusinessTypeID", (string)listDictionary["BusinessTypeID"], 36),
+                DbUtils.MakeInt32InParam("FIsSysData", (int)listDictionary["IsSysData"]),
+                DbUtils.MakeNVarCharInParam("FID", (string)listDictionary["Id"], 36));
+        }
 
         public void Delete(KDConnectionInfo connInfo, string id)
         {

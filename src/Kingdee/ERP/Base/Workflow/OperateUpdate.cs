@@ -27,7 +27,21 @@ namespace Kingdee.Erp.Base.Workflow
                 DbUtils.MakeNVarCharInParam("FBizObjID", (string)listDictionary["BizObjId"], 36));
         }
 
-        public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary) { throw new NotImplementedException(); }
+        /// <summary>Writes the fields over those of the operation with the Id.</summary>
+        public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary)
+        {
+            DbUtils.RunCommand("UPDATE T_WF_Operate SET FName = ?, FAlias = ?, FDescription = ?, FSequence = ?, FOperateType = ?, FUrl = ?, FMethodID = ?, FBizObjID = ? WHERE FID = ?",
+                connInfo.ConnectionString,
+                DbUtils.MakeNVarCharInParam("FName", (string)listDictionary["Name"], 100),
+                DbUtils.MakeNVarCharInParam("FAlias", (string)listDictionary["Alias"], 100),
+                DbUtils.MakeNVarCharInParam("FDescription", (string)listDictionary["Description"], 255),
+                DbUtils.MakeInt32InParam("FSequence", (int)listDictionary["Sequence"]),
+                DbUtils.MakeInt32InParam("FOperateType", (int)listDictionary["OperateType"]),
+                DbUtils.MakeNVarCharInParam("FUrl", (string)listDictionary["Url"], 255),
+                DbUtils.MakeNVarCharInParam("FMethodID", (string)listDictionary["MethodId"], 36),
+                DbUtils.MakeNVarCharInParam("FBizObjID", (string)listDictionary["BizObjId"], 36),
+                DbUtils.MakeNVarCharInParam("FID", (string)listDictionary["Id"], 36));
+        }
 
         public void Delete(KDConnectionInfo connInfo, string id)
         {

@@ -54,7 +54,7 @@ namespace Kingdee.Erp.Base.Workflow
             _connInfo = ConnInfo;
             DataTable dt = ProcessInfo.GetProcessDef(ConnInfo, processId);
             ProcessID = processId;
-            Code = dt.Rows[0]["FName"].ToString();
+            Code = dt.Rows[0]["FCode"].ToString();
             Name = dt.Rows[0]["FName"].ToString();
             Description = dt.Rows[0]["FDescription"].ToString();
             ProcessXml = dt.Rows[0]["FProcessXml"].ToString();

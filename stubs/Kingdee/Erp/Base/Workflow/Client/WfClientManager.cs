@@ -3,8 +3,10 @@ using System;
 
 namespace Kingdee.Erp.Base.Workflow.Client
 {
-    public class WfClientManager
-    {
-        public WfClient Client { get; set; }
-    }
+	public class WfClientManager
+	{
+		private readonly WfClient _client = new WfClient();
+
+		public WfClient Client { get { return _client; } }
+	}
 }

@@ -3,8 +3,11 @@ using System;
 
 namespace Kingdee.Erp.Base.Workflow.Model
 {
-    public enum ParticipantType
-    {
-        Employee
-    }
+	/// <summary>What a participant names: an employee (fixed, or related to the initiator), a position's holders, a unit's principals.</summary>
+	public enum ParticipantType
+	{
+		Employee,
+		Position,
+		OrganizationalUnitPrincipal
+	}
 }

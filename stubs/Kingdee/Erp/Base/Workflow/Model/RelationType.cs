@@ -3,8 +3,18 @@ using System;
 
 namespace Kingdee.Erp.Base.Workflow.Model
 {
-    public enum RelationType
-    {
-        Self
-    }
+	/// <summary>
+	/// How an employee participant relates to the initiator; 1-5 are the values of the extended
+	/// attribute relationType (src/Base/Workflow/Process.cs GetRelationValue), None a fixed employee.
+	/// </summary>
+	public enum RelationType
+	{
+		None = -1,
+		Self = 0,
+		Manager = 1,
+		CPAndManager = 2,
+		AccomplishActivity = 3,
+		PrincipalActivity = 4,
+		TaskActivity = 5
+	}
 }
