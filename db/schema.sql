@@ -774,7 +774,7 @@ CREATE TABLE Wf_biz_ReEngageInfo (
   TransferOutType CHAR(36),
   ReEngageType CHAR(36),
   Sex INT,
-  BirthDay DATETIME(3),
+  BirthDay VARCHAR(50),
   EmpType INT,
   IsContinueReEngage INT,
   RetireDate DATETIME(3),

@@ -156,6 +156,110 @@ namespace WorkflowBF.Tests
 			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
 		}
 
+		private static ProcessInstance ApprovedDismissal(Staff s, string date)
+		{
+			ProcessInstance pi = Instance(s, "辞退对象", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"辞退日期", "", date, "辞退通知日期", "", date, "辞退类别", Guid.Empty, "", "辞退原因", Guid.Empty, "",
+				"辞退后管理部门", s.Unit, "Unit", "备注", "", "");
+			Handler("E0C8A753-D8E6-4224-AF80-9751D09A2120").Handle(pi, pi.ProcessData, pi.Id);
+			return pi;
+		}
+
+		[Fact]
+		public void HR12_DismissalApprovedAndRunMarksTheEmployeeLeft()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedDismissal(s, "2972-03-01");
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_FireInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT fireInNumberOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2972, 3, 1));
+
+			Assert.Equal(2, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_FireInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT fireInNumberOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Assert.Equal("3", Scalar("SELECT OutOfPositionType FROM hm_em_outofpositionmanageunit WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_BizHistory WHERE EM_ID = ? AND FTypeID = ?", s.Ed,
+				Kingdee.ERP.HRMS.BusinessFacade.HistorySystem.HistoryControl.FireType));
+		}
+
+		[Fact]
+		public void HR29_WithdrawingAnEffectiveDismissalPutsTheEmployeeBack()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedDismissal(s, "2972-04-01");
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2972, 4, 1));
+
+			new FireWithdraw(pi.Id, 1, "court ruling").SaveWithTrans();
+
+			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(1, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Null(Scalar("SELECT 1 FROM hm_em_outofpositionmanageunit WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_FireInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
+		}
+
+		[Fact]
+		public void HR13_RetirementApprovedAndRunRetiresTheEmployee()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = Instance(s, "离退休人员", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"离退日期", "", "2973-03-01", "离退原因", Guid.Empty, "", "离退类别", Guid.Empty, "",
+				"离退休后管理部门", s.Unit, "Unit", "备注", "", "");
+			Handler("01BE7EE3-81FA-4542-BB1C-82C2477F428C").Handle(pi, pi.ProcessData, pi.Id);
+			Assert.Equal(1, Scalar("SELECT retireOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2973, 3, 1));
+
+			Assert.Equal(3, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(new DateTime(2973, 3, 1), Scalar("SELECT RetirementDate FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_RetireInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT retireOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Assert.Equal(0, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(new DateTime(2973, 3, 1), Kingdee.Erp.Base.Workflow.RetireDB.GetEmployeeReitreDate(s.Ed));
+		}
+
+		[Fact]
+		public void HR14_ReEngagementApprovedAndRunBringsTheRetireeBackOnTheNewPost()
+		{
+			Staff s = MakeStaff(3);
+			int empType = new Random().Next(100000, int.MaxValue);
+			Run("INSERT INTO HM_EM_WorkType (ID, Name, InPositionNumber, FInPosition) VALUES (?, 'retiree', 1, 0)", empType);
+			ProcessInstance pi = Instance(s, "返聘对象", s.Ed, "Ed", "返聘后的职位", s.NewPosition, "Adviser",
+				"离退休前的职位", s.Position, "Clerk", "返聘类型", Guid.NewGuid(), "part time", "返聘后职员类型", empType.ToString(), "retiree",
+				"返聘原因", "", "experience", "返聘开始日期", "", "2974-03-01", "返聘结束日期", "", "2975-03-01",
+				"是否为返聘续聘", "0", "no", "离退休日期", "", "2970-01-01", "申请日期", "", "2974-01-15");
+			Handler("ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212").Handle(pi, pi.ProcessData, pi.Id);
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM wf_biz_reengageinfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT reengageOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2974, 3, 1));
+
+			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(false, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
+			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1", s.Ed));
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM wf_biz_reengageinfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT reengageOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal(new DateTime(2974, 3, 1), Scalar(
+				"SELECT InPositionDate FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND PositionID = ? AND IsCurStatus = 1", s.Ed, s.NewPosition));
+			Assert.Equal("ReEnterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
+		[Fact]
+		public void HR15_EndingAReEngagementRetiresTheEmployeeAgain()
+		{
+			Staff s = MakeStaff(1);
+			Run("UPDATE HM_Employees SET EngagerType = 2, RetirementDate = ? WHERE EM_ID = ?", new DateTime(2970, 1, 1), s.Ed);
+
+			ReEngage.EndReEngage(s.Ed);
+
+			Assert.Equal(3, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(1, Scalar("SELECT EngagerType FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(new DateTime(2970, 1, 1), Scalar("SELECT RetirementDate FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(true, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
+			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
 		private static void Run(string sql, params object[] values)
 		{
 			DbUtils.RunCommand(sql, Params(values));
