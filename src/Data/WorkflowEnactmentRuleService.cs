@@ -11,7 +11,8 @@ namespace Kingdee.ERP.HRMS.Data
 	/// Every write of the in-house engine's definitions (the Wf_* definition tables, process
 	/// categories, service variables and process owners). Each create returns the new row's id,
 	/// which the factories read back. Writes of several rows run in one transaction. The XML
-	/// read here is the form Process.ToXml writes:
+	/// read here is the form Process.ToXml writes (parts refer to each other by name, so every
+	/// part defined from XML gets a new id):
 	/// &lt;Process&gt;&lt;Header&gt;Id, Name, Description, StartActivity (name), Responsible (participant name),
 	/// PublicationStatus, IsCrossCompany, Version, Layout, [PackageId], Participant*, Variant*, Attributes&lt;/Header&gt;
 	/// &lt;Body&gt;Activity* (with Attributes, WorkItemTemplate, Participant* by name), Transition* (From/To by
@@ -86,22 +87,27 @@ namespace Kingdee.ERP.HRMS.Data
 			return id;
 		}
 
-		/// <summary>Defines a process from its XML description, keeping the ids the XML gives.</summary>
+		/// <summary>Defines a process from its XML description, with the process id the XML gives.</summary>
 		public Guid CreateProcess(XmlDocument xmlDoc)
 		{
 			return CreateProcess(xmlDoc, false);
 		}
 
 		/// <summary>
-		/// Defines a process from its XML description. With isUseNewID the process and everything
-		/// in it get new ids; otherwise the ids the XML gives are kept (new ones only where an id is
-		/// missing). A header without PackageId puts the process into the Global package.
+		/// Defines a process from its XML description. With isUseNewID the process gets a new id,
+		/// otherwise the header's Id (a new one when it has none); its parts always get new ids
+		/// (the built-in one-step processes share one description). A header without PackageId
+		/// puts the process into the Global package.
 		/// </summary>
 		public Guid CreateProcess(XmlDocument xmlDoc, bool isUseNewID)
 		{
 			XmlNode header = xmlDoc.SelectSingleNode("/Process/Header");
 			XmlNode body = xmlDoc.SelectSingleNode("/Process/Body");
-			Guid id = IdOf(header, isUseNewID);
+			Guid id = isUseNewID ? Guid.Empty : XmlUtils.GetGuid(header, "Id");
+			if (id == Guid.Empty)
+			{
+				id = Guid.NewGuid();
+			}
 			Guid packageId = XmlUtils.GetGuid(header, "PackageId");
 			if (packageId == Guid.Empty)
 			{
@@ -117,7 +123,7 @@ namespace Kingdee.ERP.HRMS.Data
 					XmlUtils.GetString(header, "Description"),
 					XmlUtils.GetInt32(header, "Version"),
 					XmlUtils.GetString(header, "Layout"));
-				ImportDefinition(id, header, body, isUseNewID, null);
+				ImportDefinition(id, header, body, null);
 			});
 			return id;
 		}
@@ -164,7 +170,7 @@ namespace Kingdee.ERP.HRMS.Data
 						DropActivityRows(activityId);
 					}
 				}
-				ImportDefinition(id, header, body, false, existing);
+				ImportDefinition(id, header, body, existing);
 			});
 		}
 
@@ -381,15 +387,15 @@ namespace Kingdee.ERP.HRMS.Data
 		/// the body, then the start activity and the responsible by name. Activities in existing
 		/// are updated instead of inserted.
 		/// </summary>
-		private void ImportDefinition(Guid processId, XmlNode header, XmlNode body, bool useNewIds, HashSet<Guid> existing)
+		private void ImportDefinition(Guid processId, XmlNode header, XmlNode body, HashSet<Guid> existing)
 		{
 			foreach (XmlNode node in header.SelectNodes("Participant"))
 			{
-				CreateParticipant(processId, node, useNewIds);
+				CreateParticipant(processId, node);
 			}
 			foreach (XmlNode node in header.SelectNodes("Variant"))
 			{
-				CreateProcessVariant(processId, node, useNewIds);
+				CreateProcessVariant(processId, node);
 			}
 			foreach (XmlNode item in header.SelectNodes("Attributes/Item"))
 			{
@@ -399,11 +405,11 @@ namespace Kingdee.ERP.HRMS.Data
 			{
 				foreach (XmlNode node in body.SelectNodes("Activity"))
 				{
-					CreateActivity(processId, node, useNewIds, existing);
+					CreateActivity(processId, node, existing);
 				}
 				foreach (XmlNode node in body.SelectNodes("Transition"))
 				{
-					CreateTransition(processId, node, useNewIds);
+					ImportTransition(processId, node);
 				}
 			}
 			string start = XmlUtils.GetString(header, "StartActivity");
@@ -445,13 +451,13 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>
-		/// An activity from its XML node (new id), with its attributes, message template and the
+		/// An activity from its XML node, with its attributes, message template and the
 		/// participants it names (participants of the process, by name).
 		/// </summary>
 		public Guid CreateActivity(Guid id, XmlNode node)
 		{
 			Guid activityId = Guid.Empty;
-			InTransaction(delegate { activityId = CreateActivity(id, node, true, null); });
+			InTransaction(delegate { activityId = CreateActivity(id, node, null); });
 			return activityId;
 		}
 
@@ -480,9 +486,14 @@ namespace Kingdee.ERP.HRMS.Data
 				DbUtils.MakeNVarCharInParam("Description", desc, 1000));
 		}
 
-		private Guid CreateActivity(Guid processId, XmlNode node, bool useNewIds, HashSet<Guid> existing)
+		/// <summary>An activity whose XML Id is in existing is updated in place; any other is created with a new id.</summary>
+		private Guid CreateActivity(Guid processId, XmlNode node, HashSet<Guid> existing)
 		{
-			Guid id = IdOf(node, useNewIds);
+			Guid id = XmlUtils.GetGuid(node, "Id");
+			if (existing == null || !existing.Contains(id))
+			{
+				id = Guid.Empty;
+			}
 			int startMode = XmlUtils.GetInt32(node, "StartMode");
 			int finishMode = XmlUtils.GetInt32(node, "FinishMode");
 			int type = XmlUtils.GetInt32(node, "ActivityType");
@@ -493,7 +504,7 @@ namespace Kingdee.ERP.HRMS.Data
 			int priority = XmlUtils.GetInt32(node, "Priority");
 			string layout = XmlUtils.GetString(node, "Layout");
 			string description = XmlUtils.GetString(node, "Description");
-			if (existing != null && existing.Contains(id))
+			if (id != Guid.Empty)
 			{
 				DbUtils.RunCommand(@"UPDATE Wf_Activities SET StartMode = ?, FinishMode = ?, ActivityType = ?, InstanceMode = ?, Name = ?,
 					Duration = ?, DurationUnit = ?, Priority = ?, Layout = ?, Description = ? WHERE Id = ?",
@@ -511,7 +522,7 @@ namespace Kingdee.ERP.HRMS.Data
 			}
 			else
 			{
-				InsertActivity(id, processId, startMode, finishMode, type, instanceMode, name, duration, durationUnit, priority, layout, description);
+				id = InsertActivity(Guid.NewGuid(), processId, startMode, finishMode, type, instanceMode, name, duration, durationUnit, priority, layout, description);
 			}
 			foreach (XmlNode item in node.SelectNodes("Attributes/Item"))
 			{
@@ -520,7 +531,7 @@ namespace Kingdee.ERP.HRMS.Data
 			XmlNode template = node.SelectSingleNode("WorkItemTemplate");
 			if (template != null)
 			{
-				InsertWorkItemTemplate(IdOf(template, useNewIds), id, XmlUtils.GetString(template, "Subject"), XmlUtils.GetString(template, "Content"));
+				InsertWorkItemTemplate(Guid.NewGuid(), id, XmlUtils.GetString(template, "Subject"), XmlUtils.GetString(template, "Content"));
 			}
 			foreach (XmlNode participant in node.SelectNodes("Participant"))
 			{
@@ -579,11 +590,11 @@ namespace Kingdee.ERP.HRMS.Data
 			return InsertTransition(Guid.NewGuid(), id1, id2, id3, name, layout, desc, v);
 		}
 
-		/// <summary>A transition from its XML node (new id): From and To name activities of the process; with its conditions.</summary>
+		/// <summary>A transition from its XML node: From and To name activities of the process; with its conditions.</summary>
 		public Guid CreateTransition(Guid id, XmlNode node)
 		{
 			Guid transitionId = Guid.Empty;
-			InTransaction(delegate { transitionId = CreateTransition(id, node, true); });
+			InTransaction(delegate { transitionId = ImportTransition(id, node); });
 			return transitionId;
 		}
 
@@ -596,9 +607,9 @@ namespace Kingdee.ERP.HRMS.Data
 			});
 		}
 
-		private Guid CreateTransition(Guid processId, XmlNode node, bool useNewIds)
+		private Guid ImportTransition(Guid processId, XmlNode node)
 		{
-			Guid id = InsertTransition(IdOf(node, useNewIds),
+			Guid id = InsertTransition(Guid.NewGuid(),
 				ActivityByName(processId, XmlUtils.GetString(node, "From")),
 				ActivityByName(processId, XmlUtils.GetString(node, "To")),
 				processId,
@@ -608,7 +619,7 @@ namespace Kingdee.ERP.HRMS.Data
 				GetBool(node, "IsBackTransition"));
 			foreach (XmlNode condition in node.SelectNodes("Condition"))
 			{
-				InsertCondition(IdOf(condition, useNewIds), id, XmlUtils.GetString(condition, "Name"), XmlUtils.GetString(condition, "ValidateExpress"));
+				InsertCondition(Guid.NewGuid(), id, XmlUtils.GetString(condition, "Name"), XmlUtils.GetString(condition, "ValidateExpress"));
 			}
 			return id;
 		}
@@ -650,9 +661,14 @@ namespace Kingdee.ERP.HRMS.Data
 			return newId;
 		}
 
+		/// <summary>A participant from its XML node (Name, Name_CHT, Name_EN, Description, ParticipantType, ParticipantId).</summary>
 		public Guid CreateParticipant(Guid id, XmlNode node)
 		{
-			return CreateParticipant(id, node, true);
+			Guid newId = Guid.NewGuid();
+			InsertParticipant(newId, id, XmlUtils.GetGuid(node, "ParticipantId"), XmlUtils.GetInt32(node, "ParticipantType"),
+				XmlUtils.GetString(node, "Name"), XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"),
+				XmlUtils.GetString(node, "Description"));
+			return newId;
 		}
 
 		/// <summary>Drops the participant and its links to activities.</summary>
@@ -680,15 +696,6 @@ namespace Kingdee.ERP.HRMS.Data
 					}
 				}
 			});
-		}
-
-		private Guid CreateParticipant(Guid processId, XmlNode node, bool useNewIds)
-		{
-			Guid id = IdOf(node, useNewIds);
-			InsertParticipant(id, processId, XmlUtils.GetGuid(node, "ParticipantId"), XmlUtils.GetInt32(node, "ParticipantType"),
-				XmlUtils.GetString(node, "Name"), XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"),
-				XmlUtils.GetString(node, "Description"));
-			return id;
 		}
 
 		private void InsertParticipant(Guid id, Guid processId, Guid participantId, int participantType, string name, string nameCht, string nameEn, string description)
@@ -726,10 +733,11 @@ namespace Kingdee.ERP.HRMS.Data
 			return InsertProcessVariant(connInfo, Guid.NewGuid(), guid, dataType, name, name_cht, name_en, defaultValue);
 		}
 
-		/// <summary>A variable from its XML node (Name, Name_CHT, Name_EN, DataType, DefaultValue), with a new id.</summary>
+		/// <summary>A variable from its XML node (Name, Name_CHT, Name_EN, DataType, DefaultValue).</summary>
 		public Guid CreateProcessVariant(Guid id, XmlNode node)
 		{
-			return CreateProcessVariant(id, node, true);
+			return InsertProcessVariant(DbUtils.ConnectionString, Guid.NewGuid(), id, XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
+				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"));
 		}
 
 		public void DropProcessVariant(Guid id)
@@ -789,12 +797,6 @@ namespace Kingdee.ERP.HRMS.Data
 		public void DropProcessServiceVariant(Guid variantId)
 		{
 			DbUtils.RunCommand("DELETE FROM Wf_serviceVariants WHERE Id = ?", DbUtils.MakeGuidInParam("Id", variantId));
-		}
-
-		private Guid CreateProcessVariant(Guid processId, XmlNode node, bool useNewIds)
-		{
-			return InsertProcessVariant(DbUtils.ConnectionString, IdOf(node, useNewIds), processId, XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
-				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"));
 		}
 
 		private Guid InsertProcessVariant(string connInfo, Guid id, Guid processId, int dataType, string name, string nameCht, string nameEn, string defaultValue)
@@ -998,13 +1000,6 @@ namespace Kingdee.ERP.HRMS.Data
 		private static void InTransaction(RunInTransactionDelegate work)
 		{
 			new RunInTransaction().Run(work);
-		}
-
-		/// <summary>A new id, or with useNewId false the node's Id (a new one when it has none).</summary>
-		private static Guid IdOf(XmlNode node, bool useNewId)
-		{
-			Guid id = useNewId ? Guid.Empty : XmlUtils.GetGuid(node, "Id");
-			return id == Guid.Empty ? Guid.NewGuid() : id;
 		}
 
 		/// <summary>true/false (any case) or a number; missing or empty is false.</summary>

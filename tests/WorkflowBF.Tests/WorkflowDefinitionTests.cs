@@ -49,12 +49,23 @@ namespace WorkflowBF.Tests
 			return doc;
 		}
 
-		/// <summary>The export without its creation time, which a new definition sets anew.</summary>
+		/// <summary>
+		/// The export without its creation time and the ids of its parts, which a new definition
+		/// sets anew, with the parts in a fixed order.
+		/// </summary>
 		private static string Comparable(XmlDocument export)
 		{
 			XmlDocument copy = (XmlDocument)export.Clone();
-			XmlNode time = copy.SelectSingleNode("/Process/Header/CreationTime");
-			time.ParentNode.RemoveChild(time);
+			XmlNode header = copy.SelectSingleNode("/Process/Header"), body = copy.SelectSingleNode("/Process/Body");
+			header.RemoveChild(header["CreationTime"]);
+			foreach (XmlNode id in copy.SelectNodes("/Process/Header/*/Id | /Process/Body//Id"))
+				id.ParentNode.RemoveChild(id);
+			foreach (XmlNode parent in new[] { header, body })
+			{
+				XmlNode[] parts = parent.ChildNodes.Cast<XmlNode>().OrderBy(n => n.OuterXml, StringComparer.Ordinal).ToArray();
+				foreach (XmlNode part in parts)
+					parent.AppendChild(part);
+			}
 			return copy.OuterXml;
 		}
 
@@ -84,6 +95,9 @@ namespace WorkflowBF.Tests
 			Process again = new WorkflowEnactmentServiceProvider().CreateProcess(export);
 			Assert.Equal(process.Id, again.Id);
 			Assert.Equal(Comparable(export), Comparable(again.ToXml()));
+			Process another = ProcessFactory.Instance.CreateProcess(export, true);
+			Assert.NotEqual(again.Id, another.Id);
+			Assert.Equal(2, another.Activities.Count);
 		}
 
 		[Fact]
@@ -139,6 +153,29 @@ namespace WorkflowBF.Tests
 			Assert.Equal("Archive", review.PostActivities[0].Name);
 			Assert.Empty(replaced.GetActivity("Apply").PostTrans[0].Conditions);
 			Assert.Equal("Apply", replaced.StartActivity.Name);
+		}
+
+		[Fact]
+		public void DEF2_DefineAProcessNodeByNode()
+		{
+			XmlDocument xml = ProcessFactory.Instance.CreateProcess(Description(Unique("src-")), true).ToXml();
+			Process process = NewProcess();
+
+			foreach (XmlNode node in xml.SelectNodes("/Process/Header/Participant"))
+				ParticipantFactory.Instance.CreateParticipant(process, node);
+			foreach (XmlNode node in xml.SelectNodes("/Process/Header/Variant"))
+				ProcessVariantFactory.Instance.CreateProcessVariant(process, node);
+			foreach (XmlNode node in xml.SelectNodes("/Process/Body/Activity"))
+				ActivityFactory.Instance.CreateActivity(process, node);
+			foreach (XmlNode node in xml.SelectNodes("/Process/Body/Transition"))
+				TransitionFactory.Instance.CreateTransition(process, node);
+			ActivityVariantFactory.Instance.CreateActivityVariant(process.GetActivity("Apply"), xml.SelectSingleNode("/Process/Header/Variant"));
+
+			XmlDocument copy = ProcessFactory.Instance.GetProcess(process.Id).ToXml();
+			Assert.Equal(Comparable(xml).Substring(Comparable(xml).IndexOf("<Body>")), Comparable(copy).Substring(Comparable(copy).IndexOf("<Body>")));
+			Assert.Equal(2, copy.SelectNodes("/Process/Header/Participant").Count);
+			Assert.Equal("3", process.Variants.Cast<ProcessVariant>().Single().DefaultValue);
+			Assert.Equal("Days", ActivityVariantFactory.Instance.GetActivityVariantList(process.GetActivity("Apply")).Cast<ActivityVariant>().Single().Name);
 		}
 
 		[Fact]
@@ -206,7 +243,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(fill.Id + ",activity", boss.GetDescriptionInfo(check));
 			ActivityFactory.Instance.RemoveActivity(spare.Id);
 			TransitionFactory.Instance.RemoveTransition(back.Id);
-			ParticipantFactory.Instance.RemoveParticipant(spareOne.Id);
+			ParticipantFactory.Instance.RemoveParticipant(spareOne.Id + ",");
 			Assert.False(check.HasBackTransition);
 			Assert.True(check.IsEndActivity);
 			Assert.Empty(fill.Participants);
@@ -284,6 +321,15 @@ namespace WorkflowBF.Tests
 			Assert.True(ProcessServiceVariantFactory.Instance.IsAllowUpdate(own.Id));
 			ProcessServiceVariantFactory.Instance.DropProcessServiceVariant(own.Id);
 			Assert.Null(ProcessServiceVariantFactory.Instance.GetProcessServiceVariant(own.Id));
+
+			ProcessOwnerFactory.Instance.CreateProcessOwner(service, process.Id, Guid.NewGuid(), 14);
+			XmlDocument node = new XmlDocument();
+			node.LoadXml("<Variant><Name>Approver</Name><DataType>14</DataType><DefaultValue /></Variant>");
+			ProcessServiceVariant fromXml = ProcessServiceVariantFactory.Instance.CreateProcessServiceVariant(process, node.DocumentElement);
+			Assert.Equal(service, fromXml.ServiceID);
+			Assert.Equal(fromXml.Id, ProcessServiceVariantFactory.Instance.GetProcessServiceVariant(process, "Approver").Id);
+			ProcessVariant elsewhere = ProcessVariantFactory.Instance.CreateProcessVariant(DbUtils.ConnectionString, process.Id.ToString(), DataType.Position, "Where", null, null, "");
+			Assert.Equal(process.Id, elsewhere.ProcessId);
 		}
 
 		[Fact]
@@ -331,7 +377,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(2, copy.Version);
 			Assert.Equal(PublicationStatus.UnderRevision, copy.PublicationStatus);
 			Assert.Equal(process.Id, ((Process)copy.OldVersions[0]).Id);
-			Assert.Equal(Comparable(process.ToXml()).Length, Comparable(copy.ToXml()).Length);
+			Assert.Equal(Comparable(process.ToXml()).Replace("<Version>1<", "<Version>2<"), Comparable(copy.ToXml()).Replace(copy.Id.ToString(), process.Id.ToString()));
 			Activity copiedApply = copy.GetActivity("Apply");
 			Assert.Equal("Apply", copy.StartActivity.Name);
 			Assert.Contains(copy.GetActivity("Approve").Participants.Cast<Participant>(), p => p.GetDescriptionInfo(copy.GetActivity("Approve")) == copiedApply.Id + ",activity");
