@@ -450,7 +450,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			dataRow["DefinitionId"] = this._definitionId;
 			if (ProcessData != null)
 			{
-				dataRow["FormData"] = ProcessData;
+				dataRow["FormData"] = FormDataString;
 			}
 			else
 			{

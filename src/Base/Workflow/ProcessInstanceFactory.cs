@@ -794,7 +794,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				}
 				else
 				{
-					if (i!=0)
+					if (sqlString.EndsWith("'"))
 					{
 						sqlString+=",";
 					}
