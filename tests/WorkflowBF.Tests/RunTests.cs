@@ -17,9 +17,6 @@ namespace WorkflowBF.Tests
 	/// </summary>
 	public class RunTests
 	{
-		private static readonly Guid Self = new Guid("2AEC7433-2597-4394-8DF5-417F739F1013");
-		private static readonly Guid Supervisor = new Guid("25E3E848-464F-4C11-9803-0028C87CD8B7");
-
 		private class Org
 		{
 			public User Ann, Bob, Carl;
@@ -52,25 +49,33 @@ namespace WorkflowBF.Tests
 			return User.GetUser(user);
 		}
 
+		// {0} name, {1} who acts on Approve (a participant's name), {2} the id of the variable Approver
 		private const string Definition = @"<Process><Header><Id/><Name>{0}</Name><Description/>
 			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
-			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>{1}</ParticipantId></Participant>
-			<Participant><Id/><Name>Supervisor</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>{2}</ParticipantId></Participant>
-			<Variant><Id/><Name>Days</Name><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant></Header>
+			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
+			<Participant><Id/><Name>Supervisor</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>25E3E848-464F-4C11-9803-0028C87CD8B7</ParticipantId></Participant>
+			<Participant><Id/><Name>Chosen</Name><Description/><ParticipantType>7</ParticipantType><ParticipantId>{2}</ParticipantId></Participant>
+			<Variant><Id/><Name>Days</Name><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant>
+			<Variant><Id>{2}</Id><Name>Approver</Name><DataType>11</DataType></Variant></Header>
 			<Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
 				<Participant><Name>Applicant</Name><Description/></Participant></Activity>
 			<Activity><Id/><Name>Approve</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
-				<Participant><Name>Supervisor</Name><Description>Apply,activity</Description></Participant></Activity>
+				<Participant><Name>{1}</Name><Description>Apply,activity</Description></Participant></Activity>
 			<Transition><Id/><Name>Submit</Name><IsBackTransition>false</IsBackTransition><From>Apply</From><To>Approve</To></Transition>
 			<Transition><Id/><Name>Return</Name><IsBackTransition>true</IsBackTransition><From>Approve</From><To>Apply</To></Transition>
 			</Body></Process>";
 
-		/// <summary>The two-step process, defined from its XML description and released.</summary>
-		private static Process DefineProcess()
+		private static Process DefineDraft(string approver)
 		{
 			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(string.Format(Definition, "Leave " + Guid.NewGuid().ToString("N").Substring(0, 8), Self, Supervisor));
-			Process process = ProcessFactory.Instance.CreateProcess(doc, true);
+			doc.LoadXml(string.Format(Definition, "Leave " + Guid.NewGuid().ToString("N").Substring(0, 8), approver, Guid.NewGuid()));
+			return ProcessFactory.Instance.CreateProcess(doc);
+		}
+
+		/// <summary>The two-step process, defined from its XML description and released.</summary>
+		private static Process DefineProcess(string approver = "Supervisor")
+		{
+			Process process = DefineDraft(approver);
 			Assert.True(process.Release());
 			return ProcessFactory.Instance.GetProcess(process.Id);
 		}
@@ -123,18 +128,16 @@ namespace WorkflowBF.Tests
 			Assert.Equal(process.Id, pi.ProcessId);
 			Assert.Equal(ProcessInstanceState.Initiated, StoredState(pi));
 			VariantInstanceCollection variables = ProcessInstanceFactory.Instance.GetProcessInstance(chosen).VariantInstances;
-			Assert.Equal(1, variables.Count);
-			Assert.Equal(ProcessFormKeyData.GetInstance(process, "Days").ID, variables[0].DefinitionId);
+			Assert.Equal(2, variables.Count);
 			Assert.Null(variables[0].Value);
+			Assert.NotNull(pi.GetProcessVariantInstance(ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "Days").ID)));
 			Assert.Contains("Initiate()", pi.InstanceData);
 		}
 
 		[Fact]
 		public void RUN1_AProcessUnderRevisionHasNoInstances()
 		{
-			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(string.Format(Definition, "Draft " + Guid.NewGuid().ToString("N"), Self, Supervisor));
-			Process draft = ProcessFactory.Instance.CreateProcess(doc, true);
+			Process draft = DefineDraft("Supervisor");
 
 			Assert.Throws<WorkflowException>(() => new WorkflowExecuteServiceProvider().CreateProcessInstance(draft));
 		}
@@ -191,6 +194,20 @@ namespace WorkflowBF.Tests
 			Assert.Equal(ActivityInstanceState.Completed, approve.State);
 			Assert.Equal(ProcessInstanceState.Running, StoredState(pi));
 			Assert.Throws<WorkflowException>(() => approve.TransBack());
+		}
+
+		[Fact]
+		public void RUN4_TheStepGoesToTheUserTheInstancesVariableNames()
+		{
+			Org o = MakeOrg();
+			Process process = DefineProcess("Chosen");
+			ProcessInstance pi = Apply(process, o.Ann);
+			ProcessVariant approver = ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "Approver").ID);
+
+			pi.GetProcessVariantInstance(approver).SetValue(o.Carl);
+			pi.StartActivityInstance.Complete(true);
+
+			Assert.Equal(o.Carl.ID, Active(pi).WorkItems[0].Participants[0].ID);
 		}
 
 		[Fact]
@@ -280,7 +297,8 @@ namespace WorkflowBF.Tests
 			IProcessData data = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).ProcessData;
 			data.SetValue(days, "3");
 			pi.ProcessData = data;
-			pi.GetProcessVariantInstance(ProcessVariantFactory.Instance.GetProcessVariant(days.ID)).SetValue("5");
+			ProcessVariant daysVariable = ProcessVariantFactory.Instance.GetProcessVariant(days.ID);
+			pi.GetProcessVariantInstance(daysVariable).SetValue("5");
 
 			ActivityInstance stored = ActivityInstanceFactory.Instance.GetActivityInstance(apply.Id);
 			Assert.Equal("<step>2</step>", stored.FormData);
@@ -288,7 +306,7 @@ namespace WorkflowBF.Tests
 			ProcessInstance read = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id);
 			Assert.IsType<ProcessVariantData>(read.ProcessData);
 			Assert.Equal("3", read.ProcessData.GetString(days));
-			Assert.Equal("5", read.VariantInstances[0].Value);
+			Assert.Equal("5", read.GetProcessVariantInstance(daysVariable).Value);
 			Assert.Contains("Start()", read.InstanceData);
 		}
 
