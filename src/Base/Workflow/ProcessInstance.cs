@@ -450,7 +450,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			dataRow["DefinitionId"] = this._definitionId;
 			if (ProcessData != null)
 			{
-				dataRow["FormData"] = ProcessData;
+				dataRow["FormData"] = FormDataString;
 			}
 			else
 			{
@@ -760,6 +760,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		{
 			WorkflowExecuteRuleService service = new WorkflowExecuteRuleService();
 			service.SetProcessInstanceState(this.Id,(int)state);
+			_state = (int)state;
 		}
 
 		/// <summary>
