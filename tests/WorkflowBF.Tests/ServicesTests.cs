@@ -263,6 +263,10 @@ namespace WorkflowBF.Tests
 			Assert.True(ServiceFactory.Instance.ExistProcess(name, carl));
 			Assert.Single(ServiceFactory.Instance.GetProcessList(service));
 			Assert.Null(ServiceFactory.Instance.GetProcess(service, Employee.GetEmployee(o.Max)));
+
+			Process third = NewProcess(PublicationStatus.Released);
+			ServiceFactory.Instance.UpdateProcess(service.Processes, third);
+			Assert.Equal(third.Id, ServiceFactory.Instance.GetProcess(service, clerk).Id);
 		}
 
 		[Fact]
