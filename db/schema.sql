@@ -323,6 +323,7 @@ CREATE TABLE HM_Employees (
   ReInPosType INT,
   Sex INT,
   Status INT,
+  Email VARCHAR(100),
   IDCardID VARCHAR(50),
   Passport VARCHAR(50),
   Birthday DATETIME(3),
@@ -439,6 +440,12 @@ CREATE TABLE ORG_Position (
   PositionTypeID CHAR(36),
   PRIMARY KEY (ID),
   KEY (UnitID), KEY (ParentID)
+);
+-- next year's HR plan line of a position (Position.GetPositionPlanInfo, SetHrPlanCheckStatus)
+CREATE TABLE ORG_PositionPlan (
+  PositionID CHAR(36) NOT NULL,
+  CheckStatus INT,
+  PRIMARY KEY (PositionID)
 );
 CREATE TABLE ORG_PositionType (
   ID CHAR(36) NOT NULL,
@@ -1186,6 +1193,13 @@ CREATE TABLE HR_WF_Proxy (
   FCreatorID CHAR(36),
   PRIMARY KEY (FID)
 );
+-- the processes a proxy covers
+CREATE TABLE HR_WF_ProxyProcess (
+  FProxyID CHAR(36) NOT NULL,
+  FProcessID CHAR(36) NOT NULL,
+  PRIMARY KEY (FProxyID, FProcessID)
+);
+-- TaskName "Full.Type.Name,Assembly"; ConnectionString is the row's state: 0 queued, 5 lost (the job threw)
 CREATE TABLE HRMS_JobSchedulers (
   ID CHAR(36) NOT NULL,
   Args LONGTEXT,
@@ -1194,6 +1208,17 @@ CREATE TABLE HRMS_JobSchedulers (
   FPriority INT,
   StartAtTime DATETIME(3),
   TaskName VARCHAR(255),
+  PRIMARY KEY (ID)
+);
+-- alerts kept for their receivers (Message.InsertAlertMessage); sender and receiver are HRMS_Users ids
+CREATE TABLE HRMS_Messages (
+  ID CHAR(36) NOT NULL,
+  FReceiverID CHAR(36),
+  FSenderID CHAR(36),
+  FTitle VARCHAR(500),
+  FContent LONGTEXT,
+  FKind VARCHAR(20),
+  FCreateTime DATETIME(3),
   PRIMARY KEY (ID)
 );
 
@@ -1267,6 +1292,34 @@ CREATE TABLE HR_WF_Bill (
   FStatus INT,
   PRIMARY KEY (FBillID)
 );
+-- approved leave and trip lines posted to the employees' balances
+CREATE TABLE HR_ATS_BalanceDetail (
+  FID CHAR(36) NOT NULL PRIMARY KEY,
+  FEmpID CHAR(36) NULL,
+  FBillType INT NOT NULL,
+  FSourceID CHAR(36) NOT NULL,
+  FSubBillID CHAR(36) NOT NULL,
+  FBeginTime DATETIME(3) NULL,
+  FEndTime DATETIME(3) NULL,
+  KEY (FSubBillID)
+);
+-- attendance system parameters (FKey 'HolidayLimitFormula': the id of the formula that sums up holiday limits)
+CREATE TABLE HR_ATS_SysParam (
+  FKey VARCHAR(50) NOT NULL PRIMARY KEY,
+  FValue VARCHAR(255) NULL
+);
+-- a formula is calculated by its stored procedure; its parameters are passed in FIndex order
+CREATE TABLE HR_ATS_Formula (
+  FID INT NOT NULL PRIMARY KEY,
+  FName VARCHAR(100) NULL,
+  FProcName VARCHAR(128) NOT NULL
+);
+CREATE TABLE HR_ATS_FormulaParameter (
+  FID INT NOT NULL PRIMARY KEY,
+  FFormulaID INT NOT NULL,
+  FIndex INT NOT NULL,
+  KEY (FFormulaID)
+);
 
 -- salary and appraisal periods, as far as referenced
 CREATE TABLE HR_PL_WfSalaryBill (
@@ -1290,7 +1343,111 @@ CREATE TABLE AP_Periods (
   Status INT
 );
 
+-- planning, recruitment and training bills (BusinessFacade.RCSystem, TRSystem), updated when their workflow ends
+CREATE TABLE RC_HRPlan (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ApproveStatus INT NULL,
+  ApproveDate DATETIME(3) NULL
+);
+CREATE TABLE RC_HRPlanPosition (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  PlanID CHAR(36) NOT NULL,
+  ApproveStatus INT NULL,
+  KEY (PlanID)
+);
+CREATE TABLE RC_ReqApplication (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE RC_ReqApplicationPosition (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ReqAppID CHAR(36) NOT NULL,
+  Status INT NULL,
+  KEY (ReqAppID)
+);
+CREATE TABLE RC_RecruitPlan (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ApproveStatus INT NULL,
+  ApproveDate DATETIME(3) NULL
+);
+CREATE TABLE TR_TrainApplication (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE TR_ActivitySummary (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE TR_TrainPlan (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  Status INT NULL
+);
+CREATE TABLE TR_TrainActivity (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  RunStatus INT NULL,
+  ApproveDate DATETIME(3) NULL
+);
+CREATE TABLE TR_TrainActivityClass (
+  Id CHAR(36) NOT NULL PRIMARY KEY,
+  ActivityId CHAR(36) NOT NULL,
+  ClassId CHAR(36) NULL,
+  PlanStartDate DATETIME(3) NULL,
+  PlanEndDate DATETIME(3) NULL,
+  ClassCharacter INT NULL,
+  TrainCharacter INT NULL,
+  PlanHours DECIMAL(18,2) NULL,
+  TrainPlace VARCHAR(200) NULL,
+  HasCertificate TINYINT(1) NULL,
+  HasContract TINYINT(1) NULL,
+  KEY (ActivityId)
+);
+CREATE TABLE TR_ClassParticipator (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ActivityClassID CHAR(36) NOT NULL,
+  EmployeeID CHAR(36) NOT NULL,
+  KEY (ActivityClassID)
+);
+CREATE TABLE TR_ClassChannel (
+  ClassID CHAR(36) NOT NULL,
+  ChannelID CHAR(36) NOT NULL,
+  IsMain INT NULL
+);
+CREATE TABLE TR_ClassTeacher (
+  ClassID CHAR(36) NOT NULL,
+  TeacherID CHAR(36) NOT NULL,
+  IsMain INT NULL
+);
+CREATE TABLE TR_EmpTrainNote (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EmployeeID CHAR(36) NOT NULL,
+  ActivityID CHAR(36) NULL,
+  ClassID CHAR(36) NULL,
+  CreateDate DATETIME(3) NULL,
+  HasAttended INT NULL,
+  StartDate DATETIME(3) NULL,
+  EndDate DATETIME(3) NULL,
+  NoteStatus INT NULL,
+  ClassType INT NULL,
+  TrainType INT NULL,
+  ClassHours DECIMAL(18,2) NULL,
+  IsPass INT NULL,
+  TrainPlace VARCHAR(50) NULL,
+  HasCertificate INT NULL,
+  HasContract INT NULL,
+  ChannelID CHAR(36) NULL,
+  TeacherID CHAR(36) NULL,
+  KEY (ActivityID)
+);
+
 -- appraisal BM_Ev_*
+-- an evaluation runs in one workflow instance; each of its steps gets a BM_Ev_Main row
+CREATE TABLE BM_Evaluation (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  ProcInstID CHAR(36) NULL
+);
+CREATE TABLE BM_Target (
+  ID CHAR(36) NOT NULL PRIMARY KEY
+);
 CREATE TABLE BM_Ev_Main (
   ID CHAR(36) NOT NULL,
   ActorId CHAR(36),
