@@ -20,6 +20,7 @@ namespace Kingdee.ERP.HRMS.Data
 	public class WorkflowEnactmentRuleService
 	{
 		#region Services (written with the services)
+
 		/// <summary>Points the owner's link for the service at another process.</summary>
 		public void UpdateServiceProcess(Guid serviceId, Guid processId, Guid ownerId, int ownerType)
 		{
@@ -62,6 +63,16 @@ namespace Kingdee.ERP.HRMS.Data
 			DbUtils.RunCommand("DELETE FROM HRMS_ServiceProcesses WHERE ServiceId = ?", DbUtils.MakeGuidInParam("ServiceId", iD));
 			DbUtils.RunCommand("DELETE FROM Wf_serviceVariants WHERE ServiceID = ?", DbUtils.MakeGuidInParam("ServiceID", iD));
 			DbUtils.RunCommand("DELETE FROM HRMS_Services WHERE Id = ?", DbUtils.MakeGuidInParam("Id", iD));
+		}
+
+		/// <summary>Points every owner link of the old processes at the new process.</summary>
+		public void UpdateProcess(Guid[] ids, Guid id)
+		{
+			foreach (Guid oldId in ids)
+			{
+				DbUtils.RunCommand("UPDATE HRMS_ServiceProcesses SET ProcessId = ? WHERE ProcessId = ?",
+					DbUtils.MakeGuidInParam("ProcessId", id), DbUtils.MakeGuidInParam("OldProcessId", oldId));
+			}
 		}
 
 		/// <summary>Records an application of a service (its process instance, applicant and data row); returns its id.</summary>
@@ -134,7 +145,6 @@ namespace Kingdee.ERP.HRMS.Data
 				DbUtils.MakeNVarCharInParam("OperationTable", operationTable, 100), DbUtils.MakeGuidInParam("OperationRowId", operationRowId),
 				DbUtils.MakeGuidInParam("Id", id));
 		}
-		public void UpdateProcess(Guid[] ids, Guid id) { throw new NotImplementedException(); }
 		#endregion
 
 		#region Packages
