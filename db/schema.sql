@@ -309,6 +309,7 @@ CREATE TABLE HM_Employees (
   ReInPosType INT,
   Sex INT,
   Status INT,
+  Email VARCHAR(100),
   IDCardID VARCHAR(50),
   Passport VARCHAR(50),
   Birthday DATETIME(3),
@@ -1169,6 +1170,13 @@ CREATE TABLE HR_WF_Proxy (
   FCreatorID CHAR(36),
   PRIMARY KEY (FID)
 );
+-- the processes a proxy covers
+CREATE TABLE HR_WF_ProxyProcess (
+  FProxyID CHAR(36) NOT NULL,
+  FProcessID CHAR(36) NOT NULL,
+  PRIMARY KEY (FProxyID, FProcessID)
+);
+-- TaskName "Full.Type.Name,Assembly"; ConnectionString is the row's state: 0 queued, 5 lost (the job threw)
 CREATE TABLE HRMS_JobSchedulers (
   ID CHAR(36) NOT NULL,
   Args LONGTEXT,
