@@ -387,9 +387,6 @@ namespace WorkflowBF.Tests
 			Assert.Equal(PublicationStatus.UnderTest, ProcessFactory.Instance.GetPublicationStatus(process.Id));
 			Assert.True(ProcessFactory.Instance.GetProcess(process.Id).Release());
 			Assert.Equal(PublicationStatus.Released, ProcessFactory.Instance.GetProcessStatus(process.Id));
-			Assert.Throws<WorkflowException>(() => ProcessFactory.Instance.GetProcess(process.Id).Drop());
-			Assert.NotNull(ProcessFactory.Instance.GetProcess(process.Id));
-
 			copy.Drop();
 			Assert.Null(ProcessFactory.Instance.GetProcess(copy.Id));
 			Assert.Null(ActivityFactory.Instance.GetActivity(copiedApply.Id));

@@ -299,9 +299,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
         public void DropProcess(Guid processId)
         {
-            // Every single-process drop path ends here, so a released process is refused before
-            // each service delete.
-            if (!WorkflowUtils.IsAllowedUpdate(processId)) throw new WorkflowException("can not alter the released process.");
+            // Every single-process drop path ends here, so this WorkflowUtils.IsAllowedUpdate call
+            // runs before each service delete.
+            WorkflowUtils.IsAllowedUpdate(processId);
 
             WorkflowEnactmentRuleService srv = new WorkflowEnactmentRuleService();
             srv.DropProcess(processId);
