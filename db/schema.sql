@@ -1060,7 +1060,7 @@ CREATE TABLE Wf_biz_EmployeeIndueInfo (
   FJobLevelNameAfterIndue VARCHAR(50),
   FPAEffectiveDate DATETIME(3),
   IndueDate DATETIME(3),
-  IsValidStatus INT,
+  IsValidStatus INT NOT NULL DEFAULT 0,
   JobID CHAR(36),
   JobLevelID CHAR(36),
   JobLevelName VARCHAR(50),
@@ -1114,7 +1114,7 @@ CREATE TABLE HR_WF_Biz_RECEmploymentInfo (
   FBirthday DATETIME(3),
   FGraduateSchool VARCHAR(255),
   FInterviewID CHAR(36),
-  FMainDiplomaID CHAR(36),
+  FMainDiplomaID INT,
   FPositionID CHAR(36),
   FSex INT,
   FSpeciality VARCHAR(255),
@@ -1185,10 +1185,31 @@ CREATE TABLE Wf_biz_InUnActivatedServiceType (
   Name VARCHAR(255),
   PRIMARY KEY (ID)
 );
+-- recruitment (RCSystem.InterView, Applicant): an interview of an applicant for a position and its hiring
+-- result; FStatus an ApplicantStatus (0 no result), FEmploymentWorkflowStatus an EmploymentWorkflowStatus
 CREATE TABLE rec_interview (
   ID CHAR(36) NOT NULL,
-  FEmploymentWorkflowStatus INT,
+  FApplicantID CHAR(36),
+  FPositionID CHAR(36),
+  FHireDate DATETIME(3),
+  FStatus INT NOT NULL DEFAULT 0,
+  FToPositionDate DATETIME(3),
+  FEmploymentWorkflowStatus INT NOT NULL DEFAULT 0,
   PRIMARY KEY (ID)
+);
+-- FSex coded as HM_Employees.Sex
+CREATE TABLE rec_applicant (
+  ID CHAR(36) NOT NULL,
+  FName VARCHAR(100),
+  FSex INT,
+  FIDCard VARCHAR(50),
+  PRIMARY KEY (ID)
+);
+-- diplomas (education levels) by name (Applicant.GetMainDiplomaId)
+CREATE TABLE rec_diploma (
+  FID INT NOT NULL,
+  FName VARCHAR(100),
+  PRIMARY KEY (FID)
 );
 
 -- services / dictionary

@@ -238,9 +238,28 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 				DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
 			}
 		}
-		public static string GetEmployeeProcessStatus(Guid empID) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The employee's onboarding state (HM_Employees.ProcessStatus) as text: "1" while the
+		/// onboarding workflow runs, "2" once approved; "" when none is set or the employee is unknown.
+		/// </summary>
+		public static string GetEmployeeProcessStatus(Guid empID)
+		{
+			return DbUtils.GetStringValue(DbUtils.RunScalarCommand("SELECT ProcessStatus FROM HM_Employees WHERE EM_ID = ?",
+				DbUtils.MakeGuidInParam("EM_ID", empID)));
+		}
 		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v) { throw new NotImplementedException(); }
-		public static void InDue(ArrayList empIds) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The employees (ids as Guids or their text) are confirmed: their type becomes Regular
+		/// (HM_EM_WorkInfo.Type_). IndueWithdrawDB.UndoIndue undoes it.
+		/// </summary>
+		public static void InDue(ArrayList empIds)
+		{
+			foreach (object id in empIds)
+			{
+				DbUtils.RunCommand("UPDATE HM_EM_WorkInfo SET Type_ = ? WHERE EM_ID = ?",
+					DbUtils.MakeInt32InParam("Type_", (int)EmployeeType.Regular), DbUtils.MakeGuidInParam("EM_ID", new Guid(id.ToString())));
+			}
+		}
 		/// <summary>
 		/// The employee's pending business records (IsValidStatus 0), one row each: ID (text) and Type,
 		/// '1' resignation, '2' dismissal, '3' in to not in service, '4' redeployment, '5' retirement,

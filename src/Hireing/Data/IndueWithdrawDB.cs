@@ -1,11 +1,62 @@
 using System;
+using Kingdee.ERP.HRMS.Data;
 
 namespace Hireing.Data
 {
-    public class IndueWithdrawDB
-    {
-        public void UndoIndue(Guid guid, Guid emID, Guid jobLevelID) { throw new NotImplementedException(); }
-        public void UndoIndue(Guid guid) { throw new NotImplementedException(); }
-        public void DeleteJob(Guid guid, DateTime dateTime) { throw new NotImplementedException(); }
-    }
+	/// <summary>Undoes a probation confirmation (Wf_biz_EmployeeIndueInfo) for IndueWithdraw.</summary>
+	public class IndueWithdrawDB
+	{
+		/// <summary>
+		/// The employee type (HM_EM_WorkType ID) of a probationer that an undone confirmation gives back:
+		/// neither Regular (1) nor Intern (2), which may not apply for confirmation, nor the types of
+		/// those who left (7) or retired (8).
+		/// </summary>
+		private const int ProbationType = 3;
+
+		/// <summary>
+		/// Undoes an effective confirmation: the employee is a probationer again; if the confirmation
+		/// changed his job level, he is back on jobLevelID (none for an empty Guid), the job-level period
+		/// it opened on the confirmation date is dropped and the one it closed is open again; the record
+		/// is withdrawn (2).
+		/// </summary>
+		public void UndoIndue(Guid guid, Guid emID, Guid jobLevelID)
+		{
+			System.Data.DataTable record;
+			DbUtils.RunSelectCommand("SELECT IndueDate, FJobLevelIDAfterIndue FROM Wf_biz_EmployeeIndueInfo WHERE ID = ?", out record,
+				DbUtils.MakeGuidInParam("ID", guid));
+			Guid levelAfter = record.Rows.Count == 0 ? Guid.Empty : DbUtils.GetGuidValue(record.Rows[0]["FJobLevelIDAfterIndue"]);
+			if (levelAfter != Guid.Empty && levelAfter != jobLevelID)
+			{
+				DateTime date = DbUtils.GetDateTimeValue(record.Rows[0]["IndueDate"]).Date;
+				DbUtils.RunCommand("DELETE FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL AND FStartDate = ?",
+					DbUtils.MakeGuidInParam("", emID), DbUtils.MakeDateTimeInParam("", date));
+				DbUtils.RunCommand(@"UPDATE HM_EM_JobLevelHistory SET FEndDate = NULL, FEndRemark = NULL, FEndOperatorID = NULL
+					WHERE EM_ID = ? AND FEndDate = ?",
+					DbUtils.MakeGuidInParam("", emID), DbUtils.MakeDateTimeInParam("", date));
+				DbUtils.RunCommand(@"UPDATE HM_EM_WorkInfo SET GradeID = ?,
+					FInJobLevelDate = (SELECT MAX(FStartDate) FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL)
+					WHERE EM_ID = ?",
+					jobLevelID == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", jobLevelID),
+					DbUtils.MakeGuidInParam("", emID), DbUtils.MakeGuidInParam("", emID));
+			}
+			DbUtils.RunCommand("UPDATE HM_EM_WorkInfo SET Type_ = ? WHERE EM_ID = ?",
+				DbUtils.MakeInt32InParam("", ProbationType), DbUtils.MakeGuidInParam("", emID));
+			UndoIndue(guid);
+		}
+
+		/// <summary>Withdraws the record (IsValidStatus 2).</summary>
+		public void UndoIndue(Guid guid)
+		{
+			DbUtils.RunCommand("UPDATE Wf_biz_EmployeeIndueInfo SET IsValidStatus = 2 WHERE ID = ?", DbUtils.MakeGuidInParam("", guid));
+		}
+
+		/// <summary>Removes the queued confirmation of the employee due on that date.</summary>
+		public void DeleteJob(Guid guid, DateTime dateTime)
+		{
+			DbUtils.RunCommand("DELETE FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND Args LIKE ?",
+				DbUtils.MakeNVarCharInParam("", "Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler,WorkflowBF", 255),
+				DbUtils.MakeDateTimeInParam("", dateTime),
+				DbUtils.MakeNVarCharInParam("", "%" + guid + "%", 100));
+		}
+	}
 }
