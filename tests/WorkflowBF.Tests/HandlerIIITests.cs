@@ -1,9 +1,11 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Security;
 using System.Text;
+using System.Threading;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.ERP.HRMS.Base.Workflow;
@@ -19,8 +21,8 @@ namespace WorkflowBF.Tests
 	/// <summary>
 	/// HR handlers III (issue 12): probation confirmation and its withdraw, onboarding, recruitment
 	/// hire, leave and its confirmation, the generic service. Each test puts in its own employee (Pat)
-	/// holding a post, an operator (Olga) signed in, and a process whose variables carry the form
-	/// values of one instance. Effective dates lie in the 2976s, so that no other test's scheduler run
+	/// holding a post, an operator (Olga) signed in, and for each instance a process whose variables
+	/// carry the instance's form values. Effective dates lie in the 2976s, so that no other test's scheduler run
 	/// picks these jobs up.
 	/// </summary>
 	[Collection("System.Web")]
@@ -30,7 +32,6 @@ namespace WorkflowBF.Tests
 		{
 			public Guid Unit = Guid.NewGuid(), Position = Guid.NewGuid();
 			public Guid Pat = Guid.NewGuid(), PatUser = Guid.NewGuid(), Olga = Guid.NewGuid(), OlgaUser = Guid.NewGuid();
-			public Guid Process = Guid.NewGuid();
 			public string Tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 		}
 
@@ -69,21 +70,22 @@ namespace WorkflowBF.Tests
 			Run("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID, isstop) VALUES (?, ?, ?, ?, 0)", user, "u" + user.ToString("N"), name, id);
 		}
 
-		/// <summary>An instance of the process whose form holds the values: name, value id, value text, ...</summary>
+		/// <summary>An instance of a process of its own whose form holds the values: name, value id, value text, ...</summary>
 		private static ProcessInstance Instance(Staff s, params object[] values)
 		{
+			Guid process = Guid.NewGuid();
 			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
 			for (int i = 0; i < values.Length; i += 3)
 			{
 				Guid variable = Guid.NewGuid();
-				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, Name_EN, DataType) VALUES (?, ?, ?, ?, 0)", variable, s.Process, values[i], values[i]);
+				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, Name_EN, DataType) VALUES (?, ?, ?, ?, 0)", variable, process, values[i], values[i]);
 				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
 					SecurityElement.Escape((string)values[i + 2]));
 			}
 			xml.Append("</FORMDATA>");
 			Guid id = Guid.NewGuid();
 			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
-				id, s.Process, xml.ToString(), DateTime.Now, s.Olga);
+				id, process, xml.ToString(), DateTime.Now, s.Olga);
 			return ProcessInstanceFactory.Instance.GetProcessInstance(id);
 		}
 
@@ -124,6 +126,99 @@ namespace WorkflowBF.Tests
 			Assert.Equal((byte)3, Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
 			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_EmployeeIndueInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+		}
+
+		// ---- leave and its confirmation (HR25, HR26)
+
+		/// <summary>A limited leave type of its own, with Pat's quota of 5 days for 2976.</summary>
+		private static string AnnualLeave(Staff s)
+		{
+			Guid type = Guid.NewGuid();
+			string name = "Annual " + s.Tag;
+			Run("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited, Index_) VALUES (?, ?, 1, 1)", type, name);
+			Run(@"INSERT INTO hrms_vocationtypequota (ID, EM_ID, VocationTypeID, BeginDate, EndDate, VocationTypeRemainDays)
+				VALUES (?, ?, ?, ?, ?, 5)", Guid.NewGuid(), s.Pat, type, new DateTime(2976, 1, 1), new DateTime(2976, 12, 31));
+			return name;
+		}
+
+		private static ProcessInstance Leave(Staff s, string type, string from, string to, string days)
+		{
+			return Instance(s, "姓名", s.Pat, "Pat", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit", "请假类型", "", type,
+				"请假开始时间", "", from, "请假结束时间", "", to, "请假时间长度", "", days);
+		}
+
+		private static string Check(IBizInfoHandler handler, ProcessInstance pi)
+		{
+			string message;
+			return handler.DoCheckData(pi.ProcessId, pi.ProcessData, out message) ? null : message;
+		}
+
+		[Fact]
+		public void HR25_LeaveOverTheQuotaIsRefused_OneWithinItIsStoredOnSubmitAndApproval()
+		{
+			Staff s = MakeStaff(1);
+			string annual = AnnualLeave(s);
+			Assert.Contains("5", Check(Handler(1), Leave(s, annual, "2976-04-01", "2976-04-07", "6")));
+
+			ProcessInstance pi = Leave(s, annual, "2976-04-01", "2976-04-04", "3");
+			Assert.Null(Check(Handler(1), pi));
+			Handler(1).TempSaveData(pi, pi.ProcessData, pi.Id);
+			Assert.Equal(3m, Scalar("SELECT VacationInterval FROM Wf_biz_VacationInfo WHERE ID = ?", pi.Id));
+			Handler(1).Handle(pi, pi.ProcessData, pi.Id);
+
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Wf_biz_VacationInfo WHERE EM_ID = ?", s.Pat));
+			Assert.Equal(s.Olga, Scalar("SELECT ApplicantID FROM Wf_biz_VacationInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(annual, Scalar("SELECT VacationType FROM Wf_biz_VacationInfo WHERE ID = ?", pi.Id));
+		}
+
+		[Fact]
+		public void HR25_QuotaRules_UnconfirmedLeaveCounts_APeriodMayNotBeCrossed_AnUnlimitedTypeHasNoQuota()
+		{
+			Staff s = MakeStaff(1);
+			string annual = AnnualLeave(s);
+			ProcessInstance first = Leave(s, annual, "2976-05-01", "2976-05-04", "3");
+			Handler(1).Handle(first, first.ProcessData, first.Id);
+
+			// 3 days asked for over the same days but not yet confirmed leave 2 of the 5
+			Assert.Contains("2.00", Check(Handler(1), Leave(s, annual, "2976-05-03", "2976-05-06", "3")));
+			Assert.Null(Check(Handler(1), Leave(s, annual, "2976-05-03", "2976-05-05", "2")));
+			// the quota period ends with 2976
+			Assert.NotNull(Check(Handler(1), Leave(s, annual, "2976-12-30", "2977-01-02", "1")));
+			// no quota for an unlimited type
+			Run("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited, Index_) VALUES (?, ?, 0, 2)", Guid.NewGuid(), "Sick " + s.Tag);
+			Assert.Null(Check(Handler(1), Leave(s, "Sick " + s.Tag, "2977-02-01", "2977-02-20", "19")));
+			// nor a leave ending before it starts
+			Assert.NotNull(Check(Handler(1), Leave(s, "Sick " + s.Tag, "2977-02-20", "2977-02-01", "1")));
+		}
+
+		[Fact]
+		public void HR26_ConfirmedLeaveIsStoredAndDeductedFromTheQuota()
+		{
+			Staff s = MakeStaff(1);
+			string annual = AnnualLeave(s);
+			ProcessInstance leave = Leave(s, annual, "2976-07-01", "2976-07-04", "3");
+			Handler(1).Handle(leave, leave.ProcessData, leave.Id);
+
+			ProcessInstance pi = Leave(s, annual, "2976-07-01", "2976-07-04", "3");
+			HttpContext.Current.Session["VacationID"] = leave.Id.ToString();
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("zh-CN");   // the site's culture: dates go into the SQL text
+			try
+			{
+				Assert.Null(Check(Handler(7), pi));
+				Handler(7).Handle(pi, pi.ProcessData, pi.Id);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+
+			Assert.Equal(2m, Scalar("SELECT VocationTypeRemainDays FROM hrms_vocationtypequota WHERE EM_ID = ?", s.Pat));
+			Assert.Equal(pi.Id, Scalar("SELECT ConfirmVacationID FROM Wf_biz_VacationInfo WHERE ID = ?", leave.Id));
+			Assert.Equal(Scalar("SELECT VocationTypeID FROM HRMS_VocationTypes WHERE Name = ?", annual),
+				Scalar("SELECT VocationTypeID FROM Wf_biz_ConfirmVacationInfo WHERE ID = ?", pi.Id));
+			// a confirmed leave no longer counts as taken
+			Assert.Null(Check(Handler(1), Leave(s, annual, "2976-08-01", "2976-08-03", "2")));
 		}
 
 		private static object Scalar(string sql, params object[] values)
