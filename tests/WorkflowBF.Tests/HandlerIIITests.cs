@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.SessionState;
+using Kingdee.BOS.SystemFramework;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
 using Kingdee.ERP.HRMS.Common.Schedule;
@@ -219,6 +220,43 @@ namespace WorkflowBF.Tests
 				Scalar("SELECT VocationTypeID FROM Wf_biz_ConfirmVacationInfo WHERE ID = ?", pi.Id));
 			// a confirmed leave no longer counts as taken
 			Assert.Null(Check(Handler(1), Leave(s, annual, "2976-08-01", "2976-08-03", "2")));
+		}
+
+		// ---- generic service (HR27)
+
+		[Fact]
+		public void HR27_AGenericServicesApprovedFormLandsAsARowInTheServicesOwnTable()
+		{
+			Staff s = MakeStaff(1);
+			HttpContext.Current.Session["ConnectionInfo"] = new KDConnectionInfo { ConnectionString = DbUtils.ConnectionString };
+			Service service = ServiceFactory.Instance.CreateService("Parking " + s.Tag, "a parking space");
+			Guid applicant = AddServiceVariant(service, "申请人", DataType.Employee);
+			AddServiceVariant(service, "事由", DataType.String);
+			AddServiceVariant(service, "日期", DataType.DateTime);
+			ServiceData2Table.Load(service, ProcessServiceVariantFactory.Instance.GetProcessServiceVariant(applicant), "Parking " + s.Tag);
+			string table = ServiceFactory.Instance.GetService(service.Id).Table.SysName;
+
+			ProcessInstance pi = Instance(s, "申请人", s.Pat, "Pat", "事由", "", "new car", "日期", "", "2976-09-01");
+			Run("UPDATE Wf_ProcesseVariants SET DataType = 13 WHERE ProcessId = ? AND Name = '申请人'", pi.ProcessId);
+			Run("INSERT INTO t_wf_defProcess (FProcessID, FServiceID, FName) VALUES (?, ?, 'Parking')", pi.ProcessId.ToString(), service.Id);
+			Handler(0).Handle(pi, pi.ProcessData, pi.Id);
+			Handler(0).Handle(pi, pi.ProcessData, pi.Id);   // approved again (a restarted instance): still one row
+
+			System.Data.DataTable rows;
+			DbUtils.RunSelectCommand("SELECT * FROM " + table, out rows);
+			Assert.Single(rows.Rows);
+			Assert.Equal(pi.Id, rows.Rows[0]["ID"]);
+			Assert.Equal(s.Pat, rows.Rows[0]["EM_ID"]);
+			Assert.Contains("new car", rows.Rows[0].ItemArray);
+			Assert.Contains(new DateTime(2976, 9, 1), rows.Rows[0].ItemArray);
+		}
+
+		private static Guid AddServiceVariant(Service service, string name, DataType type)
+		{
+			Guid id = Guid.NewGuid();
+			Run("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, Name_CHT, Name_EN, DataType, IsAllowChange) VALUES (?, ?, ?, ?, ?, ?, 1)",
+				id, service.Id, name, name, name, (int)type);
+			return id;
 		}
 
 		private static object Scalar(string sql, params object[] values)
