@@ -49,6 +49,8 @@ namespace WorkflowBF.Tests
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk')", s.Position, s.Unit);
 			AddEmployee(s.Pat, s.PatUser, "Pat " + s.Tag, type, s.Position);
 			AddEmployee(s.Olga, s.OlgaUser, "Olga " + s.Tag, 1, s.Position);
+			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
+				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Pat, s.Position, s.Unit, new DateTime(2960, 1, 1));
 
 			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
 			// read App.config outside a web host; the client one is put back.
@@ -121,12 +123,135 @@ namespace WorkflowBF.Tests
 
 			Assert.Equal((byte)1, Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
 			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_EmployeeIndueInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(Kingdee.ERP.HRMS.Common.HRResource.GetResource("已生效", "009004025549"),
+				EmployInDueHandler.GetIndueInfo(new[] { s.Pat.ToString() }).Rows[0]["Type_"]);
 
 			new IndueWithdraw(pi.Id) { Reason = "too early" }.SaveWithTrans();
 
 			Assert.Equal((byte)3, Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
 			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_EmployeeIndueInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+		}
+
+		[Fact]
+		public void HR22_HR32_AConfirmationThatRaisesTheJobLevel_TheWithdrawGivesTheOldLevelBack()
+		{
+			Staff s = MakeStaff(3);
+			Guid junior = Guid.NewGuid(), senior = Guid.NewGuid();
+			Run("INSERT INTO Org_JobClass (ID, Name) VALUES (?, 'junior'), (?, 'senior')", junior, senior);
+			Run("UPDATE HM_EM_WorkInfo SET GradeID = ? WHERE EM_ID = ?", junior, s.Pat);
+			ProcessInstance pi = ApprovedConfirmation(s, "2976-03-02", "转正后职级", senior, "senior", "职级变动类型", Guid.NewGuid(), "promotion");
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2976, 3, 2));
+			Assert.Equal(senior, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
+			Assert.Equal("senior", Scalar("SELECT FJobLevelName FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL", s.Pat));
+
+			new IndueWithdraw(pi.Id).SaveWithTrans();
+
+			Assert.Equal(junior, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
+			Assert.Null(Scalar("SELECT 1 FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FJobLevelName = 'senior'", s.Pat));
+			Assert.Equal((byte)3, Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
+		}
+
+		[Fact]
+		public void HR32_WithdrawingAPendingConfirmationDropsItsJob_HR38_TheCandidateListShowsWhetherItTookEffect()
+		{
+			Staff s = MakeStaff(3);
+			ProcessInstance pi = ApprovedConfirmation(s, "2976-03-03");
+			System.Data.DataTable list = EmployInDueHandler.GetIndueInfo(new[] { s.Pat.ToString(), "not an id" });
+			Assert.Single(list.Rows);
+			Assert.Equal(pi.Id, list.Rows[0]["ID"]);
+			Assert.Equal(Kingdee.ERP.HRMS.Common.HRResource.GetResource("未生效", "009004025550"), list.Rows[0]["Type_"]);
+
+			new IndueWithdraw(pi.Id) { Reason = "not yet" }.SaveWithTrans();
+
+			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_EmployeeIndueInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE TaskName LIKE '%EmployInDueHandler%' AND Args LIKE ?", "%" + s.Pat + "%"));
+			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2976, 3, 3));
+			Assert.Equal((byte)3, Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Pat));
+		}
+
+		[Fact]
+		public void HR22_OnlyAProbationerMayBeConfirmed_AnUnreadableDateIsNamed()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = Instance(s, "员工姓名", s.Pat, "Pat", "职位", s.Position, "Clerk", "试用部门", s.Unit, "Unit",
+				"试用开始时间", "", "2975-09-01", "转正时间", "", "soon");
+			Assert.EndsWith(Kingdee.ERP.HRMS.Common.HRResource.GetResource(" 已是正式职员", "009004025665"), Check(Handler(2), pi));
+			Exception e = Assert.ThrowsAny<Exception>(() => Handler(2).TempSaveData(pi, pi.ProcessData, pi.Id));
+			Assert.Contains("转正时间", e.Message);
+		}
+
+		// ---- onboarding (HR23), recruitment hire (HR24)
+
+		[Fact]
+		public void HR23_OnboardingIsMarkedRunningOnSubmit_DoneOnApproval_AndMayNotRunTwice()
+		{
+			Staff s = MakeStaff(3);
+			ProcessInstance pi = Instance(s, "职员姓名", s.Pat, "Pat", "所属组织单元", s.Unit, "Unit", "入职职位", s.Position, "Clerk",
+				"入本职位日期", "", "2976-10-01");
+			Assert.Null(Check(Handler(12), pi));
+			Handler(12).TempSaveData(pi, pi.ProcessData, pi.Id);
+			Assert.Equal("1", Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Employee.GetEmployeeProcessStatus(s.Pat));
+			Assert.NotNull(Check(Handler(12), pi));
+
+			Handler(12).Handle(pi, pi.ProcessData, pi.Id);
+
+			Assert.Equal(2, Scalar("SELECT ProcessStatus FROM HM_Employees WHERE EM_ID = ?", s.Pat));
+			Assert.Equal(new DateTime(2976, 10, 1), Scalar("SELECT InPosDate FROM Wf_biz_InDutyInfo WHERE ID = ? AND EM_ID = ?", pi.Id, s.Pat));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Wf_biz_InDutyInfo WHERE EM_ID = ?", s.Pat));
+		}
+
+		private static ProcessInstance Hiring(Staff s, out Guid interview, out int diploma)
+		{
+			Guid applicant = Guid.NewGuid();
+			interview = Guid.NewGuid();
+			diploma = new Random().Next(1000, int.MaxValue);
+			Run("INSERT INTO rec_applicant (ID, FName, FSex) VALUES (?, 'Ann', 2)", applicant);
+			Run("INSERT INTO rec_diploma (FID, FName) VALUES (?, ?)", diploma, "Master " + s.Tag);
+			Run("INSERT INTO rec_interview (ID, FApplicantID, FPositionID) VALUES (?, ?, ?)", interview, applicant, s.Position);
+			return Instance(s, "应聘人姓名", interview, "Ann", "应聘部门", s.Unit, "Unit", "应聘职位", s.Position, "Clerk",
+				"出生日期", "", "1990-05-01", "最高学历", "", "Master " + s.Tag, "毕业院校", "", "City University", "专业", "", "Law",
+				"到岗日期", "", "2976-11-01");
+		}
+
+		[Fact]
+		public void HR24_HiringIsRecordedOnSubmit_ApprovalMarksTheApplicantHired()
+		{
+			Staff s = MakeStaff(1);
+			Guid interview;
+			int diploma;
+			ProcessInstance pi = Hiring(s, out interview, out diploma);
+			Handler(15).TempSaveData(pi, pi.ProcessData, pi.Id);
+			Assert.Equal(1, Scalar("SELECT FEmploymentWorkflowStatus FROM rec_interview WHERE ID = ?", interview));
+			Assert.Equal(diploma, Scalar("SELECT FMainDiplomaID FROM HR_WF_Biz_RECEmploymentInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(2, Scalar("SELECT FSex FROM HR_WF_Biz_RECEmploymentInfo WHERE ID = ?", pi.Id));
+
+			Handler(15).Handle(pi, pi.ProcessData, pi.Id);
+
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HR_WF_Biz_RECEmploymentInfo WHERE FInterviewID = ?", interview));
+			Assert.Equal((int)ApplicantStatus.hired, Scalar("SELECT FStatus FROM rec_interview WHERE ID = ?", interview));
+			Assert.Equal(2, Scalar("SELECT FEmploymentWorkflowStatus FROM rec_interview WHERE ID = ?", interview));
+			Assert.Equal(new DateTime(2976, 11, 1), Scalar("SELECT FToPositionDate FROM rec_interview WHERE ID = ?", interview));
+			Assert.Equal(DateTime.Today, ((DateTime)Scalar("SELECT FHireDate FROM rec_interview WHERE ID = ?", interview)).Date);
+		}
+
+		[Fact]
+		public void HR24_ARejectedHiringLeavesTheApplicantWanted_ABrokenOffOneUnhandled()
+		{
+			Staff s = MakeStaff(1);
+			Guid interview;
+			int diploma;
+			ProcessInstance pi = Hiring(s, out interview, out diploma);
+			Handler(15).TempSaveData(pi, pi.ProcessData, pi.Id);
+
+			Handler(15).HandleOnNoPass(pi, pi.ProcessData);
+			Assert.Equal((int)ApplicantStatus.willingly, Scalar("SELECT FStatus FROM rec_interview WHERE ID = ?", interview));
+			Assert.Equal(0, Scalar("SELECT FEmploymentWorkflowStatus FROM rec_interview WHERE ID = ?", interview));
+
+			Handler(15).TempSaveData(pi, pi.ProcessData, pi.Id);
+			Handler(15).HandleOnTerminate(pi, pi.ProcessData);
+			Assert.Equal(0, Scalar("SELECT FEmploymentWorkflowStatus FROM rec_interview WHERE ID = ?", interview));
 		}
 
 		// ---- leave and its confirmation (HR25, HR26)
@@ -220,6 +345,43 @@ namespace WorkflowBF.Tests
 				Scalar("SELECT VocationTypeID FROM Wf_biz_ConfirmVacationInfo WHERE ID = ?", pi.Id));
 			// a confirmed leave no longer counts as taken
 			Assert.Null(Check(Handler(1), Leave(s, annual, "2976-08-01", "2976-08-03", "2")));
+		}
+
+		[Fact]
+		public void HR36_LeaveListsShowUnconfirmedLeaveOfTheApplicant_TheUnitRangeAndThePeriod()
+		{
+			Staff s = MakeStaff(1);
+			string annual = AnnualLeave(s);
+			ProcessInstance march = Leave(s, annual, "2976-03-10", "2976-03-12", "2"), june = Leave(s, annual, "2976-06-10", "2976-06-11", "1");
+			Handler(1).Handle(march, march.ProcessData, march.Id);
+			Handler(1).Handle(june, june.ProcessData, june.Id);
+			Run("UPDATE Wf_biz_VacationInfo SET ConfirmVacationID = ? WHERE ID = ?", Guid.NewGuid(), june.Id);
+
+			Assert.Single(VocationHandler.GetVacationList(Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Employee.GetEmployee(s.Olga)).Select("ID = '" + march.Id + "'"));
+			Assert.Single(VocationHandler.GetVacationList(march.Id).Rows);
+			Assert.Empty(VocationHandler.GetVacationList(june.Id).Rows);
+			Assert.Single(VocationHandler.GetAnnualVacationList(new[] { "U" + s.Tag }).Rows);
+			Assert.Empty(VocationHandler.GetAnnualVacationList(new[] { "X" + s.Tag }).Rows);
+			Assert.Single(VocationHandler.GetAnnualVacationList(new[] { "U" + s.Tag }, "2976-03-01", "2976-03-31").Rows);
+			Assert.Empty(VocationHandler.GetAnnualVacationList(new[] { "U" + s.Tag }, "2976-04-01", "2976-04-30").Rows);
+			Assert.Equal(2, VocationHandler.GetVacationDays(s.Pat, annual, new DateTime(2976, 3, 1), new DateTime(2976, 3, 31)));
+			Assert.Single(VocationConfirmHandler.GetAnnualVacationList(new[] { "U" + s.Tag }).Select("ID = '" + march.Id + "'"));
+		}
+
+		[Fact]
+		public void HR39_LeaveTypesAreListedInOrder_AQuotaCanBeSwitchedOnAndOff()
+		{
+			Staff s = MakeStaff(1);
+			string annual = AnnualLeave(s);
+			Guid id = VocationTypeFactory.GetVacationId(annual);
+			Assert.NotEqual(Guid.Empty, id);
+			Assert.Single(VocationTypeFactory.LimitedVocationTypes().Select("VocationTypeID = '" + id + "'"));
+
+			VocationTypeFactory.SetTypeQuota(0, id);
+
+			Assert.False(Kingdee.ERP.HRMS.BusinessFacade.AttendanceSystem.VocationType.IsLimitedVocationType(annual));
+			Assert.Null(Check(Handler(1), Leave(s, annual, "2976-04-01", "2976-04-20", "19")));
+			Assert.Single(VocationTypeFactory.List().Select("VocationTypeID = '" + id + "'"));
 		}
 
 		// ---- generic service (HR27)

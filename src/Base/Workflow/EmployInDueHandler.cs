@@ -191,7 +191,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			}
 			catch
 			{
-				throw new Exception(HRResource.GetResource("职员[{0}]的转正日期在入集团日期:{1}之前，数据不合法，提交申请失败！", "009004025668"));
+				throw new Exception(HRResource.GetResource("请输入信息:", "009004025630") + "转正时间");
 			}
 			m_employeeName = data.GetString(empname);
 			m_employeeUnitName = data.GetString(departname);

@@ -30,7 +30,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow ///concrete component
         /// </summary>
         private DataTable _dtIndueInfo;
         /// <summary>
-        /// _operatorId is filled from the current user in WithdrawEfficentRecord and passed to the
+        /// _operatorId is filled from the current user in both withdraw paths and passed to the
         /// history and withdraw logs.
         /// </summary>
         private Guid _id, _operatorId;
@@ -144,6 +144,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow ///concrete component
         /// </summary>
         public override void WithdrawUnEfficentRecord()
         {
+            _operatorId = CurrentUser.Owner.ID;
             DeletedWFInfo(_dtIndueInfo.Rows[0]["ProcessInsID"].ToString());
 
             //删除试用记录
