@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Security;
 using System.Text;
 using System.Web;
@@ -21,6 +23,7 @@ namespace WorkflowBF.Tests
 	/// holding the form values. Effective dates lie in the 2970s, so that no other test's scheduler
 	/// run picks these jobs up.
 	/// </summary>
+	[Collection("System.Web")]   // the tests build an HttpContext (see SystemWebCollection)
 	public class HandlerTests : IDisposable
 	{
 		private class Staff
@@ -47,10 +50,14 @@ namespace WorkflowBF.Tests
 				VALUES (?, ?, ?, ?, ?, 1, ?)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1), status == 1 ? 1 : 0);
 
 			string account = "u" + s.OlgaUser.ToString("N");
-			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot read
+			// App.config outside a web host; the client one is put back.
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
 			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
 			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
 				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
 			HttpContext.Current = context;
 			WebUtils.CurrentUser = User.GetUser(account);
 			return s;
@@ -136,7 +143,7 @@ namespace WorkflowBF.Tests
 
 			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(false, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
-			Assert.Equal(1, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(true, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
 			Assert.Equal("changed his mind", Scalar("SELECT FReason FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
@@ -193,7 +200,7 @@ namespace WorkflowBF.Tests
 			new FireWithdraw(pi.Id, 1, "court ruling").SaveWithTrans();
 
 			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
-			Assert.Equal(1, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(true, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Null(Scalar("SELECT 1 FROM hm_em_outofpositionmanageunit WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_FireInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
@@ -215,7 +222,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(new DateTime(2973, 3, 1), Scalar("SELECT RetirementDate FROM HM_Employees WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_RetireInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(0, Scalar("SELECT retireOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
-			Assert.Equal(0, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(false, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(new DateTime(2973, 3, 1), Kingdee.Erp.Base.Workflow.RetireDB.GetEmployeeReitreDate(s.Ed));
 		}
 
@@ -223,8 +230,8 @@ namespace WorkflowBF.Tests
 		public void HR14_ReEngagementApprovedAndRunBringsTheRetireeBackOnTheNewPost()
 		{
 			Staff s = MakeStaff(3);
-			int empType = new Random().Next(100000, int.MaxValue);
-			Run("INSERT INTO HM_EM_WorkType (ID, Name, InPositionNumber, FInPosition) VALUES (?, 'retiree', 1, 0)", empType);
+			int empType = new Random().Next(100, 256);   // an employee type (HM_EM_WorkType.ID is a TINYINT)
+			Run("INSERT IGNORE INTO HM_EM_WorkType (ID, InPositionNumber, FInPosition) VALUES (?, 1, 0)", empType);
 			ProcessInstance pi = Instance(s, "返聘对象", s.Ed, "Ed", "返聘后的职位", s.NewPosition, "Adviser",
 				"离退休前的职位", s.Position, "Clerk", "返聘类型", Guid.NewGuid(), "part time", "返聘后职员类型", empType.ToString(), "retiree",
 				"返聘原因", "", "experience", "返聘开始日期", "", "2974-03-01", "返聘结束日期", "", "2975-03-01",
