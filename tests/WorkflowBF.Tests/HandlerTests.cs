@@ -105,6 +105,26 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void HR5_ASubmittedResignationIsStoredAsAPendingRecord()
+		{
+			Staff s = MakeStaff(1);
+			HttpContext.Current.Session["ConnectionInfo"] = XpdlTests.Conn(s.OlgaUser, "Olga");
+			Guid serviceId = new Guid("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
+			Run("UPDATE t_Wf_DefProcess SET BuiltIn = 0 WHERE FServiceID = ?", serviceId);   // the service's built-in process is ours
+			Kingdee.Erp.Base.Workflow.Process definition = XpdlTests.AddDefinition(serviceId, new[] { "Position", s.Position.ToString() });
+			Run("UPDATE t_Wf_DefProcess SET BuiltIn = 1 WHERE FProcessID = ?", definition.ProcessID);
+			new Kingdee.Erp.Base.Workflow.ProcessManage().ProceDefRelease(XpdlTests.Conn(), definition.ProcessID);
+			s.Process = new Guid(definition.ProcessID);
+			ProcessInstance draft = Instance(s, "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"拟离职日期", "", "2971-06-01", "离职原因", Guid.Empty, "", "辞职类别", Guid.Empty, "", "辞职后管理部门", s.Unit, "Unit");
+
+			ServiceOperation.Submit(draft.ProcessData, ServiceFactory.Instance.GetService(serviceId));
+
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE EM_ID = ? AND ProcessInsID = ID", s.Ed));
+			Assert.Equal(new DateTime(2971, 6, 1), Scalar("SELECT DimissionDate FROM Wf_biz_DimissionInfo WHERE EM_ID = ?", s.Ed));
+		}
+
+		[Fact]
 		public void HR1_HR11_ResignationApprovedQueuesItsJob_TheRunMarksTheEmployeeLeft()
 		{
 			Staff s = MakeStaff(1);
