@@ -287,6 +287,137 @@ namespace WorkflowBF.Tests
 			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
 		}
 
+		[Fact]
+		public void HR2_HR3_TheServicesKeyDataBecomeTheProcessVariables_OptionalOnesAreNotNeeded()
+		{
+			Staff s = MakeStaff(1);
+			Guid serviceId = Guid.NewGuid();
+			Run("INSERT INTO HRMS_Services (Id, Name, HandlerID, IsBuildIn, IsUseWorkflow, FTopClassID) VALUES (?, ?, 5, 1, 1, 40)", serviceId, "fire " + serviceId);
+			foreach (string name in new[] { "辞退日期", "同步工资生效日期" })
+			{
+				Run("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, Name_CHT, Name_EN, DataType, IsAllowChange) VALUES (?, ?, ?, ?, ?, ?, 0)",
+					Guid.NewGuid(), serviceId, name, name, name, (int)DataType.DateTime);
+			}
+			Run("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'p', 0, 1)", s.Process);
+			Service service = ServiceFactory.Instance.GetService(serviceId);
+
+			ServiceFactory.Instance.SetServiceProcess(service, ProcessFactory.Instance.GetProcess(s.Process),
+				Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Position.GetPosition(s.Position));
+
+			ProcessFormKeyData fireDate = ProcessFormKeyData.GetInstance(s.Process, "辞退日期");
+			ProcessFormKeyData syncDate = ProcessFormKeyData.GetInstance(s.Process, "同步工资生效日期");
+			Assert.Equal(DataType.DateTime, fireDate.DataType);
+			Assert.True(service.BizInfoHandler.IsNeededKeyData(fireDate));
+			Assert.False(service.BizInfoHandler.IsNeededKeyData(syncDate));
+		}
+
+		[Fact]
+		public void HR4_AResignationNeedsItsDateAndNoEarlierSalaryDate()
+		{
+			Staff s = MakeStaff(1);
+			IBizInfoHandler handler = Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
+			string message;
+			ProcessInstance noDate = Instance(s, "拟离职日期", "", "");
+			Assert.False(handler.DoCheckData(s.Process, noDate.ProcessData, out message));
+			Assert.NotNull(message);
+
+			s.Process = Guid.NewGuid();
+			ProcessInstance early = Instance(s, "拟离职日期", "", "2971-07-01", "同步工资生效日期", "", "2971-06-30");
+			Assert.False(handler.DoCheckData(s.Process, early.ProcessData, out message));
+
+			s.Process = Guid.NewGuid();
+			ProcessInstance good = Instance(s, "拟离职日期", "", "2971-07-01", "同步工资生效日期", "", "2971-07-01");
+			Assert.True(handler.DoCheckData(s.Process, good.ProcessData, out message));
+		}
+
+		[Fact]
+		public void HR7_HR9_TheCaseIsDescribedByItsEmployee_ItsRecordIsFoundAndDeletedById()
+		{
+			Staff s = MakeStaff(1);
+			Run("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'p', 1, 1)", s.Process);
+			ProcessInstance pi = ApprovedResignation(s, "2971-08-01");
+			IBizInfoHandler handler = Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
+
+			string name, unit, position;
+			handler.GetHandleEmpInfo(pi, pi.ProcessData, out name, out unit, out position);
+			Assert.Equal(new[] { "Ed", "Unit", "Clerk" }, new[] { name, unit, position });
+			Assert.Equal(s.Ed, handler.GetProcessEmpID(s.Process, pi.ProcessData));
+			Assert.Equal(s.EdUser, handler.GetBizObject(pi).ID);
+
+			Assert.True(handler.IsExistBusinissDataById(pi.Id));
+			handler.DeleteBusinissData(pi.Id);
+			Assert.False(handler.IsExistBusinissDataById(pi.Id));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR33_PendingBusinessOfTheEmployeeIsListed_TheLatestDismissalShown()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedDismissal(s, "2972-05-01");
+
+			System.Data.DataTable pending = Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Employee.GetStatusOfWorkflowByEmpId(s.Ed);
+			Assert.Equal("2", pending.Select("ID = '" + pi.Id + "'")[0]["Type"]);
+			Assert.Empty(pending.Select("ID <> '" + pi.Id + "'"));
+			Assert.Equal("2", new DimissionWithdraw().GetOtherStatusOfWorkflowByEmpId(s.Ed).Rows[0]["Type"]);
+			System.Data.DataRow last = new FireWithdraw().GetEmpLastRecord(s.Ed).Rows[0];
+			Assert.Equal(pi.Id, last["ID"]);
+			Assert.Equal("2972-05-01", last["FireDate"]);
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR34_AJobThatFailsIsRolledBackAndFoundLost()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedResignation(s, "2971-09-01");
+			Run("DELETE FROM ORG_Position_Employee WHERE EmID = ?", s.Ed);   // the counters find no post: the job throws
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2971, 9, 1));
+
+			Assert.True(Dimission.IsLost(s.Ed, s.Position, new DateTime(2971, 9, 1)));
+			Assert.False(Dimission.IsLost(s.Ed, s.NewPosition, new DateTime(2971, 9, 1)));
+			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
+		}
+
+		[Fact]
+		public void HR35_ARecordIsLoadedChangedSavedFoundAndDeleted()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedResignation(s, "2971-10-01");
+
+			Dimission record = new Dimission(pi.Id);
+			Assert.Equal(new DateTime(2971, 10, 1), record.DimissionDate);
+			record.Description = "family";
+			record.Save();
+			Assert.Equal("family", new Dimission(pi.Id).Description);
+			Assert.True(Dimission.Exist(new[] { "EM_ID", "IsValidStatus" }, new[] { s.Ed.ToString(), "0" }));
+			Assert.False(Dimission.Exist("EM_ID", s.Olga.ToString()));
+
+			record.Delete();
+			Assert.Throws<ArgumentNullException>(() => new Dimission(pi.Id));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR39_TypeAndReasonTablesAreListed()
+		{
+			Guid type = Guid.NewGuid(), reason = Guid.NewGuid();
+			foreach (string table in new[] { "Wf_biz_DemissionType", "Wf_biz_FireType", "Wf_biz_RetireType" })
+			{
+				Run("INSERT INTO " + table + " (ID, Name) VALUES (?, ?)", type, "type " + type);
+			}
+			Run("INSERT INTO HM_EM_Code_DimmissionReason (ID, Code, Name, Index_, IsNeverUse) VALUES (?, ?, 'better pay', 1, 0)", reason, reason.ToString());
+
+			Assert.Single(DimissionTypeFactory.List().Select("ID = '" + type + "'"));
+			Assert.Single(FireTypeFactory.List().Select("ID = '" + type + "'"));
+			Assert.Single(RetireTypeFactory.List().Select("ID = '" + type + "'"));
+			Assert.Equal("better pay", DimissionReason.GetDimissionReason(reason).Name);
+			DimissionReason.SetNeverUse(reason, true);
+			Assert.Equal(true, Scalar("SELECT IsNeverUse FROM HM_EM_Code_DimmissionReason WHERE ID = ?", reason));
+		}
+
 		private static void Run(string sql, params object[] values)
 		{
 			DbUtils.RunCommand(sql, Params(values));
