@@ -287,6 +287,76 @@ namespace WorkflowBF.Tests
 			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
 		}
 
+		// A one-step process of the in-house engine: Olga's resignation form for Ed, its key data as variables.
+		private const string OneStep = @"<Process><Header><Id/><Name>{0}</Name><Description/>
+			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
+			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
+			{1}</Header><Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
+			<Participant><Name>Applicant</Name><Description/></Participant></Activity></Body></Process>";
+
+		[Fact]
+		public void HR6_TheStarterIsToldOfTheApprovedResignation_TheOldEngineArchivesIt()
+		{
+			Staff s = MakeStaff(1);
+			object[] values = { "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit", "拟离职日期", "", "2971-11-01",
+				"离职原因", Guid.Empty, "", "辞职类别", Guid.Empty, "", "辞职后管理部门", s.Unit, "Unit", "备注", "", "" };
+			StringBuilder variables = new StringBuilder();
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				variables.AppendFormat("<Variant><Id/><Name>{0}</Name><DataType>3</DataType></Variant>", values[i]);
+			}
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			doc.LoadXml(string.Format(OneStep, "Resign " + s.Ed.ToString("N").Substring(0, 8), variables));
+			Process process = ProcessFactory.Instance.CreateProcess(doc);
+			Assert.True(process.Release());
+			ProcessInstance pi = new WorkflowExecuteServiceProvider().CreateProcessInstance(ProcessFactory.Instance.GetProcess(process.Id));
+			pi.Initiate();
+			pi.Start(true);
+			pi.StartActivityInstance.AddActor(User.GetUser(s.OlgaUser));
+			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>",
+					ProcessFormKeyData.GetInstance(process.Id, (string)values[i]).ID, values[i + 1], values[i + 2]);
+			}
+			pi.FormDataString = xml.Append("</FORMDATA>").ToString();
+			pi = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id);
+
+			Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D").DoAfterProcessComplate(pi);
+
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_Messages WHERE FReceiverID = ? AND FKind = 'message'", s.OlgaUser));
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT dimissionOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR8_FormFieldsEditedInTheStepAreCopiedToTheEmployee()
+		{
+			Staff s = MakeStaff(1);
+			Guid form = Guid.NewGuid(), mobile = Guid.NewGuid(), email = Guid.NewGuid();
+			Run("INSERT INTO Frm_Forms (Id) VALUES (?)", form);
+			Run(@"INSERT INTO Frm_FormItems (Id, FormId, Sequence, FormItemType, Name, TagName, SystemTableField, SystemRefObject)
+				VALUES (?, ?, 1, ?, 'txtMobile', 'input', 'HM_Employees.Mobile', ?), (?, ?, 2, ?, 'txtEmail', 'input', 'HM_Employees.Email', NULL)",
+				mobile, form, (int)Kingdee.ERP.HRMS.Form.FormItemType.FormItemType_HtmlInputText, Guid.NewGuid(),
+				email, form, (int)Kingdee.ERP.HRMS.Form.FormItemType.FormItemType_HtmlInputText);
+			Run("INSERT INTO Frm_FormItemActivities (FormItemId, ActivityId, AllowRead, AllowEdit) VALUES (?, ?, 1, 1), (?, ?, 1, 1)",
+				mobile, Guid.NewGuid(), email, Guid.NewGuid());
+			Run("INSERT INTO t_Wf_DefProcess (FProcessID, FormId) VALUES (?, ?)", s.Process.ToString(), form);
+			ProcessInstance pi = Instance(s);
+			Kingdee.ERP.HRMS.Form.Form stored = Kingdee.ERP.HRMS.Form.FormFactory.Instance.GetForm(form);
+			ProcessFormData data = new ProcessFormData(stored);
+			foreach (Kingdee.ERP.HRMS.Form.FormItem item in stored.AllItems)
+			{
+				data.SetValue(item, item.Id == mobile ? "139 0000" : "olga@example.org");
+			}
+
+			((DefaultHandler)Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D")).SaveRefEmpInfo(s.Ed, s.Process, pi.Id, data);
+
+			Assert.Equal("139 0000", Scalar("SELECT Mobile FROM HM_Employees WHERE EM_ID = ?", s.Ed));   // the case's employee
+			Assert.Equal("olga@example.org", Scalar("SELECT Email FROM HM_Employees WHERE EM_ID = ?", s.Olga));   // the initiator
+		}
+
 		[Fact]
 		public void HR2_HR3_TheServicesKeyDataBecomeTheProcessVariables_OptionalOnesAreNotNeeded()
 		{
