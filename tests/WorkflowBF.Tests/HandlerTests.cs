@@ -193,7 +193,7 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void HR12_DismissalApprovedAndRunMarksTheEmployeeLeft()
+		public void HR10_HR12_DismissalApprovedAndRunMarksTheEmployeeLeftUnderTheUnitThatManagesHimNow()
 		{
 			Staff s = MakeStaff(1);
 			ProcessInstance pi = ApprovedDismissal(s, "2972-03-01");
@@ -361,24 +361,20 @@ namespace WorkflowBF.Tests
 		public void HR2_HR3_TheServicesKeyDataBecomeTheProcessVariables_OptionalOnesAreNotNeeded()
 		{
 			Staff s = MakeStaff(1);
-			Guid serviceId = Guid.NewGuid();
-			Run("INSERT INTO HRMS_Services (Id, Name, HandlerID, IsBuildIn, IsUseWorkflow, FTopClassID) VALUES (?, ?, 5, 1, 1, 40)", serviceId, "fire " + serviceId);
-			foreach (string name in new[] { "辞退日期", "同步工资生效日期" })
-			{
-				Run("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, Name_CHT, Name_EN, DataType, IsAllowChange) VALUES (?, ?, ?, ?, ?, ?, 0)",
-					Guid.NewGuid(), serviceId, name, name, name, (int)DataType.DateTime);
-			}
 			Run("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'p', 0, 1)", s.Process);
-			Service service = ServiceFactory.Instance.GetService(serviceId);
+			Service service = ServiceFactory.Instance.GetService(new Guid("E0C8A753-D8E6-4224-AF80-9751D09A2120"));
 
 			ServiceFactory.Instance.SetServiceProcess(service, ProcessFactory.Instance.GetProcess(s.Process),
 				Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Position.GetPosition(s.Position));
 
+			foreach (string name in new[] { "辞退对象", "职位", "部门", "辞退日期", "辞退通知日期", "辞退类别", "辞退原因", "辞退后管理部门", "备注", "同步工资生效日期" })
+			{
+				Assert.NotNull(ProcessFormKeyData.GetInstance(s.Process, name));
+			}
 			ProcessFormKeyData fireDate = ProcessFormKeyData.GetInstance(s.Process, "辞退日期");
-			ProcessFormKeyData syncDate = ProcessFormKeyData.GetInstance(s.Process, "同步工资生效日期");
 			Assert.Equal(DataType.DateTime, fireDate.DataType);
 			Assert.True(service.BizInfoHandler.IsNeededKeyData(fireDate));
-			Assert.False(service.BizInfoHandler.IsNeededKeyData(syncDate));
+			Assert.False(service.BizInfoHandler.IsNeededKeyData(ProcessFormKeyData.GetInstance(s.Process, "同步工资生效日期")));
 		}
 
 		[Fact]
