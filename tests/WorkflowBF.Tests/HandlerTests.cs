@@ -125,6 +125,22 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void HR5_DismissalAndRetirementApplicationsAreStoredPending()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance fire = Instance(s, "辞退对象", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"辞退日期", "", "2972-06-01", "辞退通知日期", "", "2972-05-01", "辞退后管理部门", s.Unit, "Unit");
+			Handler("E0C8A753-D8E6-4224-AF80-9751D09A2120").TempSaveData(fire, fire.ProcessData, fire.Id);
+			s.Process = Guid.NewGuid();
+			ProcessInstance retire = Instance(s, "离退休人员", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"离退日期", "", "2973-06-01", "离退休后管理部门", s.Unit, "Unit");
+			Handler("01BE7EE3-81FA-4542-BB1C-82C2477F428C").TempSaveData(retire, retire.ProcessData, retire.Id);
+
+			Assert.Equal("Clerk", Scalar("SELECT Position FROM Wf_biz_FireInfo WHERE ID = ? AND IsValidStatus = 0", fire.Id));
+			Assert.Equal(new DateTime(2973, 6, 1), Scalar("SELECT RetireDate FROM Wf_biz_RetireInfo WHERE ID = ? AND IsValidStatus = 0", retire.Id));
+		}
+
+		[Fact]
 		public void HR1_HR11_ResignationApprovedQueuesItsJob_TheRunMarksTheEmployeeLeft()
 		{
 			Staff s = MakeStaff(1);
