@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Web;
+using Kingdee.BOS.SystemFramework;
 using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
 using Kingdee.ERP.HRMS.Data;
@@ -17,7 +18,14 @@ namespace Kingdee.ERP.HRMS.WebUI
 		/// <summary>The session key under which the signed-in User is kept.</summary>
 		public const string CurrentUserKey = "CurrentUser";
 
-		/// <summary>The signed-in user; null outside a request or session, or before sign-in.</summary>
+		/// <summary>The session key under which the platform keeps the signed-in session's connection (KDConnectionInfo).</summary>
+		public const string ConnectionInfoKey = "ConnectionInfo";
+
+		/// <summary>
+		/// The signed-in user; null outside a request or session, or before sign-in. Setting it also
+		/// gives the session its connection (Session["ConnectionInfo"], which form-based process
+		/// instances read): the module's database, in the current culture, for this user.
+		/// </summary>
 		public static User CurrentUser
 		{
 			get
@@ -32,6 +40,14 @@ namespace Kingdee.ERP.HRMS.WebUI
 			set
 			{
 				HttpContext.Current.Session[CurrentUserKey] = value;
+				HttpContext.Current.Session[ConnectionInfoKey] = value == null ? null : new KDConnectionInfo
+				{
+					ConnectionString = DbUtils.ConnectionString,
+					DataBaseType = DB.SQLServer,
+					CurrentCultureInfo = Kingdee.ERP.HRMS.Common.HRResource.GetCultureInfo(),
+					UserID = value.ID.ToString(),
+					UserName = value.Account
+				};
 			}
 		}
 

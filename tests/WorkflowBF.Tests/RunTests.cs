@@ -311,6 +311,32 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void RUN8_FormKeyDataOfAServiceProcessAndTheStepThatMayEditIt()
+		{
+			Process process = DefineProcess();
+			Guid service = Guid.NewGuid(), daysOfService = Guid.NewGuid(), item = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Services (Id, Name, HandlerID, IsUseWorkflow) VALUES (?, 'Leave', 0, 1)", DbUtils.MakeGuidInParam("", service));
+			DbUtils.RunCommand("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, DataType) VALUES (?, ?, 'Days', 3)",
+				DbUtils.MakeGuidInParam("", daysOfService), DbUtils.MakeGuidInParam("", service));
+			ProcessOwnerFactory.Instance.CreateProcessOwner(service, process.Id, Guid.NewGuid(), 13);
+			Activity approve = process.GetActivity("Approve");
+
+			ProcessFormKeyData days = ProcessFormKeyData.GetInstance(daysOfService, process.Id);
+			DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, FormItemType, KeyDataID) VALUES (?, ?, 0, ?)",
+				DbUtils.MakeGuidInParam("", item), DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", days.ID));
+			DbUtils.RunCommand("INSERT INTO Frm_FormItemActivities (FormItemId, ActivityId, AllowEdit) VALUES (?, ?, 1)",
+				DbUtils.MakeGuidInParam("", item), DbUtils.MakeGuidInParam("", approve.Id));
+
+			Assert.Equal("Days", days.Name);
+			Assert.Equal(DataType.String, days.DataType);
+			Assert.Equal(daysOfService, days.ProcessServiceVariant.Id);
+			Assert.Equal(2, ProcessFormKeyData.List(process).Count);
+			Assert.Equal(new object[] { days }, ProcessFormKeyData.List(approve).ToArray());
+			Assert.Empty(ProcessFormKeyData.List(process.StartActivity));
+			Assert.False(days.IsUseAsActivityParticipant(process));
+		}
+
+		[Fact]
 		public void RUN9_InstancesAreFoundByProcessStateIdsAndActors()
 		{
 			Org o = MakeOrg();
