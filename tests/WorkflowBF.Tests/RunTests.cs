@@ -135,11 +135,14 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void RUN1_AProcessUnderRevisionHasNoInstances()
+		public void RUN1_AProcessUnderRevisionHasNoInstances_OneUnderTestKeepsTheChosenId()
 		{
 			Process draft = DefineDraft("Supervisor");
+			Guid chosen = Guid.NewGuid();
 
 			Assert.Throws<WorkflowException>(() => new WorkflowExecuteServiceProvider().CreateProcessInstance(draft));
+			draft.SetUnaderTest();
+			Assert.Equal(chosen, ProcessFactory.Instance.GetProcess(draft.Id).CreateProcessInstance(chosen).Id);
 		}
 
 		// The done-when of issue 7: started, the approver's to-do, completed step by step.
@@ -364,6 +367,14 @@ namespace WorkflowBF.Tests
 			Assert.Equal(first.Id, annsToBob[0].Id);
 			Assert.Equal(first.FormDataString, annsToBob[0].FormDataString);
 			Assert.Equal(0, ProcessInstanceFactory.Instance.GetProcessInstanceList(process, o.Bob, o.Bob).Count);
+			// my instances: those of built-in processes that I applied for or have a work item of
+			ProcessCategoryFactory.Instance.AddProcessToCategory(new Guid("5AECB506-68A9-4D32-B9ED-6E3710C35CBB"), process.Id);
+			Assert.Equal(2, ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Ann.Owner).Count);
+			Assert.Equal(first.Id, ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Bob.Owner)[0].Id);
+			ProcessInstanceCollection terminated = ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Ann.Owner, Guid.Empty,
+				(int)ProcessInstanceState.Terminated, DateTime.MinValue, DateTime.MinValue);
+			Assert.Equal(1, terminated.Count);
+			Assert.Equal(second.Id, terminated[0].Id);
 			Assert.Contains("<Name>Approve</Name>", first.ToXml().OuterXml);
 		}
 

@@ -194,7 +194,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     throw new WorkflowException("can not create a underRevision process's instance.");
                 }
                 case PublicationStatus.UnderTest: {
-                    return CreateTestProcessInstanceInternal(process);
+                    return CreateProcessInstanceInternal(toCreatedID, process);
                 }
                 default: {
                     return CreateProcessInstanceInternal(toCreatedID,process);
