@@ -49,35 +49,40 @@ namespace WorkflowBF.Tests
 			return User.GetUser(user);
 		}
 
-		// {0} name, {1} who acts on Approve (a participant's name), {2} the id of the variable Approver
+		// {0} name, {1} the participants of Approve
 		private const string Definition = @"<Process><Header><Id/><Name>{0}</Name><Description/>
 			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
 			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
 			<Participant><Id/><Name>Supervisor</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>25E3E848-464F-4C11-9803-0028C87CD8B7</ParticipantId></Participant>
-			<Participant><Id/><Name>Chosen</Name><Description/><ParticipantType>7</ParticipantType><ParticipantId>{2}</ParticipantId></Participant>
 			<Variant><Id/><Name>Days</Name><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant>
-			<Variant><Id>{2}</Id><Name>Approver</Name><DataType>11</DataType></Variant></Header>
+			<Variant><Id/><Name>Approver</Name><DataType>11</DataType></Variant></Header>
 			<Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
 				<Participant><Name>Applicant</Name><Description/></Participant></Activity>
 			<Activity><Id/><Name>Approve</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
-				<Participant><Name>{1}</Name><Description>Apply,activity</Description></Participant></Activity>
+				{1}</Activity>
 			<Transition><Id/><Name>Submit</Name><IsBackTransition>false</IsBackTransition><From>Apply</From><To>Approve</To></Transition>
 			<Transition><Id/><Name>Return</Name><IsBackTransition>true</IsBackTransition><From>Approve</From><To>Apply</To></Transition>
 			</Body></Process>";
 
-		private static Process DefineDraft(string approver)
+		private const string BySupervisor = "<Participant><Name>Supervisor</Name><Description>Apply,activity</Description></Participant>";
+
+		private static Process DefineDraft(string approvers)
 		{
 			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(string.Format(Definition, "Leave " + Guid.NewGuid().ToString("N").Substring(0, 8), approver, Guid.NewGuid()));
+			doc.LoadXml(string.Format(Definition, "Leave " + Guid.NewGuid().ToString("N").Substring(0, 8), approvers));
 			return ProcessFactory.Instance.CreateProcess(doc);
 		}
 
-		/// <summary>The two-step process, defined from its XML description and released.</summary>
-		private static Process DefineProcess(string approver = "Supervisor")
+		private static Process Released(Process process)
 		{
-			Process process = DefineDraft(approver);
 			Assert.True(process.Release());
 			return ProcessFactory.Instance.GetProcess(process.Id);
+		}
+
+		/// <summary>The two-step process, defined from its XML description and released.</summary>
+		private static Process DefineProcess()
+		{
+			return Released(DefineDraft(BySupervisor));
 		}
 
 		/// <summary>Ann's application: an instance created, initiated and started, the start step acted on by Ann.</summary>
@@ -137,7 +142,7 @@ namespace WorkflowBF.Tests
 		[Fact]
 		public void RUN1_AProcessUnderRevisionHasNoInstances_OneUnderTestKeepsTheChosenId()
 		{
-			Process draft = DefineDraft("Supervisor");
+			Process draft = DefineDraft(BySupervisor);
 			Guid chosen = Guid.NewGuid();
 
 			Assert.Throws<WorkflowException>(() => new WorkflowExecuteServiceProvider().CreateProcessInstance(draft));
@@ -203,9 +208,11 @@ namespace WorkflowBF.Tests
 		public void RUN4_TheStepGoesToTheUserTheInstancesVariableNames()
 		{
 			Org o = MakeOrg();
-			Process process = DefineProcess("Chosen");
-			ProcessInstance pi = Apply(process, o.Ann);
+			Process process = DefineDraft("");
 			ProcessVariant approver = ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "Approver").ID);
+			Participant chosen = ParticipantFactory.Instance.CreateParticipant(process, approver.Id, (int)ParticipantType.ProcessVariant, "Chosen", null);
+			process.GetActivity("Approve").AddParticipant(chosen.Id);
+			ProcessInstance pi = Apply(Released(process), o.Ann);
 
 			pi.GetProcessVariantInstance(approver).SetValue(o.Carl);
 			pi.StartActivityInstance.Complete(true);
