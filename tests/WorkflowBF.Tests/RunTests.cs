@@ -54,8 +54,8 @@ namespace WorkflowBF.Tests
 			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
 			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
 			<Participant><Id/><Name>Supervisor</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>25E3E848-464F-4C11-9803-0028C87CD8B7</ParticipantId></Participant>
-			<Variant><Id/><Name>Days</Name><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant>
-			<Variant><Id/><Name>Approver</Name><DataType>11</DataType></Variant></Header>
+			<Variant><Id/><Name>Days</Name><Name_EN>Days</Name_EN><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant>
+			<Variant><Id/><Name>审批人</Name><Name_EN>Approver</Name_EN><DataType>13</DataType></Variant></Header>
 			<Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
 				<Participant><Name>Applicant</Name><Description/></Participant></Activity>
 			<Activity><Id/><Name>Approve</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
@@ -205,16 +205,16 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void RUN4_TheStepGoesToTheUserTheInstancesVariableNames()
+		public void RUN4_TheStepGoesToTheEmployeeTheInstancesVariableNames()
 		{
 			Org o = MakeOrg();
 			Process process = DefineDraft("");
-			ProcessVariant approver = ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "Approver").ID);
+			ProcessVariant approver = ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "审批人").ID);
 			Participant chosen = ParticipantFactory.Instance.CreateParticipant(process, approver.Id, (int)ParticipantType.ProcessVariant, "Chosen", null);
 			process.GetActivity("Approve").AddParticipant(chosen.Id);
 			ProcessInstance pi = Apply(Released(process), o.Ann);
 
-			pi.GetProcessVariantInstance(approver).SetValue(o.Carl);
+			pi.GetProcessVariantInstance(approver).SetValue(o.Carl.Owner);
 			pi.StartActivityInstance.Complete(true);
 
 			Assert.Equal(o.Carl.ID, Active(pi).WorkItems[0].Participants[0].ID);
@@ -344,6 +344,45 @@ namespace WorkflowBF.Tests
 			Assert.Equal(new object[] { days }, ProcessFormKeyData.List(approve).ToArray());
 			Assert.Empty(ProcessFormKeyData.List(process.StartActivity));
 			Assert.False(days.IsUseAsActivityParticipant(process));
+		}
+
+		private static void AddField(Guid table, Guid id, string name, string nameEn, string column, string type)
+		{
+			DbUtils.RunCommand("INSERT INTO hrms_fields (ID, Name, Name_CHT, Name_EN, sys_field_name_, DataType, TableID) VALUES (?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeNVarCharInParam("", name, 100),
+				DbUtils.MakeNVarCharInParam("", nameEn, 100), DbUtils.MakeNVarCharInParam("", column, 100), DbUtils.MakeNVarCharInParam("", type, 50),
+				DbUtils.MakeGuidInParam("", table));
+		}
+
+		// The dictionary table has a column for each form key datum, and for an employee also its ID;
+		// the fields are found by their names in the current language (English here).
+		[Fact]
+		public void RUN8_FormDataIsMappedOntoTheDictionaryTable()
+		{
+			Org o = MakeOrg();
+			Process process = DefineProcess();
+			Guid table = Guid.NewGuid(), key = Guid.NewGuid(), row = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Tables (ID, Name, sys_table_name, PrimaryKeyID) VALUES (?, 'Leave', 'Leave_Bills', ?)",
+				DbUtils.MakeGuidInParam("", table), DbUtils.MakeGuidInParam("", key));
+			AddField(table, key, "ID", "ID", "ID", "uniqueidentifier");
+			AddField(table, Guid.NewGuid(), "Days", "Days", "FDays", "nvarchar");
+			AddField(table, Guid.NewGuid(), "审批人", "Approver", "FApprover", "nvarchar");
+			AddField(table, Guid.NewGuid(), "审批人ID", "ApproverID", "FApproverID", "uniqueidentifier");
+			ProcessInstance pi = Apply(process, o.Ann);
+			pi.FormDataString = "<FORMDATA><Type>Variant</Type></FORMDATA>";
+			IProcessData data = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).ProcessData;
+			ProcessFormKeyData approver = ProcessFormKeyData.GetInstance(process, "审批人");
+			data.SetValue(ProcessFormKeyData.GetInstance(process, "Days"), "3");
+			data.SetValue(approver, "Bob");
+			data.SetValueID(approver, o.Bob.Owner.ID.ToString());
+
+			DataTable rows = new ProcessDictionaryMapping(process, new Kingdee.ERP.HRMS.BusinessFacade.BaseSystem.Table(table)).PutData(data, row);
+
+			Assert.Equal("Leave_Bills", rows.TableName);
+			Assert.Equal(row, rows.Rows[0]["ID"]);
+			Assert.Equal("3", rows.Rows[0]["FDays"]);
+			Assert.Equal("Bob", rows.Rows[0]["FApprover"]);
+			Assert.Equal(o.Bob.Owner.ID, rows.Rows[0]["FApproverID"]);
 		}
 
 		[Fact]

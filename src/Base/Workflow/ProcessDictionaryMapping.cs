@@ -258,7 +258,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
 				if (keyData.DataType == DataType.Position || keyData.DataType == DataType.Employee || keyData.DataType == DataType.OrganizationalUnit)
 				{
-					field = LookFor(keyData.Name + "ID");
+					field = LookFor(field.Name + "ID");
 					PutData(row, field, formData.GetStringID(keyData));
 				}
 			}
