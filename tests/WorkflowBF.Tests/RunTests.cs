@@ -205,6 +205,23 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void RUN3_RestartingAStepGivesItANewWorkItem()
+		{
+			Org o = MakeOrg();
+			ProcessInstance pi = Apply(DefineProcess(), o.Ann);
+			pi.StartActivityInstance.Complete(true);
+			ActivityInstance approve = Active(pi);
+			WorkItem old = approve.WorkItems[0];
+
+			approve.Restart();
+
+			Assert.Null(WorkItemFactory.Instance.GetWorkItem(old.Id));
+			Assert.Equal(1, approve.WorkItems.Count);
+			Assert.Equal(o.Bob.ID, approve.WorkItems[0].Participants[0].ID);
+			Assert.Equal(ActivityInstanceState.Active, approve.State);
+		}
+
+		[Fact]
 		public void RUN4_TheStepGoesToTheEmployeeTheInstancesVariableNames()
 		{
 			Org o = MakeOrg();
