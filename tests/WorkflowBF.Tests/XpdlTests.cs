@@ -8,8 +8,12 @@ using System.Web;
 using System.Web.SessionState;
 using Kingdee.BOS.SystemFramework;
 using Kingdee.Erp.Base.Workflow;
+using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.Form;
+using Kingdee.ERP.HRMS.Human;
 using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.Data;
+using Process = Kingdee.Erp.Base.Workflow.Process;
 using Xunit;
 
 namespace WorkflowBF.Tests
@@ -104,6 +108,73 @@ namespace WorkflowBF.Tests
 			return DbUtils.RunScalarCommand(sql, Array.ConvertAll(values, v => DbUtils.MakeNVarCharInParam("", v == null ? null : v.ToString(), 255)));
 		}
 
+		/// <summary>A built-in service of its own with the leave handler (HandlerID 1), with the definition as its built-in process.</summary>
+		internal static Guid LeaveService(out Process process, params string[][] performers)
+		{
+			Guid service = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Services (Id, Name, HandlerID, IsBuildIn, IsUseWorkflow, FTopClassID) VALUES (?, ?, 1, 1, 1, 40)",
+				DbUtils.MakeGuidInParam("", service), DbUtils.MakeNVarCharInParam("", "leave " + service.ToString("N").Substring(0, 8), 50));
+			process = AddDefinition(service, performers);
+			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET BuiltIn = 1 WHERE FProcessID = ?", DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
+			return service;
+		}
+
+		/// <summary>
+		/// The leave form of the definition filled in for the employee: one input item bound to each
+		/// key data of a leave (Wf_ProcesseVariants of the definition).
+		/// </summary>
+		internal static ProcessFormData LeaveForm(Process process, Employee employee)
+		{
+			Guid form = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", form));
+			string[][] values = {
+				new[] { "姓名", employee.Name, employee.ID.ToString() },
+				new[] { "职位", employee.PrimaryPosition.Name, employee.PrimaryPosition.ID.ToString() },
+				new[] { "部门", employee.OrgUnitName, employee.OrganizationalUnit.ID.ToString() },
+				new[] { "请假类型", "事假" }, new[] { "请假开始时间", "2026-03-02 09:00" }, new[] { "请假结束时间", "2026-03-03 18:00" }, new[] { "请假时间长度", "2" } };
+			for (int i = 0; i < values.Length; i++)
+			{
+				Guid variant = Guid.NewGuid();
+				DbUtils.RunCommand("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, DataType) VALUES (?, ?, ?, 0)",
+					DbUtils.MakeGuidInParam("", variant), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36), DbUtils.MakeNVarCharInParam("", values[i][0], 50));
+				DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, Sequence, FormItemType, Name, ValueSource, KeyDataID, AllowNull) VALUES (?, ?, ?, ?, ?, 1, ?, 0)",
+					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", form), DbUtils.MakeInt32InParam("", i),
+					DbUtils.MakeInt32InParam("", (int)FormItemType.InputText), DbUtils.MakeNVarCharInParam("", "item" + i, 50), DbUtils.MakeGuidInParam("", variant));
+			}
+			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", form), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
+			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(form));
+			foreach (string[] value in values)
+			{
+				ProcessFormKeyData keyData = ProcessFormKeyData.GetInstance(new Guid(process.ProcessID), value[0]);
+				data.SetValue(keyData, value[1]);
+				if (value.Length > 2)
+					data.SetValueID(keyData, value[2]);
+			}
+			return data;
+		}
+
+		[Fact(Skip = "the instance's form data is written by WorkflowExecuteRuleService (branch run), not merged yet")]
+		public void XB8_SubmittedLeaveApplicationStartsAnApprovalForThePerformerTheXpdlNames()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Process process;
+			Guid service = LeaveService(out process, new[] { "Position", o.Manager.ToString() });
+			Employee carl = Employee.GetEmployee(o.Carl), max = Employee.GetEmployee(o.Max);
+
+			new ServiceOperation(LeaveForm(process, carl), ServiceFactory.Instance.GetService(service)).Submit("u" + o.CarlUser.ToString("N"), DbUtils.ConnectionString);
+
+			object instance = Scalar("SELECT Id FROM Wf_ProcessInstances WHERE DefinitionId = ? AND InitiatorEmId = ?", process.ProcessID, o.Carl);
+			Assert.NotNull(instance);
+			Assert.Equal("open.running", Scalar("SELECT FState FROM t_wf_runobject WHERE FKey = ? AND FProcessID = ?", instance, process.ProcessID));
+			DataTable assignments;
+			DbUtils.RunSelectCommand("SELECT FResourceID, FResourceName, FActivityName FROM t_wf_runassignment WHERE FProcessInstID = ?", out assignments,
+				DbUtils.MakeNVarCharInParam("", instance.ToString(), 36));
+			Assert.Single(assignments.Rows);
+			Assert.Equal(o.Max.ToString(), assignments.Rows[0]["FResourceID"]);
+			Assert.Equal(max.Name, assignments.Rows[0]["FResourceName"]);
+			Assert.Equal(carl.Name, Scalar("SELECT EmplyeeName FROM Wf_biz_VacationInfo WHERE ID = ?", instance));
+		}
+
 		[Fact]
 		public void XB1_DefinitionIsAddedReadEditedPagedAndDeleted()
 		{
@@ -187,6 +258,194 @@ namespace WorkflowBF.Tests
 			Assert.Equal(process.Name, ProcessManage.GetProcess(Conn(), service.ToString(), carl).Name);
 			Assert.Equal(process.ProcessID, ProcessManage.CheckProcess(service.ToString(), carl));
 			Assert.False(ProcessManage.ExistProcess(service.ToString(), Employee.GetEmployee(o.Max)));
+		}
+		[Fact]
+		public void XB6_FirstStepAndWhetherItsPerformerIsTheInitiator()
+		{
+			Process self = AddDefinition(Guid.NewGuid(), new[] { "RELATION", "", "" });
+			Process position = AddDefinition(Guid.NewGuid(), new[] { "Position", Guid.NewGuid().ToString() });
+
+			Assert.Equal("Approve", new Process(Conn(), self.ProcessID).StartActivity.Name);
+			Assert.True(ProcessManage.IsFirstActivityPerformerTypeSelf(self.ProcessID));
+			Assert.False(ProcessManage.IsFirstActivityPerformerTypeSelf(position.ProcessID));
+		}
+
+		/// <summary>A bill table known to the dictionary, with ID as its key, registered as a business object; returns the table id.</summary>
+		internal static Guid BillObject(string table)
+		{
+			Guid tableId = Guid.NewGuid(), key = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Tables (ID, Name, sys_table_name, PrimaryKeyID) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", tableId),
+				DbUtils.MakeNVarCharInParam("", table, 100), DbUtils.MakeNVarCharInParam("", table, 100), DbUtils.MakeGuidInParam("", key));
+			DbUtils.RunCommand("INSERT INTO hrms_fields (ID, Name, sys_field_name_, TableID) VALUES (?, 'ID', 'ID', ?)", DbUtils.MakeGuidInParam("", key), DbUtils.MakeGuidInParam("", tableId));
+			BusinessObject bill = new BusinessObject();
+			bill.ID = Guid.NewGuid().ToString();
+			bill.Code = bill.Name = bill.Alias = table + " " + tableId.ToString("N").Substring(0, 8);
+			bill.Table = tableId.ToString();
+			bill.ClassName = bill.AssemblyName = bill.BusinessTypeID = "";
+			bill.Add(Conn(), null);
+			return tableId;
+		}
+
+		/// <summary>A published definition done by the Manager position that Carl's Clerk position owns, and Carl's pending application for it.</summary>
+		private static Guid StartedApplication(PeopleTests.Org o, Guid service, out Process process, out Guid billTable)
+		{
+			process = AddDefinition(service, new[] { "Position", o.Manager.ToString() });
+			Own(service, process.ProcessID, o.Clerk, WorkflowOwnerType.Position);
+			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
+			billTable = BillObject("Wf_biz_VacationInfo");
+			Guid instance = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, State, CreationTime, InitiatorEmId, FProcessEmpID) VALUES (?, ?, 1, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", instance), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36), DbUtils.MakeDateTimeInParam("", DateTime.Now),
+				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", o.Carl));
+			DbUtils.RunCommand("INSERT INTO Wf_biz_VacationInfo (ID, EM_ID) VALUES (?, ?)", DbUtils.MakeGuidInParam("", instance), DbUtils.MakeGuidInParam("", o.Carl));
+			Assert.Equal(instance.ToString(), ProcessManage.StartProcess(Conn(o.CarlUser, "Carl"), service.ToString(), process.ProcessID, Employee.GetEmployee(o.Carl),
+				instance, billTable.ToString(), "MessageCenter/WorkflowForm.aspx", "leave"));
+			return instance;
+		}
+
+		[Fact]
+		public void XB9_VoidingAJustStartedApplicationRemovesItsBillAndRunningObject()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Process process;
+			Guid billTable;
+			Guid instance = StartedApplication(o, Guid.NewGuid(), out process, out billTable);
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM t_wf_runassignment WHERE FProcessInstID = ? AND FResourceID = ?", instance, o.Max));
+
+			new ProcessManage().CancelStartProcess(instance.ToString(), instance.ToString(), billTable.ToString(), instance.ToString());
+
+			Assert.Equal(0, Scalar("SELECT State FROM Wf_ProcessInstances WHERE Id = ?", instance));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Wf_biz_VacationInfo WHERE ID = ?", instance));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM t_wf_runobject WHERE FKey = ?", instance));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM t_wf_runassignment WHERE FProcessInstID = ?", instance));
+		}
+
+		[Fact]
+		public void XB15_AnEmployeesRunningApplicationIsFoundExceptTheOneAskedFrom()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Process process;
+			Guid billTable;
+			Guid instance = StartedApplication(o, Guid.NewGuid(), out process, out billTable);
+			ProcessInstance pending = ProcessInstanceFactory.Instance.GetProcessInstance(instance);
+
+			Assert.True(pending.IsExistedRunningWF(new Guid(process.ProcessID), o.Carl));
+			Assert.False(pending.IsExistedRunningWF(new Guid(process.ProcessID), o.Carl, instance));
+			Assert.False(pending.IsExistedRunningWF(new Guid(process.ProcessID), o.Max));
+		}
+
+		[Fact]
+		public void XB12_BusinessObjectWithAnOperationAndAMethodIsRegisteredReadBackAndRemoved()
+		{
+			string biz = Guid.NewGuid().ToString(), type = Guid.NewGuid().ToString();
+			BusinessObject bill = new BusinessObject();
+			bill.ID = biz;
+			bill.Code = "B" + biz.Substring(0, 8);
+			bill.Name = "Bill";
+			bill.Alias = "单据";
+			bill.Table = Guid.NewGuid().ToString();
+			bill.ClassName = "Bills.Bill";
+			bill.AssemblyName = "Bills";
+			bill.BusinessTypeID = type;
+			bill.IsSysData = 1;
+			bill.Add(Conn(), null);
+			Method method = new Method();
+			method.ID = Guid.NewGuid().ToString();
+			method.Name = "Approve";
+			method.Alias = "审批";
+			method.Description = "";
+			method.Add(Conn(), null);
+			Parameter parameter = new Parameter();
+			parameter.ID = Guid.NewGuid().ToString();
+			parameter.Name = "BillId";
+			parameter.ParentId = method.ID;
+			parameter.Add(Conn(), null);
+			Operate operate = new Operate();
+			operate.ID = Guid.NewGuid().ToString();
+			operate.Name = "Check";
+			operate.Alias = "审核";
+			operate.Url = "bill.aspx";
+			operate.BOMethodId = method.ID;
+			operate.BizObjId = biz;
+			operate.Add(Conn(), null);
+
+			BusinessObject read = new BusinessObject(Conn(), biz);
+			Assert.Equal(new object[] { bill.Code, "Bill", "单据", bill.Table, "Bills.Bill", "Bills", 1 },
+				new object[] { read.Code, read.Name, read.Alias, read.Table, read.ClassName, read.AssemblyName, read.IsSysData });
+			Assert.Single(BusinessObject.GetList(Conn(), type).Rows);
+			Assert.True(BusinessObject.IsExist(Conn(), bill.Table));
+			DataRow row = ServiceDB.GetServiceOperate(new Guid(biz)).Rows[0];
+			Assert.Equal(new object[] { "Check", "审核", "bill.aspx", "Approve", "Bill", "单据" },
+				new object[] { row["OperateName"], row["OperateAlias"], row["FTargetUrl"], row["MethodName"], row["BusinessName"], row["BusinessAlias"] });
+
+			read.Name = "Bill 2";
+			read.Update(Conn(), null);
+			operate.Url = "bill2.aspx";
+			operate.Update(Conn(), null);
+			method.Name = "Approve2";
+			method.Update(Conn(), null);
+			row = ServiceDB.GetServiceOperate(new Guid(biz)).Rows[0];
+			Assert.Equal(new object[] { "bill2.aspx", "Approve2", "Bill 2" }, new object[] { row["FTargetUrl"], row["MethodName"], row["BusinessName"] });
+
+			Parameter.Delete(Conn(), method.ID, null);
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM T_WF_Parameter WHERE FParentID = ?", method.ID));
+			Operate.Delete(Conn(), operate.ID, null);
+			Method.Delete(Conn(), method.ID, null);
+			BusinessObject.Delete(Conn(), biz, null);
+			Assert.Null(new BusinessObject(Conn(), biz).ID);
+			Assert.Equal(0, ServiceDB.GetServiceOperate(new Guid(biz)).Rows.Count);
+		}
+
+		[Fact]
+		public void XB11_ApprovalRecordsOfABillAreWrittenListedAndTheRejectionFound()
+		{
+			string bill = Guid.NewGuid().ToString(), max = Guid.NewGuid().ToString(), dora = Guid.NewGuid().ToString();
+			MultiApprove first = new MultiApprove(Conn());
+			first.ID = Guid.NewGuid().ToString();
+			first.Name = "leave";
+			first.BillId = bill;
+			first.Url = "bill.aspx";
+			first.ActivityDefId = "a1";
+			first.Approve("Max", max, 1, false, "ok", true);
+			MultiApprove second = first.Clone();
+			second.ID = Guid.NewGuid().ToString();
+			second.ActivityDefId = "a2";
+			second.Approve("Dora", dora, 2, true, "too long", true);
+
+			MultiApprove read = new MultiApprove(Conn(), second.ID);
+			Assert.Equal(new object[] { "Dora", dora, 2, true, "too long", bill, "a2" },
+				new object[] { read.Approver, read.ApproverId, read.ApproveOpinion, read.IsRejected, read.Cause, read.BillId, read.ActivityDefId });
+			Assert.Equal(2, MultiApprove.GetList(bill).Rows.Count);
+			Assert.Equal(2, MultiApprove.GetList(Conn(), bill).Tables[0].Rows.Count);
+			Assert.Equal(second.ID, MultiApprove.GetList(bill, new[] { "a2", "a9" }).Rows[0]["FID"]);
+			int opinion;
+			Assert.Equal(second.ID, MultiApprove.GetMultiApproveInfo(Conn(), bill, second.ID, dora, out opinion));
+			Assert.Equal(2, opinion);
+			Assert.Null(MultiApprove.GetMultiApproveInfo(Conn(), bill, first.ID, max, out opinion));
+
+			read.Approve("Dora", dora, 1, false, "fine", false);
+			Assert.False(new MultiApprove(Conn(), second.ID).IsRejected);
+			Assert.Null(new MultiApprove(Conn(), Guid.NewGuid().ToString()).ID);
+		}
+
+		[Fact]
+		public void XB5_StartsWaitUntilNoDefinitionIsLeftInTheOldFormat()
+		{
+			Guid service = Guid.NewGuid();
+			Process old = AddDefinition(service);
+			new ProcessManage().SetProcDefXml("<Process><Header><Id>" + old.ProcessID + "</Id></Header></Process>", old.ProcessID);
+			try
+			{
+				Assert.True(Process.IsNeedUpgrade(Conn()));
+				Exception e = Assert.ThrowsAny<Exception>(() => ProcessManage.CheckUpgrad(DbUtils.ConnectionString));
+				Assert.Equal(Kingdee.ERP.HRMS.Common.HRResource.GetResource("工作流未全部升级，请联系管理员！", "009004025374"), e.Message);
+			}
+			finally
+			{
+				new ProcessManage().Delete(Conn(), old.ProcessID);
+			}
+			Assert.False(Process.IsNeedUpgrade(Conn()));
+			ProcessManage.CheckUpgrad(DbUtils.ConnectionString);
 		}
 	}
 }
