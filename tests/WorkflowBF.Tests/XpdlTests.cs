@@ -120,27 +120,35 @@ namespace WorkflowBF.Tests
 		}
 
 		/// <summary>
-		/// The leave form of the definition filled in for the employee: one input item bound to each
-		/// key data of a leave (Wf_ProcesseVariants of the definition).
+		/// A form with one input item (required, unless named with a trailing "?") bound to each key
+		/// data, which the definition gets (Wf_ProcesseVariants); returns the form's id.
 		/// </summary>
-		internal static ProcessFormData LeaveForm(Process process, Employee employee)
+		internal static Guid KeyDataForm(Process process, params string[] keyData)
 		{
 			Guid form = Guid.NewGuid();
 			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", form));
+			for (int i = 0; i < keyData.Length; i++)
+			{
+				Guid variant = Guid.NewGuid();
+				DbUtils.RunCommand("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, DataType) VALUES (?, ?, ?, 0)",
+					DbUtils.MakeGuidInParam("", variant), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36), DbUtils.MakeNVarCharInParam("", keyData[i].TrimEnd('?'), 50));
+				DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, Sequence, FormItemType, Name, ValueSource, KeyDataID, AllowNull) VALUES (?, ?, ?, ?, ?, 1, ?, ?)",
+					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", form), DbUtils.MakeInt32InParam("", i),
+					DbUtils.MakeInt32InParam("", (int)FormItemType.InputText), DbUtils.MakeNVarCharInParam("", "item" + i, 50), DbUtils.MakeGuidInParam("", variant),
+					DbUtils.MakeBitInParam("", keyData[i].EndsWith("?")));
+			}
+			return form;
+		}
+
+		/// <summary>The leave form bound to the definition, filled in for the employee.</summary>
+		internal static ProcessFormData LeaveForm(Process process, Employee employee)
+		{
 			string[][] values = {
 				new[] { "姓名", employee.Name, employee.ID.ToString() },
 				new[] { "职位", employee.PrimaryPosition.Name, employee.PrimaryPosition.ID.ToString() },
 				new[] { "部门", employee.OrgUnitName, employee.OrganizationalUnit.ID.ToString() },
 				new[] { "请假类型", "事假" }, new[] { "请假开始时间", "2026-03-02 09:00" }, new[] { "请假结束时间", "2026-03-03 18:00" }, new[] { "请假时间长度", "2" } };
-			for (int i = 0; i < values.Length; i++)
-			{
-				Guid variant = Guid.NewGuid();
-				DbUtils.RunCommand("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, DataType) VALUES (?, ?, ?, 0)",
-					DbUtils.MakeGuidInParam("", variant), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36), DbUtils.MakeNVarCharInParam("", values[i][0], 50));
-				DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, Sequence, FormItemType, Name, ValueSource, KeyDataID, AllowNull) VALUES (?, ?, ?, ?, ?, 1, ?, 0)",
-					DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", form), DbUtils.MakeInt32InParam("", i),
-					DbUtils.MakeInt32InParam("", (int)FormItemType.InputText), DbUtils.MakeNVarCharInParam("", "item" + i, 50), DbUtils.MakeGuidInParam("", variant));
-			}
+			Guid form = KeyDataForm(process, Array.ConvertAll(values, v => v[0]));
 			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", form), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
 			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(form));
 			foreach (string[] value in values)
@@ -446,6 +454,135 @@ namespace WorkflowBF.Tests
 			}
 			Assert.False(Process.IsNeedUpgrade(Conn()));
 			ProcessManage.CheckUpgrad(DbUtils.ConnectionString);
+		}
+		[Fact]
+		public void XB3_DefinitionIsDuplicatedUnderANewIdAndCode()
+		{
+			Process source = AddDefinition(Guid.NewGuid(), new[] { "Position", Guid.NewGuid().ToString() });
+			new ProcessManage().ProceDefRelease(Conn(), source.ProcessID);
+			string copyId, xml;
+
+			Assert.True(new ProcessManage().CopyProcessDefineById(Conn(), source.ProcessID, out copyId, out xml));
+
+			Process copy = new Process(Conn(), copyId);
+			Assert.NotEqual(source.ProcessID, copyId);
+			Assert.NotEqual(source.Code, copy.Code);
+			Assert.Equal(new object[] { source.Name, source.ServiceId, 0 }, new object[] { copy.Name, copy.ServiceId, copy.PublishStatus });
+			Assert.Equal(copyId, DefinitionManagerId(copyId));
+			Assert.Contains(copy.Code, copy.ProcessXml);
+			Assert.Equal(xml, copy.ProcessXml);
+		}
+
+		private static string DefinitionManagerId(string processId)
+		{
+			return Kingdee.Erp.Base.Workflow.Enactment.DefinitionManager.GetProcessDefinition("Global", processId).Id;
+		}
+
+		[Fact]
+		public void XB4_FormIsBoundToADefinitionAndCheckedForItsKeyData()
+		{
+			Process process;
+			LeaveService(out process);
+			Guid form = KeyDataForm(process, "姓名", "请假类型");
+			Process definition = new Process(Conn(), process.ProcessID);
+			string message;
+
+			definition.Form = FormFactory.Instance.GetForm(form);
+
+			Assert.Equal(form, new Process(Conn(), process.ProcessID).FormId);
+			Assert.True(definition.CheckForm(out message));
+			Assert.Null(message);
+
+			KeyDataForm(process, "请假天数");
+			Assert.False(definition.CheckForm(out message));
+			Assert.Contains("请假天数", message);
+		}
+
+		[Fact]
+		public void XB4_CheckFormFindsUnsetInputsOptionalKeyDataAndTheInDuePair()
+		{
+			Process process;
+			LeaveService(out process);
+			Guid form = KeyDataForm(process, "姓名", "备注?");
+			Assert.Null(ServiceDB.CheckForm(process.ProcessID, form, "'备注'", process.ServiceId));
+			Assert.Equal("备注", ServiceDB.CheckForm(process.ProcessID, form, "'x'", process.ServiceId));
+
+			DbUtils.RunCommand("UPDATE Frm_FormItems SET ValueSource = 0 WHERE FormId = ? AND Name = 'item0'", DbUtils.MakeGuidInParam("", form));
+			Assert.Equal("itemnotinitial", ServiceDB.CheckForm(process.ProcessID, form, "'备注'", process.ServiceId));
+
+			string inDue = "0FD0D226-6C6C-47DF-83E0-CC138203C18B";
+			Process confirm = AddDefinition(new Guid(inDue));
+			Guid both = KeyDataForm(confirm, "转正后职级", "职级变动类型");
+			Assert.Null(ServiceDB.CheckForm(confirm.ProcessID, both, "'转正后职级','职级变动类型'", inDue));
+			Process oneOnly = AddDefinition(new Guid(inDue));
+			Guid one = KeyDataForm(oneOnly, "转正后职级");
+			DbUtils.RunCommand("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, DataType) VALUES (?, ?, '职级变动类型', 0)",
+				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", oneOnly.ProcessID, 36));
+			Assert.Equal("notBindBothInDue", ServiceDB.CheckForm(oneOnly.ProcessID, one, "'转正后职级','职级变动类型'", inDue));
+		}
+
+		[Fact]
+		public void XB7_TheSearchGoesEmployeePositionPartTimeJobThenTheNearestUnit()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Guid service = Guid.NewGuid();
+			Employee carl = Employee.GetEmployee(o.Carl);
+			Func<string> found = () => { DataTable dt = ProcessManage.GetProcessList(service.ToString(), carl); return dt == null ? null : dt.Rows[0]["FProcessID"].ToString(); };
+			Func<Guid, WorkflowOwnerType, string> owned = (owner, type) =>
+			{
+				Process p = AddDefinition(service);
+				new ProcessManage().ProceDefRelease(Conn(), p.ProcessID);
+				Own(service, p.ProcessID, owner, type);
+				return p.ProcessID;
+			};
+			Assert.Null(found());
+
+			string company = owned(o.Company, WorkflowOwnerType.OrganizationalUnit);
+			Assert.Equal(company, found());
+			string dept = owned(o.Dept, WorkflowOwnerType.OrganizationalUnit);
+			Assert.Equal(dept, found());
+			string partTime = owned(o.Auditor, WorkflowOwnerType.Position);
+			Assert.Equal(partTime, found());
+			Assert.Equal(dept, ProcessManage.GetProcessList(service.ToString(), carl, true).Rows[0]["FProcessID"]);
+			string primary = owned(o.Clerk, WorkflowOwnerType.Position);
+			Assert.Equal(primary, found());
+			string own = owned(o.Carl, WorkflowOwnerType.Employee);
+			Assert.Equal(own, found());
+		}
+
+		[Fact]
+		public void XB7_AProcessWithAnActivityNobodyCanDoIsNotStarted()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Guid service = Guid.NewGuid();
+			Process process = AddDefinition(service, new[] { "Position", Guid.NewGuid().ToString() });
+			Own(service, process.ProcessID, o.Carl, WorkflowOwnerType.Employee);
+			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
+			WithSession(Conn());
+
+			Exception e = Assert.ThrowsAny<Exception>(() => ProcessManage.CheckProcess(service.ToString(), Employee.GetEmployee(o.Carl)));
+			Assert.Contains("Approve", e.Message);
+			Assert.ThrowsAny<Exception>(() => ProcessManage.CheckProcess(service.ToString(), Employee.GetEmployee(o.Max)));
+		}
+
+		[Fact]
+		public void XB8_TheFirstStepGoesToTheInitiatorOrHisManagerAsTheXpdlSays()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Guid service = Guid.NewGuid();
+			Process self = AddDefinition(service, new[] { "RELATION", "", "" }), manager = AddDefinition(service, new[] { "RELATION", "", "1" });
+			Process nobody = AddDefinition(service, new[] { "HUMAN", Guid.NewGuid().ToString() });
+			Employee max = Employee.GetEmployee(o.Max);
+			Guid first = Guid.NewGuid(), second = Guid.NewGuid(), third = Guid.NewGuid();
+
+			ProcessManage.StartProcess(Conn(o.MaxUser, "Max"), service.ToString(), self.ProcessID, max, first, "bill", "", "leave");
+			ProcessManage.StartProcess(Conn(o.MaxUser, "Max"), service.ToString(), manager.ProcessID, max, second, "bill", "", "leave");
+
+			Assert.Equal(o.Max.ToString(), Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ?", first));
+			Assert.Equal(o.Dora.ToString(), Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ?", second));
+			Assert.ThrowsAny<Exception>(() => ProcessManage.StartProcess(Conn(o.MaxUser, "Max"), service.ToString(), nobody.ProcessID, max, third, "bill", "", "leave"));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM t_wf_runobject WHERE FKey = ?", third));
+			Assert.ThrowsAny<Exception>(() => ProcessManage.StartProcess(Conn(), service.ToString(), self.ProcessID, max, third, "bill", "", "leave"));
 		}
 	}
 }

@@ -88,6 +88,26 @@ namespace Kingdee.Erp.Base.Workflow.Client
 
 			ArrayList activities;
 			WfBusinessManager.GetFirstToolActivity(process.StartActivity, out activities);
+			List<string[]> assignments = new List<string[]>();
+			foreach (Model.Activity activity in activities)
+			{
+				List<string> done = new List<string>();
+				for (int i = 0; i < activity.Performers.Count; i++)
+				{
+					List<KeyValuePair<string, string>> employees = Performers.Resolve(connstr, activity.Performers[i], initiator);
+					foreach (KeyValuePair<string, string> employee in employees ?? new List<KeyValuePair<string, string>>())
+					{
+						if (!done.Contains(employee.Key))
+						{
+							done.Add(employee.Key);
+							assignments.Add(new[] { Guid.NewGuid().ToString(), activity.Id, activity.Name, employee.Key, employee.Value });
+						}
+					}
+				}
+				if (done.Count == 0)
+					throw new InvalidOperationException("The activity 【" + activity.Name + "】 has no participant: the process cannot start.");
+			}
+
 			DateTime now = DateTime.Now;
 			DbUtils.RunCommand("INSERT INTO t_wf_runobject (FKey, FState, FProcessID, FBizObjName, FTitle, FUrl, FMessage, FInitiatorID, FCreationDateTime) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)", connstr,
 				DbUtils.MakeNVarCharInParam("FKey", bizObjId, 255),
@@ -99,37 +119,18 @@ namespace Kingdee.Erp.Base.Workflow.Client
 				DbUtils.MakeNVarCharInParam("FMessage", message, 1000),
 				DbUtils.MakeNVarCharInParam("FInitiatorID", userId, 36),
 				DbUtils.MakeDateTimeInParam("FCreationDateTime", now));
-
-			assignmentId = null;
-			foreach (Model.Activity activity in activities)
+			foreach (string[] a in assignments)
 			{
-				List<string> done = new List<string>();
-				for (int i = 0; i < activity.Performers.Count; i++)
-				{
-					List<KeyValuePair<string, string>> employees = Performers.Resolve(connstr, activity.Performers[i], initiator);
-					if (employees == null)
-						continue;
-					foreach (KeyValuePair<string, string> employee in employees)
-					{
-						if (done.Contains(employee.Key))
-							continue;
-						done.Add(employee.Key);
-						string id = Guid.NewGuid().ToString();
-						DbUtils.RunCommand("INSERT INTO t_wf_runassignment (FID, FCreationDateTime, FProcessInstID, FActivityID, FActivityName, FResourceID, FResourceName, FStatus) VALUES (?, ?, ?, ?, ?, ?, ?, 0)", connstr,
-							DbUtils.MakeNVarCharInParam("FID", id, 36),
-							DbUtils.MakeDateTimeInParam("FCreationDateTime", now),
-							DbUtils.MakeNVarCharInParam("FProcessInstID", bizObjId, 255),
-							DbUtils.MakeNVarCharInParam("FActivityID", activity.Id, 255),
-							DbUtils.MakeNVarCharInParam("FActivityName", activity.Name, 255),
-							DbUtils.MakeNVarCharInParam("FResourceID", employee.Key, 255),
-							DbUtils.MakeNVarCharInParam("FResourceName", employee.Value, 255));
-						if (assignmentId == null)
-							assignmentId = id;
-					}
-				}
-				if (done.Count == 0)
-					throw new InvalidOperationException("The activity 【" + activity.Name + "】 has no participant: the process cannot start.");
+				DbUtils.RunCommand("INSERT INTO t_wf_runassignment (FID, FCreationDateTime, FProcessInstID, FActivityID, FActivityName, FResourceID, FResourceName, FStatus) VALUES (?, ?, ?, ?, ?, ?, ?, 0)", connstr,
+					DbUtils.MakeNVarCharInParam("FID", a[0], 36),
+					DbUtils.MakeDateTimeInParam("FCreationDateTime", now),
+					DbUtils.MakeNVarCharInParam("FProcessInstID", bizObjId, 255),
+					DbUtils.MakeNVarCharInParam("FActivityID", a[1], 255),
+					DbUtils.MakeNVarCharInParam("FActivityName", a[2], 255),
+					DbUtils.MakeNVarCharInParam("FResourceID", a[3], 255),
+					DbUtils.MakeNVarCharInParam("FResourceName", a[4], 255));
 			}
+			assignmentId = assignments.Count == 0 ? null : assignments[0][0];
 			return activities;
 		}
 
