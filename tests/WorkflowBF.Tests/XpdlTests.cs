@@ -473,6 +473,39 @@ namespace WorkflowBF.Tests
 			Assert.Equal(xml, copy.ProcessXml);
 		}
 
+		[Fact]
+		public void XB3_WholeWorkflowIsCopiedIntoAnotherService()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Service target = ServiceFactory.Instance.CreateService("copy " + Guid.NewGuid().ToString("N").Substring(0, 8), "");
+			DbUtils.RunCommand("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, DataType) VALUES (?, ?, '姓名', 13)",
+				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", target.ID));
+			Guid sourceService = Guid.NewGuid();
+			Process source = AddDefinition(sourceService, new[] { "Position", o.Manager.ToString() });
+			Guid sourceForm = KeyDataForm(source, "姓名");
+			new Process(Conn(), source.ProcessID).Form = FormFactory.Instance.GetForm(sourceForm);
+			Own(sourceService, source.ProcessID, o.Clerk, WorkflowOwnerType.Position);
+			DbUtils.RunCommand("INSERT INTO HR_WF_ProcessRange (FID, FProcessID, FOwnerID, FOwnerType, FRange) VALUES (?, ?, ?, 14, ?)", DbUtils.MakeGuidInParam("", Guid.NewGuid()),
+				DbUtils.MakeNVarCharInParam("", source.ProcessID, 36), DbUtils.MakeGuidInParam("", o.Clerk), DbUtils.MakeGuidInParam("", o.Dept));
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessOverReceivers (ID, ProcessId, ReceiverID, ReceiverType) VALUES (?, ?, ?, 13)", DbUtils.MakeGuidInParam("", Guid.NewGuid()),
+				DbUtils.MakeNVarCharInParam("", source.ProcessID, 36), DbUtils.MakeGuidInParam("", o.Dora));
+			Hashtable wfInfo = new Hashtable { { "IsCopyWFForm", true }, { "SourceProcessId", new Guid(source.ProcessID) }, { "SourceServiceId", sourceService.ToString() },
+				{ "ServiceId", target.ID }, { "SourceFormId", sourceForm }, { "IsCopyWFDef", true }, { "IsCopyWFOwner", true }, { "IsCopyWFManager", true },
+				{ "IsCopyWFMessage", true }, { "CultureName", "zh-CHS" } };
+
+			string copyId = new ProcessManage().CopyWorkflow(wfInfo);
+
+			Process copy = new Process(Conn(), copyId);
+			Assert.Equal(new object[] { target.ID.ToString(), 0, target.Name }, new object[] { copy.ServiceId, copy.PublishStatus, copy.StartActivity.Name });
+			Assert.NotEqual(sourceForm, copy.FormId);
+			string message;
+			Assert.True(copy.CheckForm(out message), message);
+			Assert.Contains("Boss", copy.ProcessXml);
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_ServiceProcesses WHERE ProcessId = ? AND ServiceID = ? AND OwnerId = ?", copyId, target.ID, o.Clerk));
+			Assert.Equal(o.Dept.ToString(), Scalar("SELECT FRange FROM HR_WF_ProcessRange WHERE FProcessID = ? AND FOwnerID = ?", copyId, o.Clerk).ToString());
+			Assert.Equal(o.Dora.ToString(), Scalar("SELECT ReceiverID FROM Wf_ProcessOverReceivers WHERE ProcessId = ?", copyId).ToString());
+		}
+
 		private static string DefinitionManagerId(string processId)
 		{
 			return Kingdee.Erp.Base.Workflow.Enactment.DefinitionManager.GetProcessDefinition("Global", processId).Id;

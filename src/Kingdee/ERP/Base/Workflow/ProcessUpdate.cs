@@ -73,8 +73,8 @@ namespace Kingdee.Erp.Base.Workflow
 
         /// <summary>
         /// Copies the definition wfInfo["SourceProcessId"] into the service wfInfo["ServiceId"] under a
-        /// new id and code (in its XPDL too), unpublished, with the form wfInfo["FormId"] ("" none) and
-        /// without its managers (CopyWFManager). Returns the new id, "" when there is no such definition.
+        /// new id and code (in its XPDL too), unpublished, with the form wfInfo["FormId"] ("" none).
+        /// Returns the new id, "" when there is no such definition.
         /// </summary>
         public string CopyWFDef(Hashtable wfInfo, out XmlDocument xmlDoc)
         {
@@ -92,9 +92,6 @@ namespace Kingdee.Erp.Base.Workflow
             XmlNode codeNode = process.SelectSingleNode("ExtendedAttributes/ExtendedAttribute[@Name='Code']");
             if (codeNode != null)
                 codeNode.InnerText = code;
-            XmlNode responsibles = process.SelectSingleNode("RedefinableHeader/Responsibles");
-            if (responsibles != null)
-                responsibles.RemoveAll();
             string formId = wfInfo["FormId"] == null ? "" : wfInfo["FormId"].ToString();
             DbUtils.RunCommand(@"INSERT INTO t_wf_DefProcess (FProcessID, FCode, FName, FDescription, FProcessXml, FCreateDate, FAuthorID, FPublishStatus,
                     FVersion, FValidFrom, FValidTo, FSystemVersion, FServiceID, FormId)
@@ -160,18 +157,31 @@ namespace Kingdee.Erp.Base.Workflow
                 DbUtils.MakeGuidInParam("ProcessId", newProcessId), DbUtils.MakeGuidInParam("ServiceID", newServiceId), DbUtils.MakeGuidInParam("ProcessId", srcProcessId));
         }
 
-        public void CopyWFOwnerRight(Guid srcProcessId, Guid destProcessId) { throw new NotImplementedException(); }
+        /// <summary>Gives the new definition's owners the data ranges (HR_WF_ProcessRange) they have in the source definition.</summary>
+        public void CopyWFOwnerRight(Guid srcProcessId, Guid destProcessId)
+        {
+            DataTable source;
+            DbUtils.RunSelectCommand("SELECT FOwnerID, FOwnerType, FRange FROM HR_WF_ProcessRange WHERE FProcessID = ?", out source,
+                DbUtils.MakeGuidInParam("FProcessID", srcProcessId));
+            DataTable copy = WorkflowRightRangeDB.Instance.EmptyTable;
+            foreach (DataRow row in source.Rows)
+            {
+                DataRow added = copy.NewRow();
+                added["FProcessID"] = destProcessId;
+                added["FOwnerID"] = row["FOwnerID"];
+                added["FOwnerType"] = row["FOwnerType"];
+                added["FRange"] = row["FRange"];
+                copy.Rows.Add(added);
+            }
+            WorkflowRightRangeDB.Instance.Save(copy);
+        }
 
-        /// <summary>The managers of a definition are the responsibles of its XPDL (RedefinableHeader/Responsibles): gives the new one the source's.</summary>
+        /// <summary>
+        /// The managers of a definition are the responsibles of its XPDL (RedefinableHeader/Responsibles),
+        /// which CopyWFDef copied with it; nothing else is kept of them.
+        /// </summary>
         public void CopyWFManager(Guid srcProcessId, Guid newProcessId)
         {
-            XmlDocument source = Xpdl(srcProcessId), target = Xpdl(newProcessId);
-            string path = "/Package/WorkflowProcesses/WorkflowProcess/RedefinableHeader/Responsibles";
-            XmlNode from = source.SelectSingleNode(path), to = target.SelectSingleNode(path);
-            if (from == null || to == null)
-                return;
-            to.InnerXml = from.InnerXml;
-            SetProcDefXml(target.OuterXml, newProcessId.ToString());
         }
 
         /// <summary>Gives the new definition the receivers of the source's end-of-process message (Wf_ProcessOverReceivers).</summary>
@@ -243,15 +253,6 @@ namespace Kingdee.Erp.Base.Workflow
             DataTable dt;
             DbUtils.RunSelectCommand("SELECT FProcessID FROM t_wf_DefProcess WHERE FProcessID = ?", connectionString, out dt, Id(processId));
             return dt.Rows.Count > 0;
-        }
-
-        private static XmlDocument Xpdl(Guid processId)
-        {
-            DataTable dt;
-            DbUtils.RunSelectCommand("SELECT FProcessXml FROM t_wf_DefProcess WHERE FProcessID = ?", out dt, Id(processId.ToString()));
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml(dt.Rows[0][0].ToString());
-            return doc;
         }
     }
 }
