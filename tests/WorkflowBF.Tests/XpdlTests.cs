@@ -161,7 +161,7 @@ namespace WorkflowBF.Tests
 			return data;
 		}
 
-		[Fact(Skip = "the instance's form data is written by WorkflowExecuteRuleService (branch run), not merged yet")]
+		[Fact]
 		public void XB8_SubmittedLeaveApplicationStartsAnApprovalForThePerformerTheXpdlNames()
 		{
 			PeopleTests.Org o = PeopleTests.MakeOrg();
@@ -181,6 +181,24 @@ namespace WorkflowBF.Tests
 			Assert.Equal(o.Max.ToString(), assignments.Rows[0]["FResourceID"]);
 			Assert.Equal(max.Name, assignments.Rows[0]["FResourceName"]);
 			Assert.Equal(carl.Name, Scalar("SELECT EmplyeeName FROM Wf_biz_VacationInfo WHERE ID = ?", instance));
+		}
+
+		[Fact]
+		public void XB8_ASubmitFromThePageThatCannotStartLeavesNoApplicationBehind()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Process process;
+			Guid service = LeaveService(out process, new[] { "HUMAN", Guid.NewGuid().ToString() });
+			Employee carl = Employee.GetEmployee(o.Carl);
+			ProcessFormData data = LeaveForm(process, carl);
+			WithSession(Conn());
+			Kingdee.ERP.HRMS.WebUI.WebUtils.CurrentUser = Kingdee.ERP.HRMS.BusinessFacade.UserSystem.User.GetUser(o.CarlUser);
+
+			Exception e = Assert.ThrowsAny<Exception>(() => ServiceOperation.Submit(data, ServiceFactory.Instance.GetService(service)));
+			Assert.Contains("Approve", e.Message);
+
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Wf_ProcessInstances WHERE DefinitionId = ?", process.ProcessID));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Wf_biz_VacationInfo WHERE EM_ID = ?", o.Carl));
 		}
 
 		[Fact]
