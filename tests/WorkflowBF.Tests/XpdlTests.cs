@@ -202,6 +202,36 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void XB13_WorkflowMessageGoesToTheEmployeesUserOrElseToTheIdGiven()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+
+			WorkflowMessage.PushMsg(Conn(), o.Carl.ToString(), "Your leave is approved", "Leave " + o.Tag);
+			WorkflowMessage.PushMsg(Conn(), o.Ann.ToString(), null, "Leave " + o.Tag);
+
+			Assert.Equal("Your leave is approved", Scalar("SELECT FContent FROM HRMS_Messages WHERE FReceiverID = ? AND FTitle = ?", o.CarlUser, "Leave " + o.Tag));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_Messages WHERE FReceiverID = ? AND FTitle = ?", o.Ann, "Leave " + o.Tag));
+			Exception e = Assert.ThrowsAny<Exception>(() => WorkflowMessage.PushMsg(Conn(), "", "x", "y"));
+			Assert.StartsWith(Kingdee.ERP.HRMS.Common.HRResource.GetResource("发送消息失败：", "009004025367"), e.Message);
+		}
+
+		[Fact]
+		public void XB14_BuiltInServicesHaveTheirOneStepProcess()
+		{
+			Service leave = ServiceFactory.Instance.GetService(new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55"));
+
+			Kingdee.ERP.HRMS.Base.Workflow.Process process = ServiceOperation.GetProcess(leave);
+
+			Assert.Equal(new Guid("C6CC3A83-A5B2-4A1D-854C-3E7066E08E47"), process.Id);
+			Assert.Equal("C6CC3A83-A5B2-4A1D-854C-3E7066E08E47", ServiceOperation.GetProcessID(leave));
+			Assert.Equal(process.Id, ServiceOperation.GetProcess(leave).Id);
+			Assert.Equal(PublicationStatus.Released, ProcessFactory.Instance.GetProcess(process.Id).PublicationStatus);
+			Service custom = ServiceFactory.Instance.CreateService("xb14 " + Guid.NewGuid().ToString("N").Substring(0, 8), "");
+			Assert.Null(ServiceOperation.GetProcess(custom));
+			Assert.Equal(Guid.Empty.ToString(), ServiceOperation.GetProcessID(custom));
+		}
+
+		[Fact]
 		public void XB1_DefinitionIsAddedReadEditedPagedAndDeleted()
 		{
 			Guid service = Guid.NewGuid();
