@@ -231,6 +231,29 @@ namespace WorkflowBF.Tests
 			Assert.Equal(Guid.Empty.ToString(), ServiceOperation.GetProcessID(custom));
 		}
 
+		[Fact(Skip = "the leave check asks VocationType.IsLimitedVocationType (HR handlers III), not written yet")]
+		public void XB10_LeaveAppliedForBySmsStartsTheEmployeesLeaveProcess()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			string mobile = "139" + o.Tag, type = "事假" + o.Tag.Substring(0, 4);
+			DbUtils.RunCommand("UPDATE HM_Employees SET Mobile = ? WHERE EM_ID = ?", DbUtils.MakeNVarCharInParam("", mobile, 20), DbUtils.MakeGuidInParam("", o.Carl));
+			DbUtils.RunCommand("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited) VALUES (?, ?, 0)", DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", type, 50));
+			Guid leave = new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55");
+			Process process = AddDefinition(leave, new[] { "Position", o.Manager.ToString() });
+			LeaveForm(process, Employee.GetEmployee(o.Carl));
+			Own(leave, process.ProcessID, o.Carl, WorkflowOwnerType.Employee);
+			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
+			Kingdee.ERP.HRMS.Common.HRMSRuntime.DbSetting = new Kingdee.ERP.HRMS.Common.DbSetting { ConnectionString = DbUtils.ConnectionString, Language = "zh-CHS" };
+
+			string reply = ProcessManage.DoVacationBySMS(mobile, "X#" + type + "#2");
+
+			Assert.Equal(Kingdee.ERP.HRMS.Common.HRResource.GetResource("已成功发起请假流程！", "009004025389"), reply);
+			object instance = Scalar("SELECT Id FROM Wf_ProcessInstances WHERE DefinitionId = ?", process.ProcessID);
+			Assert.Equal(o.Max.ToString(), Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ?", instance));
+			Assert.Equal(type, Scalar("SELECT VacationType FROM Wf_biz_VacationInfo WHERE ID = ?", instance));
+			Assert.Equal(reply, Scalar("SELECT FContent FROM HRMS_SmsOutbox WHERE FMobile = ?", mobile));
+		}
+
 		[Fact]
 		public void XB1_DefinitionIsAddedReadEditedPagedAndDeleted()
 		{
