@@ -255,6 +255,45 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void XB8_TheApprovalMessageNamesTheSenderNotTheSignedInEmployee()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Process process = AddDefinition(Guid.NewGuid(), new[] { "HUMAN", o.Max.ToString() });
+			WithSession(Conn(o.DoraUser, "Dora"));
+			Kingdee.ERP.HRMS.WebUI.WebUtils.CurrentUser = Kingdee.ERP.HRMS.BusinessFacade.UserSystem.User.GetUser(o.CarlUser);
+			string bill = Guid.NewGuid().ToString();
+
+			Assert.Equal(bill, ProcessManage.StartProcess(Employee.GetEmployee(o.Dora), process.ProcessID, bill, "bill.aspx", "leave"));
+
+			string message = (string)Scalar("SELECT FMessage FROM t_wf_runobject WHERE FKey = ?", bill);
+			Assert.Contains("Dora " + o.Tag, message);
+			Assert.DoesNotContain("Carl", message);
+			Assert.Equal(o.Max.ToString(), Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ?", bill));
+		}
+
+		[Fact]
+		public void XB10_AnSmsLeaveOnAFormWithoutTheNameItemSaysSo()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			string mobile = "138" + o.Tag, type = "病假" + o.Tag.Substring(0, 4);
+			DbUtils.RunCommand("UPDATE HM_Employees SET Mobile = ? WHERE EM_ID = ?", DbUtils.MakeNVarCharInParam("", mobile, 20), DbUtils.MakeGuidInParam("", o.Carl));
+			DbUtils.RunCommand("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited) VALUES (?, ?, 0)", DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", type, 50));
+			Guid leave = new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55");
+			Process process = AddDefinition(leave, new[] { "Position", o.Manager.ToString() });
+			Guid form = KeyDataForm(process, "请假类型", "请假开始时间", "请假结束时间", "请假时间长度", "职位", "部门");
+			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", form), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
+			Own(leave, process.ProcessID, o.Carl, WorkflowOwnerType.Employee);
+			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
+			Kingdee.ERP.HRMS.Common.HRMSRuntime.DbSetting = new Kingdee.ERP.HRMS.Common.DbSetting { ConnectionString = DbUtils.ConnectionString, Language = "zh-CHS" };
+
+			string reply = ProcessManage.DoVacationBySMS(mobile, "X#" + type + "#2");
+
+			Assert.Contains(Kingdee.ERP.HRMS.Common.HRResource.GetResource("本工作流业务中必须设置的字段“", "009004025364") + "姓名", reply);
+			Assert.Null(Scalar("SELECT Id FROM Wf_ProcessInstances WHERE DefinitionId = ?", process.ProcessID));
+			Assert.Equal(reply, Scalar("SELECT FContent FROM HRMS_SmsOutbox WHERE FMobile = ?", mobile));
+		}
+
+		[Fact]
 		public void XB1_DefinitionIsAddedReadEditedPagedAndDeleted()
 		{
 			Guid service = Guid.NewGuid();

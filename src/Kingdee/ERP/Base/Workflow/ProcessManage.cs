@@ -500,7 +500,7 @@ public class ProcessManage
 
     public static string StartProcess(Employee sender, string processId, Object bizObj, string url, string title)
     {
-        string msg = GetApproveMessageTitle(WebUtils.CurrentEmployee, title);
+        string msg = GetApproveMessageTitle(sender, title);
         KDConnectionInfo connInfo = System.Web.HttpContext.Current.Session["ConnectionInfo"] as KDConnectionInfo;
         Process process = new Process(connInfo, processId);
         title = process.Name;
@@ -1340,7 +1340,7 @@ public class ProcessManage
             }
             catch
             {
-                throw new Exception(HRResource.GetResource("请假时间长度输入不正确，必须是数字！", "009004025391"));
+                throw new Exception(HRResource.GetResource("本工作流业务中必须设置的字段“", "009004025364") + "姓名" + HRResource.GetResource("”还没有在这个表单中设置对应的项目，或者没设置成必须填写。设置完成后表单才能生效。", "009004025365"));
             }
             myForm.Data.SetValue(item, emp.Name);
             myForm.Data.SetValueID(item, emp.ID.ToString());
