@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Security;
 using System.Text;
 using System.Web;
@@ -21,6 +23,7 @@ namespace WorkflowBF.Tests
 	/// holding the form values. Effective dates lie in the 2970s, so that no other test's scheduler
 	/// run picks these jobs up.
 	/// </summary>
+	[Collection("System.Web")]   // the tests build an HttpContext (see SystemWebCollection)
 	public class HandlerTests : IDisposable
 	{
 		private class Staff
@@ -47,10 +50,14 @@ namespace WorkflowBF.Tests
 				VALUES (?, ?, ?, ?, ?, 1, ?)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1), status == 1 ? 1 : 0);
 
 			string account = "u" + s.OlgaUser.ToString("N");
-			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot read
+			// App.config outside a web host; the client one is put back.
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
 			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
 			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
 				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
 			HttpContext.Current = context;
 			WebUtils.CurrentUser = User.GetUser(account);
 			return s;
@@ -98,6 +105,42 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void HR5_ASubmittedResignationIsStoredAsAPendingRecord()
+		{
+			Staff s = MakeStaff(1);
+			HttpContext.Current.Session["ConnectionInfo"] = XpdlTests.Conn(s.OlgaUser, "Olga");
+			Guid serviceId = new Guid("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
+			Run("UPDATE t_Wf_DefProcess SET BuiltIn = 0 WHERE FServiceID = ?", serviceId);   // the service's built-in process is ours
+			Kingdee.Erp.Base.Workflow.Process definition = XpdlTests.AddDefinition(serviceId, new[] { "Position", s.Position.ToString() });
+			Run("UPDATE t_Wf_DefProcess SET BuiltIn = 1 WHERE FProcessID = ?", definition.ProcessID);
+			new Kingdee.Erp.Base.Workflow.ProcessManage().ProceDefRelease(XpdlTests.Conn(), definition.ProcessID);
+			s.Process = new Guid(definition.ProcessID);
+			ProcessInstance draft = Instance(s, "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"拟离职日期", "", "2971-06-01", "离职原因", Guid.Empty, "", "辞职类别", Guid.Empty, "", "辞职后管理部门", s.Unit, "Unit");
+
+			ServiceOperation.Submit(draft.ProcessData, ServiceFactory.Instance.GetService(serviceId));
+
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE EM_ID = ? AND ProcessInsID = ID", s.Ed));
+			Assert.Equal(new DateTime(2971, 6, 1), Scalar("SELECT DimissionDate FROM Wf_biz_DimissionInfo WHERE EM_ID = ?", s.Ed));
+		}
+
+		[Fact]
+		public void HR5_DismissalAndRetirementApplicationsAreStoredPending()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance fire = Instance(s, "辞退对象", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"辞退日期", "", "2972-06-01", "辞退通知日期", "", "2972-05-01", "辞退后管理部门", s.Unit, "Unit");
+			Handler("E0C8A753-D8E6-4224-AF80-9751D09A2120").TempSaveData(fire, fire.ProcessData, fire.Id);
+			s.Process = Guid.NewGuid();
+			ProcessInstance retire = Instance(s, "离退休人员", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
+				"离退日期", "", "2973-06-01", "离退休后管理部门", s.Unit, "Unit");
+			Handler("01BE7EE3-81FA-4542-BB1C-82C2477F428C").TempSaveData(retire, retire.ProcessData, retire.Id);
+
+			Assert.Equal("Clerk", Scalar("SELECT Position FROM Wf_biz_FireInfo WHERE ID = ? AND IsValidStatus = 0", fire.Id));
+			Assert.Equal(new DateTime(2973, 6, 1), Scalar("SELECT RetireDate FROM Wf_biz_RetireInfo WHERE ID = ? AND IsValidStatus = 0", retire.Id));
+		}
+
+		[Fact]
 		public void HR1_HR11_ResignationApprovedQueuesItsJob_TheRunMarksTheEmployeeLeft()
 		{
 			Staff s = MakeStaff(1);
@@ -136,7 +179,7 @@ namespace WorkflowBF.Tests
 
 			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(false, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
-			Assert.Equal(1, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(true, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
 			Assert.Equal("changed his mind", Scalar("SELECT FReason FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
@@ -166,7 +209,7 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void HR12_DismissalApprovedAndRunMarksTheEmployeeLeft()
+		public void HR10_HR12_DismissalApprovedAndRunMarksTheEmployeeLeftUnderTheUnitThatManagesHimNow()
 		{
 			Staff s = MakeStaff(1);
 			ProcessInstance pi = ApprovedDismissal(s, "2972-03-01");
@@ -193,7 +236,7 @@ namespace WorkflowBF.Tests
 			new FireWithdraw(pi.Id, 1, "court ruling").SaveWithTrans();
 
 			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
-			Assert.Equal(1, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(true, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Null(Scalar("SELECT 1 FROM hm_em_outofpositionmanageunit WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_FireInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
@@ -215,7 +258,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(new DateTime(2973, 3, 1), Scalar("SELECT RetirementDate FROM HM_Employees WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_RetireInfo WHERE ID = ?", pi.Id));
 			Assert.Equal(0, Scalar("SELECT retireOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
-			Assert.Equal(0, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(false, Scalar("SELECT IsCurStatus FROM Wf_biz_InPositionInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(new DateTime(2973, 3, 1), Kingdee.Erp.Base.Workflow.RetireDB.GetEmployeeReitreDate(s.Ed));
 		}
 
@@ -223,8 +266,8 @@ namespace WorkflowBF.Tests
 		public void HR14_ReEngagementApprovedAndRunBringsTheRetireeBackOnTheNewPost()
 		{
 			Staff s = MakeStaff(3);
-			int empType = new Random().Next(100000, int.MaxValue);
-			Run("INSERT INTO HM_EM_WorkType (ID, Name, InPositionNumber, FInPosition) VALUES (?, 'retiree', 1, 0)", empType);
+			int empType = new Random().Next(100, 256);   // an employee type (HM_EM_WorkType.ID is a TINYINT)
+			Run("INSERT IGNORE INTO HM_EM_WorkType (ID, InPositionNumber, FInPosition) VALUES (?, 1, 0)", empType);
 			ProcessInstance pi = Instance(s, "返聘对象", s.Ed, "Ed", "返聘后的职位", s.NewPosition, "Adviser",
 				"离退休前的职位", s.Position, "Clerk", "返聘类型", Guid.NewGuid(), "part time", "返聘后职员类型", empType.ToString(), "retiree",
 				"返聘原因", "", "experience", "返聘开始日期", "", "2974-03-01", "返聘结束日期", "", "2975-03-01",
@@ -258,6 +301,203 @@ namespace WorkflowBF.Tests
 			Assert.Equal(new DateTime(2970, 1, 1), Scalar("SELECT RetirementDate FROM HM_Employees WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(true, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
 			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
+		// A one-step process of the in-house engine: Olga's resignation form for Ed, its key data as variables.
+		private const string OneStep = @"<Process><Header><Id/><Name>{0}</Name><Description/>
+			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
+			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
+			{1}</Header><Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
+			<Participant><Name>Applicant</Name><Description/></Participant></Activity></Body></Process>";
+
+		[Fact]
+		public void HR6_TheStarterIsToldOfTheApprovedResignation_TheOldEngineArchivesIt()
+		{
+			Staff s = MakeStaff(1);
+			object[] values = { "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit", "拟离职日期", "", "2971-11-01",
+				"离职原因", Guid.Empty, "", "辞职类别", Guid.Empty, "", "辞职后管理部门", s.Unit, "Unit", "备注", "", "" };
+			StringBuilder variables = new StringBuilder();
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				variables.AppendFormat("<Variant><Id/><Name>{0}</Name><DataType>3</DataType></Variant>", values[i]);
+			}
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			doc.LoadXml(string.Format(OneStep, "Resign " + s.Ed.ToString("N").Substring(0, 8), variables));
+			Process process = ProcessFactory.Instance.CreateProcess(doc);
+			Assert.True(process.Release());
+			ProcessInstance pi = new WorkflowExecuteServiceProvider().CreateProcessInstance(ProcessFactory.Instance.GetProcess(process.Id));
+			pi.Initiate();
+			pi.Start(true);
+			pi.StartActivityInstance.AddActor(User.GetUser(s.OlgaUser));
+			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>",
+					ProcessFormKeyData.GetInstance(process.Id, (string)values[i]).ID, values[i + 1], values[i + 2]);
+			}
+			pi.FormDataString = xml.Append("</FORMDATA>").ToString();
+			pi = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id);
+
+			Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D").DoAfterProcessComplate(pi);
+
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_Messages WHERE FReceiverID = ? AND FKind = 'message'", s.OlgaUser));
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT dimissionOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR8_FormFieldsEditedInTheStepAreCopiedToTheEmployee()
+		{
+			Staff s = MakeStaff(1);
+			Guid form = Guid.NewGuid(), mobile = Guid.NewGuid(), email = Guid.NewGuid();
+			Run("INSERT INTO Frm_Forms (Id) VALUES (?)", form);
+			Run(@"INSERT INTO Frm_FormItems (Id, FormId, Sequence, FormItemType, Name, TagName, SystemTableField, SystemRefObject)
+				VALUES (?, ?, 1, ?, 'txtMobile', 'input', 'HM_Employees.Mobile', ?), (?, ?, 2, ?, 'txtEmail', 'input', 'HM_Employees.Email', NULL)",
+				mobile, form, (int)Kingdee.ERP.HRMS.Form.FormItemType.FormItemType_HtmlInputText, Guid.NewGuid(),
+				email, form, (int)Kingdee.ERP.HRMS.Form.FormItemType.FormItemType_HtmlInputText);
+			Run("INSERT INTO Frm_FormItemActivities (FormItemId, ActivityId, AllowRead, AllowEdit) VALUES (?, ?, 1, 1), (?, ?, 1, 1)",
+				mobile, Guid.NewGuid(), email, Guid.NewGuid());
+			Run("INSERT INTO t_Wf_DefProcess (FProcessID, FormId) VALUES (?, ?)", s.Process.ToString(), form);
+			ProcessInstance pi = Instance(s);
+			Kingdee.ERP.HRMS.Form.Form stored = Kingdee.ERP.HRMS.Form.FormFactory.Instance.GetForm(form);
+			ProcessFormData data = new ProcessFormData(stored);
+			foreach (Kingdee.ERP.HRMS.Form.FormItem item in stored.AllItems)
+			{
+				data.SetValue(item, item.Id == mobile ? "139 0000" : "olga@example.org");
+			}
+
+			((DefaultHandler)Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D")).SaveRefEmpInfo(s.Ed, s.Process, pi.Id, data);
+
+			Assert.Equal("139 0000", Scalar("SELECT Mobile FROM HM_Employees WHERE EM_ID = ?", s.Ed));   // the case's employee
+			Assert.Equal("olga@example.org", Scalar("SELECT Email FROM HM_Employees WHERE EM_ID = ?", s.Olga));   // the initiator
+		}
+
+		[Fact]
+		public void HR2_HR3_TheServicesKeyDataBecomeTheProcessVariables_OptionalOnesAreNotNeeded()
+		{
+			Staff s = MakeStaff(1);
+			Run("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'p', 0, 1)", s.Process);
+			Service service = ServiceFactory.Instance.GetService(new Guid("E0C8A753-D8E6-4224-AF80-9751D09A2120"));
+
+			ServiceFactory.Instance.SetServiceProcess(service, ProcessFactory.Instance.GetProcess(s.Process),
+				Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Position.GetPosition(s.Position));
+
+			foreach (string name in new[] { "辞退对象", "职位", "部门", "辞退日期", "辞退通知日期", "辞退类别", "辞退原因", "辞退后管理部门", "备注", "同步工资生效日期" })
+			{
+				Assert.NotNull(ProcessFormKeyData.GetInstance(s.Process, name));
+			}
+			ProcessFormKeyData fireDate = ProcessFormKeyData.GetInstance(s.Process, "辞退日期");
+			Assert.Equal(DataType.DateTime, fireDate.DataType);
+			Assert.True(service.BizInfoHandler.IsNeededKeyData(fireDate));
+			Assert.False(service.BizInfoHandler.IsNeededKeyData(ProcessFormKeyData.GetInstance(s.Process, "同步工资生效日期")));
+		}
+
+		[Fact]
+		public void HR4_AResignationNeedsItsDateAndNoEarlierSalaryDate()
+		{
+			Staff s = MakeStaff(1);
+			IBizInfoHandler handler = Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
+			string message;
+			ProcessInstance noDate = Instance(s, "拟离职日期", "", "");
+			Assert.False(handler.DoCheckData(s.Process, noDate.ProcessData, out message));
+			Assert.NotNull(message);
+
+			s.Process = Guid.NewGuid();
+			ProcessInstance early = Instance(s, "拟离职日期", "", "2971-07-01", "同步工资生效日期", "", "2971-06-30");
+			Assert.False(handler.DoCheckData(s.Process, early.ProcessData, out message));
+
+			s.Process = Guid.NewGuid();
+			ProcessInstance good = Instance(s, "拟离职日期", "", "2971-07-01", "同步工资生效日期", "", "2971-07-01");
+			Assert.True(handler.DoCheckData(s.Process, good.ProcessData, out message));
+		}
+
+		[Fact]
+		public void HR7_HR9_TheCaseIsDescribedByItsEmployee_ItsRecordIsFoundAndDeletedById()
+		{
+			Staff s = MakeStaff(1);
+			Run("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'p', 1, 1)", s.Process);
+			ProcessInstance pi = ApprovedResignation(s, "2971-08-01");
+			IBizInfoHandler handler = Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
+
+			string name, unit, position;
+			handler.GetHandleEmpInfo(pi, pi.ProcessData, out name, out unit, out position);
+			Assert.Equal(new[] { "Ed", "Unit", "Clerk" }, new[] { name, unit, position });
+			Assert.Equal(s.Ed, handler.GetProcessEmpID(s.Process, pi.ProcessData));
+			Assert.Equal(s.EdUser, handler.GetBizObject(pi).ID);
+
+			Assert.True(handler.IsExistBusinissDataById(pi.Id));
+			handler.DeleteBusinissData(pi.Id);
+			Assert.False(handler.IsExistBusinissDataById(pi.Id));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR33_PendingBusinessOfTheEmployeeIsListed_TheLatestDismissalShown()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedDismissal(s, "2972-05-01");
+
+			System.Data.DataTable pending = Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Employee.GetStatusOfWorkflowByEmpId(s.Ed);
+			Assert.Equal("2", pending.Select("ID = '" + pi.Id + "'")[0]["Type"]);
+			Assert.Empty(pending.Select("ID <> '" + pi.Id + "'"));
+			Assert.Equal("2", new DimissionWithdraw().GetOtherStatusOfWorkflowByEmpId(s.Ed).Rows[0]["Type"]);
+			System.Data.DataRow last = new FireWithdraw().GetEmpLastRecord(s.Ed).Rows[0];
+			Assert.Equal(pi.Id, last["ID"]);
+			Assert.Equal("2972-05-01", last["FireDate"]);
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR34_AJobThatFailsIsRolledBackAndFoundLost()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedResignation(s, "2971-09-01");
+			Run("DELETE FROM ORG_Position_Employee WHERE EmID = ?", s.Ed);   // the counters find no post: the job throws
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2971, 9, 1));
+
+			Assert.True(Dimission.IsLost(s.Ed, s.Position, new DateTime(2971, 9, 1)));
+			Assert.False(Dimission.IsLost(s.Ed, s.NewPosition, new DateTime(2971, 9, 1)));
+			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
+		}
+
+		[Fact]
+		public void HR35_ARecordIsLoadedChangedSavedFoundAndDeleted()
+		{
+			Staff s = MakeStaff(1);
+			ProcessInstance pi = ApprovedResignation(s, "2971-10-01");
+
+			Dimission record = new Dimission(pi.Id);
+			Assert.Equal(new DateTime(2971, 10, 1), record.DimissionDate);
+			record.Description = "family";
+			record.Save();
+			Assert.Equal("family", new Dimission(pi.Id).Description);
+			Assert.True(Dimission.Exist(new[] { "EM_ID", "IsValidStatus" }, new[] { s.Ed.ToString(), "0" }));
+			Assert.False(Dimission.Exist("EM_ID", s.Olga.ToString()));
+
+			record.Delete();
+			Assert.Throws<ArgumentNullException>(() => new Dimission(pi.Id));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%");
+		}
+
+		[Fact]
+		public void HR39_TypeAndReasonTablesAreListed()
+		{
+			Guid type = Guid.NewGuid(), reason = Guid.NewGuid();
+			foreach (string table in new[] { "Wf_biz_DemissionType", "Wf_biz_FireType", "Wf_biz_RetireType" })
+			{
+				Run("INSERT INTO " + table + " (ID, Name) VALUES (?, ?)", type, "type " + type);
+			}
+			Run("INSERT INTO HM_EM_Code_DimmissionReason (ID, Code, Name, Index_, IsNeverUse) VALUES (?, ?, 'better pay', 1, 0)", reason, reason.ToString());
+
+			Assert.Single(DimissionTypeFactory.List().Select("ID = '" + type + "'"));
+			Assert.Single(FireTypeFactory.List().Select("ID = '" + type + "'"));
+			Assert.Single(RetireTypeFactory.List().Select("ID = '" + type + "'"));
+			Assert.Equal("better pay", DimissionReason.GetDimissionReason(reason).Name);
+			DimissionReason.SetNeverUse(reason, true);
+			Assert.Equal(true, Scalar("SELECT IsNeverUse FROM HM_EM_Code_DimmissionReason WHERE ID = ?", reason));
 		}
 
 		private static void Run(string sql, params object[] values)

@@ -49,35 +49,40 @@ namespace WorkflowBF.Tests
 			return User.GetUser(user);
 		}
 
-		// {0} name, {1} who acts on Approve (a participant's name), {2} the id of the variable Approver
+		// {0} name, {1} the participants of Approve
 		private const string Definition = @"<Process><Header><Id/><Name>{0}</Name><Description/>
 			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
 			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
 			<Participant><Id/><Name>Supervisor</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>25E3E848-464F-4C11-9803-0028C87CD8B7</ParticipantId></Participant>
-			<Participant><Id/><Name>Chosen</Name><Description/><ParticipantType>7</ParticipantType><ParticipantId>{2}</ParticipantId></Participant>
-			<Variant><Id/><Name>Days</Name><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant>
-			<Variant><Id>{2}</Id><Name>Approver</Name><DataType>11</DataType></Variant></Header>
+			<Variant><Id/><Name>Days</Name><Name_EN>Days</Name_EN><DataType>3</DataType><DefaultValue>1</DefaultValue></Variant>
+			<Variant><Id/><Name>审批人</Name><Name_EN>Approver</Name_EN><DataType>13</DataType></Variant></Header>
 			<Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
 				<Participant><Name>Applicant</Name><Description/></Participant></Activity>
 			<Activity><Id/><Name>Approve</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
-				<Participant><Name>{1}</Name><Description>Apply,activity</Description></Participant></Activity>
+				{1}</Activity>
 			<Transition><Id/><Name>Submit</Name><IsBackTransition>false</IsBackTransition><From>Apply</From><To>Approve</To></Transition>
 			<Transition><Id/><Name>Return</Name><IsBackTransition>true</IsBackTransition><From>Approve</From><To>Apply</To></Transition>
 			</Body></Process>";
 
-		private static Process DefineDraft(string approver)
+		private const string BySupervisor = "<Participant><Name>Supervisor</Name><Description>Apply,activity</Description></Participant>";
+
+		private static Process DefineDraft(string approvers)
 		{
 			XmlDocument doc = new XmlDocument();
-			doc.LoadXml(string.Format(Definition, "Leave " + Guid.NewGuid().ToString("N").Substring(0, 8), approver, Guid.NewGuid()));
+			doc.LoadXml(string.Format(Definition, "Leave " + Guid.NewGuid().ToString("N").Substring(0, 8), approvers));
 			return ProcessFactory.Instance.CreateProcess(doc);
 		}
 
-		/// <summary>The two-step process, defined from its XML description and released.</summary>
-		private static Process DefineProcess(string approver = "Supervisor")
+		private static Process Released(Process process)
 		{
-			Process process = DefineDraft(approver);
 			Assert.True(process.Release());
 			return ProcessFactory.Instance.GetProcess(process.Id);
+		}
+
+		/// <summary>The two-step process, defined from its XML description and released.</summary>
+		private static Process DefineProcess()
+		{
+			return Released(DefineDraft(BySupervisor));
 		}
 
 		/// <summary>Ann's application: an instance created, initiated and started, the start step acted on by Ann.</summary>
@@ -135,11 +140,14 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void RUN1_AProcessUnderRevisionHasNoInstances()
+		public void RUN1_AProcessUnderRevisionHasNoInstances_OneUnderTestKeepsTheChosenId()
 		{
-			Process draft = DefineDraft("Supervisor");
+			Process draft = DefineDraft(BySupervisor);
+			Guid chosen = Guid.NewGuid();
 
 			Assert.Throws<WorkflowException>(() => new WorkflowExecuteServiceProvider().CreateProcessInstance(draft));
+			draft.SetUnaderTest();
+			Assert.Equal(chosen, ProcessFactory.Instance.GetProcess(draft.Id).CreateProcessInstance(chosen).Id);
 		}
 
 		// The done-when of issue 7: started, the approver's to-do, completed step by step.
@@ -197,14 +205,33 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
-		public void RUN4_TheStepGoesToTheUserTheInstancesVariableNames()
+		public void RUN3_RestartingAStepGivesItANewWorkItem()
 		{
 			Org o = MakeOrg();
-			Process process = DefineProcess("Chosen");
-			ProcessInstance pi = Apply(process, o.Ann);
-			ProcessVariant approver = ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "Approver").ID);
+			ProcessInstance pi = Apply(DefineProcess(), o.Ann);
+			pi.StartActivityInstance.Complete(true);
+			ActivityInstance approve = Active(pi);
+			WorkItem old = approve.WorkItems[0];
 
-			pi.GetProcessVariantInstance(approver).SetValue(o.Carl);
+			approve.Restart();
+
+			Assert.Null(WorkItemFactory.Instance.GetWorkItem(old.Id));
+			Assert.Equal(1, approve.WorkItems.Count);
+			Assert.Equal(o.Bob.ID, approve.WorkItems[0].Participants[0].ID);
+			Assert.Equal(ActivityInstanceState.Active, approve.State);
+		}
+
+		[Fact]
+		public void RUN4_TheStepGoesToTheEmployeeTheInstancesVariableNames()
+		{
+			Org o = MakeOrg();
+			Process process = DefineDraft("");
+			ProcessVariant approver = ProcessVariantFactory.Instance.GetProcessVariant(ProcessFormKeyData.GetInstance(process, "审批人").ID);
+			Participant chosen = ParticipantFactory.Instance.CreateParticipant(process, approver.Id, (int)ParticipantType.ProcessVariant, "Chosen", null);
+			process.GetActivity("Approve").AddParticipant(chosen.Id);
+			ProcessInstance pi = Apply(Released(process), o.Ann);
+
+			pi.GetProcessVariantInstance(approver).SetValue(o.Carl.Owner);
 			pi.StartActivityInstance.Complete(true);
 
 			Assert.Equal(o.Carl.ID, Active(pi).WorkItems[0].Participants[0].ID);
@@ -311,6 +338,71 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void RUN8_FormKeyDataOfAServiceProcessAndTheStepThatMayEditIt()
+		{
+			Process process = DefineProcess();
+			Guid service = Guid.NewGuid(), daysOfService = Guid.NewGuid(), item = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Services (Id, Name, HandlerID, IsUseWorkflow) VALUES (?, 'Leave', 0, 1)", DbUtils.MakeGuidInParam("", service));
+			DbUtils.RunCommand("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, DataType) VALUES (?, ?, 'Days', 3)",
+				DbUtils.MakeGuidInParam("", daysOfService), DbUtils.MakeGuidInParam("", service));
+			ProcessOwnerFactory.Instance.CreateProcessOwner(service, process.Id, Guid.NewGuid(), 13);
+			Activity approve = process.GetActivity("Approve");
+
+			ProcessFormKeyData days = ProcessFormKeyData.GetInstance(daysOfService, process.Id);
+			DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, FormItemType, KeyDataID) VALUES (?, ?, 0, ?)",
+				DbUtils.MakeGuidInParam("", item), DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", days.ID));
+			DbUtils.RunCommand("INSERT INTO Frm_FormItemActivities (FormItemId, ActivityId, AllowEdit) VALUES (?, ?, 1)",
+				DbUtils.MakeGuidInParam("", item), DbUtils.MakeGuidInParam("", approve.Id));
+
+			Assert.Equal("Days", days.Name);
+			Assert.Equal(DataType.String, days.DataType);
+			Assert.Equal(daysOfService, days.ProcessServiceVariant.Id);
+			Assert.Equal(2, ProcessFormKeyData.List(process).Count);
+			Assert.Equal(new object[] { days }, ProcessFormKeyData.List(approve).ToArray());
+			Assert.Empty(ProcessFormKeyData.List(process.StartActivity));
+			Assert.False(days.IsUseAsActivityParticipant(process));
+		}
+
+		private static void AddField(Guid table, Guid id, string name, string nameEn, string column, string type)
+		{
+			DbUtils.RunCommand("INSERT INTO hrms_fields (ID, Name, Name_CHT, Name_EN, sys_field_name_, DataType, TableID) VALUES (?, ?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeNVarCharInParam("", name, 100),
+				DbUtils.MakeNVarCharInParam("", nameEn, 100), DbUtils.MakeNVarCharInParam("", column, 100), DbUtils.MakeNVarCharInParam("", type, 50),
+				DbUtils.MakeGuidInParam("", table));
+		}
+
+		// The dictionary table has a column for each form key datum, and for an employee also its ID;
+		// the fields are found by their names in the current language (English here).
+		[Fact]
+		public void RUN8_FormDataIsMappedOntoTheDictionaryTable()
+		{
+			Org o = MakeOrg();
+			Process process = DefineProcess();
+			Guid table = Guid.NewGuid(), key = Guid.NewGuid(), row = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HRMS_Tables (ID, Name, sys_table_name, PrimaryKeyID) VALUES (?, 'Leave', 'Leave_Bills', ?)",
+				DbUtils.MakeGuidInParam("", table), DbUtils.MakeGuidInParam("", key));
+			AddField(table, key, "ID", "ID", "ID", "uniqueidentifier");
+			AddField(table, Guid.NewGuid(), "Days", "Days", "FDays", "nvarchar");
+			AddField(table, Guid.NewGuid(), "审批人", "Approver", "FApprover", "nvarchar");
+			AddField(table, Guid.NewGuid(), "审批人ID", "ApproverID", "FApproverID", "uniqueidentifier");
+			ProcessInstance pi = Apply(process, o.Ann);
+			pi.FormDataString = "<FORMDATA><Type>Variant</Type></FORMDATA>";
+			IProcessData data = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).ProcessData;
+			ProcessFormKeyData approver = ProcessFormKeyData.GetInstance(process, "审批人");
+			data.SetValue(ProcessFormKeyData.GetInstance(process, "Days"), "3");
+			data.SetValue(approver, "Bob");
+			data.SetValueID(approver, o.Bob.Owner.ID.ToString());
+
+			DataTable rows = new ProcessDictionaryMapping(process, new Kingdee.ERP.HRMS.BusinessFacade.BaseSystem.Table(table)).PutData(data, row);
+
+			Assert.Equal("Leave_Bills", rows.TableName);
+			Assert.Equal(row, rows.Rows[0]["ID"]);
+			Assert.Equal("3", rows.Rows[0]["FDays"]);
+			Assert.Equal("Bob", rows.Rows[0]["FApprover"]);
+			Assert.Equal(o.Bob.Owner.ID, rows.Rows[0]["FApproverID"]);
+		}
+
+		[Fact]
 		public void RUN9_InstancesAreFoundByProcessStateIdsAndActors()
 		{
 			Org o = MakeOrg();
@@ -338,6 +430,14 @@ namespace WorkflowBF.Tests
 			Assert.Equal(first.Id, annsToBob[0].Id);
 			Assert.Equal(first.FormDataString, annsToBob[0].FormDataString);
 			Assert.Equal(0, ProcessInstanceFactory.Instance.GetProcessInstanceList(process, o.Bob, o.Bob).Count);
+			// my instances: those of built-in processes that I applied for or have a work item of
+			ProcessCategoryFactory.Instance.AddProcessToCategory(new Guid("5AECB506-68A9-4D32-B9ED-6E3710C35CBB"), process.Id);
+			Assert.Equal(2, ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Ann.Owner).Count);
+			Assert.Equal(first.Id, ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Bob.Owner)[0].Id);
+			ProcessInstanceCollection terminated = ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Ann.Owner, Guid.Empty,
+				(int)ProcessInstanceState.Terminated, DateTime.MinValue, DateTime.MinValue);
+			Assert.Equal(1, terminated.Count);
+			Assert.Equal(second.Id, terminated[0].Id);
 			Assert.Contains("<Name>Approve</Name>", first.ToXml().OuterXml);
 		}
 
