@@ -689,8 +689,6 @@ CREATE TABLE Wf_biz_RedployInfo (
   RedployDate DATETIME(3),
   RedployType VARCHAR(50),
   FDisposeState INT,
-  RedeployType VARCHAR(50),
-  RedeployDate DATETIME(3),
   PRIMARY KEY (ID)
 );
 CREATE TABLE Wf_biz_ReEngageInfo (

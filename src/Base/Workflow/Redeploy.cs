@@ -532,7 +532,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			row[ "B_JobLevelName" ] = DbUtils.GetNullValue(this.B_JobLevelName);
 			row[ "B_TitleID" ] = DbUtils.GetNullValue(this.B_TitleID);
 			row[ "EmployeeName" ] = DbUtils.GetNullValue(this.EmployeeName);
-			row[ "RedeployType" ] = DbUtils.GetNullValue(this.RedeployType);
+			row[ "RedployType" ] = DbUtils.GetNullValue(this.RedeployType);
 			row[ "B_OrgUnitName" ] = DbUtils.GetNullValue(this.B_OrgUnitName);
 			row[ "B_Salary" ] = DbUtils.GetNullValue(this.B_Salary);
 			row[ "A_Salary" ] = DbUtils.GetNullValue(this.A_Salary);
@@ -542,7 +542,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			row[ "A_EnterCompanyDate" ] = DbUtils.GetNullValue(this.A_EnterCompanyDate);
 			row[ "A_EnterDepartmentDate" ] = DbUtils.GetNullValue(this.A_EnterDepartmentDate);
 			row[ "InJobDate" ] = DbUtils.GetNullValue(this.InJobDate);
-			row[ "RedeployDate" ] = DbUtils.GetNullValue(this.RedeployDate);
+			row[ "RedployDate" ] = DbUtils.GetNullValue(this.RedeployDate);
 			row[ "ApplicationDate" ] = DbUtils.GetNullValue(this.ApplicationDate);
 			row[ "ApproveDate" ] = DbUtils.GetNullValue(this.ApproveDate);
 		}

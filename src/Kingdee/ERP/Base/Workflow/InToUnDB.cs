@@ -1,16 +1,17 @@
-using System;
-using System.Data;
-
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class InToUnDB
+    /// <summary>The records of wf_biz_inunactivatedserviceinfo (see BizRecordDB).</summary>
+    public class InToUnDB : BizRecordDB
     {
-        public static InToUnDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable aTable) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
+        private static readonly InToUnDB instance = new InToUnDB();
+
+        private InToUnDB() : base("wf_biz_inunactivatedserviceinfo")
+        {
+        }
+
+        public static InToUnDB Instance
+        {
+            get { return instance; }
+        }
     }
 }

@@ -1,16 +1,17 @@
-using System;
-using System.Data;
-
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class TransferInDB
+    /// <summary>The records of Wf_biz_TransferInInfo (see BizRecordDB).</summary>
+    public class TransferInDB : BizRecordDB
     {
-        public static TransferInDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable dataTable) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
+        private static readonly TransferInDB instance = new TransferInDB();
+
+        private TransferInDB() : base("Wf_biz_TransferInInfo")
+        {
+        }
+
+        public static TransferInDB Instance
+        {
+            get { return instance; }
+        }
     }
 }

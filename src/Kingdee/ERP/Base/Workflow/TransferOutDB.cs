@@ -1,16 +1,17 @@
-using System;
-using System.Data;
-
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class TransferOutDB
+    /// <summary>The records of Wf_biz_TransferOutInfo (see BizRecordDB).</summary>
+    public class TransferOutDB : BizRecordDB
     {
-        public static TransferOutDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable dataTable) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
+        private static readonly TransferOutDB instance = new TransferOutDB();
+
+        private TransferOutDB() : base("Wf_biz_TransferOutInfo")
+        {
+        }
+
+        public static TransferOutDB Instance
+        {
+            get { return instance; }
+        }
     }
 }

@@ -1,16 +1,17 @@
-using System;
-using System.Data;
-
 namespace Kingdee.Erp.Base.Workflow
 {
-    public class UnToInDB
+    /// <summary>The records of wf_biz_inActiveServiceInfo (see BizRecordDB).</summary>
+    public class UnToInDB : BizRecordDB
     {
-        public static UnToInDB Instance { get; set; }
-        public DataTable GetEntityData(string v) { throw new NotImplementedException(); }
-        public bool Exist(string fieldName, string fieldValue) { throw new NotImplementedException(); }
-        public bool Exist(string[] fieldNames, string[] fieldValues) { throw new NotImplementedException(); }
-        public DataTable EmptyTable { get; set; }
-        public void Save(DataTable table) { throw new NotImplementedException(); }
-        public void Delete(string v) { throw new NotImplementedException(); }
+        private static readonly UnToInDB instance = new UnToInDB();
+
+        private UnToInDB() : base("wf_biz_inActiveServiceInfo")
+        {
+        }
+
+        public static UnToInDB Instance
+        {
+            get { return instance; }
+        }
     }
 }
