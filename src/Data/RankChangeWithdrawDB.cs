@@ -2,10 +2,48 @@ using System;
 
 namespace Kingdee.ERP.HRMS.Data
 {
-    public class RankChangeWithdrawDB
-    {
-        public void UndoRankChange(Guid guid, Guid empId, Guid id) { throw new NotImplementedException(); }
-        public void UndoRankChange(Guid guid) { throw new NotImplementedException(); }
-        public void DeleteJob(Guid guid, DateTime dateTime) { throw new NotImplementedException(); }
-    }
+	/// <summary>Undoes a job-level change (HR_Wf_biz_RankChangeInfo) for RankChangeWithdraw.</summary>
+	public class RankChangeWithdrawDB
+	{
+		/// <summary>
+		/// Undoes an effective change: the employee's job level is id again (none for an empty Guid);
+		/// the job-level period the change opened on its effective date is dropped and the one it
+		/// closed is open again, its start being his date on the level; the record is withdrawn (2).
+		/// </summary>
+		public void UndoRankChange(Guid guid, Guid empId, Guid id)
+		{
+			object validDate = DbUtils.RunScalarCommand("SELECT FValidDate FROM HR_Wf_biz_RankChangeInfo WHERE ID = ?",
+				DbUtils.MakeGuidInParam("", guid));
+			if (validDate is DateTime)
+			{
+				DateTime date = (DateTime)validDate;
+				DbUtils.RunCommand("DELETE FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL AND FStartDate = ?",
+					DbUtils.MakeGuidInParam("", empId), DbUtils.MakeDateTimeInParam("", date));
+				DbUtils.RunCommand(@"UPDATE HM_EM_JobLevelHistory SET FEndDate = NULL, FEndRemark = NULL, FEndOperatorID = NULL
+					WHERE EM_ID = ? AND FEndDate = ?",
+					DbUtils.MakeGuidInParam("", empId), DbUtils.MakeDateTimeInParam("", date));
+			}
+			DbUtils.RunCommand(@"UPDATE HM_EM_WorkInfo SET GradeID = ?,
+				FInJobLevelDate = (SELECT MAX(FStartDate) FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL)
+				WHERE EM_ID = ?",
+				id == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", id),
+				DbUtils.MakeGuidInParam("", empId), DbUtils.MakeGuidInParam("", empId));
+			UndoRankChange(guid);
+		}
+
+		/// <summary>Withdraws the record (FIsValidStatus 2).</summary>
+		public void UndoRankChange(Guid guid)
+		{
+			DbUtils.RunCommand("UPDATE HR_Wf_biz_RankChangeInfo SET FIsValidStatus = 2 WHERE ID = ?", DbUtils.MakeGuidInParam("", guid));
+		}
+
+		/// <summary>Removes the queued job-level change of the employee due on that date.</summary>
+		public void DeleteJob(Guid guid, DateTime dateTime)
+		{
+			DbUtils.RunCommand("DELETE FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND Args LIKE ?",
+				DbUtils.MakeNVarCharInParam("", "Kingdee.ERP.HRMS.Base.Workflow.RankChangeHandler,WorkflowBF", 255),
+				DbUtils.MakeDateTimeInParam("", dateTime),
+				DbUtils.MakeNVarCharInParam("", "%" + guid + "%", 100));
+		}
+	}
 }

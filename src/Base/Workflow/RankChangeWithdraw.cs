@@ -121,6 +121,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// </summary>
 		public override void WithdrawUnEfficentRecord()
 		{
+			_operatorId = CurrentUser.Owner.ID;
 			Employee empWithdraw = Employee.GetEmployee((Guid)_dtRankChangeInfo.Rows[0]["EM_ID"]);
 			LogProxy.Info("HRC00033", string.Format(HRResource.GetResource("职级变动撤销：{0}({1})", "009004054767"), empWithdraw.Name, empWithdraw.Code));
 			DeletedWFInfo(_dtRankChangeInfo.Rows[0]["FProcessInsID"].ToString());

@@ -142,6 +142,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             //取异动单据
             Redeploy redeploy;
             redeploy = new Redeploy(this.ID);
+            this.operatorId = CurrentUser.Owner.ID;
             Employee emp = Employee.GetEmployee(redeploy.EM_ID);
             LogProxy.Info("HRC00029", string.Format(HRResource.GetResource("异动撤销：{0}({1})", "009004054765"), emp.Name, emp.Code));
 

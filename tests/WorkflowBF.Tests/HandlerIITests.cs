@@ -1,0 +1,237 @@
+using System;
+using System.IO;
+using System.Security;
+using System.Text;
+using System.Web;
+using System.Web.SessionState;
+using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
+using Kingdee.ERP.HRMS.Common.Schedule;
+using Kingdee.ERP.HRMS.Data;
+using Kingdee.ERP.HRMS.WebUI;
+using Xunit;
+
+namespace WorkflowBF.Tests
+{
+	/// <summary>
+	/// HR handlers II (issue 11): redeployment, in to not in service and back, secondment out and back,
+	/// job-level change, and the withdraws of redeployment and job-level change. Each test puts in its
+	/// own employee (Ed) on a counted post of one unit, a second unit with the post he moves to, an
+	/// operator (Olga) signed in, and a process whose variables hold the form values. Effective dates
+	/// lie in the 2980s, away from the other tests' scheduler runs.
+	/// </summary>
+	public class HandlerIITests : IDisposable
+	{
+		private class Staff
+		{
+			public Guid Unit = Guid.NewGuid(), Unit2 = Guid.NewGuid(), Position = Guid.NewGuid(), NewPosition = Guid.NewGuid();
+			public Guid Level = Guid.NewGuid(), NewLevel = Guid.NewGuid();
+			public Guid Ed = Guid.NewGuid(), EdUser = Guid.NewGuid(), Olga = Guid.NewGuid(), OlgaUser = Guid.NewGuid();
+			public Guid Process = Guid.NewGuid();
+		}
+
+		public void Dispose()
+		{
+			HttpContext.Current = null;
+		}
+
+		private static Staff MakeStaff()
+		{
+			Staff s = new Staff();
+			string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+			Run("INSERT INTO ORG_Unit (ID, Code, Name, FullName) VALUES (?, ?, ?, ?), (?, ?, ?, ?)",
+				s.Unit, "U" + tag, "Sales " + tag, "Sales " + tag, s.Unit2, "V" + tag, "Audit " + tag, "Audit " + tag);
+			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk'), (?, ?, 'Auditor')", s.Position, s.Unit, s.NewPosition, s.Unit2);
+			Run("INSERT INTO Org_JobClass (ID, Name) VALUES (?, 'L1'), (?, 'L2')", s.Level, s.NewLevel);
+			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, s.Position);
+			AddEmployee(s.Olga, s.OlgaUser, "Olga " + tag, s.Position);
+			Run("UPDATE HM_EM_WorkInfo SET GradeID = ? WHERE EM_ID = ?", s.Level, s.Ed);
+			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
+				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1));
+
+			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			HttpContext.Current = context;
+			WebUtils.CurrentUser = User.GetUser("u" + s.OlgaUser.ToString("N"));
+			return s;
+		}
+
+		private static void AddEmployee(Guid id, Guid user, string name, Guid position)
+		{
+			Run("INSERT INTO HM_Employees (EM_ID, Code, Name, Status, Sex, IDCardID) VALUES (?, ?, ?, 1, 1, ?)", id, name, name, "ID" + name);
+			Run("INSERT INTO HM_EM_WorkInfo (EM_ID, Type_, InPositionDate) VALUES (?, 1, ?)", id, new DateTime(2960, 1, 1));
+			Run(@"INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary, IsInludedInPositionSetting, IsInludedInUnitCount)
+				VALUES (?, ?, 1, 1, 1)", position, id);
+			Run("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID, isstop) VALUES (?, ?, ?, ?, 0)", user, "u" + user.ToString("N"), name, id);
+		}
+
+		/// <summary>An instance of the process whose form holds the values: name, value id, value text, ...</summary>
+		private static ProcessInstance Instance(Staff s, params object[] values)
+		{
+			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				Guid variable = Guid.NewGuid();
+				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, DataType) VALUES (?, ?, ?, 0)", variable, s.Process, values[i]);
+				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
+					SecurityElement.Escape((string)values[i + 2]));
+			}
+			xml.Append("<TempVariant><Variant name=\"申请日期\" value=\"2980-01-02\" /></TempVariant></FORMDATA>");
+			Guid id = Guid.NewGuid();
+			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
+				id, s.Process, xml.ToString(), DateTime.Now, s.Olga);
+			return ProcessInstanceFactory.Instance.GetProcessInstance(id);
+		}
+
+		private static IBizInfoHandler Handler(int index)
+		{
+			return BizInfoHandlerManager.Instance.GetBizInfoHandler(index);
+		}
+
+		private static ProcessInstance ApprovedRedeployment(Staff s, string date)
+		{
+			ProcessInstance pi = Instance(s, "异动对象", s.Ed, "Ed", "异动类型", Guid.NewGuid(), "transfer",
+				"异动对象异动前的职位", s.Position, "Clerk", "异动对象异动后的职位", s.NewPosition, "Auditor",
+				"异动对象异动前的职级", s.Level, "L1", "异动对象异动后的职级", s.NewLevel, "L2",
+				"入司日期", "", "2960-01-01", "入部门日期", "", date, "拟生效日期", "", date, "具体原因", "", "needed there");
+			Handler(4).Handle(pi, pi.ProcessData, pi.Id);
+			return pi;
+		}
+
+		[Fact]
+		public void HR16_RedeploymentApprovedQueuesItsJob_TheRunMovesTheEmployee()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedRedeployment(s, "2981-03-01");
+
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_RedployInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT redployOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Assert.Equal(1, Scalar("SELECT redployInOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND Args LIKE ?",
+				"Kingdee.ERP.HRMS.Base.Workflow.RedeployHandler,WorkflowBF", new DateTime(2981, 3, 1), "%" + pi.Id + "%"));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2981, 3, 1));
+
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_RedployInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1", s.Ed));
+			Assert.Equal(s.NewLevel, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(new DateTime(2981, 3, 1), Scalar("SELECT EnterDeptDate FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(s.Unit2, Scalar("SELECT UnitID FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal("ChangePosition", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(0, Scalar("SELECT redployOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Assert.Equal(0, Scalar("SELECT redployInOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE TaskName = ? AND Args LIKE ?",
+				"Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.SynchronizeSalaryAffair,Kingdee.ERP.HRMS.BusinessFacade", "%" + pi.Id + "%"));
+		}
+
+		[Fact]
+		public void HR30_WithdrawingAnEffectiveRedeploymentPutsTheEmployeeBack()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedRedeployment(s, "2981-04-01");
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2981, 4, 1));
+
+			new RedeployWithdraw(pi.Id, 1, "not needed").SaveWithTrans();
+
+			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1", s.Ed));
+			Assert.Equal(s.Level, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(new DateTime(2960, 1, 1), Scalar("SELECT InPositionDate FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_RedployInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
+			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+		}
+
+		[Fact]
+		public void HR30_WithdrawingAPendingRedeploymentGivesBothCountsBackAndDropsItsJob()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedRedeployment(s, "2981-05-01");
+
+			new RedeployWithdraw(pi.Id, 0, "wrong post").SaveWithTrans();
+
+			Assert.Equal(0, Scalar("SELECT redployOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Assert.Equal(0, Scalar("SELECT redployInOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal(2, Scalar("SELECT IsValidStatus FROM Wf_biz_RedployInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
+			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1", s.Ed));
+		}
+
+		private static ProcessInstance ApprovedRankChange(Staff s, Guid job, string date)
+		{
+			ProcessInstance pi = Instance(s, "职员", s.Ed, "Ed", "职位", s.Position, "Clerk", "组织单元", s.Unit, "Sales",
+				"职务", job, "Clerk", "变动前职级", s.Level, "L1", "变动后职级", s.NewLevel, "L2", "变动类型", Guid.NewGuid(), "promotion",
+				"申请日期", "", "2981-01-02", "生效日期", "", date, "原因", "", "good work");
+			Handler(14).Handle(pi, pi.ProcessData, pi.Id);
+			return pi;
+		}
+
+		[Fact]
+		public void HR21_HR31_JobLevelChangeRunsOnItsDate_WithdrawingItGivesTheOldLevelBack()
+		{
+			Staff s = MakeStaff();
+			Guid job = Guid.NewGuid();
+			Run("INSERT INTO ORG_Job (ID, Name) VALUES (?, 'Clerk')", job);
+			Run("INSERT INTO HM_EM_JobLevelHistory (ID, EM_ID, FJobLevelName, FStartDate) VALUES (?, ?, 'L1', ?)", Guid.NewGuid(), s.Ed, new DateTime(2970, 1, 1));
+			ProcessInstance pi = ApprovedRankChange(s, job, "2981-06-01");
+			Assert.Equal(0, Scalar("SELECT FIsValidStatus FROM HR_Wf_biz_RankChangeInfo WHERE ID = ?", pi.Id));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2981, 6, 1));
+
+			Assert.Equal(1, Scalar("SELECT FIsValidStatus FROM HR_Wf_biz_RankChangeInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(s.NewLevel, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal("L2", Scalar("SELECT FJobLevelName FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL", s.Ed));
+
+			new RankChangeWithdraw(pi.Id) { Reason = "too early" }.SaveWithTrans();
+
+			Assert.Equal(2, Scalar("SELECT FIsValidStatus FROM HR_Wf_biz_RankChangeInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(s.Level, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(new DateTime(2970, 1, 1), Scalar("SELECT FInJobLevelDate FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal("L1", Scalar("SELECT FJobLevelName FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL", s.Ed));
+			Assert.Equal("too early", Scalar("SELECT FReason FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+		}
+
+		[Fact]
+		public void HR31_WithdrawingAPendingJobLevelChangeDropsItsJob()
+		{
+			Staff s = MakeStaff();
+			Guid job = Guid.NewGuid();
+			Run("INSERT INTO ORG_Job (ID, Name) VALUES (?, 'Clerk')", job);
+			ProcessInstance pi = ApprovedRankChange(s, job, "2981-07-01");
+
+			new RankChangeWithdraw(pi.Id) { Reason = "no budget" }.SaveWithTrans();
+
+			Assert.Equal(2, Scalar("SELECT FIsValidStatus FROM HR_Wf_biz_RankChangeInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(0, Scalar("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + pi.Id + "%"));
+			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
+		}
+
+		private static void Run(string sql, params object[] values)
+		{
+			DbUtils.RunCommand(sql, Params(values));
+		}
+
+		private static object Scalar(string sql, params object[] values)
+		{
+			return DbUtils.RunScalarCommand(sql, Params(values));
+		}
+
+		private static System.Data.IDbDataParameter[] Params(object[] values)
+		{
+			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[values.Length];
+			for (int i = 0; i < values.Length; i++)
+			{
+				object v = values[i];
+				parameters[i] = v is Guid ? DbUtils.MakeGuidInParam("", (Guid)v)
+					: v is DateTime ? DbUtils.MakeDateTimeInParam("", (DateTime)v)
+					: v is int ? DbUtils.MakeInt32InParam("", (int)v)
+					: DbUtils.MakeNVarCharInParam("", (string)v, 4000);
+			}
+			return parameters;
+		}
+	}
+}
