@@ -346,10 +346,11 @@ CREATE TABLE hm_em_workinfo (
   IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (EM_ID)
 );
+-- InPositionNumber is a bit: InToUnHandler compares its text with "true".
 CREATE TABLE hm_em_worktype (
   ID TINYINT UNSIGNED NOT NULL,
   FInPosition INT,
-  InPositionNumber INT,
+  InPositionNumber TINYINT(1),
   PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Contracts (

@@ -210,6 +210,39 @@ namespace WorkflowBF.Tests
 			Assert.Equal(s.Olga, Scalar("SELECT FOperatorID FROM HRMS_WithdrawLog WHERE FRecordID = ?", pi.Id));
 		}
 
+		[Fact]
+		public void HR17_InToNotInServiceApproved_TheRunTakesTheEmployeeOutOfService()
+		{
+			Staff s = MakeStaff();
+			WorkType(77, 1);
+			ProcessInstance pi = Instance(s, "不在职对象", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Sales",
+				"不在职开始日期", "", "2982-03-01", "不在职通知日期", "", "2982-02-01", "不在职类别", "2", "long leave",
+				"不在职原因", Guid.NewGuid(), "study", "在职转不在职后管理部门", s.Unit2, "Audit", "职员类型", "77", "on leave",
+				"备注", "", "back in a year");
+			Handler(8).Handle(pi, pi.ProcessData, pi.Id);
+
+			Assert.Equal("back in a year", Scalar("SELECT Description FROM wf_biz_inunactivatedserviceinfo WHERE ID = ? AND IsValidStatus = 0", pi.Id));
+			Assert.Equal(1, Scalar("SELECT inToUnActOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2982, 3, 1));
+
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM wf_biz_inunactivatedserviceinfo WHERE ID = ?", pi.Id));
+			Assert.Equal(4, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(true, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
+			Assert.Equal(77, Convert.ToInt32(Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed)));
+			Assert.Equal(true, Scalar("SELECT IsInludedInPositionSetting FROM ORG_Position_Employee WHERE EmID = ? AND PositionID = ? AND IsInludedInUnitCount = 0", s.Ed, s.Position));
+			Assert.Equal(0, Scalar("SELECT inToUnActOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
+			Assert.Equal(s.Unit2, Scalar("SELECT ManageUnitID FROM hm_em_outofpositionmanageunit WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
+		/// <summary>An employee type of this file's own (ids 77 to 79), counted in the headcount or not.</summary>
+		private static void WorkType(int id, int inPositionNumber)
+		{
+			Run("DELETE FROM hm_em_worktype WHERE ID = ?", id);
+			Run("INSERT INTO hm_em_worktype (ID, InPositionNumber, FInPosition) VALUES (?, ?, 0)", id, inPositionNumber);
+		}
+
 		private static void Run(string sql, params object[] values)
 		{
 			DbUtils.RunCommand(sql, Params(values));

@@ -255,7 +255,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                             DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Parse(data.GetString(this.GetKeyData(process, "不在职通知日期")))),
                             DbUtils.MakeDateTimeInParam("BeginTime", processIns.CreationTime),
                             DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now),
-                            DbUtils.MakeNVarCharInParam("Description", "", 2000),
+                            DbUtils.MakeNVarCharInParam("Description", memo, 2000),
                             DbUtils.MakeGuidInParam("OutOfPositionManageUnitID", data.GetID(manageUnitKeyData)),
                             DbUtils.MakeInt32InParam("", Convert.ToInt32(data.GetStringID(empTypeKeyData))),
                             DbUtils.MakeDateTimeInParam("PaDate", synDate)

@@ -239,7 +239,26 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 			}
 		}
 		public static string GetEmployeeProcessStatus(Guid empID) { throw new NotImplementedException(); }
-		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The employees' service status (v): "intoun" takes them out of service (Status 4, the other
+		/// statuses being 1 in service, 2 left, 3 retired) and stops their accounts; "untoin" puts them
+		/// back in service (Status 1; the caller starts the accounts again). The date (DateTime.MinValue
+		/// going back into service) is kept by the business record and the in-position history, not here.
+		/// </summary>
+		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v)
+		{
+			bool inService = v == "untoin";
+			foreach (string id in emIds)
+			{
+				Guid empId = new Guid(id);
+				DbUtils.RunCommand("UPDATE HM_Employees SET Status = ? WHERE EM_ID = ?",
+					DbUtils.MakeInt32InParam("", inService ? 1 : 4), DbUtils.MakeGuidInParam("", empId));
+				if (!inService)
+				{
+					DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
+				}
+			}
+		}
 		public static void InDue(ArrayList empIds) { throw new NotImplementedException(); }
 		/// <summary>
 		/// The employee's pending business records (IsValidStatus 0), one row each: ID (text) and Type,
