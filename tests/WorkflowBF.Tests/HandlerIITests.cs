@@ -1,7 +1,11 @@
 using System;
+using System.Configuration;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Security;
 using System.Text;
+using System.Threading;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.ERP.HRMS.Base.Workflow;
@@ -49,10 +53,16 @@ namespace WorkflowBF.Tests
 			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
 				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1));
 
+			// A signed-in request. Under Mono, System.Web's first use swaps in the web configuration system, which
+			// cannot read App.config outside a web host (and then the scheduler's Trace of a failed job throws);
+			// the client one is put back.
 			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
 			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
 			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
 				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
 			HttpContext.Current = context;
 			WebUtils.CurrentUser = User.GetUser("u" + s.OlgaUser.ToString("N"));
 			return s;
@@ -234,6 +244,87 @@ namespace WorkflowBF.Tests
 			Assert.Equal(0, Scalar("SELECT inToUnActOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.Position));
 			Assert.Equal(s.Unit2, Scalar("SELECT ManageUnitID FROM hm_em_outofpositionmanageunit WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
 			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
+		[Fact]
+		public void HR18_BackInServiceApproved_TheRunPutsTheEmployeeOnHisNewPost()
+		{
+			Staff s = MakeStaff();
+			WorkType(78, 1);
+			Run("UPDATE HM_Employees SET Status = 4 WHERE EM_ID = ?", s.Ed);
+			Run("UPDATE HRMS_Users SET isstop = 1 WHERE ID = ?", s.EdUser);
+			Run("UPDATE ORG_Position_Employee SET IsInludedInUnitCount = 0 WHERE EmID = ?", s.Ed);
+			ProcessInstance pi = Instance(s, "不在职转在职对象", s.Ed, "Ed", "不在职转在职类型", Guid.NewGuid(), "return",
+				"不在职转在职前的职位", s.Position, "Clerk", "不在职转在职后的职位", s.NewPosition, "Auditor",
+				"不在职转在职后的职级", s.NewLevel, "L2", "职员类型", "78", "regular",
+				"拟生效日期", "", "2983-03-01", "不在职转在职原因", "", "study finished");
+			Handler(9).Handle(pi, pi.ProcessData, pi.Id);
+
+			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM wf_biz_inActiveServiceInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT unToInActOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2983, 3, 1));
+
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM wf_biz_inActiveServiceInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT Status FROM HM_Employees WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(false, Scalar("SELECT isstop FROM HRMS_Users WHERE ID = ?", s.EdUser));
+			Assert.Equal(78, Convert.ToInt32(Scalar("SELECT Type_ FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed)));
+			Assert.Equal(s.NewLevel, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1 AND IsInludedInUnitCount = 1", s.Ed));
+			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal(0, Scalar("SELECT unToInActOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal("ReEnterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
+		private static ProcessInstance ApprovedSecondmentOut(Staff s, string date)
+		{
+			ProcessInstance pi = Instance(s, "借调对象", s.Ed, "Ed", "借调前的职位", s.Position, "Clerk", "借调后的职位", s.NewPosition, "Auditor",
+				"借调后的职级", s.NewLevel, "L2", "借调后从属组织单元", "", "1", "是否占非所属组织单元人数", "", "1",
+				"是否占非所属组织单元职位编制", "", "1", "借调类型", Guid.NewGuid(), "project", "借调原因", "", "audit season",
+				"拟生效日期", "", date, "拟报到日期", "", date);
+			InChinese(delegate { Handler(10).Handle(pi, pi.ProcessData, pi.Id); });
+			return pi;
+		}
+
+		[Fact]
+		public void HR19_SecondmentOutApproved_TheRunSecondsTheEmployeeToTheOtherPost()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedSecondmentOut(s, "2984-03-01");
+
+			Assert.Equal(new DateTime(2980, 1, 2), Scalar("SELECT ApplicationDate FROM Wf_biz_TransferOutInfo WHERE ID = ? AND IsValidStatus = 0", pi.Id));
+			Assert.Equal(new DateTime(2984, 3, 1), Scalar("SELECT ReckonDate FROM Wf_biz_TransferOutInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT tempTransInOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2984, 3, 1));
+
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_TransferOutInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1 AND tempTransfertype = 1", s.Ed));
+			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 0 AND tempTransfertype = 0", s.Ed));
+			Assert.Equal(new DateTime(2980, 1, 2), Scalar("SELECT ApplicationDate FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND PositionID = ? AND IsCurStatus = 1", s.Ed, s.NewPosition));
+			Assert.Equal(new DateTime(2984, 3, 1), Scalar("SELECT InPositionDate FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(s.NewLevel, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(0, Scalar("SELECT tempTransInOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal("ChangeTransferPosition", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
+		}
+
+		/// <summary>
+		/// Runs the action under the module's home culture: the secondment handlers splice the
+		/// reporting dates into their SQL as ToShortDateString text, which MariaDB reads in the
+		/// Chinese form (2984/3/1) but not in the invariant one (03/01/2984).
+		/// </summary>
+		private static void InChinese(Action action)
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("zh-CN");
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		/// <summary>An employee type of this file's own (ids 77 to 79), counted in the headcount or not.</summary>

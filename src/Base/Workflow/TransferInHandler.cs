@@ -365,8 +365,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 obj,	//c_Salary
                 DbUtils.MakeTextInParam("", data.GetString(GetKeyData(processIns.ProcessId, "借调期工作总结"))),
                 DbUtils.MakeDateTimeInParam("", DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟生效日期")))),    // TransferInDate
-                DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now),    // ApplicationDate
-                DbUtils.MakeDateTimeInParam("BeginTime", AppDate),    // ApproveDate
+                DbUtils.MakeDateTimeInParam("BeginTime", AppDate),    // ApplicationDate
+                DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now),    // ApproveDate
                 DbUtils.MakeDateTimeInParam("", GetSynPaDate(process.Id, data, "拟生效日期")),    // FPAEffectiveDate
                 DbUtils.MakeGuidInParam("", data.GetID(GetKeyData(processIns.ProcessId, "借调调回类型"))),
                 DbUtils.MakeTextInParam("", data.GetString(GetKeyData(processIns.ProcessId, "备注")))
@@ -545,8 +545,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 salaryParam,	//c_Salary
                 DbUtils.MakeTextInParam("", data.GetString(GetKeyData(processIns.ProcessId, "借调期工作总结"))),
                 DbUtils.MakeDateTimeInParam("", DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟生效日期")))),    // TransferInDate
-                DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now),    // ApplicationDate
-                DbUtils.MakeDateTimeInParam("BeginTime", appDate),    // ApproveDate
+                DbUtils.MakeDateTimeInParam("BeginTime", appDate),    // ApplicationDate
+                DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now),    // ApproveDate
                 DbUtils.MakeDateTimeInParam("", GetSynPaDate(processIns.ProcessId, data, "拟生效日期")),    // FPAEffectiveDate
                 DbUtils.MakeGuidInParam("", data.GetID(GetKeyData(processIns.ProcessId, "借调调回类型"))),
                 DbUtils.MakeTextInParam("", data.GetString(GetKeyData(processIns.ProcessId, "备注")))

@@ -686,8 +686,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     , DbUtils.MakeTextInParam("", GetKeyData(processIns.ProcessId, "借调原因") == null ? null : data.GetString(GetKeyData(processIns.ProcessId, "借调原因")))
                     , DbUtils.MakeTextInParam("", GetKeyData(processIns.ProcessId, "主管领导意见") == null ? null : data.GetString(GetKeyData(processIns.ProcessId, "主管领导意见")))
                     , DbUtils.MakeDateTimeInParam("", DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟生效日期"))))//拟生效日
-                    , DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now)//bos添加创建日期
-                    , DbUtils.MakeDateTimeInParam("BeginTime", applicationdate)
+                    , DbUtils.MakeDateTimeInParam("BeginTime", applicationdate)//bos添加创建日期
+                    , DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now)
                     , DbUtils.MakeDateTimeInParam("", GetSynPaDate(processIns.ProcessId, data, "拟生效日期"))
                     , DbUtils.MakeInt16InParam("", short.Parse(empcount))
                     , DbUtils.MakeInt16InParam("", short.Parse(posset))
@@ -816,8 +816,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 , DbUtils.MakeTextInParam("", GetKeyData(process, "借调原因") == null ? null : data.GetString(GetKeyData(process, "借调原因")))
                                 , DbUtils.MakeTextInParam("", GetKeyData(process, "主管领导意见") == null ? null : data.GetString(GetKeyData(process, "主管领导意见")))
                                 , DbUtils.MakeDateTimeInParam("", DateTime.Parse(data.GetString(GetKeyData(process, "拟生效日期"))))//拟生效日
-                                , DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now)//bos添加创建日期
-                                , DbUtils.MakeDateTimeInParam("BeginTime", applicationdate)
+                                , DbUtils.MakeDateTimeInParam("BeginTime", applicationdate)//bos添加创建日期
+                                , DbUtils.MakeDateTimeInParam("BeginTime", DateTime.Now)
                                  , DbUtils.MakeDateTimeInParam("", GetSynPaDate(process.Id, data, "拟生效日期"))
                                 , DbUtils.MakeInt16InParam("", short.Parse(data.GetString(GetKeyData(process, "是否占非所属组织单元人数"))))
                                 , DbUtils.MakeInt16InParam("", short.Parse(data.GetString(GetKeyData(process, "是否占非所属组织单元职位编制"))))
