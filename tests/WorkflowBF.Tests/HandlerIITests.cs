@@ -308,6 +308,41 @@ namespace WorkflowBF.Tests
 			Assert.Equal("ChangeTransferPosition", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
 		}
 
+		[Fact]
+		public void HR20_HR37_SecondmentBackApproved_TheRunPutsTheEmployeeBackOnHisPost()
+		{
+			Staff s = MakeStaff();
+			Guid type = Guid.NewGuid();
+			Run("INSERT INTO hr_base_publiccode (FID, FName, FName_EN) VALUES (?, '项目借调', 'project')", type);
+			ProcessInstance outPi = ApprovedSecondmentOut(s, "2985-03-01");
+			Run("UPDATE Wf_biz_TransferOutInfo SET TransferOutType = ? WHERE ID = ?", type, outPi.Id);
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2985, 3, 1));
+			// the secondment lists offer the secondment to take back
+			Assert.Equal("project", TransferInHandler.GetTransferOutListByEmid(s.Ed).Rows[0]["transfertypename"]);
+			Assert.Equal(1, TransferInHandler.GetTransferOutList(outPi.Id).Rows.Count);
+
+			s.Process = Guid.NewGuid();
+			ProcessInstance pi = Instance(s, "借调对象", s.Ed, "Ed", "借调调出ID", outPi.Id, "", "借调后调回的职位", s.Position, "Clerk",
+				"借调后调回的职级", s.Level, "L1", "借调调回类型", Guid.NewGuid(), "back", "拟生效日期", "", "2985-09-01",
+				"借调期工作总结", "", "audit done");
+			InChinese(delegate { Handler(11).Handle(pi, pi.ProcessData, pi.Id); });
+
+			Assert.Equal(new DateTime(2980, 1, 2), Scalar("SELECT ApplicationDate FROM Wf_biz_TransferInInfo WHERE ID = ? AND IsValidStatus = 0", pi.Id));
+			Assert.Equal(1, Scalar("SELECT tempTransBackOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2985, 9, 1));
+
+			Assert.Equal(1, Scalar("SELECT IsValidStatus FROM Wf_biz_TransferInInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(1, Scalar("SELECT IsTransferIn FROM Wf_biz_TransferOutInfo WHERE ID = ?", outPi.Id));
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM ORG_Position_Employee WHERE EmID = ?", s.Ed));
+			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1 AND tempTransfertype IS NULL", s.Ed));
+			Assert.Equal(new DateTime(2980, 1, 2), Scalar("SELECT ApplicationDate FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND IsCurStatus = 1", s.Ed));
+			Assert.Equal(s.Level, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
+			Assert.Equal(0, Scalar("SELECT tempTransBackOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
+			Assert.Equal(0, TransferInHandler.GetTransferOutListByEmid(s.Ed).Rows.Count);
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HM_EM_ChangeRecord WHERE EM_ID = ? AND FChangeType = 'ChangeEndTransferPosition'", s.Ed));
+		}
+
 		/// <summary>
 		/// Runs the action under the module's home culture: the secondment handlers splice the
 		/// reporting dates into their SQL as ToShortDateString text, which MariaDB reads in the
