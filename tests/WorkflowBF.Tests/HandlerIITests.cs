@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Security;
 using System.Text;
@@ -10,6 +11,7 @@ using System.Web;
 using System.Web.SessionState;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
+using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Common.Schedule;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.WebUI;
@@ -341,6 +343,105 @@ namespace WorkflowBF.Tests
 			Assert.Equal(0, Scalar("SELECT tempTransBackOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
 			Assert.Equal(0, TransferInHandler.GetTransferOutListByEmid(s.Ed).Rows.Count);
 			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HM_EM_ChangeRecord WHERE EM_ID = ? AND FChangeType = 'ChangeEndTransferPosition'", s.Ed));
+		}
+
+		[Fact]
+		public void HR33_ARedeploymentShowsAsTheLastRecordAndOtherPendingBusinessIsListed()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedRedeployment(s, "2986-03-01");
+			Guid type = Guid.NewGuid();
+			Run("INSERT INTO Wf_biz_RedeployType (ID, Name) VALUES (?, 'transfer')", type);
+			Run("UPDATE Wf_biz_RedployInfo SET RedeployID = ? WHERE ID = ?", type, pi.Id);
+			Run("INSERT INTO HR_Wf_biz_RankChangeInfo (ID, EM_ID, FEmployeeName, FIsValidStatus) VALUES (?, ?, 'Ed', 0)", Guid.NewGuid(), s.Ed);
+
+			System.Data.DataTable last = new RedeployWithdraw().GetEmpLastRecord(s.Ed);
+			Assert.Equal(pi.Id, last.Rows[0]["ID"]);
+			Assert.Equal("2986-03-01", last.Rows[0]["RedeployDate"]);
+			Assert.Equal(HRResource.GetResource("未生效", "009004025550"), last.Rows[0]["Status"]);
+			System.Data.DataTable other = new RedeployWithdraw().GetOtherStatusOfWorkflowByEmpId(s.Ed);
+			Assert.Equal("8", other.Rows[0]["Type"]);
+			Assert.Equal(1, other.Rows.Count);
+		}
+
+		[Fact]
+		public void HR34_ARedeploymentWhoseJobFailedIsFoundLost()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedRedeployment(s, "2986-04-01");
+			Assert.False(Redeploy.IsLost(s.Ed, s.Position, new DateTime(2986, 4, 1)));
+			// the record is gone from the pending ones (a withdraw that left the job behind): the job fails
+			Run("UPDATE Wf_biz_RedployInfo SET IsValidStatus = 2 WHERE ID = ?", pi.Id);
+			SimpleSchedulerService.Instance.RunDueJobs(new DateTime(2986, 4, 1));
+
+			Assert.True(Redeploy.IsLost(s.Ed, s.Position, new DateTime(2986, 4, 1)));
+			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1", s.Ed));
+		}
+
+		[Fact]
+		public void HR35_BusinessRecordsLoadSaveAndGoByTheirIds()
+		{
+			Staff s = MakeStaff();
+			ProcessInstance pi = ApprovedRedeployment(s, "2986-05-01");
+			Redeploy redeploy = new Redeploy(pi.Id);
+			Assert.Equal("transfer", redeploy.RedeployType);
+			redeploy.RedeployType = "promotion";
+			redeploy.RedeployDate = new DateTime(2986, 6, 1);
+			redeploy.SaveWithTrans();
+			Assert.Equal("promotion", Scalar("SELECT RedployType FROM Wf_biz_RedployInfo WHERE ID = ?", pi.Id));
+			Assert.Equal(new DateTime(2986, 6, 1), new Redeploy(pi.Id).RedeployDate);
+			Assert.True(Redeploy.Exist(new[] { "EM_ID", "IsValidStatus" }, new[] { s.Ed.ToString(), "0" }));
+
+			Redeploy copy = new Redeploy();
+			copy.ID = Guid.NewGuid();
+			copy.EM_ID = s.Ed;
+			copy.B_Salary = 1200.5f;
+			copy.Save();
+			Assert.Equal(1200.5f, new Redeploy(copy.ID).B_Salary);
+			new Redeploy(copy.ID).Delete();
+			Assert.False(Redeploy.Exist("ID", copy.ID.ToString()));
+
+			Guid inToUn = Guid.NewGuid(), unToIn = Guid.NewGuid(), transOut = Guid.NewGuid(), transIn = Guid.NewGuid();
+			Run("INSERT INTO wf_biz_inunactivatedserviceinfo (ID, EM_ID, EmpType, Position) VALUES (?, ?, 3, 'Clerk')", inToUn, s.Ed);
+			Run("INSERT INTO wf_biz_inActiveServiceInfo (ID, EM_ID, EmpType, A_PositionID) VALUES (?, ?, 3, ?)", unToIn, s.Ed, s.NewPosition);
+			Run("INSERT INTO Wf_biz_TransferOutInfo (ID, EM_ID, B_PositionID, TransferOutUnit) VALUES (?, ?, ?, 1)", transOut, s.Ed, s.NewPosition);
+			Run("INSERT INTO Wf_biz_TransferInInfo (ID, EM_ID, TransferOutID) VALUES (?, ?, ?)", transIn, s.Ed, transOut);
+			Assert.Equal("Clerk", new InToUnCollection(Ids(inToUn))[0].Position);
+			Assert.Equal(s.NewPosition, new UnToInCollection(Ids(unToIn))[0].A_PositionID);
+			Assert.Equal(1, new TransferOutCollection(Ids(transOut))[0].TransferOutUnit);
+			Assert.Equal(transOut, new TransferInCollection(Ids(transIn))[0].TransferOutID);
+		}
+
+		[Fact]
+		public void HR38_JobLevelChangesAreListedForWithdrawWithTheirStatus()
+		{
+			Staff s = MakeStaff();
+			Guid job = Guid.NewGuid();
+			Run("INSERT INTO ORG_Job (ID, Name) VALUES (?, 'Clerk')", job);
+			ProcessInstance pi = ApprovedRankChange(s, job, "2986-07-01");
+
+			System.Data.DataTable list = RankChangeHandler.GetRankChangeInfo(new[] { s.Ed.ToString(), "" });
+			Assert.Equal(1, list.Rows.Count);
+			Assert.Equal(pi.Id, list.Rows[0]["ID"]);
+			Assert.Equal(HRResource.GetResource("未生效", "009004025550"), list.Rows[0]["FISVALIDSTATUS"]);
+			Assert.Equal("L2", list.Rows[0]["FNewJobLevelName"]);
+		}
+
+		[Fact]
+		public void HR39_RedeploymentAndOutOfServiceTypesAreListed()
+		{
+			Assert.Contains(RedeployTypeFactory.List().Rows.Cast<System.Data.DataRow>(), r => (string)r["Name"] == "职位移动");
+			Run("DELETE FROM wf_biz_InUnActivatedServiceType WHERE ID = 79");
+			Run("INSERT INTO wf_biz_InUnActivatedServiceType (ID, Name) VALUES (79, 'long leave')");
+			Assert.Contains(InToUnTypeFactory.List().Rows.Cast<System.Data.DataRow>(), r => (string)r["Name"] == "long leave");
+		}
+
+		private static System.Data.DataTable Ids(Guid id)
+		{
+			System.Data.DataTable table = new System.Data.DataTable();
+			table.Columns.Add("ID", typeof(Guid));
+			table.Rows.Add(id);
+			return table;
 		}
 
 		/// <summary>
