@@ -11,8 +11,7 @@ namespace Kingdee.ERP.HRMS.Data
 	/// Every write of the in-house engine's definitions (the Wf_* definition tables, process
 	/// categories, service variables and process owners). Each create returns the new row's id,
 	/// which the factories read back. Writes of several rows run in one transaction. The XML
-	/// read here is the form Process.ToXml writes (parts refer to each other by name, so every
-	/// part defined from XML gets a new id):
+	/// read here is the form Process.ToXml writes:
 	/// &lt;Process&gt;&lt;Header&gt;Id, Name, Description, StartActivity (name), Responsible (participant name),
 	/// PublicationStatus, IsCrossCompany, Version, Layout, [PackageId], Participant*, Variant*, Attributes&lt;/Header&gt;
 	/// &lt;Body&gt;Activity* (with Attributes, WorkItemTemplate, Participant* by name), Transition* (From/To by
@@ -198,27 +197,22 @@ namespace Kingdee.ERP.HRMS.Data
 			return id;
 		}
 
-		/// <summary>Defines a process from its XML description, with the process id the XML gives.</summary>
+		/// <summary>Defines a process from its XML description, keeping the ids the XML gives.</summary>
 		public Guid CreateProcess(XmlDocument xmlDoc)
 		{
 			return CreateProcess(xmlDoc, false);
 		}
 
 		/// <summary>
-		/// Defines a process from its XML description. With isUseNewID the process gets a new id,
-		/// otherwise the header's Id (a new one when it has none); its parts always get new ids
-		/// (the built-in one-step processes share one description). A header without PackageId
-		/// puts the process into the Global package.
+		/// Defines a process from its XML description. With isUseNewID the process and everything
+		/// in it get new ids; otherwise the ids the XML gives are kept (new ones only where an id is
+		/// missing). A header without PackageId puts the process into the Global package.
 		/// </summary>
 		public Guid CreateProcess(XmlDocument xmlDoc, bool isUseNewID)
 		{
 			XmlNode header = xmlDoc.SelectSingleNode("/Process/Header");
 			XmlNode body = xmlDoc.SelectSingleNode("/Process/Body");
-			Guid id = isUseNewID ? Guid.Empty : XmlUtils.GetGuid(header, "Id");
-			if (id == Guid.Empty)
-			{
-				id = Guid.NewGuid();
-			}
+			Guid id = IdOf(header, isUseNewID);
 			Guid packageId = XmlUtils.GetGuid(header, "PackageId");
 			if (packageId == Guid.Empty)
 			{
@@ -234,7 +228,7 @@ namespace Kingdee.ERP.HRMS.Data
 					XmlUtils.GetString(header, "Description"),
 					XmlUtils.GetInt32(header, "Version"),
 					XmlUtils.GetString(header, "Layout"));
-				ImportDefinition(id, header, body, null);
+				ImportDefinition(id, header, body, isUseNewID, null);
 			});
 			return id;
 		}
@@ -281,7 +275,7 @@ namespace Kingdee.ERP.HRMS.Data
 						DropActivityRows(activityId);
 					}
 				}
-				ImportDefinition(id, header, body, existing);
+				ImportDefinition(id, header, body, false, existing);
 			});
 		}
 
@@ -498,15 +492,15 @@ namespace Kingdee.ERP.HRMS.Data
 		/// the body, then the start activity and the responsible by name. Activities in existing
 		/// are updated instead of inserted.
 		/// </summary>
-		private void ImportDefinition(Guid processId, XmlNode header, XmlNode body, HashSet<Guid> existing)
+		private void ImportDefinition(Guid processId, XmlNode header, XmlNode body, bool useNewIds, HashSet<Guid> existing)
 		{
 			foreach (XmlNode node in header.SelectNodes("Participant"))
 			{
-				CreateParticipant(processId, node);
+				CreateParticipant(processId, node, useNewIds);
 			}
 			foreach (XmlNode node in header.SelectNodes("Variant"))
 			{
-				CreateProcessVariant(processId, node);
+				CreateProcessVariant(processId, node, useNewIds);
 			}
 			foreach (XmlNode item in header.SelectNodes("Attributes/Item"))
 			{
@@ -516,11 +510,11 @@ namespace Kingdee.ERP.HRMS.Data
 			{
 				foreach (XmlNode node in body.SelectNodes("Activity"))
 				{
-					CreateActivity(processId, node, existing);
+					CreateActivity(processId, node, useNewIds, existing);
 				}
 				foreach (XmlNode node in body.SelectNodes("Transition"))
 				{
-					ImportTransition(processId, node);
+					CreateTransition(processId, node, useNewIds);
 				}
 			}
 			string start = XmlUtils.GetString(header, "StartActivity");
@@ -562,13 +556,13 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>
-		/// An activity from its XML node, with its attributes, message template and the
+		/// An activity from its XML node (new id), with its attributes, message template and the
 		/// participants it names (participants of the process, by name).
 		/// </summary>
 		public Guid CreateActivity(Guid id, XmlNode node)
 		{
 			Guid activityId = Guid.Empty;
-			InTransaction(delegate { activityId = CreateActivity(id, node, null); });
+			InTransaction(delegate { activityId = CreateActivity(id, node, true, null); });
 			return activityId;
 		}
 
@@ -597,14 +591,9 @@ namespace Kingdee.ERP.HRMS.Data
 				DbUtils.MakeNVarCharInParam("Description", desc, 1000));
 		}
 
-		/// <summary>An activity whose XML Id is in existing is updated in place; any other is created with a new id.</summary>
-		private Guid CreateActivity(Guid processId, XmlNode node, HashSet<Guid> existing)
+		private Guid CreateActivity(Guid processId, XmlNode node, bool useNewIds, HashSet<Guid> existing)
 		{
-			Guid id = XmlUtils.GetGuid(node, "Id");
-			if (existing == null || !existing.Contains(id))
-			{
-				id = Guid.Empty;
-			}
+			Guid id = IdOf(node, useNewIds);
 			int startMode = XmlUtils.GetInt32(node, "StartMode");
 			int finishMode = XmlUtils.GetInt32(node, "FinishMode");
 			int type = XmlUtils.GetInt32(node, "ActivityType");
@@ -615,7 +604,7 @@ namespace Kingdee.ERP.HRMS.Data
 			int priority = XmlUtils.GetInt32(node, "Priority");
 			string layout = XmlUtils.GetString(node, "Layout");
 			string description = XmlUtils.GetString(node, "Description");
-			if (id != Guid.Empty)
+			if (existing != null && existing.Contains(id))
 			{
 				DbUtils.RunCommand(@"UPDATE Wf_Activities SET StartMode = ?, FinishMode = ?, ActivityType = ?, InstanceMode = ?, Name = ?,
 					Duration = ?, DurationUnit = ?, Priority = ?, Layout = ?, Description = ? WHERE Id = ?",
@@ -633,7 +622,7 @@ namespace Kingdee.ERP.HRMS.Data
 			}
 			else
 			{
-				id = InsertActivity(Guid.NewGuid(), processId, startMode, finishMode, type, instanceMode, name, duration, durationUnit, priority, layout, description);
+				InsertActivity(id, processId, startMode, finishMode, type, instanceMode, name, duration, durationUnit, priority, layout, description);
 			}
 			foreach (XmlNode item in node.SelectNodes("Attributes/Item"))
 			{
@@ -642,7 +631,7 @@ namespace Kingdee.ERP.HRMS.Data
 			XmlNode template = node.SelectSingleNode("WorkItemTemplate");
 			if (template != null)
 			{
-				InsertWorkItemTemplate(Guid.NewGuid(), id, XmlUtils.GetString(template, "Subject"), XmlUtils.GetString(template, "Content"));
+				InsertWorkItemTemplate(IdOf(template, useNewIds), id, XmlUtils.GetString(template, "Subject"), XmlUtils.GetString(template, "Content"));
 			}
 			foreach (XmlNode participant in node.SelectNodes("Participant"))
 			{
@@ -701,11 +690,11 @@ namespace Kingdee.ERP.HRMS.Data
 			return InsertTransition(Guid.NewGuid(), id1, id2, id3, name, layout, desc, v);
 		}
 
-		/// <summary>A transition from its XML node: From and To name activities of the process; with its conditions.</summary>
+		/// <summary>A transition from its XML node (new id): From and To name activities of the process; with its conditions.</summary>
 		public Guid CreateTransition(Guid id, XmlNode node)
 		{
 			Guid transitionId = Guid.Empty;
-			InTransaction(delegate { transitionId = ImportTransition(id, node); });
+			InTransaction(delegate { transitionId = CreateTransition(id, node, true); });
 			return transitionId;
 		}
 
@@ -718,9 +707,9 @@ namespace Kingdee.ERP.HRMS.Data
 			});
 		}
 
-		private Guid ImportTransition(Guid processId, XmlNode node)
+		private Guid CreateTransition(Guid processId, XmlNode node, bool useNewIds)
 		{
-			Guid id = InsertTransition(Guid.NewGuid(),
+			Guid id = InsertTransition(IdOf(node, useNewIds),
 				ActivityByName(processId, XmlUtils.GetString(node, "From")),
 				ActivityByName(processId, XmlUtils.GetString(node, "To")),
 				processId,
@@ -730,7 +719,7 @@ namespace Kingdee.ERP.HRMS.Data
 				GetBool(node, "IsBackTransition"));
 			foreach (XmlNode condition in node.SelectNodes("Condition"))
 			{
-				InsertCondition(Guid.NewGuid(), id, XmlUtils.GetString(condition, "Name"), XmlUtils.GetString(condition, "ValidateExpress"));
+				InsertCondition(IdOf(condition, useNewIds), id, XmlUtils.GetString(condition, "Name"), XmlUtils.GetString(condition, "ValidateExpress"));
 			}
 			return id;
 		}
@@ -772,14 +761,9 @@ namespace Kingdee.ERP.HRMS.Data
 			return newId;
 		}
 
-		/// <summary>A participant from its XML node (Name, Name_CHT, Name_EN, Description, ParticipantType, ParticipantId).</summary>
 		public Guid CreateParticipant(Guid id, XmlNode node)
 		{
-			Guid newId = Guid.NewGuid();
-			InsertParticipant(newId, id, XmlUtils.GetGuid(node, "ParticipantId"), XmlUtils.GetInt32(node, "ParticipantType"),
-				XmlUtils.GetString(node, "Name"), XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"),
-				XmlUtils.GetString(node, "Description"));
-			return newId;
+			return CreateParticipant(id, node, true);
 		}
 
 		/// <summary>Drops the participant and its links to activities.</summary>
@@ -807,6 +791,15 @@ namespace Kingdee.ERP.HRMS.Data
 					}
 				}
 			});
+		}
+
+		private Guid CreateParticipant(Guid processId, XmlNode node, bool useNewIds)
+		{
+			Guid id = IdOf(node, useNewIds);
+			InsertParticipant(id, processId, XmlUtils.GetGuid(node, "ParticipantId"), XmlUtils.GetInt32(node, "ParticipantType"),
+				XmlUtils.GetString(node, "Name"), XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"),
+				XmlUtils.GetString(node, "Description"));
+			return id;
 		}
 
 		private void InsertParticipant(Guid id, Guid processId, Guid participantId, int participantType, string name, string nameCht, string nameEn, string description)
@@ -844,11 +837,10 @@ namespace Kingdee.ERP.HRMS.Data
 			return InsertProcessVariant(connInfo, Guid.NewGuid(), guid, dataType, name, name_cht, name_en, defaultValue);
 		}
 
-		/// <summary>A variable from its XML node (Name, Name_CHT, Name_EN, DataType, DefaultValue).</summary>
+		/// <summary>A variable from its XML node (Name, Name_CHT, Name_EN, DataType, DefaultValue), with a new id.</summary>
 		public Guid CreateProcessVariant(Guid id, XmlNode node)
 		{
-			return InsertProcessVariant(DbUtils.ConnectionString, Guid.NewGuid(), id, XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
-				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"));
+			return CreateProcessVariant(id, node, true);
 		}
 
 		public void DropProcessVariant(Guid id)
@@ -908,6 +900,12 @@ namespace Kingdee.ERP.HRMS.Data
 		public void DropProcessServiceVariant(Guid variantId)
 		{
 			DbUtils.RunCommand("DELETE FROM Wf_serviceVariants WHERE Id = ?", DbUtils.MakeGuidInParam("Id", variantId));
+		}
+
+		private Guid CreateProcessVariant(Guid processId, XmlNode node, bool useNewIds)
+		{
+			return InsertProcessVariant(DbUtils.ConnectionString, IdOf(node, useNewIds), processId, XmlUtils.GetInt32(node, "DataType"), XmlUtils.GetString(node, "Name"),
+				XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"), XmlUtils.GetString(node, "DefaultValue"));
 		}
 
 		private Guid InsertProcessVariant(string connInfo, Guid id, Guid processId, int dataType, string name, string nameCht, string nameEn, string defaultValue)
@@ -1111,6 +1109,13 @@ namespace Kingdee.ERP.HRMS.Data
 		private static void InTransaction(RunInTransactionDelegate work)
 		{
 			new RunInTransaction().Run(work);
+		}
+
+		/// <summary>A new id, or with useNewId false the node's Id (a new one when it has none).</summary>
+		private static Guid IdOf(XmlNode node, bool useNewId)
+		{
+			Guid id = useNewId ? Guid.Empty : XmlUtils.GetGuid(node, "Id");
+			return id == Guid.Empty ? Guid.NewGuid() : id;
 		}
 
 		/// <summary>true/false (any case) or a number; missing or empty is false.</summary>
