@@ -26,6 +26,7 @@ namespace WorkflowBF.Tests
 	/// operator (Olga) signed in, and a process whose variables hold the form values. Effective dates
 	/// lie in the 2980s, away from the other tests' scheduler runs.
 	/// </summary>
+	[Collection("System.Web")]   // the tests build an HttpContext (see SystemWebCollection)
 	public class HandlerIITests : IDisposable
 	{
 		private class Staff
