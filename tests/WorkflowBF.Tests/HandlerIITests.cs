@@ -363,6 +363,7 @@ namespace WorkflowBF.Tests
 			System.Data.DataTable other = new RedeployWithdraw().GetOtherStatusOfWorkflowByEmpId(s.Ed);
 			Assert.Equal("8", other.Rows[0]["Type"]);
 			Assert.Equal(1, other.Rows.Count);
+			Assert.Equal("4", new RankChangeWithdraw().GetOtherStatusOfWorkflowByEmpId(s.Ed).Rows[0]["Type"]);
 		}
 
 		[Fact]
