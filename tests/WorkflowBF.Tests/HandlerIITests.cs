@@ -250,6 +250,20 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void HR17_TheInHouseEnginesApprovalKeepsTheRemarkToo()
+		{
+			Staff s = MakeStaff();
+			Run("INSERT INTO Wf_Processes (Id, Name, PublicationStatus, Version) VALUES (?, 'out of service', 1, 1)", s.Process);
+			ProcessInstance pi = Instance(s, "不在职对象", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Sales",
+				"不在职开始日期", "", "2982-04-01", "不在职通知日期", "", "2982-03-01", "不在职类别", "2", "long leave",
+				"不在职原因", Guid.NewGuid(), "study", "在职转不在职后管理部门", s.Unit2, "Audit", "职员类型", "77", "on leave",
+				"备注", "", "sabbatical");
+			Handler(8).Handle(pi, pi.ProcessData);
+
+			Assert.Equal("sabbatical", Scalar("SELECT Description FROM wf_biz_inunactivatedserviceinfo WHERE ID = ? AND IsValidStatus = 0", pi.Id));
+		}
+
+		[Fact]
 		public void HR18_BackInServiceApproved_TheRunPutsTheEmployeeOnHisNewPost()
 		{
 			Staff s = MakeStaff();
