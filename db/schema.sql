@@ -400,10 +400,11 @@ CREATE TABLE hm_em_workinfo (
   IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (EM_ID)
 );
+-- InPositionNumber is a bit: InToUnHandler compares its text with "true".
 CREATE TABLE hm_em_worktype (
   ID TINYINT UNSIGNED NOT NULL,
   FInPosition INT,
-  InPositionNumber INT,
+  InPositionNumber TINYINT(1),
   PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Contracts (
@@ -838,8 +839,6 @@ CREATE TABLE Wf_biz_RedployInfo (
   RedployDate DATETIME(3),
   RedployType VARCHAR(50),
   FDisposeState INT,
-  RedeployType VARCHAR(50),
-  RedeployDate DATETIME(3),
   PRIMARY KEY (ID)
 );
 CREATE TABLE Wf_biz_ReEngageInfo (

@@ -247,7 +247,26 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 			return DbUtils.GetStringValue(DbUtils.RunScalarCommand("SELECT ProcessStatus FROM HM_Employees WHERE EM_ID = ?",
 				DbUtils.MakeGuidInParam("EM_ID", empID)));
 		}
-		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The employees' service status (v): "intoun" takes them out of service (Status 4, the other
+		/// statuses being 1 in service, 2 left, 3 retired) and stops their accounts; "untoin" puts them
+		/// back in service (Status 1; the caller starts the accounts again). The date (DateTime.MinValue
+		/// going back into service) is kept by the business record and the in-position history, not here.
+		/// </summary>
+		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v)
+		{
+			bool inService = v == "untoin";
+			foreach (string id in emIds)
+			{
+				Guid empId = new Guid(id);
+				DbUtils.RunCommand("UPDATE HM_Employees SET Status = ? WHERE EM_ID = ?",
+					DbUtils.MakeInt32InParam("", inService ? 1 : 4), DbUtils.MakeGuidInParam("", empId));
+				if (!inService)
+				{
+					DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
+				}
+			}
+		}
 		/// <summary>
 		/// The employees (ids as Guids or their text) are confirmed: their type becomes Regular
 		/// (HM_EM_WorkInfo.Type_). IndueWithdrawDB.UndoIndue undoes it.
