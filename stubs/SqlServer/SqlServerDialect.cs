@@ -195,7 +195,10 @@ namespace SqlServerStandIn
         }
 
         // [x] -> `x`; dbo. removed; ISNULL( -> IFNULL(; "--comment" -> "-- comment" (MariaDB wants the space);
-        // Condition, a column name in SQL Server and a reserved word in MariaDB -> `Condition`
+        // Condition, a column name in SQL Server and a reserved word in MariaDB -> `Condition`;
+        // a date literal in SQL Server's default month/day/year form ('3/5/2024 [1:02:03 PM]') -> ISO form
+        static readonly string[] UsDates = { "M/d/yyyy", "M/d/yyyy H:mm:ss", "M/d/yyyy h:mm:ss tt", "M/d/yyyy H:mm", "M/d/yyyy h:mm tt" };
+
         static void Tokens(List<Node> l)
         {
             for (int i = 0; i < l.Count; i++)
@@ -209,6 +212,9 @@ namespace SqlServerStandIn
                     n.Text = "`" + inner.Replace("`", "``") + "`";
                 }
                 if (n.Kind == K.Word && n.Text.Equals("Condition", StringComparison.OrdinalIgnoreCase)) n.Text = "`" + n.Text + "`";
+                DateTime date;
+                if (n.Kind == K.Str && n.Text[0] == '\'' && n.Text.IndexOf('/') > 0 && DateTime.TryParseExact(n.Text.Substring(1, n.Text.Length - 2), UsDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                    n.Text = "'" + date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
                 bool dbo = (n.Kind == K.Word && n.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase)) || (n.Kind == K.Ident && n.Text.Equals("`dbo`", StringComparison.OrdinalIgnoreCase));
                 if (dbo && P(l, i + 1, ".") && i + 2 < l.Count && (l[i + 2].Kind == K.Word || l[i + 2].Kind == K.Ident)) { l.RemoveRange(i, 2); i--; continue; }
                 int g = Next(l, i);

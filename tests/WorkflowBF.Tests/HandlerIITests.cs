@@ -1,12 +1,10 @@
 using System;
 using System.Configuration;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Security;
 using System.Text;
-using System.Threading;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.ERP.HRMS.Base.Workflow;
@@ -299,7 +297,7 @@ namespace WorkflowBF.Tests
 				"借调后的职级", s.NewLevel, "L2", "借调后从属组织单元", "", "1", "是否占非所属组织单元人数", "", "1",
 				"是否占非所属组织单元职位编制", "", "1", "借调类型", Guid.NewGuid(), "project", "借调原因", "", "audit season",
 				"拟生效日期", "", date, "拟报到日期", "", date);
-			InChinese(delegate { Handler(10).Handle(pi, pi.ProcessData, pi.Id); });
+			Handler(10).Handle(pi, pi.ProcessData, pi.Id);
 			return pi;
 		}
 
@@ -342,7 +340,7 @@ namespace WorkflowBF.Tests
 			ProcessInstance pi = Instance(s, "借调对象", s.Ed, "Ed", "借调调出ID", outPi.Id, "", "借调后调回的职位", s.Position, "Clerk",
 				"借调后调回的职级", s.Level, "L1", "借调调回类型", Guid.NewGuid(), "back", "拟生效日期", "", "2985-09-01",
 				"借调期工作总结", "", "audit done");
-			InChinese(delegate { Handler(11).Handle(pi, pi.ProcessData, pi.Id); });
+			Handler(11).Handle(pi, pi.ProcessData, pi.Id);
 
 			Assert.Equal(new DateTime(2980, 1, 2), Scalar("SELECT ApplicationDate FROM Wf_biz_TransferInInfo WHERE ID = ? AND IsValidStatus = 0", pi.Id));
 			Assert.Equal(1, Scalar("SELECT tempTransBackOutOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
@@ -458,25 +456,6 @@ namespace WorkflowBF.Tests
 			table.Columns.Add("ID", typeof(Guid));
 			table.Rows.Add(id);
 			return table;
-		}
-
-		/// <summary>
-		/// Runs the action under the module's home culture: the secondment handlers splice the
-		/// reporting dates into their SQL as ToShortDateString text, which MariaDB reads in the
-		/// Chinese form (2984/3/1) but not in the invariant one (03/01/2984).
-		/// </summary>
-		private static void InChinese(Action action)
-		{
-			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-			Thread.CurrentThread.CurrentCulture = new CultureInfo("zh-CN");
-			try
-			{
-				action();
-			}
-			finally
-			{
-				Thread.CurrentThread.CurrentCulture = culture;
-			}
 		}
 
 		/// <summary>An employee type of this file's own (ids 77 to 79), counted in the headcount or not.</summary>
