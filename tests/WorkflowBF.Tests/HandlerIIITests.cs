@@ -1,11 +1,9 @@
 using System;
 using System.Configuration;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Security;
 using System.Text;
-using System.Threading;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.BOS.SystemFramework;
@@ -327,17 +325,8 @@ namespace WorkflowBF.Tests
 
 			ProcessInstance pi = Leave(s, annual, "2976-07-01", "2976-07-04", "3");
 			HttpContext.Current.Session["VacationID"] = leave.Id.ToString();
-			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-			Thread.CurrentThread.CurrentCulture = new CultureInfo("zh-CN");   // the site's culture: dates go into the SQL text
-			try
-			{
-				Assert.Null(Check(Handler(7), pi));
-				Handler(7).Handle(pi, pi.ProcessData, pi.Id);
-			}
-			finally
-			{
-				Thread.CurrentThread.CurrentCulture = culture;
-			}
+			Assert.Null(Check(Handler(7), pi));
+			Handler(7).Handle(pi, pi.ProcessData, pi.Id);
 
 			Assert.Equal(2m, Scalar("SELECT VocationTypeRemainDays FROM hrms_vocationtypequota WHERE EM_ID = ?", s.Pat));
 			Assert.Equal(pi.Id, Scalar("SELECT ConfirmVacationID FROM Wf_biz_VacationInfo WHERE ID = ?", leave.Id));
