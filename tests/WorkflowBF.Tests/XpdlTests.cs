@@ -231,7 +231,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(Guid.Empty.ToString(), ServiceOperation.GetProcessID(custom));
 		}
 
-		[Fact(Skip = "the leave check asks VocationType.IsLimitedVocationType (HR handlers III), not written yet")]
+		[Fact(Skip = "the leave check asks VocationType.IsLimitedVocationType, written on branch hr3 (passes with it merged)")]
 		public void XB10_LeaveAppliedForBySmsStartsTheEmployeesLeaveProcess()
 		{
 			PeopleTests.Org o = PeopleTests.MakeOrg();
