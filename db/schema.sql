@@ -502,6 +502,7 @@ CREATE TABLE ORG_Position (
   ParentID CHAR(36),
   JobID CHAR(36),
   PositionTypeID CHAR(36),
+  PositionSetting INT,   -- the headcount (职位编制, Position.IsEnableToAddEmp); NULL: no limit
   PRIMARY KEY (ID),
   KEY (UnitID), KEY (ParentID)
 );

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Data;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
@@ -199,7 +200,84 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 				DbUtils.MakeInt32InParam("CheckStatus", status), DbUtils.MakeGuidInParam("PositionID", positionID));
 		}
 
-		public static string IsEnableToChangeEmpTypeToInPosNumType(System.Guid iD, string value1, string value2) { throw new NotImplementedException(); }
-		public static string IsEnableToAddEmp(Guid guid, string v1, string v2, string v3) { throw new NotImplementedException(); }
+		/// <summary>
+		/// Whether an employee of the position may change from oldType to newType (HM_EM_WorkType IDs,
+		/// or EmployeeType names) within the position's headcount: "" when he may, else the message.
+		/// Only a change from a type outside the headcount (InPositionNumber 0) to one inside it takes a place.
+		/// </summary>
+		public static string IsEnableToChangeEmpTypeToInPosNumType(Guid positionId, string newType, string oldType)
+		{
+			if (!IsInPositionNumberType(newType) || IsInPositionNumberType(oldType))
+			{
+				return "";
+			}
+			return CheckFreePlace(positionId);
+		}
+
+		/// <summary>
+		/// Whether one more employee fits the position's headcount: "" when he does, else the message.
+		/// flag "posSame": he stays on the position he holds and takes no further place; flag "1"/"0"
+		/// (a secondment set to take a place of the position or not) decides alone; otherwise he takes a
+		/// place when his type counts in the headcount: the type empType, else empId's present type.
+		/// </summary>
+		public static string IsEnableToAddEmp(Guid positionId, string empId, string empType, string flag)
+		{
+			bool takesPlace;
+			if (flag == "posSame" || flag == "0")
+			{
+				takesPlace = false;
+			}
+			else if (flag == "1")
+			{
+				takesPlace = true;
+			}
+			else if (!string.IsNullOrEmpty(empType))
+			{
+				takesPlace = IsInPositionNumberType(empType);
+			}
+			else
+			{
+				takesPlace = !string.IsNullOrEmpty(empId) && new EmployeeWorkInfo(new Guid(empId)).ISInPositionNumber;
+			}
+			return takesPlace ? CheckFreePlace(positionId) : "";
+		}
+
+		/// <summary>Whether the employee type (an HM_EM_WorkType ID or an EmployeeType name) counts in the headcount.</summary>
+		private static bool IsInPositionNumberType(string type)
+		{
+			int id = (int)(EmployeeType)Enum.Parse(typeof(EmployeeType), type, true);
+			return DbUtils.GetInt32Value(DbUtils.RunScalarCommand("SELECT InPositionNumber FROM HM_EM_WorkType WHERE ID = ?",
+				DbUtils.MakeInt32InParam("ID", id))) == 1;
+		}
+
+		/// <summary>
+		/// "" when the position has a place left in its headcount (ORG_Position.PositionSetting, NULL: no
+		/// limit), else the message. Taken are the holders counted in it (IsInludedInPositionSetting) and
+		/// the pending changes the handlers keep in ORG_Position_EmpCountChangeInfo: arrivals less departures.
+		/// </summary>
+		private static string CheckFreePlace(Guid positionId)
+		{
+			DataTable table;
+			DbUtils.RunSelectCommand(@"SELECT p.Name, p.PositionSetting,
+				(SELECT COUNT(*) FROM ORG_Position_Employee pe WHERE pe.PositionID = p.ID AND pe.IsInludedInPositionSetting = 1) AS Held,
+				(SELECT SUM(c.redployInInNumberOwner + c.unToInActInNumberOwner + c.reengageInNumberOwner
+					+ c.tempTransInInNumberOwner + c.tempTransBackInInNumberOwner
+					- c.redployOutInNumberOwner - c.inToUnActInNumberOwner - c.dimissionInNumberOwner - c.fireInNumberOwner
+					- c.retireInNumberOwner - c.tempTransOutInNumberOwner - c.tempTransBackOutInNumberOwner)
+					FROM ORG_Position_EmpCountChangeInfo c WHERE c.PositionID = p.ID) AS Pending
+				FROM ORG_Position p WHERE p.ID = ?", out table, DbUtils.MakeGuidInParam("ID", positionId));
+			if (table.Rows.Count == 0 || table.Rows[0]["PositionSetting"] == DBNull.Value)
+			{
+				return "";
+			}
+			DataRow row = table.Rows[0];
+			int taken = DbUtils.GetInt32Value(row["Held"]) + DbUtils.GetInt32Value(row["Pending"]);
+			if (taken < DbUtils.GetInt32Value(row["PositionSetting"]))
+			{
+				return "";
+			}
+			return "[" + DbUtils.GetStringValue(row["Name"]) + "] "
+				+ HRResource.GetResource("该操作引起职员所任职位在编人数大于职位编制，操作失败！", "009004025667");
+		}
 	}
 }
