@@ -1,10 +1,16 @@
 using System;
+using System.Configuration;
 using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
 using System.Xml;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
 using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Data;
+using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
 
 namespace WorkflowBF.Tests
@@ -17,13 +23,13 @@ namespace WorkflowBF.Tests
 	/// </summary>
 	public class RunTests
 	{
-		private class Org
+		internal class Org
 		{
 			public User Ann, Bob, Carl;
 			public Guid Manager = Guid.NewGuid(), Clerk = Guid.NewGuid();
 		}
 
-		private static Org MakeOrg()
+		internal static Org MakeOrg()
 		{
 			Org o = new Org();
 			DbUtils.RunCommand("INSERT INTO ORG_Position (ID, ParentID, Name, IsPrincipal) VALUES (?, NULL, 'Manager', 1), (?, ?, 'Clerk', 0)",
@@ -80,13 +86,13 @@ namespace WorkflowBF.Tests
 		}
 
 		/// <summary>The two-step process, defined from its XML description and released.</summary>
-		private static Process DefineProcess()
+		internal static Process DefineProcess()
 		{
 			return Released(DefineDraft(BySupervisor));
 		}
 
 		/// <summary>Ann's application: an instance created, initiated and started, the start step acted on by Ann.</summary>
-		private static ProcessInstance Apply(Process process, User applicant)
+		internal static ProcessInstance Apply(Process process, User applicant)
 		{
 			ProcessInstance pi = new WorkflowExecuteServiceProvider().CreateProcessInstance(process);
 			pi.Initiate();
@@ -435,7 +441,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(2, ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Ann.Owner).Count);
 			Assert.Equal(first.Id, ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Bob.Owner)[0].Id);
 			ProcessInstanceCollection terminated = ProcessInstanceFactory.Instance.GetProcessInstanceList(o.Ann.Owner, Guid.Empty,
-				(int)ProcessInstanceState.Terminated, DateTime.MinValue, DateTime.MinValue);
+				(int)ProcessInstanceState.Terminated, DateTime.Today, DateTime.Today.AddDays(1));
 			Assert.Equal(1, terminated.Count);
 			Assert.Equal(second.Id, terminated[0].Id);
 			Assert.Contains("<Name>Approve</Name>", first.ToXml().OuterXml);
@@ -502,6 +508,52 @@ namespace WorkflowBF.Tests
 				bobs.Rows[1]["FUrl"]);
 			Assert.Contains("http://hr.example/Login.aspx", (string)bobs.Rows[1]["FContent"]);
 			Assert.Equal(2, Messages(ann).Rows.Count);
+		}
+	}
+
+	/// <summary>Form-based instances, in a web request whose session a user signed in to.</summary>
+	[Collection("System.Web")]
+	public class RunWebTests
+	{
+		[Fact]
+		public void RUN7_AFormBasedInstanceKeepsItsFormsValuesThroughTheSessionsConnection()
+		{
+			RunTests.Org o = RunTests.MakeOrg();
+			Process process = RunTests.DefineProcess();
+			ProcessFormKeyData days = ProcessFormKeyData.GetInstance(process, "Days");
+			Guid form = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", form));
+			DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, FormItemType, Name, TagName, KeyDataID) VALUES (?, ?, ?, 'days', 'input', ?)",
+				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", form),
+				DbUtils.MakeInt32InParam("", (int)Kingdee.ERP.HRMS.Form.FormItemType.InputText), DbUtils.MakeGuidInParam("", days.ID));
+			// the XPDL engine's definition of the same process names its form
+			DbUtils.RunCommand(@"INSERT INTO t_Wf_defProcess (FProcessID, FormId, FCode, FName, FCreateDate, FPublishStatus, FValidFrom, FValidTo)
+				VALUES (?, ?, 'Leave', 'Leave', NOW(), 1, NOW(), NOW())", DbUtils.MakeNVarCharInParam("", process.Id.ToString(), 255), DbUtils.MakeGuidInParam("", form));
+			ProcessInstance pi = RunTests.Apply(process, o.Ann);
+			pi.FormDataString = "<FORMDATA><Type>FormItem</Type></FORMDATA>";
+
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+			try
+			{
+				SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+					new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
+				if (configSystem != null) configSystem.SetValue(null, clientConfig);
+				WebUtils.CurrentUser = o.Ann;
+
+				IProcessData data = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).ProcessData;
+				data.SetValue(days, "3");
+				pi.ProcessData = data;
+
+				ProcessInstance read = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id);
+				Assert.True(read.IsUseForm);
+				Assert.Equal("3", read.ProcessData.GetString(days));
+			}
+			finally
+			{
+				HttpContext.Current = null;
+			}
 		}
 	}
 }
