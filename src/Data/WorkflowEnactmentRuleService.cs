@@ -331,21 +331,23 @@ namespace Kingdee.ERP.HRMS.Data
 					activities.Add(from, to);
 				}
 
+				Dictionary<Guid, Guid> variants = new Dictionary<Guid, Guid>();
+				foreach (DataRow v in Select("SELECT * FROM Wf_ProcesseVariants WHERE ProcessId = ?", id).Rows)
+				{
+					variants[DbUtils.GetGuidValue(v["Id"])] = InsertProcessVariant(DbUtils.ConnectionString, Guid.NewGuid(), copyId, DbUtils.GetInt32Value(v["DataType"]), DbUtils.GetStringValue(v["Name"]),
+						DbUtils.GetValue(v["Name_CHT"]) as string, DbUtils.GetValue(v["Name_EN"]) as string, DbUtils.GetValue(v["DefaultValue"]) as string);
+				}
+
 				Dictionary<Guid, Guid> participants = new Dictionary<Guid, Guid>();
 				foreach (DataRow r in Select("SELECT * FROM Wf_Participants WHERE ProcessId = ?", id).Rows)
 				{
 					Guid to = Guid.NewGuid();
-					InsertParticipant(to, copyId, DbUtils.GetGuidValue(r["ParticipantId"]), DbUtils.GetInt32Value(r["ParticipantType"]),
+					InsertParticipant(to, copyId, VariantFollowing(DbUtils.GetGuidValue(r["ParticipantId"]), DbUtils.GetInt32Value(r["ParticipantType"]), variants), DbUtils.GetInt32Value(r["ParticipantType"]),
 						DbUtils.GetStringValue(r["Name"]), DbUtils.GetValue(r["Name_CHT"]) as string, DbUtils.GetValue(r["Name_EN"]) as string,
 						DbUtils.GetStringValue(r["Description"]));
 					participants.Add(DbUtils.GetGuidValue(r["Id"]), to);
 				}
 
-				foreach (DataRow v in Select("SELECT * FROM Wf_ProcesseVariants WHERE ProcessId = ?", id).Rows)
-				{
-					InsertProcessVariant(DbUtils.ConnectionString, Guid.NewGuid(), copyId, DbUtils.GetInt32Value(v["DataType"]), DbUtils.GetStringValue(v["Name"]),
-						DbUtils.GetValue(v["Name_CHT"]) as string, DbUtils.GetValue(v["Name_EN"]) as string, DbUtils.GetValue(v["DefaultValue"]) as string);
-				}
 				foreach (DataRow r in Select("SELECT * FROM Wf_ProcessAttributes WHERE ProcessId = ?", id).Rows)
 				{
 					AddProcessAttribute(copyId, DbUtils.GetStringValue(r["AttributeKey"]), DbUtils.GetValue(r["AttributeValue"]) as string, DbUtils.GetInt32Value(r["DataType"]));
@@ -494,13 +496,14 @@ namespace Kingdee.ERP.HRMS.Data
 		/// </summary>
 		private void ImportDefinition(Guid processId, XmlNode header, XmlNode body, bool useNewIds, HashSet<Guid> existing)
 		{
-			foreach (XmlNode node in header.SelectNodes("Participant"))
-			{
-				CreateParticipant(processId, node, useNewIds);
-			}
+			Dictionary<Guid, Guid> variants = new Dictionary<Guid, Guid>();
 			foreach (XmlNode node in header.SelectNodes("Variant"))
 			{
-				CreateProcessVariant(processId, node, useNewIds);
+				variants[XmlUtils.GetGuid(node, "Id")] = CreateProcessVariant(processId, node, useNewIds);
+			}
+			foreach (XmlNode node in header.SelectNodes("Participant"))
+			{
+				CreateParticipant(processId, node, useNewIds, variants);
 			}
 			foreach (XmlNode item in header.SelectNodes("Attributes/Item"))
 			{
@@ -763,7 +766,7 @@ namespace Kingdee.ERP.HRMS.Data
 
 		public Guid CreateParticipant(Guid id, XmlNode node)
 		{
-			return CreateParticipant(id, node, true);
+			return CreateParticipant(id, node, true, new Dictionary<Guid, Guid>());
 		}
 
 		/// <summary>Drops the participant and its links to activities.</summary>
@@ -793,13 +796,21 @@ namespace Kingdee.ERP.HRMS.Data
 			});
 		}
 
-		private Guid CreateParticipant(Guid processId, XmlNode node, bool useNewIds)
+		private Guid CreateParticipant(Guid processId, XmlNode node, bool useNewIds, Dictionary<Guid, Guid> variants)
 		{
 			Guid id = IdOf(node, useNewIds);
-			InsertParticipant(id, processId, XmlUtils.GetGuid(node, "ParticipantId"), XmlUtils.GetInt32(node, "ParticipantType"),
+			int type = XmlUtils.GetInt32(node, "ParticipantType");
+			InsertParticipant(id, processId, VariantFollowing(XmlUtils.GetGuid(node, "ParticipantId"), type, variants), type,
 				XmlUtils.GetString(node, "Name"), XmlUtils.GetString(node, "Name_CHT"), XmlUtils.GetString(node, "Name_EN"),
 				XmlUtils.GetString(node, "Description"));
 			return id;
+		}
+
+		/// <summary>A process-variable participant names the variable: it follows the variable to its new id.</summary>
+		private static Guid VariantFollowing(Guid participantId, int participantType, Dictionary<Guid, Guid> variants)
+		{
+			Guid copy;
+			return participantType == (int)Kingdee.ERP.HRMS.Base.Workflow.ParticipantType.ProcessVariant && variants.TryGetValue(participantId, out copy) ? copy : participantId;
 		}
 
 		private void InsertParticipant(Guid id, Guid processId, Guid participantId, int participantType, string name, string nameCht, string nameEn, string description)

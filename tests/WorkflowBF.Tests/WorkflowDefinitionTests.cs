@@ -179,6 +179,28 @@ namespace WorkflowBF.Tests
 		}
 
 		[Fact]
+		public void DEF2_DEF9_AVariableParticipantFollowsItsVariableIntoTheImportAndTheClone()
+		{
+			Guid variable = Guid.NewGuid();
+			XmlDocument xml = Description(Unique("var-"));
+			XmlNode header = xml.SelectSingleNode("/Process/Header");
+			header.SelectSingleNode("Variant/Id").InnerText = variable.ToString();
+			XmlDocumentFragment deputy = xml.CreateDocumentFragment();
+			deputy.InnerXml = "<Participant><Id>" + Guid.NewGuid() + "</Id><Name>Deputy</Name><Description /><ParticipantType>7</ParticipantType>"
+				+ "<ParticipantName>Days</ParticipantName><ParticipantId>" + variable + "</ParticipantId></Participant>";
+			header.AppendChild(deputy);
+
+			Process process = ProcessFactory.Instance.CreateProcess(xml, true);
+			Process copy = null;
+			ProcessFactory.Instance.Clone(process, ref copy);
+			foreach (Process p in new[] { process, copy })
+			{
+				Participant participant = p.Participants.Cast<Participant>().Single(x => x.Name == "Deputy");
+				Assert.Equal(p.Variants.Cast<ProcessVariant>().Single().Id, participant.ParticipantId);
+			}
+		}
+
+		[Fact]
 		public void DEF2_XmlNamingAnUnknownParticipantDefinesNothing()
 		{
 			XmlDocument xml = Description(Unique("bad-"));
