@@ -306,6 +306,7 @@ CREATE TABLE HM_Employees (
   ReInPosType INT,
   Sex INT,
   Status INT,
+  Email VARCHAR(100),
   IDCardID VARCHAR(50),
   Passport VARCHAR(50),
   Birthday DATETIME(3),
