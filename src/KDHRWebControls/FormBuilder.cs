@@ -738,7 +738,7 @@ namespace Kingdee.ERP.HRMS.KDHRWebControls
 				if(key.ToLower() == "type")
 				{
 					string value = htmlControl.Attributes[key].ToLower();
-					if (value == "submit" || value == "img" || value == "reset")
+					if (value == "submit" || value == "image" || value == "reset")
 					{     
 						return true; 
 					}

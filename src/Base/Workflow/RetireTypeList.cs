@@ -14,19 +14,19 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             functionFrame = @"		
 		function {0}(itemName)
-		{{
+		{{{{
 			var rtvalue = GeneralSearch('Wf_biz_RetireType','false',10,'KD01','','name');
 			
 			if(rtvalue != null)
-			{{
+			{{{{
 					var result = '';
 					if(rtvalue.id != 'cancel')
-					{{
+					{{{{
 						document.forms[0].elements['MyForm_'+itemName].value = rtvalue.name;	
 						document.forms[0].elements['MyForm_'+itemName+'_hd_id'].value = rtvalue.id;	
-					}}
-				}}
-		}}
+					}}}}
+				}}}}
+		}}}}
 ";
         }
 

@@ -131,7 +131,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
       for (int i = 0; i < systemRefMapping.Count; i++)
       {
         ISystemDataRef sysData = systemRefMapping[i] as ISystemDataRef;
-        if (sysData.Index == 14)
+        if (sysData.Index == 14 || sysData.Index == 100)
           continue;
 
         string sName;

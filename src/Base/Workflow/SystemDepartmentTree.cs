@@ -27,16 +27,16 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             functionFrame = @"
 		function {0}(itemName)//{1}
-		{{
+		{{{{
 			var rtnValue = GeneralSearch('{2}',false,10,'{3}','','');
 					
 			if(rtnValue != null)
-			{{	
+			{{{{	
 				document.forms[0].elements['MyForm_'+itemName].value=rtnValue.name;//显示的名称
 				document.forms[0].elements['MyForm_'+itemName+'_hd_id'].value=rtnValue.id; //实际存放的id		
 				//__doPostBack('refresh','');
-			}}			
-		}}
+			}}}}			
+		}}}}
 ";
 		}
 

@@ -26,66 +26,66 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			functionFrame = @"
 				var isCheckPosition=false;//是否需要检查position
 				function getEmpItem()
-				{{
+				{{{{
 					var result = '';
 					var elements = document.forms[0].elements;
 					for( i=0;i< elements.length;i++)
-					{{
+					{{{{
 						if(elements.item(i).item_type=='employee')
-						{{
+						{{{{
 							//alert(elements.item(i).value);
 							result = elements.item(i).value;
 							break;
-						}}
-					}}	
+						}}}}
+					}}}}	
 					return result;
-				}}
+				}}}}
 
 				function getPostionItem()
-				{{
+				{{{{
 					var result = '';
 					var elements = document.forms[0].elements;
 					for( i=0;i< elements.length;i++)
-					{{
+					{{{{
 						if(elements.item(i).item_type=='position')
-						{{
+						{{{{
 							isCheckPosition=true;
 							//alert(elements.item(i));
 							result = elements.item(i).value;
 							//result = document.forms[0].elements[elements.item(i).id+'_hd_id'].value;
 							break;
-						}}
-					}}	
+						}}}}
+					}}}}	
 					return result;
-				}}
+				}}}}
 
 				function {0}(itemName)
-				{{
+				{{{{
 					var rtnValue, url, title, feature;
 
 					url = '{1}?CustomRootItemData={{0}}&positionId=';
 					positionId = getPostionItem();
 					
 					if(isCheckPosition)
-					{{
+					{{{{
 						if(positionId=='')
-						{{
+						{{{{
 							alert('" + HRResource.GetResource("请先选择职位信息", "009004025580") + @"');
 							return;
-						}}
-					}}
+						}}}}
+					}}}}
 					else 
-					{{
+					{{{{
 						//post到后台,取得positionId
 						var empId = getEmpItem();
 						if(empId.length<1)
-						{{
+						{{{{
 							alert('" + HRResource.GetResource("请先选择职员", "009004025581") + @"');
 							return;
-						}}
+						}}}}
 						var posturl = encodeURI('../workflow/ClientGetData.aspx?source=getpositionid&emid=' + empId);
 						positionId = PostDataText(posturl,'');				
-					}}
+					}}}}
 
 					url = url + positionId;
 					//alert(url);
@@ -95,11 +95,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					rtnValue = showDialogBox(dialogboxUrl, url, title, feature);
 							
 					if(rtnValue != null)
-					{{	
+					{{{{	
 						document.forms[0].elements['MyForm_'+itemName].value=rtnValue.name;//显示的名称
 						document.forms[0].elements['MyForm_'+itemName+'_hd_id'].value=rtnValue.uniqueId; //实际存放的id		
-					}}			
-				}}
+					}}}}			
+				}}}}
 		";
 		}
 

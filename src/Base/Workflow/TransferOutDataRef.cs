@@ -81,7 +81,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				}
 				else if(data.GetTempValue(TransferOutHandler.TransferInfoIDName)!=null)//在流程过程中处理
 				{
-					return VocationHandler.GetVacationList(new Guid(data.GetTempValue(TransferOutHandler.TransferInfoIDName)));
+					return TransferInHandler.GetTransferOutList(new Guid(data.GetTempValue(TransferOutHandler.TransferInfoIDName)));
 				}
 				else
 				{
