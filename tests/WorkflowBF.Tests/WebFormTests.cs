@@ -71,4 +71,94 @@ namespace WorkflowBF.Tests
 			Assert.NotNull(en.SelectSingleNode("//TreeNode[@ID='**3']/TreeNode[@ID='interviewee.name']"));
 		}
 	}
+
+	/// <summary>Pickers attached to form fields; they read and write the ASP.NET session.</summary>
+	[Collection("System.Web")]
+	public class WebFormPickerTests
+	{
+		/// <summary>A request whose session is empty.</summary>
+		internal static void NewRequest()
+		{
+			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
+			// read App.config outside a web host; the client one is put back.
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
+			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
+		}
+
+		/// <summary>A one-field form; the field is typed in by the step's performer through the picker of that input mode.</summary>
+		internal static FormItem StoreField(int inputMode, out Form form)
+		{
+			Guid formId = Guid.NewGuid(), id = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", formId));
+			DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, FormItemType, Name, TagName, ValueSource, InputMode) VALUES (?, ?, ?, 'fld', 'input', 1, ?)",
+				DbUtils.MakeGuidInParam("", id), DbUtils.MakeGuidInParam("", formId),
+				DbUtils.MakeInt32InParam("", (int)FormItemType.FormItemType_HtmlInputText), DbUtils.MakeInt32InParam("", inputMode));
+			form = FormFactory.Instance.GetForm(formId);
+			return FormItemFactory.Instance.GetFormItem(id);
+		}
+
+		/// <summary>The field in a cell, handed to the picker as FormBuilder hands it; gives the cell and the picker's script.</summary>
+		private static Control Attach(int inputMode, FormItem item, ProcessFormData data, bool edit, out string script)
+		{
+			HtmlGenericControl cell = new HtmlGenericControl("td");
+			HtmlInputText input = new HtmlInputText();
+			input.ID = item.Name;
+			cell.Controls.Add(input);
+			ISystemDataTree picker = SystemDataTreeManager.Instance[inputMode];
+			picker.RightCode = "C01,C02";
+			picker.ProcessControl(input, item, data, edit);
+			script = picker.GetJavaScriptBody(string.Empty);
+			return cell;
+		}
+
+		[Fact]
+		public void WF4_EmployeeAndUnitPickersShowTheStoredChoiceAndSearchWithinTheRange()
+		{
+			NewRequest();
+			Form form;
+			FormItem employeeField = StoreField(3, out form);
+			ProcessFormData data = new ProcessFormData(form);
+			Guid emp = Guid.NewGuid();
+			data.SetValue(employeeField, "Carl");
+			data.SetValueID(employeeField, emp.ToString());
+			string script;
+
+			Control cell = Attach(3, employeeField, data, true, out script);
+
+			HtmlInputText text = (HtmlInputText)cell.Controls[0];
+			Assert.Equal("Carl", text.Value);
+			Assert.Equal("readonly", text.Attributes["readonly"]);
+			HtmlInputHidden id = (HtmlInputHidden)cell.Controls[1];
+			Assert.Equal("fld_hd_id", id.ID);
+			Assert.Equal(emp.ToString(), id.Value);
+			Assert.Equal("employee", id.Attributes["item_type"]);
+			Assert.Equal("false", id.Attributes["IsKeyData"]);
+			Assert.StartsWith("<img src=\"../images/lookup.gif\" width=\"18\" height=\"18\" onclick=\"showemployeesselecttree('fld');\"",
+				((System.Web.UI.WebControls.Literal)cell.Controls[2]).Text);
+			Assert.Equal(emp.ToString(), HttpContext.Current.Session["WorkflowEmployeeID"]);
+			Assert.Contains("function showemployeesselecttree(itemName)", script);
+			Assert.Contains("GeneralSearch('employee',false,10,'C01,C02','status=1','select');", script);
+			Assert.Contains("elements['MyForm_'+itemName+'_hd_id'].value=rtnValue.id;", script);
+			Assert.Contains("__doPostBack('refresh','');", script);
+
+			// the unit picker's script went through string.Format twice and threw FormatException
+			FormItem unitField = StoreField(1, out form);
+			cell = Attach(1, unitField, new ProcessFormData(form), true, out script);
+			Assert.Contains("GeneralSearch('orgunit',false,10,'C01,C02','','');", script);
+			Assert.Contains("{\n", script.Replace("\r", ""));
+			// nothing chosen yet: an empty id and an empty text
+			Assert.Equal("", ((HtmlInputHidden)cell.Controls[1]).Value);
+			Assert.Equal("", ((HtmlInputText)cell.Controls[0]).Value);
+			Assert.Equal(3, cell.Controls.Count);
+
+			// a step that may only read the field gets no lookup and no script
+			cell = Attach(1, unitField, null, false, out script);
+			Assert.Equal(2, cell.Controls.Count);
+			Assert.Null(script);
+		}
+	}
 }
