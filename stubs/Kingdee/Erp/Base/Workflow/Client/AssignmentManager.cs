@@ -18,7 +18,7 @@ namespace Kingdee.Erp.Base.Workflow.Client
 	/// HRMS_Users id) or the userId given; the outs give the instance id, the first assignment and
 	/// the activities started (as a list, or as a table of their names by id).
 	/// </summary>
-	public class AssignmentManager
+	public partial class AssignmentManager
 	{
 		public static void StartProcess(string processId, string businessObjId, string resourceId, string userId, string resourceName, string resoucePosId, out string processInstId, out ArrayList activitInstanceInforList)
 		{
