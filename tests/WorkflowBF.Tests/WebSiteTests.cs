@@ -1,0 +1,164 @@
+using System;
+using System.Collections;
+using System.Text.RegularExpressions;
+using Kingdee.BOS.SystemFramework;
+using Kingdee.Erp.Base.Workflow.Client;
+using Kingdee.ERP.HRMS.Base.Workflow;
+using Kingdee.ERP.HRMS.Data;
+using Kingdee.ERP.HRMS.Form;
+using Xunit;
+
+namespace WorkflowBF.Tests
+{
+	/// <summary>
+	/// The workflow form page of the example site (site/MessageCenter/WorkflowForm.aspx), requested as a
+	/// browser does. Carl applies for leave; the XPDL process has his manager Max approve it, then the
+	/// director Dora. The form: days (a required number), start (a date), agree (yes/no drop-down),
+	/// deputy (employee picker), unit (reference: the unit of whoever fills the form), a radio pair.
+	/// </summary>
+	[Collection("System.Web")]
+	public class WebSiteTests
+	{
+		private const string Page = "MessageCenter/WorkflowForm.aspx";
+
+		private class Leave
+		{
+			public PeopleTests.Org Org;
+			public Guid Form, Instance, Approve = Guid.NewGuid(), Confirm = Guid.NewGuid();
+			public Guid Days, Start, Agree, Deputy, Unit, Yes, No;
+			public string ProcessId, Assignment;
+			private int sequence;
+
+			public Guid Item(Guid parent, FormItemType type, string name, string tag, params object[] columns)
+			{
+				Guid id = Guid.NewGuid();
+				DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, ParentId, Sequence, FormItemType, Name, TagName) VALUES (?, ?, ?, ?, ?, ?, ?)",
+					DbUtils.MakeGuidInParam("", id), DbUtils.MakeGuidInParam("", Form),
+					DbUtils.MakeNVarCharInParam("", parent == Guid.Empty ? null : parent.ToString(), 36), DbUtils.MakeInt32InParam("", sequence++),
+					DbUtils.MakeInt32InParam("", (int)type), DbUtils.MakeNVarCharInParam("", name, 255), DbUtils.MakeNVarCharInParam("", tag, 50));
+				for (int i = 0; i < columns.Length; i += 2)
+					DbUtils.RunCommand("UPDATE Frm_FormItems SET " + columns[i] + " = ? WHERE Id = ?",
+						DbUtils.MakeInt32InParam("", Convert.ToInt32(columns[i + 1])), DbUtils.MakeGuidInParam("", id));
+				foreach (Guid activity in new[] { Approve, Confirm })
+					DbUtils.RunCommand("INSERT INTO Frm_FormItemActivities (FormItemId, ActivityId, AllowRead, AllowEdit) VALUES (?, ?, 1, ?)",
+						DbUtils.MakeGuidInParam("", id), DbUtils.MakeGuidInParam("", activity), DbUtils.MakeBitInParam("", activity == Approve));
+				return id;
+			}
+
+			public void Attribute(Guid item, string name, string value)
+			{
+				DbUtils.RunCommand("INSERT INTO Frm_FormItemAttributes (FormItemId, Sequence, Name, Value) VALUES (?, ?, ?, ?)",
+					DbUtils.MakeGuidInParam("", item), DbUtils.MakeInt32InParam("", sequence++),
+					DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeNVarCharInParam("", value, 0));
+			}
+		}
+
+		/// <summary>Carl's leave application, started: its first assignment is Max's.</summary>
+		private static Leave Apply()
+		{
+			Leave l = new Leave();
+			l.Org = PeopleTests.MakeOrg();
+			l.Form = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", l.Form));
+			l.Item(Guid.Empty, FormItemType.FormItemType_HtmlGeneric, "head", "head");
+			Guid body = l.Item(Guid.Empty, FormItemType.FormItemType_HtmlGeneric, "body", "body");
+			Guid form = l.Item(body, FormItemType.FormItemType_HtmlGeneric, "form", "form");
+			Guid cell = l.Item(form, FormItemType.FormItemType_HtmlGeneric, "cell", "div");
+			l.Days = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "days", "input", "ValueSource", 1, "InputDataType", (int)IuputDataType.Number, "AllowNull", 0);
+			l.Start = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "start", "input", "ValueSource", 1, "InputDataType", (int)IuputDataType.Date);
+			l.Agree = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "agree", "input", "ValueSource", 1, "InputMode", 106);
+			l.Deputy = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "deputy", "input", "ValueSource", 1, "InputMode", 3);
+			l.Unit = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "unit", "input", "ValueSource", 2, "SystemRefType", 3);
+			l.Yes = l.Item(cell, FormItemType.FormItemType_HtmlInputRadioButton, "rdoYes", "input", "ValueSource", 1);
+			l.Attribute(l.Yes, "name", "paid");
+			l.Attribute(l.Yes, "value", "Y");
+			l.No = l.Item(cell, FormItemType.FormItemType_HtmlInputRadioButton, "rdoNo", "input", "ValueSource", 1);
+			l.Attribute(l.No, "name", "paid");
+			l.Attribute(l.No, "value", "N");
+
+			l.ProcessId = Guid.NewGuid().ToString();
+			string xpdl = "<Package Id='Global'><WorkflowProcesses><WorkflowProcess Id='" + l.ProcessId + "' Name='Leave'><Participants>"
+				+ "<Participant Id='manager' Name='manager'><ParticipantType Type='RELATION'/><ExtendedAttributes><ExtendedAttribute Name='relationType'>1</ExtendedAttribute></ExtendedAttributes></Participant>"
+				+ "<Participant Id='dora' Name='dora' ParterId='" + l.Org.Dora + "'><ParticipantType Type='HUMAN'/></Participant></Participants><Activities>"
+				+ "<Activity Id='s' Name='start'><Route/></Activity>"
+				+ "<Activity Id='" + l.Approve + "' Name='Approve'><Implementation><Tool Id='t'/></Implementation><Performer>manager</Performer></Activity>"
+				+ "<Activity Id='" + l.Confirm + "' Name='Confirm'><Implementation><Tool Id='t'/></Implementation><Performer>dora</Performer></Activity>"
+				+ "<Activity Id='e' Name='end'><Route/></Activity></Activities><Transitions>"
+				+ "<Transition Id='t1' From='s' To='" + l.Approve + "'/><Transition Id='t2' From='" + l.Approve + "' To='" + l.Confirm + "'/><Transition Id='t3' From='" + l.Confirm + "' To='e'/>"
+				+ "</Transitions><ExtendedAttributes><ExtendedAttribute Name='StartActivity'>s</ExtendedAttribute></ExtendedAttributes></WorkflowProcess></WorkflowProcesses></Package>";
+			DbUtils.RunCommand("INSERT INTO t_wf_DefProcess (FProcessID, FormId, FCode, FName, FProcessXml, FPublishStatus, FCreateDate, FValidFrom, FValidTo) VALUES (?, ?, ?, 'Leave', ?, 1, ?, ?, ?)",
+				DbUtils.MakeNVarCharInParam("", l.ProcessId, 36), DbUtils.MakeGuidInParam("", l.Form),
+				DbUtils.MakeNVarCharInParam("", "CODE_" + l.ProcessId, 255), DbUtils.MakeTextInParam("", xpdl), DbUtils.MakeDateTimeInParam("", DateTime.Today),
+				DbUtils.MakeDateTimeInParam("", DateTime.Today), DbUtils.MakeDateTimeInParam("", DateTime.Today.AddYears(1)));
+
+			// the application as Carl filled it in
+			Form model = FormFactory.Instance.GetForm(l.Form);
+			ProcessFormData data = new ProcessFormData(model);
+			data.SetValue(Field(l.Days), "3");
+			data.SetValue(Field(l.Start), "2030-05-02");
+			data.SetValue(Field(l.Agree), "1");
+			data.SetValue(Field(l.Deputy), "Ann " + l.Org.Tag);
+			data.SetValueID(Field(l.Deputy), l.Org.Ann.ToString());
+			data.SetValue(Field(l.Yes), "Y");
+			l.Instance = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
+				DbUtils.MakeGuidInParam("", l.Instance), DbUtils.MakeNVarCharInParam("", l.ProcessId, 36), DbUtils.MakeTextInParam("", data.CopyToXmlString()),
+				DbUtils.MakeDateTimeInParam("", DateTime.Now), DbUtils.MakeGuidInParam("", l.Org.Carl));
+			string instance;
+			ArrayList next;
+			AssignmentManager.StartProcess(new KDConnectionInfo { UserID = l.Org.CarlUser.ToString() }, l.ProcessId, l.Instance.ToString(),
+				"Leave", "Leave of Carl", "", "", out instance, out l.Assignment, out next);
+			return l;
+		}
+
+		private static FormItem Field(Guid id)
+		{
+			return FormItemFactory.Instance.GetFormItem(id);
+		}
+
+		private static string Account(Guid user)
+		{
+			return "u" + user.ToString("N");
+		}
+
+		private static string Tag(string html, string name)
+		{
+			return Regex.Match(html, "<(input|select)[^>]*name=\"MyForm\\$" + Regex.Escape(name) + "\"[^>]*>").Value;
+		}
+
+		[Fact]
+		public void WF1_WF5_WF7_ApproverSeesTheStoredFormFilledFromTheProcessData()
+		{
+			Leave l = Apply();
+			SiteClient max = new SiteClient(Account(l.Org.MaxUser));
+
+			string html = max.Get(Page, "AssignmentID=" + l.Assignment);
+
+			Assert.Equal(200, max.Status);
+			// the page is the form: its head gets the styles, scripts and picker functions, the body the toolbar hook
+			Assert.Contains("<script language=\"javascript\" src=\"../js/public.js\"></script>", html);
+			Assert.Contains("function showemployeesselecttree(itemName)", html);
+			Assert.Contains("onload=\"createToolBar()\"", html);
+			Assert.Contains("value=\"3\"", Tag(html, "days"));
+			Assert.Contains("value=\"2030-05-02\"", Tag(html, "start"));
+			Assert.Contains("onfocus=\"calendar(&#39;date&#39;);\"", Tag(html, "start"));
+			// WF5: yes/no is a drop-down showing the stored choice
+			Assert.Matches("<select name=\"MyForm\\$agree\"[^>]*>\\s*<option selected=\"selected\" value=\"1\">是</option>\\s*<option value=\"0\">否</option>", html);
+			// the employee picker: the stored name read-only, its id hidden, the lookup
+			Assert.Contains("value=\"Ann " + l.Org.Tag + "\"", Tag(html, "deputy"));
+			Assert.Contains("readonly=\"readonly\"", Tag(html, "deputy"));
+			Assert.Contains("value=\"" + l.Org.Ann + "\"", Tag(html, "deputy_hd_id"));
+			Assert.Contains("onclick=\"showemployeesselecttree('deputy');\"", html);
+			// WF7: the reference names the unit of the one who fills the form, with its id
+			Assert.Contains("value=\"Sales " + l.Org.Tag + "\"", Tag(html, "unit"));
+			Assert.Contains("value=\"" + l.Org.Dept + "\"", Tag(html, "unit_hd_id"));
+			Assert.Contains("checked", Tag(html, "paid").Length > 0 ? Tag(html, "paid") : Regex.Match(html, "<input[^>]*value=\"Y\"[^>]*>").Value);
+
+			// Dora has no assignment here: she may read the form, not edit it
+			string read = new SiteClient(Account(l.Org.DoraUser)).Get(Page, "AssignmentID=" + l.Assignment);
+			Assert.Contains("readonly=\"readonly\"", Tag(read, "days"));
+			Assert.Contains("disabled=\"disabled\"", Tag(read, "agree"));
+			Assert.DoesNotContain("lookup.gif", read);
+		}
+	}
+}
