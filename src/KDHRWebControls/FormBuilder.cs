@@ -750,6 +750,9 @@ namespace Kingdee.ERP.HRMS.KDHRWebControls
 		private bool DesignProcess(Control control,FormItem item)
 		{
 			control.ID = item.Name;    
+			// Mono renders a radio group's bare name, .NET "MyForm$name"; LoadPostData reads only the latter.
+			HtmlInputRadioButton radio = control as HtmlInputRadioButton;
+			if (radio != null && Type.GetType("Mono.Runtime") != null) radio.Name = UniqueID + IdSeparator + radio.Name;
             
 			if (IsInputControl(item))
 			{

@@ -168,14 +168,16 @@ namespace WorkflowBF.Tests
 			return Send("GET", path, query, null);
 		}
 
-		/// <summary>Posts the page back: its hidden fields, __EVENTTARGET and the fields given (name, value, ...).</summary>
+		/// <summary>Posts the page back as a browser does (its enabled fields as they are shown), with __EVENTTARGET and the fields given (name, value, ...).</summary>
 		public string PostBack(string path, string query, string eventTarget, params string[] fields)
 		{
 			Dictionary<string, string> form = new Dictionary<string, string>();
-			foreach (Match hidden in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+			foreach (Match input in Regex.Matches(Html, "<(input|select)[^>]*>(\\s*<option[^>]*>[^<]*</option>)*"))
 			{
-				Match name = Regex.Match(hidden.Value, "name=\"([^\"]*)\""), value = Regex.Match(hidden.Value, "value=\"([^\"]*)\"");
-				if (name.Success)
+				Match name = Regex.Match(input.Value, "name=\"([^\"]*)\""), type = Regex.Match(input.Value, "type=\"([^\"]*)\"");
+				Match value = Regex.Match(input.Groups[1].Value == "select" ? Regex.Match(input.Value, "<option selected[^>]*>").Value : input.Value, "value=\"([^\"]*)\"");
+				bool unchecked_ = (type.Groups[1].Value == "radio" || type.Groups[1].Value == "checkbox") && !input.Value.Contains("checked");
+				if (name.Success && !unchecked_ && !input.Value.Contains("disabled="))
 					form[name.Groups[1].Value] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "";
 			}
 			form["__EVENTTARGET"] = eventTarget;

@@ -121,6 +121,19 @@ namespace WorkflowBF.Tests
 			return "u" + user.ToString("N");
 		}
 
+		private static int Status(string assignment)
+		{
+			return Convert.ToInt32(DbUtils.RunScalarCommand("SELECT FStatus FROM t_wf_runassignment WHERE FID = ?", DbUtils.MakeNVarCharInParam("", assignment, 36)));
+		}
+
+		/// <summary>The instance's form data as stored.</summary>
+		private static ProcessFormData Stored(Leave l)
+		{
+			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(l.Form));
+			data.Load(ProcessInstanceFactory.Instance.GetProcessInstanceFormData(l.Instance));
+			return data;
+		}
+
 		private static string Tag(string html, string name)
 		{
 			return Regex.Match(html, "<(input|select)[^>]*name=\"MyForm\\$" + Regex.Escape(name) + "\"[^>]*>").Value;
@@ -152,13 +165,48 @@ namespace WorkflowBF.Tests
 			// WF7: the reference names the unit of the one who fills the form, with its id
 			Assert.Contains("value=\"Sales " + l.Org.Tag + "\"", Tag(html, "unit"));
 			Assert.Contains("value=\"" + l.Org.Dept + "\"", Tag(html, "unit_hd_id"));
-			Assert.Contains("checked", Tag(html, "paid").Length > 0 ? Tag(html, "paid") : Regex.Match(html, "<input[^>]*value=\"Y\"[^>]*>").Value);
+			Assert.Matches("<input value=\"Y\" id=\"MyForm_rdoYes\" type=\"radio\" name=\"MyForm\\$paid\" checked=\"checked\" />", html);
 
 			// Dora has no assignment here: she may read the form, not edit it
 			string read = new SiteClient(Account(l.Org.DoraUser)).Get(Page, "AssignmentID=" + l.Assignment);
 			Assert.Contains("readonly=\"readonly\"", Tag(read, "days"));
 			Assert.Contains("disabled=\"disabled\"", Tag(read, "agree"));
 			Assert.DoesNotContain("lookup.gif", read);
+		}
+
+		[Fact]
+		public void WF2_PostedValuesAreCheckedStoredAndTheSubmitMovesTheProcessOn()
+		{
+			Leave l = Apply();
+			SiteClient max = new SiteClient(Account(l.Org.MaxUser));
+			max.Get(Page, "AssignmentID=" + l.Assignment);
+
+			// a number field with letters: refused, nothing stored, the assignment stays open
+			string html = max.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo", "MyForm$days", "five");
+			Assert.Contains("alert('", html);
+			Assert.Contains("必须是数字", html);
+			Assert.Equal(0, Status(l.Assignment));
+			Assert.Equal("3", Stored(l).GetString(Field(l.Days)));
+
+			// the radio group posts under the name it is rendered with
+			string paid = Regex.Match(html, "id=\"MyForm_rdoNo\" type=\"radio\" name=\"([^\"]*)\"").Groups[1].Value;
+			html = max.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo", "MyForm$days", "5", "MyForm$start", "2030-06-01",
+				"MyForm$agree", "0", paid, "N");
+
+			Assert.Contains("alert('已提交。');", html);
+			ProcessFormData data = Stored(l);
+			Assert.Equal("5", data.GetString(Field(l.Days)));
+			Assert.Equal("2030-06-01", data.GetString(Field(l.Start)));
+			Assert.Equal("0", data.GetString(Field(l.Agree)));
+			Assert.Equal(l.Org.Ann.ToString(), data.GetStringID(Field(l.Deputy)));
+			Assert.Equal("N", data.GetString(Field(l.Yes)));
+			Assert.Equal(AssignmentManager.Completed, Status(l.Assignment));
+			Assert.Equal(l.Org.Dora.ToString(), XpdlTests.Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ? AND FActivityID = ? AND FStatus = 0",
+				l.Instance, l.Confirm).ToString());
+
+			// the same submit again: the assignment is done
+			html = max.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo");
+			Assert.Contains("未能提交", html);
 		}
 	}
 }
