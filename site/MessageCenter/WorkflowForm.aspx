@@ -37,9 +37,9 @@
 		}
 		DataRow assignment = table.Rows[0];
 		ProcessInstance instance = ProcessInstanceFactory.Instance.GetProcessInstance(new Guid(assignment["FProcessInstID"].ToString()));
+		bool mine = Convert.ToInt32(assignment["FStatus"]) <= 2 && string.Equals(assignment["FResourceID"].ToString(), EmployeeID, StringComparison.OrdinalIgnoreCase);
 		if (!IsPostBack)
 		{
-			bool mine = Convert.ToInt32(assignment["FStatus"]) <= 2 && string.Equals(assignment["FResourceID"].ToString(), EmployeeID, StringComparison.OrdinalIgnoreCase);
 			MyForm.Mode = mine && Request["Mode"] != "read" ? FormBuilder.EDIT_MODE : FormBuilder.READ_MODE;
 			MyForm.Process = instance.Process;
 			MyForm.FormId = instance.Process.FormId.ToString();
@@ -54,7 +54,11 @@
 		MyForm.ProxyID = ProxyID;
 
 		string action = Request.Form["__EVENTTARGET"];
-		if (IsPostBack && (action == "save" || action == "agreeTo"))
+		if (IsPostBack && (action == "save" || action == "agreeTo") && !mine)
+		{
+			Say("未能提交：这个任务已经处理，或不是您的。");
+		}
+		else if (IsPostBack && (action == "save" || action == "agreeTo"))
 		{
 			try
 			{

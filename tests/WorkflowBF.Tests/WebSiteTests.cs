@@ -208,5 +208,41 @@ namespace WorkflowBF.Tests
 			html = max.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo");
 			Assert.Contains("未能提交", html);
 		}
+
+		private static void Right(Guid employee, Guid unit)
+		{
+			DbUtils.RunCommand("INSERT INTO HRMS_EmployeeRight_Table (EM_ID, PermissionID, UnitID) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", employee),
+				DbUtils.MakeGuidInParam("", SiteHost.FormPermission), DbUtils.MakeGuidInParam("", unit));
+		}
+
+		[Fact]
+		public void PX4_AnAgentSeesThePrincipalsFormAndSubmitsHisAssignment()
+		{
+			Leave l = Apply();
+			Right(l.Org.Max, l.Org.Dept);
+			Right(l.Org.Dora, l.Org.Company);
+			Guid proxy = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO HR_WF_Proxy (FID, FAgentID, FPrincipalID, FStartDate, FEndDate, FCreateDate, FStatus) VALUES (?, ?, ?, ?, ?, ?, 1)",
+				DbUtils.MakeGuidInParam("", proxy), DbUtils.MakeGuidInParam("", l.Org.Dora), DbUtils.MakeGuidInParam("", l.Org.Max),
+				DbUtils.MakeDateTimeInParam("", DateTime.Today), DbUtils.MakeDateTimeInParam("", DateTime.Today.AddDays(7)), DbUtils.MakeDateTimeInParam("", DateTime.Now));
+			SiteClient dora = new SiteClient(Account(l.Org.DoraUser));
+
+			// as herself she may not submit Max's assignment
+			dora.Get(Page, "AssignmentID=" + l.Assignment);
+			Assert.Contains("未能提交", dora.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo"));
+			Assert.Equal(0, Status(l.Assignment));
+
+			// as Max's proxy she edits his form, her pickers bounded by his units, and submits it
+			string query = "AssignmentID=" + l.Assignment + "&ProxyID=" + proxy;
+			string html = dora.Get(Page, query);
+			Assert.DoesNotContain("readonly", Tag(html, "days"));
+			Assert.Contains("GeneralSearch('employee',false,10,'C" + l.Org.Tag + ".01','status=1','select');", html);
+			Assert.Contains("ProxyID=" + proxy, html);
+			html = dora.PostBack(Page, query, "agreeTo", "MyForm$days", "4");
+
+			Assert.Contains("alert('已提交。');", html);
+			Assert.Equal(AssignmentManager.Completed, Status(l.Assignment));
+			Assert.Equal("4", Stored(l).GetString(Field(l.Days)));
+		}
 	}
 }
