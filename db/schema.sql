@@ -400,10 +400,11 @@ CREATE TABLE hm_em_workinfo (
   IsMothballManpower TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (EM_ID)
 );
+-- InPositionNumber is a bit: InToUnHandler compares its text with "true".
 CREATE TABLE hm_em_worktype (
   ID TINYINT UNSIGNED NOT NULL,
   FInPosition INT,
-  InPositionNumber INT,
+  InPositionNumber TINYINT(1),
   PRIMARY KEY (ID)
 );
 CREATE TABLE HM_EM_Contracts (
@@ -435,9 +436,18 @@ CREATE TABLE HM_EmployeeSkillSet (
   Level_ INT,
   Skillid CHAR(36)
 );
+-- The unit managing an employee after he left his post (OutOfPositionManageUnit): one current row
+-- (IsCurStatus 1) per employee; OutOfPositionType as in OutOfPositionType, ProcessID the business record.
 CREATE TABLE hm_em_outofpositionmanageunit (
+  ID CHAR(36) NOT NULL,
   EM_ID CHAR(36),
-  IsCurStatus TINYINT(1)
+  ManageUnitID CHAR(36),
+  OutOfPositionType VARCHAR(10),
+  ProcessID CHAR(36),
+  IsCurStatus TINYINT(1),
+  CreateTime DATETIME(3),
+  PRIMARY KEY (ID),
+  KEY (EM_ID)
 );
 CREATE TABLE HM_EM_Code_DimmissionReason (
   ID CHAR(36) NOT NULL,
@@ -598,6 +608,92 @@ CREATE TABLE HR_PA_ItemTempData (
 CREATE TABLE HR_PA_ItemHistory (
   FBatchID CHAR(36)
 );
+-- The payroll's inbox of HR businesses that take effect on pay (SynchronizeSalaryAffair.Execute);
+-- FOpType/FSyncType are the names of AffairOperationType/SalarySyncType members.
+CREATE TABLE HR_PA_AffairSync (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FAffairID CHAR(36),
+  EM_ID CHAR(36),
+  FLanguage VARCHAR(20),
+  FOpType VARCHAR(50),
+  FSyncType VARCHAR(50),
+  FEffectiveDate DATETIME(3),
+  FSyncTime DATETIME(3),
+  KEY (FAffairID)
+);
+
+-- history (HistorySystem)
+-- EmployeeRecorder: employees leaving, coming back, moving between positions; FChangeType is the
+-- recorder method (OuterCompany, ReEnterCompany, ChangePosition, ChangeTransferPosition, ChangeEndTransferPosition).
+CREATE TABLE HM_EM_ChangeRecord (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EM_ID CHAR(36) NOT NULL,
+  FChangeType VARCHAR(30),
+  FOldPositionID CHAR(36),
+  FOldPositionName VARCHAR(150),
+  FOldUnitID CHAR(36),
+  FOldUnitName VARCHAR(150),
+  FNewPositionID CHAR(36),
+  FNewPositionName VARCHAR(150),
+  FNewUnitID CHAR(36),
+  FNewUnitName VARCHAR(150),
+  FEffectDate DATETIME(3),
+  FReason VARCHAR(500),
+  FOperatorID CHAR(36),
+  FLanguage VARCHAR(20),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- JobLevelRecorder: one row per period an employee holds a job level, FEndDate NULL while it lasts.
+CREATE TABLE HM_EM_JobLevelHistory (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EM_ID CHAR(36) NOT NULL,
+  FJobName VARCHAR(100),
+  FJobLevelName VARCHAR(100),
+  FJobCategoryName VARCHAR(100),
+  FJobSystem VARCHAR(100),
+  FJobLevelRangeName VARCHAR(100),
+  FStartDate DATETIME(3),
+  FEndDate DATETIME(3),
+  FEndRemark VARCHAR(500),
+  FOperatorID CHAR(36),
+  FEndOperatorID CHAR(36),
+  FLanguage VARCHAR(20),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- HistoryControl.Save: one row per business that took effect; FTypeID one of HistoryControl's type ids.
+CREATE TABLE HRMS_BizHistory (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FTypeID CHAR(36),
+  FObjectID CHAR(36),
+  EM_ID CHAR(36),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- HistoryControl.RecordEmp: the entry/exit ledger, a snapshot of the employee row keyed by ID card number.
+CREATE TABLE HM_EM_EmpHistory (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  EM_ID CHAR(36),
+  FIDNumber VARCHAR(50),
+  FTypeID CHAR(36),
+  FName VARCHAR(100),
+  FCode VARCHAR(50),
+  FStatus INT,
+  FOperatorID CHAR(36),
+  FCreateTime DATETIME(3),
+  KEY (EM_ID)
+);
+-- HistoryControl.RecordWithdrawLog: withdrawn business records.
+CREATE TABLE HRMS_WithdrawLog (
+  ID CHAR(36) NOT NULL PRIMARY KEY,
+  FRecordID CHAR(36),
+  FOperatorType CHAR(36),
+  FReason VARCHAR(2000),
+  FOperatorID CHAR(36),
+  FCreateTime DATETIME(3),
+  KEY (FRecordID)
+);
 
 -- HR business records wf_biz_* and their type lists
 CREATE TABLE Wf_biz_DimissionInfo (
@@ -743,8 +839,6 @@ CREATE TABLE Wf_biz_RedployInfo (
   RedployDate DATETIME(3),
   RedployType VARCHAR(50),
   FDisposeState INT,
-  RedeployType VARCHAR(50),
-  RedeployDate DATETIME(3),
   PRIMARY KEY (ID)
 );
 CREATE TABLE Wf_biz_ReEngageInfo (
@@ -757,7 +851,7 @@ CREATE TABLE Wf_biz_ReEngageInfo (
   TransferOutType CHAR(36),
   ReEngageType CHAR(36),
   Sex INT,
-  BirthDay DATETIME(3),
+  BirthDay VARCHAR(50),
   EmpType INT,
   IsContinueReEngage INT,
   RetireDate DATETIME(3),
@@ -1602,6 +1696,59 @@ INSERT INTO HRMS_Services (Id, Name, Description, HandlerID, IsBuildIn, IsUseWor
   ('D460DDC9-7C88-4B2E-B6B3-3FDD969CD13F', '上传修订考勤数据', NULL, 0, 1, 1, 28, NULL, 40, NULL),
   ('149AD230-9097-4428-B344-C830E8F0734F', NULL, NULL, 0, 1, 1, 29, NULL, 40, NULL);
 
+-- The key data of the built-in HR services (Wf_serviceVariants): the variable names their handlers read
+-- (TempSaveData, Handle, the job arguments), copied onto each process the service is given
+-- (DefaultHandler.DefineKeyData). DataType as in Base.Workflow.DataType: 0 an id (reason, type, title,
+-- job level), 1 a number (employee type HM_EM_WorkType.ID; 0/1 for 是否为返聘续聘), 2 decimal, 3 text,
+-- 5 date, 13 employee, 14 position, 15 unit.
+INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, DataType, IsAllowChange) VALUES
+  ('45073254-7BD5-4164-8BBE-B1EAE630955A', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '姓名', 13, 0),
+  ('C83FE792-16B2-4E52-AC5E-27E0B0E659E8', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '职位', 14, 0),
+  ('4E152219-5324-4A67-A445-8324D325879C', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '部门', 15, 0),
+  ('DC54FA4D-085B-4B84-B388-C0EB8AD244B0', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '拟离职日期', 5, 0),
+  ('034C5E9B-AAE3-45FB-BBB3-7A498987AA44', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '离职原因', 0, 0),
+  ('9F7FDE33-40A9-4A29-AC7C-5898D2E06F69', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '辞职类别', 0, 0),
+  ('8631BF01-C2C5-454C-8E29-71C193792606', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '辞职后管理部门', 15, 0),
+  ('6D3BEC69-4D50-4806-9B9A-64D058F7832A', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '备注', 3, 0),
+  ('1258F08D-2AEB-4EC4-A233-C4590D8AAC31', '859816B9-5CB7-4B6D-9D06-63E61AF0F06D', '同步工资生效日期', 5, 0),
+  ('12EBDC55-543F-41E4-A692-29190E8B8B32', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退对象', 13, 0),
+  ('9704F23D-FE73-4642-B768-E697B147CC78', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '职位', 14, 0),
+  ('55D08987-EAA8-4C42-A913-4E2482F2643D', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '部门', 15, 0),
+  ('B0B234F9-D5F2-40A0-A6BF-B02612936C29', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退日期', 5, 0),
+  ('7CEB7A2F-1CD9-4360-BD0D-F66D9793444A', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退通知日期', 5, 0),
+  ('288A7B19-2771-4A81-B27B-D1C440080118', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退类别', 0, 0),
+  ('4CB5961D-42F5-4020-8F39-2D154AF3B101', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退原因', 0, 0),
+  ('0FF579B2-1903-40A5-8310-AC89507F1085', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '辞退后管理部门', 15, 0),
+  ('CCF8E8E1-F5ED-47CF-AFD0-88A6EBC2E550', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '备注', 3, 0),
+  ('658D5014-970D-4A50-AFF1-122BD22EF89A', 'E0C8A753-D8E6-4224-AF80-9751D09A2120', '同步工资生效日期', 5, 0),
+  ('5441D236-E373-4110-B4E4-A200BC128B0F', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退休人员', 13, 0),
+  ('88AC5F52-EE18-4EED-9727-0C478AEFF78E', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '职位', 14, 0),
+  ('D6F34A83-7537-4324-8A3F-C5447EFBCE47', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '部门', 15, 0),
+  ('F93D99AB-4452-4280-BDAF-043DDDCE6492', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退日期', 5, 0),
+  ('AB15CDA5-108B-493A-9A6E-CC4E3B565B2A', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退原因', 0, 0),
+  ('7E4BB2F0-C310-4876-AB64-EA378EA09B28', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退类别', 0, 0),
+  ('CBAEBE15-2FC8-4B78-BBEB-72D9462C6B9B', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '离退休后管理部门', 15, 0),
+  ('F35C98C6-7EFF-471C-ABB0-52D5BD4353EA', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '备注', 3, 0),
+  ('FE06517A-E8E9-49BF-893B-C8C987228940', '01BE7EE3-81FA-4542-BB1C-82C2477F428C', '同步工资生效日期', 5, 0),
+  ('B9F41648-01D7-465F-BB95-06DD582D7C66', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘对象', 13, 0),
+  ('4AA1B0E9-263C-4ADB-B914-8140CEDE2092', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '离退休前的职位', 14, 0),
+  ('705B829F-E534-4B0B-8C00-9F52D6299B9A', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '离退休前的职称', 0, 0),
+  ('7FB97680-E6FA-47B2-9DDA-CC166539BBA9', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '离退休前的职级', 0, 0),
+  ('30DF461F-EB99-4087-935C-AE7A8355EE75', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '离退休前的薪资', 2, 0),
+  ('92E827A0-C033-4CDB-9060-0D0DD9EEEE69', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘后的职位', 14, 0),
+  ('BA50808C-510E-4987-ADE5-350A8810F62E', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘后的职称', 0, 0),
+  ('F94EBB3B-DF6F-413C-96EF-83E31075E068', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘后的职级', 0, 0),
+  ('518AD300-5313-4519-96EB-8AFE6570A5DB', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘后的薪资', 2, 0),
+  ('74A31756-7977-43C0-A180-9EB380C6F22A', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘类型', 0, 0),
+  ('CA42FDE9-6D8D-469F-9E95-30CAE96E9DF1', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘后职员类型', 1, 0),
+  ('4612D6D7-0318-41F9-BCEE-B07A45370D22', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘原因', 3, 0),
+  ('9CA0298C-D96C-48BA-BA9D-121E0E98BECB', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘开始日期', 5, 0),
+  ('25A4D4BD-78B9-44E0-BE4A-009495D39F38', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '返聘结束日期', 5, 0),
+  ('37C6011C-0660-482C-85F2-0A909033309D', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '是否为返聘续聘', 1, 0),
+  ('B82A72F1-7240-46C9-9222-D29F3E1A9A28', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '离退休日期', 5, 0),
+  ('1C49812A-E0A4-4D05-A78A-1610452D1A99', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '申请日期', 5, 0),
+  ('DE276883-CA44-43F4-89B2-18DC59BE2F46', 'ED63DF0B-AF91-4AE2-8A4C-0C3852DEF212', '同步工资生效日期', 5, 0);
+
 -- ServiceData2Table.cs:299-301 refers a custom service's applicant field to hm_employees.EM_ID/Name, which
 -- DictField.GetReferenceInfo looks up in the dictionary (an invalid reference throws).
 INSERT INTO HRMS_Tables (ID, Name, Name_CHT, Name_EN, sys_table_name, Built_in, PrimaryKeyID, TableType, IsView, Category) VALUES
@@ -1618,29 +1765,56 @@ INSERT INTO Wf_biz_RedeployType (ID, Name) VALUES
   ('A4CBE662-16B9-4137-9FB5-55A24D63BCC0', '组织单元移动');
 
 -- ---------------------------------------------------------------------------------------------
--- SP_HR_InPositionhistoryInfo(@OptType, @EmpID, @AppDate, @EnterType): 8 callers (Dimission, Fire,
--- Retire, Redeploy, InToUn, EmployInDue, UnToIn, ReEngage handlers), each right after the business
--- record is set effective; the comments at the calls say "add a record to the position change
--- history" / "insert history record". Its body is not in the code. This one adds one history row
--- to wf_biz_inpositioninfo for the employee's primary position, dated AppDate, with the given
--- EnterType (NULL for the empty GUID). The row is not current (IsCurStatus = 0), so the queries on
--- current positions (IsCurStatus = 1) are not affected. OptType is accepted and not stored: the
--- table has no column for it. CHAR(36) parameters: MySqlConnector 2.4 cannot read UUID ones.
+-- SP_HR_InPositionhistoryInfo(@OptType, @EmpID, @AppDate, @EnterType): the handlers call it right
+-- after a business record is set effective ("add a record to the position change history"), to bring
+-- the employee's in-position records (wf_biz_inpositioninfo) into line with his primary post
+-- (org_position_employee IsPrimary 1). OptType, as the callers pass it:
+--   21  he leaves (resignation EmployeeOptType.OptTypeDimission, dismissal, retirement): his current
+--       primary record is closed on AppDate (IsCurStatus 0, DimissionDate AppDate); with none open, a
+--       closed record of his primary post is added. A resignation withdraw opens it again.
+--   22, 25, 26  he takes up his primary post on AppDate (redeployment; FrameworkOpType.OpTypeReEnter,
+--       re-engagement; HistoryOptTypes.UnToIn, back in service): a current primary record on another post
+--       is closed, and unless one is open on his post a current record is added with EnterType (NULL
+--       for the empty GUID).
+--   others (23 in to not in service, 24 confirmation): his post stays; a history record of it dated
+--       AppDate is added (IsCurStatus 0).
+-- CHAR(36) parameters: MySqlConnector 2.4 cannot read UUID ones.
 -- ---------------------------------------------------------------------------------------------
 DELIMITER //
 CREATE PROCEDURE SP_HR_InPositionhistoryInfo(IN OptType INT, IN EmpID CHAR(36), IN AppDate DATETIME(3), IN EnterType CHAR(36))
 BEGIN
-  INSERT INTO wf_biz_inpositioninfo
-    (ID, EM_ID, EmployeeName, PositionID, PositionName, UnitID, UnitName, UnitCode, FUnitFullName,
-     InPositionDate, ApplicationDate, ApproveDate, EnterType, IsPrimary, IsCurStatus)
-  SELECT UUID(), e.EM_ID, e.Name, p.ID, p.Name, u.ID, u.Name, u.Code, u.FullName,
-         AppDate, AppDate, NOW(3), NULLIF(EnterType, '00000000-0000-0000-0000-000000000000'), 1, 0
-  FROM HM_Employees e
-    LEFT JOIN org_position_employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1
-    LEFT JOIN ORG_Position p ON p.ID = pe.PositionID
-    LEFT JOIN ORG_Unit u ON u.ID = p.UnitID
-  WHERE e.EM_ID = EmpID
-  LIMIT 1;
+  DECLARE pos CHAR(36);
+  DECLARE closing INT DEFAULT 0;
+  SET pos = (SELECT PositionID FROM org_position_employee WHERE EmID = EmpID AND IsPrimary = 1 LIMIT 1);
+  IF OptType = 21 THEN
+    UPDATE wf_biz_inpositioninfo SET IsCurStatus = 0, DimissionDate = AppDate
+      WHERE EM_ID = EmpID AND IsPrimary = 1 AND IsCurStatus = 1;
+    SET closing = IF(ROW_COUNT() = 0, 1, 0);
+  ELSEIF OptType IN (22, 25, 26) THEN
+    UPDATE wf_biz_inpositioninfo SET IsCurStatus = 0, DimissionDate = AppDate
+      WHERE EM_ID = EmpID AND IsPrimary = 1 AND IsCurStatus = 1 AND (pos IS NULL OR PositionID <> pos);
+  END IF;
+  IF closing = 1 OR OptType NOT IN (21, 22, 25, 26)
+     OR (OptType IN (22, 25, 26) AND NOT EXISTS (SELECT 1 FROM wf_biz_inpositioninfo
+          WHERE EM_ID = EmpID AND IsPrimary = 1 AND IsCurStatus = 1)) THEN
+    INSERT INTO wf_biz_inpositioninfo
+      (ID, EM_ID, EmployeeName, PositionID, PositionName, ParentPositionID, UnitID, UnitName, UnitCode,
+       FUnitFullName, InPositionDate, DimissionDate, ApplicationDate, ApproveDate, EnterType, IsPrimary,
+       IsInludedInPositionSetting, IsInludedInUnitCount, IsCurStatus)
+    SELECT UUID(), e.EM_ID, e.Name, p.ID, p.Name, p.ParentID, u.ID, u.Name, u.Code, u.FullName,
+           CASE WHEN OptType = 21 THEN w.InPositionDate ELSE AppDate END,
+           CASE WHEN OptType = 21 THEN AppDate END,
+           AppDate, NOW(3), NULLIF(EnterType, '00000000-0000-0000-0000-000000000000'), 1,
+           pe.IsInludedInPositionSetting, pe.IsInludedInUnitCount,
+           CASE WHEN OptType IN (22, 25, 26) THEN 1 ELSE 0 END
+    FROM HM_Employees e
+      LEFT JOIN hm_em_workinfo w ON w.EM_ID = e.EM_ID
+      LEFT JOIN org_position_employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1
+      LEFT JOIN ORG_Position p ON p.ID = pe.PositionID
+      LEFT JOIN ORG_Unit u ON u.ID = p.UnitID
+    WHERE e.EM_ID = EmpID
+    LIMIT 1;
+  END IF;
 END //
 DELIMITER ;
 
