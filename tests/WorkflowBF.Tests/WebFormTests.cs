@@ -70,6 +70,25 @@ namespace WorkflowBF.Tests
 			Assert.Equal("员工的名称", zh.SelectSingleNode("//TreeNode[@ID='1']/@Text").Value);
 			Assert.NotNull(en.SelectSingleNode("//TreeNode[@ID='**3']/TreeNode[@ID='interviewee.name']"));
 		}
+
+		[Fact]
+		public void WF7_TransferOutReferenceNamesTheEmployeeOfTheRecordBeingApplied()
+		{
+			Guid record = Guid.NewGuid(), employee = Guid.NewGuid(), variant = Guid.NewGuid(), formId = Guid.NewGuid(), field = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_biz_TransferOutInfo (ID, EM_ID, EmployeeName, IsValidStatus, IsTransferIn) VALUES (?, ?, 'Eve', 1, 0)",
+				DbUtils.MakeGuidInParam("", record), DbUtils.MakeGuidInParam("", employee));
+			DbUtils.RunCommand("INSERT INTO Wf_ProcesseVariants (Id, Name, DataType) VALUES (?, '借调对象', ?)",
+				DbUtils.MakeGuidInParam("", variant), DbUtils.MakeInt32InParam("", (int)DataType.Employee));
+			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", formId));
+			DbUtils.RunCommand("INSERT INTO Frm_FormItems (Id, FormId, FormItemType, Name, TagName, ValueSource, SystemRefType, SystemRefObject, KeyDataID) VALUES (?, ?, ?, 'who', 'input', 2, 15, ?, ?)",
+				DbUtils.MakeGuidInParam("", field), DbUtils.MakeGuidInParam("", formId), DbUtils.MakeInt32InParam("", (int)FormItemType.FormItemType_HtmlInputText),
+				DbUtils.MakeGuidInParam("", DefaultDataRef.TransferOutRefID), DbUtils.MakeGuidInParam("", variant));
+			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(formId));
+			// a transfer-out application not yet started keeps the record's id as a temporary value
+			data.SetTempValue(TransferOutHandler.TransferInfoIDName, record.ToString());
+
+			Assert.Equal("Eve", SystemDataRefManager.Instance[15].GetRefDataName(FormItemFactory.Instance.GetFormItem(field), data));
+		}
 	}
 
 	/// <summary>Pickers attached to form fields; they read and write the ASP.NET session.</summary>
