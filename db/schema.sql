@@ -1202,7 +1202,33 @@ CREATE TABLE rec_applicant (
   FName VARCHAR(100),
   FSex INT,
   FIDCard VARCHAR(50),
+  FBirthday DATETIME(3),
+  FGraduateSchool VARCHAR(255),
+  FMainDiplomaID INT,                      -- rec_diploma.FID
+  FSpeciality VARCHAR(255),
   PRIMARY KEY (ID)
+);
+-- an applicant's schooling and work history (Applicant.GetApplicantEduCourse, GetApplicantWorkCourse)
+CREATE TABLE rec_applicant_edu (
+  ID CHAR(36) NOT NULL,
+  FApplicantID CHAR(36) NOT NULL,
+  FBeginDate DATETIME(3),
+  FEndDate DATETIME(3),                    -- NULL: up to now
+  FGraduateSchool VARCHAR(255),
+  FSpeciality VARCHAR(255),
+  FDiploma VARCHAR(100),
+  PRIMARY KEY (ID),
+  KEY (FApplicantID)
+);
+CREATE TABLE rec_applicant_work (
+  ID CHAR(36) NOT NULL,
+  FApplicantID CHAR(36) NOT NULL,
+  FBeginDate DATETIME(3),
+  FEndDate DATETIME(3),                    -- NULL: up to now
+  FCompanyName VARCHAR(255),
+  FPosition VARCHAR(255),
+  PRIMARY KEY (ID),
+  KEY (FApplicantID)
 );
 -- diplomas (education levels) by name (Applicant.GetMainDiplomaId)
 CREATE TABLE rec_diploma (

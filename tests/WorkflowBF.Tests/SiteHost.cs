@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
+using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -26,7 +29,15 @@ namespace WorkflowBF.Tests
 			get
 			{
 				if (s_host == null)
-					s_host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", Deploy());
+				{
+					// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
+					// read App.config outside a web host; the client one is put back.
+					FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+					object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
+					string site = Deploy();
+					s_host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", site);
+					if (configSystem != null) configSystem.SetValue(null, clientConfig);
+				}
 				return s_host;
 			}
 		}
@@ -160,7 +171,7 @@ namespace WorkflowBF.Tests
 		/// <summary>Signs in through the site's stand-in (Login.aspx) as the account.</summary>
 		public SiteClient(string account)
 		{
-			Get("Login.aspx", "account=" + HttpUtility.UrlEncode(account));
+			Get("Login.aspx", "account=" + WebUtility.UrlEncode(account));
 		}
 
 		public string Get(string path, string query)
@@ -178,7 +189,7 @@ namespace WorkflowBF.Tests
 				Match value = Regex.Match(input.Groups[1].Value == "select" ? Regex.Match(input.Value, "<option selected[^>]*>").Value : input.Value, "value=\"([^\"]*)\"");
 				bool unchecked_ = (type.Groups[1].Value == "radio" || type.Groups[1].Value == "checkbox") && !input.Value.Contains("checked");
 				if (name.Success && !unchecked_ && !input.Value.Contains("disabled="))
-					form[name.Groups[1].Value] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : "";
+					form[name.Groups[1].Value] = value.Success ? WebUtility.HtmlDecode(value.Groups[1].Value) : "";
 			}
 			form["__EVENTTARGET"] = eventTarget;
 			form["__EVENTARGUMENT"] = "";
@@ -186,7 +197,7 @@ namespace WorkflowBF.Tests
 				form[fields[i]] = fields[i + 1];
 			StringBuilder body = new StringBuilder();
 			foreach (KeyValuePair<string, string> field in form)
-				body.Append(body.Length == 0 ? "" : "&").Append(HttpUtility.UrlEncode(field.Key)).Append('=').Append(HttpUtility.UrlEncode(field.Value));
+				body.Append(body.Length == 0 ? "" : "&").Append(WebUtility.UrlEncode(field.Key)).Append('=').Append(WebUtility.UrlEncode(field.Value));
 			return Send("POST", path, query, body.ToString());
 		}
 

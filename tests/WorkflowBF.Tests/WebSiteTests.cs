@@ -25,7 +25,7 @@ namespace WorkflowBF.Tests
 		{
 			public PeopleTests.Org Org;
 			public Guid Form, Instance, Approve = Guid.NewGuid(), Confirm = Guid.NewGuid();
-			public Guid Days, Start, Agree, Deputy, Unit, Yes, No;
+			public Guid Days, Start, Agree, Deputy, Unit, Yes, No, Interview = Guid.NewGuid();
 			public string ProcessId, Assignment;
 			private int sequence;
 
@@ -69,6 +69,9 @@ namespace WorkflowBF.Tests
 			l.Agree = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "agree", "input", "ValueSource", 1, "InputMode", 106);
 			l.Deputy = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "deputy", "input", "ValueSource", 1, "InputMode", 3);
 			l.Unit = l.Item(cell, FormItemType.FormItemType_HtmlInputText, "unit", "input", "ValueSource", 2, "SystemRefType", 3);
+			foreach (string[] field in new[] { new[] { "cand", "interviewee.name" }, new[] { "school", "interviewee.schoolrecord" } })
+				DbUtils.RunCommand("UPDATE Frm_FormItems SET SystemTableField = ? WHERE Id = ?", DbUtils.MakeNVarCharInParam("", field[1], 255),
+					DbUtils.MakeGuidInParam("", l.Item(cell, FormItemType.FormItemType_HtmlInputText, field[0], "input", "ValueSource", 2, "SystemRefType", 100)));
 			l.Yes = l.Item(cell, FormItemType.FormItemType_HtmlInputRadioButton, "rdoYes", "input", "ValueSource", 1);
 			l.Attribute(l.Yes, "name", "paid");
 			l.Attribute(l.Yes, "value", "Y");
@@ -90,6 +93,14 @@ namespace WorkflowBF.Tests
 				DbUtils.MakeNVarCharInParam("", l.ProcessId, 36), DbUtils.MakeGuidInParam("", l.Form),
 				DbUtils.MakeNVarCharInParam("", "CODE_" + l.ProcessId, 255), DbUtils.MakeTextInParam("", xpdl), DbUtils.MakeDateTimeInParam("", DateTime.Today),
 				DbUtils.MakeDateTimeInParam("", DateTime.Today), DbUtils.MakeDateTimeInParam("", DateTime.Today.AddYears(1)));
+
+			// an interview of an applicant for Carl's position, who went to two schools
+			Guid applicant = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO rec_applicant (ID, FName) VALUES (?, 'Pat')", DbUtils.MakeGuidInParam("", applicant));
+			DbUtils.RunCommand("INSERT INTO rec_interview (ID, FApplicantID, FPositionID) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", l.Interview),
+				DbUtils.MakeGuidInParam("", applicant), DbUtils.MakeGuidInParam("", l.Org.Clerk));
+			DbUtils.RunCommand("INSERT INTO rec_applicant_edu (ID, FApplicantID, FBeginDate, FEndDate, FGraduateSchool, FSpeciality, FDiploma) VALUES (?, ?, '2010-09-01', '2014-07-01', 'North U', 'Maths', 'BSc'), (?, ?, '2014-09-01', NULL, 'South U', 'Physics', 'MSc')",
+				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", applicant), DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", applicant));
 
 			// the application as Carl filled it in
 			Form model = FormFactory.Instance.GetForm(l.Form);
@@ -145,7 +156,7 @@ namespace WorkflowBF.Tests
 			Leave l = Apply();
 			SiteClient max = new SiteClient(Account(l.Org.MaxUser));
 
-			string html = max.Get(Page, "AssignmentID=" + l.Assignment);
+			string html = max.Get(Page, "AssignmentID=" + l.Assignment + "&interviewid=" + l.Interview);
 
 			Assert.Equal(200, max.Status);
 			// the page is the form: its head gets the styles, scripts and picker functions, the body the toolbar hook
@@ -165,6 +176,10 @@ namespace WorkflowBF.Tests
 			// WF7: the reference names the unit of the one who fills the form, with its id
 			Assert.Contains("value=\"Sales " + l.Org.Tag + "\"", Tag(html, "unit"));
 			Assert.Contains("value=\"" + l.Org.Dept + "\"", Tag(html, "unit_hd_id"));
+			// WF7: references to the interview the request names: the applicant (with the interview's id) and his schools
+			Assert.Contains("value=\"Pat\"", Tag(html, "cand"));
+			Assert.Contains("value=\"" + l.Interview + "\"", Tag(html, "cand_hd_id"));
+			Assert.Contains("value=\"2010-09-01 2014-07-01 North U Maths BSc\r\n2014-09-01 至今       South U Physics MSc\"", Tag(html, "school"));
 			Assert.Matches("<input value=\"Y\" id=\"MyForm_rdoYes\" type=\"radio\" name=\"MyForm\\$paid\" checked=\"checked\" />", html);
 
 			// Dora has no assignment here: she may read the form, not edit it

@@ -7,11 +7,43 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.RCSystem
     /// <summary>An applicant (a row of rec_applicant).</summary>
     public class Applicant
     {
-        public static DataTable GetApplicantAllInfo(System.Guid applicantID) { throw new NotImplementedException(); }
-        public static Applicant GetApplicant(System.Guid applicantID) { throw new NotImplementedException(); }
+        /// <summary>One row of the applicant's facts: birthday, sex (its code), GraduateSchool, MainDiploma (its name), Speciality.</summary>
+        public static DataTable GetApplicantAllInfo(System.Guid applicantID)
+        {
+            DataTable table;
+            DbUtils.RunSelectCommand(@"SELECT a.FBirthday AS birthday, a.FSex AS sex, a.FGraduateSchool AS GraduateSchool,
+                d.FName AS MainDiploma, a.FSpeciality AS Speciality
+                FROM rec_applicant a LEFT JOIN rec_diploma d ON d.FID = a.FMainDiplomaID WHERE a.ID = ?",
+                out table, DbUtils.MakeGuidInParam("ID", applicantID));
+            return table;
+        }
+
+        public static Applicant GetApplicant(System.Guid applicantID)
+        {
+            return new Applicant(applicantID);
+        }
+
         public string IDCard { get; set; }
-        public static DataTable GetApplicantEduCourse(System.Guid applicantID) { throw new NotImplementedException(); }
-        public static DataTable GetApplicantWorkCourse(System.Guid applicantID) { throw new NotImplementedException(); }
+
+        /// <summary>The schools, oldest first: BeginDate, EndDate (null: up to now), GraduateSchool, Speciality, Diploma.</summary>
+        public static DataTable GetApplicantEduCourse(System.Guid applicantID)
+        {
+            DataTable table;
+            DbUtils.RunSelectCommand(@"SELECT FBeginDate AS BeginDate, FEndDate AS EndDate, FGraduateSchool AS GraduateSchool,
+                FSpeciality AS Speciality, FDiploma AS Diploma FROM rec_applicant_edu WHERE FApplicantID = ? ORDER BY FBeginDate",
+                out table, DbUtils.MakeGuidInParam("FApplicantID", applicantID));
+            return table;
+        }
+
+        /// <summary>The jobs, oldest first: BeginDate, EndDate (null: up to now), CompanyName, Position.</summary>
+        public static DataTable GetApplicantWorkCourse(System.Guid applicantID)
+        {
+            DataTable table;
+            DbUtils.RunSelectCommand(@"SELECT FBeginDate AS BeginDate, FEndDate AS EndDate, FCompanyName AS CompanyName,
+                FPosition AS Position FROM rec_applicant_work WHERE FApplicantID = ? ORDER BY FBeginDate",
+                out table, DbUtils.MakeGuidInParam("FApplicantID", applicantID));
+            return table;
+        }
 
         /// <summary>Loads the applicant; an unknown id throws ArgumentException.</summary>
         public Applicant(Guid applicantId)
