@@ -53,7 +53,10 @@ namespace WorkflowBF.Tests
 			while (dir != null && !File.Exists(Path.Combine(dir, "site", "Web.config")))
 				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 			site = Path.Combine(dir, "site");
-			string target = Path.Combine(Path.GetTempPath(), "wf-site-" + Guid.NewGuid().ToString("N"));
+			// one copy per checkout, replaced by each run
+			string target = Path.Combine(Path.GetTempPath(), "wf-site-" + ((uint)site.GetHashCode()).ToString("x8"));
+			if (Directory.Exists(target))
+				Directory.Delete(target, true);
 			foreach (string file in Directory.GetFiles(site, "*", SearchOption.AllDirectories))
 			{
 				string copy = Path.Combine(target, file.Substring(site.Length + 1));
