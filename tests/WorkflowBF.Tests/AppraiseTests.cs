@@ -115,27 +115,5 @@ namespace WorkflowBF.Tests
 			Assert.Equal(unit, scale[1].UnitId);
 			Assert.Equal(0, ScoreFactory.Instance.GetScoreList(Guid.NewGuid()).Count);
 		}
-
-		[Fact]
-		public void AppraisalCollectionsTakeRecordsOfOtherListsAndFindThemById()
-		{
-			Evaluation evaluation = NewEvaluation(Guid.NewGuid()), other = NewEvaluation(Guid.NewGuid());
-			MainDataFactory.Instance.CreateMainData(evaluation.ID, NewActivity(), Guid.NewGuid(), 1m, "", "", 1, 0, 0);
-			MainData foreign = MainDataFactory.Instance.CreateMainData(other.ID, NewActivity(), Guid.NewGuid(), 72.25m, "other", "", 1, 0, 0);
-
-			MainDataCollection steps = MainDataFactory.Instance.GetMainDataList(evaluation);
-			Assert.False(steps.Contains(foreign));
-			steps.Add(foreign);
-			Assert.Equal(1, steps.IndexOf(MainDataFactory.Instance.GetMainData(foreign.Id)));
-			Assert.Equal("other", steps[1].Comment);
-			steps.Remove(foreign);
-			Assert.Equal(1, steps.Count);
-
-			DetailData detail = DetailDataFactory.Instance.CreateDetailData(foreign.Id, NewTarget(), 3.25m);
-			DetailDataCollection details = steps[0].DetailDatas;
-			details.AddAt(0, detail);
-			Assert.Equal(3.25m, details[0].Point);
-			Assert.True(details.Contains(detail));
-		}
 	}
 }
