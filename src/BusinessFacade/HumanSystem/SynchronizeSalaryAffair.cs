@@ -19,15 +19,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 		public void AddSalaryJobAfterAffair(SalarySyncJob job)
 		{
 			string args = job.AffairID + "," + job.SynObjID + "," + job.Language + "," + job.OpType + "," + job.SyncType;
-			DbUtils.RunCommand(@"INSERT INTO HRMS_JobSchedulers
-				(ID, TaskName, StartAtTime, Args, ConnectionString, FCreateTime, FPriority)
-				VALUES (?, ?, ?, ?, ?, ?, 3)",
-				DbUtils.MakeGuidInParam("", Guid.NewGuid()),
-				DbUtils.MakeNVarCharInParam("", TaskName, 255),
-				DbUtils.MakeDateTimeInParam("", job.StartTime),
-				DbUtils.MakeTextInParam("", args),
-				DbUtils.MakeInt32InParam("", SimpleSchedulerService.Queued),
-				DbUtils.MakeDateTimeInParam("", DateTime.Now));
+			SimpleSchedulerService.Instance.AddJob(TaskName, job.StartTime, args);
 		}
 
 		public void Execute(JobEntry job)

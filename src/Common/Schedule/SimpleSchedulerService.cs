@@ -27,13 +27,19 @@ namespace Kingdee.ERP.HRMS.Common.Schedule
 
 		public void AddJob(JobEntry jobEntry)
 		{
+			AddJob(jobEntry.JobType.FullName + "," + jobEntry.JobType.Assembly.GetName().Name, jobEntry.StartAtTime, jobEntry.ArgsString ?? "");
+		}
+
+		/// <summary>Queues a job under a task name of its own: "Full.Type.Name,Assembly", where the assembly may be another one.</summary>
+		public void AddJob(string taskName, DateTime startAtTime, string args)
+		{
 			DbUtils.RunCommand(@"INSERT INTO HRMS_JobSchedulers
 				(ID, TaskName, StartAtTime, Args, ConnectionString, FCreateTime, FPriority)
 				VALUES (?, ?, ?, ?, ?, ?, 3)",
 				DbUtils.MakeGuidInParam("", Guid.NewGuid()),
-				DbUtils.MakeNVarCharInParam("", jobEntry.JobType.FullName + "," + jobEntry.JobType.Assembly.GetName().Name, 255),
-				DbUtils.MakeDateTimeInParam("", jobEntry.StartAtTime),
-				DbUtils.MakeTextInParam("", jobEntry.ArgsString ?? ""),
+				DbUtils.MakeNVarCharInParam("", taskName, 255),
+				DbUtils.MakeDateTimeInParam("", startAtTime),
+				DbUtils.MakeTextInParam("", args),
 				DbUtils.MakeInt32InParam("", Queued),
 				DbUtils.MakeDateTimeInParam("", DateTime.Now));
 		}
