@@ -106,6 +106,19 @@ namespace Kingdee.ERP.HRMS.Data
 			return MakeParam(name, DbType.DateTime, value);
 		}
 
+		/// <summary>A parameter for a value read from a row, typed by the value; other values (NULL too) go as text.</summary>
+		public static IDbDataParameter MakeInParam(string name, object value)
+		{
+			if (value is Guid) return MakeGuidInParam(name, (Guid)value);
+			if (value is DateTime) return MakeDateTimeInParam(name, (DateTime)value);
+			if (value is int) return MakeInt32InParam(name, (int)value);
+			if (value is short) return MakeInt16InParam(name, (short)value);
+			if (value is bool) return MakeBitInParam(name, (bool)value);
+			if (value is decimal) return MakeDecimalInParam(name, (decimal)value);
+			if (value is float || value is double) return MakeDecimalInParam(name, Convert.ToDecimal(value));
+			return MakeNVarCharInParam(name, value == null || value == DBNull.Value ? null : value.ToString(), 4000);
+		}
+
 		#endregion
 
 		#region Commands

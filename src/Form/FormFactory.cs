@@ -167,18 +167,10 @@ namespace Kingdee.ERP.HRMS.Form
                     Guid newId;
                     if (Array.IndexOf(idColumns, columns[i]) >= 0 && value is Guid && newIds.TryGetValue((Guid)value, out newId))
                         value = newId;
-                    parameters[i] = MakeParam(columns[i], value);
+                    parameters[i] = DbUtils.MakeInParam(columns[i], value);
                 }
                 DbUtils.RunCommand(sql, parameters);
             }
-        }
-
-        private static IDbDataParameter MakeParam(string name, object value)
-        {
-            if (value is Guid) return DbUtils.MakeGuidInParam(name, (Guid)value);
-            if (value is int) return DbUtils.MakeInt32InParam(name, (int)value);
-            if (value is bool) return DbUtils.MakeBitInParam(name, (bool)value);
-            return DbUtils.MakeNVarCharInParam(name, value == DBNull.Value ? null : value.ToString(), 0);
         }
     }
 }

@@ -117,27 +117,12 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.BaseSystem
 					}
 					columns.Append(column.ColumnName);
 					markers.Append("?");
-					parameters.Add(MakeParam(column.ColumnName, row[column]));
+					parameters.Add(DbUtils.MakeInParam(column.ColumnName, row[column]));
 				}
 				DbUtils.RunCommand("INSERT INTO " + m_sysName + " (" + columns + ") VALUES (" + markers + ")",
 					(IDbDataParameter[])parameters.ToArray(typeof(IDbDataParameter)));
 			}
 			dataTable.AcceptChanges();
-		}
-
-		private static IDbDataParameter MakeParam(string name, object value)
-		{
-			if (value is Guid)
-				return DbUtils.MakeGuidInParam(name, (Guid)value);
-			if (value is DateTime)
-				return DbUtils.MakeDateTimeInParam(name, (DateTime)value);
-			if (value is int)
-				return DbUtils.MakeInt32InParam(name, (int)value);
-			if (value is decimal)
-				return DbUtils.MakeDecimalInParam(name, (decimal)value);
-			if (value is bool)
-				return DbUtils.MakeBitInParam(name, (bool)value);
-			return DbUtils.MakeNVarCharInParam(name, value == DBNull.Value ? null : Convert.ToString(value), 4000);
 		}
 	}
 }

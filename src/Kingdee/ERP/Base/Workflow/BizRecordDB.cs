@@ -92,7 +92,7 @@ namespace Kingdee.Erp.Base.Workflow
 			{
 				names.Append(i == 0 ? "" : ", ").Append(columns[i].ColumnName);
 				markers.Append(i == 0 ? "?" : ", ?");
-				parameters[i] = Param(row[i]);
+				parameters[i] = DbUtils.MakeInParam("", row[i]);
 			}
 			DbUtils.RunCommand("INSERT INTO " + _tableName + " (" + names + ") VALUES (" + markers + ")", parameters);
 		}
@@ -108,22 +108,10 @@ namespace Kingdee.Erp.Base.Workflow
 				if (string.Equals(columns[i].ColumnName, "ID", StringComparison.OrdinalIgnoreCase))
 					continue;
 				sets.Append(n == 0 ? "" : ", ").Append(columns[i].ColumnName).Append(" = ?");
-				parameters[n++] = Param(row[i]);
+				parameters[n++] = DbUtils.MakeInParam("", row[i]);
 			}
-			parameters[n] = Param(row["ID", DataRowVersion.Original]);
+			parameters[n] = DbUtils.MakeInParam("", row["ID", DataRowVersion.Original]);
 			DbUtils.RunCommand("UPDATE " + _tableName + " SET " + sets + " WHERE ID = ?", parameters);
-		}
-
-		private static IDbDataParameter Param(object value)
-		{
-			if (value is Guid) return DbUtils.MakeGuidInParam("", (Guid)value);
-			if (value is DateTime) return DbUtils.MakeDateTimeInParam("", (DateTime)value);
-			if (value is int) return DbUtils.MakeInt32InParam("", (int)value);
-			if (value is short) return DbUtils.MakeInt16InParam("", (short)value);
-			if (value is bool) return DbUtils.MakeBitInParam("", (bool)value);
-			if (value is decimal) return DbUtils.MakeDecimalInParam("", (decimal)value);
-			if (value is float || value is double) return DbUtils.MakeDecimalInParam("", Convert.ToDecimal(value));
-			return DbUtils.MakeNVarCharInParam("", value == null || value == DBNull.Value ? null : value.ToString(), 4000);
 		}
 	}
 }
