@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Globalization;
 using System.Threading;
 using Kingdee.ERP.HRMS.Base.Workflow;
@@ -8,6 +9,37 @@ namespace WorkflowBF.Tests
 {
 	public class CommonTests
 	{
+		private static Activity NewActivity(Guid id, string name)
+		{
+			DataTable table = ActivityFactory.Instance.SchemaTable.Clone();
+			DataRow row = table.NewRow();
+			foreach (DataColumn column in table.Columns)
+				row[column] = 0;
+			row["Id"] = id;
+			row["Name"] = name;
+			row["ProcessId"] = Guid.Empty;
+			row["FormId"] = Guid.Empty;
+			row["Description"] = row["Layout"] = "";
+			return new Activity(row);
+		}
+
+		[Fact]
+		public void EngineCollectionFindsAndRemovesAnItemByAFreshObjectWithTheSameId()
+		{
+			Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+			ActivityCollection activities = new ActivityCollection();
+			activities.Add(NewActivity(first, "first"));
+			activities.Add(NewActivity(second, "second"));
+
+			Assert.True(activities.Contains(NewActivity(second, "another object")));
+			Assert.Equal(1, activities.IndexOf(NewActivity(second, "")));
+			Assert.False(activities.Contains(NewActivity(Guid.NewGuid(), "second")));
+
+			activities.Remove(NewActivity(first, ""));
+			Assert.Equal(1, activities.Count);
+			Assert.Equal("second", activities[0].Name);
+		}
+
 		[Fact]
 		public void ResourceTextFollowsTheCurrentCulture()
 		{
