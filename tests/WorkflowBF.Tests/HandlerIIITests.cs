@@ -14,6 +14,7 @@ using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Human;
 using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -408,31 +409,6 @@ namespace WorkflowBF.Tests
 			Run("INSERT INTO Wf_serviceVariants (Id, ServiceID, Name, Name_CHT, Name_EN, DataType, IsAllowChange) VALUES (?, ?, ?, ?, ?, ?, 1)",
 				id, service.Id, name, name, name, (int)type);
 			return id;
-		}
-
-		private static object Scalar(string sql, params object[] values)
-		{
-			return DbUtils.RunScalarCommand(sql, Params(values));
-		}
-
-		private static void Run(string sql, params object[] values)
-		{
-			DbUtils.RunCommand(sql, Params(values));
-		}
-
-		private static System.Data.IDbDataParameter[] Params(object[] values)
-		{
-			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[values.Length];
-			for (int i = 0; i < values.Length; i++)
-			{
-				object v = values[i];
-				parameters[i] = v is Guid ? DbUtils.MakeGuidInParam("", (Guid)v)
-					: v is DateTime ? DbUtils.MakeDateTimeInParam("", (DateTime)v)
-					: v is int ? DbUtils.MakeInt32InParam("", (int)v)
-					: v is decimal ? DbUtils.MakeDecimalInParam("", (decimal)v)
-					: DbUtils.MakeNVarCharInParam("", (string)v, 4000);
-			}
-			return parameters;
 		}
 	}
 }

@@ -14,6 +14,7 @@ using Kingdee.ERP.HRMS.Common.Schedule;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -463,30 +464,6 @@ namespace WorkflowBF.Tests
 		{
 			Run("DELETE FROM hm_em_worktype WHERE ID = ?", id);
 			Run("INSERT INTO hm_em_worktype (ID, InPositionNumber, FInPosition) VALUES (?, ?, 0)", id, inPositionNumber);
-		}
-
-		private static void Run(string sql, params object[] values)
-		{
-			DbUtils.RunCommand(sql, Params(values));
-		}
-
-		private static object Scalar(string sql, params object[] values)
-		{
-			return DbUtils.RunScalarCommand(sql, Params(values));
-		}
-
-		private static System.Data.IDbDataParameter[] Params(object[] values)
-		{
-			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[values.Length];
-			for (int i = 0; i < values.Length; i++)
-			{
-				object v = values[i];
-				parameters[i] = v is Guid ? DbUtils.MakeGuidInParam("", (Guid)v)
-					: v is DateTime ? DbUtils.MakeDateTimeInParam("", (DateTime)v)
-					: v is int ? DbUtils.MakeInt32InParam("", (int)v)
-					: DbUtils.MakeNVarCharInParam("", (string)v, 4000);
-			}
-			return parameters;
 		}
 	}
 }

@@ -13,6 +13,7 @@ using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Human;
 using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -498,30 +499,6 @@ namespace WorkflowBF.Tests
 			Assert.Equal("better pay", DimissionReason.GetDimissionReason(reason).Name);
 			DimissionReason.SetNeverUse(reason, true);
 			Assert.Equal(true, Scalar("SELECT IsNeverUse FROM HM_EM_Code_DimmissionReason WHERE ID = ?", reason));
-		}
-
-		private static void Run(string sql, params object[] values)
-		{
-			DbUtils.RunCommand(sql, Params(values));
-		}
-
-		private static object Scalar(string sql, params object[] values)
-		{
-			return DbUtils.RunScalarCommand(sql, Params(values));
-		}
-
-		private static System.Data.IDbDataParameter[] Params(object[] values)
-		{
-			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[values.Length];
-			for (int i = 0; i < values.Length; i++)
-			{
-				object v = values[i];
-				parameters[i] = v is Guid ? DbUtils.MakeGuidInParam("", (Guid)v)
-					: v is DateTime ? DbUtils.MakeDateTimeInParam("", (DateTime)v)
-					: v is int ? DbUtils.MakeInt32InParam("", (int)v)
-					: DbUtils.MakeNVarCharInParam("", (string)v, 4000);
-			}
-			return parameters;
 		}
 	}
 }

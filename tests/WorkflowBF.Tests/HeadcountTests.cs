@@ -5,6 +5,7 @@ using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Data;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -149,20 +150,6 @@ namespace WorkflowBF.Tests
 				"借调类型", "1", "loan", "拟生效日期", "", "2976-03-01");
 			Assert.EndsWith(Overfilled, secondment("1"));
 			Assert.Null(secondment("0"));
-		}
-
-		private static void Run(string sql, params object[] values)
-		{
-			System.Data.IDbDataParameter[] parameters = new System.Data.IDbDataParameter[values.Length];
-			for (int i = 0; i < values.Length; i++)
-			{
-				object v = values[i];
-				parameters[i] = v is Guid ? DbUtils.MakeGuidInParam("", (Guid)v)
-					: v is DateTime ? DbUtils.MakeDateTimeInParam("", (DateTime)v)
-					: v is int ? DbUtils.MakeInt32InParam("", (int)v)
-					: DbUtils.MakeNVarCharInParam("", (string)v, 4000);
-			}
-			DbUtils.RunCommand(sql, parameters);
 		}
 	}
 }

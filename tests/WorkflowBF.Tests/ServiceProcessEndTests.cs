@@ -5,35 +5,17 @@ using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Human;
 using MySqlConnector;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
 	// XB16: what another module's bill looks like after its workflow completes or breaks off.
 	public class ServiceProcessEndTests
 	{
-		private static IDbDataParameter[] Params(object[] values)
-		{
-			IDbDataParameter[] result = new IDbDataParameter[values.Length];
-			for (int i = 0; i < values.Length; i++)
-			{
-				object v = values[i];
-				if (v is Guid) result[i] = DbUtils.MakeGuidInParam("", (Guid)v);
-				else if (v is int) result[i] = DbUtils.MakeInt32InParam("", (int)v);
-				else if (v is DateTime) result[i] = DbUtils.MakeDateTimeInParam("", (DateTime)v);
-				else if (v is decimal) result[i] = DbUtils.MakeDecimalInParam("", (decimal)v);
-				else result[i] = DbUtils.MakeNVarCharInParam("", (string)v, 200);
-			}
-			return result;
-		}
-
-		private static void Run(string sql, params object[] values)
-		{
-			DbUtils.RunCommand(sql, Params(values));
-		}
-
+		/// <summary>TestDb.Scalar, with null for a NULL too.</summary>
 		private static object Scalar(string sql, params object[] values)
 		{
-			return DbUtils.GetValue(DbUtils.RunScalarCommand(sql, Params(values)));
+			return DbUtils.GetValue(TestDb.Scalar(sql, values));
 		}
 
 		private static void Complete(string serviceId, Guid dataId)
