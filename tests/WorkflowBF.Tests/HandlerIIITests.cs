@@ -51,14 +51,7 @@ namespace WorkflowBF.Tests
 			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
 				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Pat, s.Position, s.Unit, new DateTime(2960, 1, 1));
 
-			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
-			// read App.config outside a web host; the client one is put back.
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
+			NewRequest();
 			WebUtils.CurrentUser = User.GetUser("u" + s.OlgaUser.ToString("N"));
 			return s;
 		}

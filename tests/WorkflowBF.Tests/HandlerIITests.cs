@@ -55,17 +55,8 @@ namespace WorkflowBF.Tests
 			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
 				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1));
 
-			// A signed-in request. Under Mono, System.Web's first use swaps in the web configuration system, which
-			// cannot read App.config outside a web host (and then the scheduler's Trace of a failed job throws);
-			// the client one is put back.
-			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
-			HttpContext.Current = context;
+			// a signed-in request
+			NewRequest();
 			WebUtils.CurrentUser = User.GetUser("u" + s.OlgaUser.ToString("N"));
 			return s;
 		}

@@ -51,15 +51,7 @@ namespace WorkflowBF.Tests
 				VALUES (?, ?, ?, ?, ?, 1, ?)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1), status == 1 ? 1 : 0);
 
 			string account = "u" + s.OlgaUser.ToString("N");
-			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot read
-			// App.config outside a web host; the client one is put back.
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
-			HttpContext.Current = context;
+			NewRequest();
 			WebUtils.CurrentUser = User.GetUser(account);
 			return s;
 		}

@@ -13,6 +13,7 @@ using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -279,16 +280,9 @@ namespace WorkflowBF.Tests
 				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", permission), DbUtils.MakeGuidInParam("", o.Dept),
 				DbUtils.MakeGuidInParam("", o.Carl), DbUtils.MakeGuidInParam("", permission), DbUtils.MakeGuidInParam("", o.Company));
 
-			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
-			// read App.config outside a web host; the client one is put back.
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
 			try
 			{
-				SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-					new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
-				if (configSystem != null) configSystem.SetValue(null, clientConfig);
+				NewRequest();
 				Assert.Null(WebUtils.GetCurrentUserName());
 				Assert.Empty(WebUtils.GetPermissionCode(permission));
 

@@ -14,6 +14,7 @@ using Kingdee.ERP.HRMS.BusinessFacade.UserSystem;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -99,14 +100,7 @@ namespace WorkflowBF.Tests
 		/// <summary>A request whose session holds the user, as after sign-in.</summary>
 		private static void SignIn(Guid user)
 		{
-			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
-			// read App.config outside a web host; the client one is put back.
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
+			NewRequest();
 			WebUtils.CurrentUser = User.GetUser(user);
 		}
 

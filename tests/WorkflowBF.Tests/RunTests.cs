@@ -12,6 +12,7 @@ using Kingdee.ERP.HRMS.Common;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.WebUI;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -532,14 +533,9 @@ namespace WorkflowBF.Tests
 			ProcessInstance pi = RunTests.Apply(process, o.Ann);
 			pi.FormDataString = "<FORMDATA><Type>FormItem</Type></FORMDATA>";
 
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
 			try
 			{
-				SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-					new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
-				if (configSystem != null) configSystem.SetValue(null, clientConfig);
+				NewRequest();
 				WebUtils.CurrentUser = o.Ann;
 
 				IProcessData data = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).ProcessData;

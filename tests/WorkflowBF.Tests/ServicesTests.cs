@@ -12,6 +12,7 @@ using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Human;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -21,22 +22,6 @@ namespace WorkflowBF.Tests
 		public void Dispose()
 		{
 			HttpContext.Current = null;
-		}
-
-		// A web request whose session holds the connection info, as the service pages have it. Under Mono,
-		// System.Web's first use swaps in the web configuration system, which cannot read App.config
-		// outside a web host; the client one is put back.
-		private static void WithSession()
-		{
-			string connectionString = DbUtils.ConnectionString;
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
-			context.Session["ConnectionInfo"] = new KDConnectionInfo { ConnectionString = connectionString };
-			HttpContext.Current = context;
 		}
 
 		private static Guid AddVariant(Service service, string name, DataType type, bool allowChange = true)
@@ -78,7 +63,7 @@ namespace WorkflowBF.Tests
 		[Fact]
 		public void SV4_CustomServiceGetsItsOwnTableAndAddingAVariableAltersIt()
 		{
-			WithSession();
+			WithSession(XpdlTests.Conn());
 			string name = NewName("sv4");
 			Service service = ServiceFactory.Instance.CreateService(name, "leave");
 			Guid applicant = AddVariant(service, "申请人", DataType.Employee);
@@ -102,7 +87,7 @@ namespace WorkflowBF.Tests
 		[Fact]
 		public void SV4_RemovedVariableLosesItsColumnAlsoBesideBuiltInVariables()
 		{
-			WithSession();
+			WithSession(XpdlTests.Conn());
 			string name = NewName("sv4");
 			Service service = ServiceFactory.Instance.CreateService(name, "");
 			Guid applicant = AddVariant(service, "申请人", DataType.Employee, false);
@@ -165,7 +150,7 @@ namespace WorkflowBF.Tests
 		[Fact]
 		public void SV2_ServiceIsCreatedRenamedAndDroppedWithItsBusinessObjectAndTable()
 		{
-			WithSession();
+			WithSession(XpdlTests.Conn());
 			string name = NewName("sv2");
 			Service service = ServiceFactory.Instance.CreateService(name, "first");
 			Assert.Equal(name, service.Name);

@@ -1,5 +1,11 @@
 using System;
+using System.Configuration;
 using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+using Kingdee.BOS.SystemFramework;
 using Kingdee.ERP.HRMS.Data;
 
 namespace WorkflowBF.Tests
@@ -22,6 +28,31 @@ namespace WorkflowBF.Tests
 		internal static object Scalar(string sql, params object[] values)
 		{
 			return DbUtils.RunScalarCommand(sql, Params(values));
+		}
+
+		/// <summary>
+		/// A web request with an empty session, made HttpContext.Current. Under Mono, System.Web's first use
+		/// swaps in the web configuration system, which cannot read App.config outside a web host (and then
+		/// the scheduler's Trace of a failed job throws); the client one is put back.
+		/// </summary>
+		internal static HttpContext NewRequest()
+		{
+			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
+			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
+			HttpContext.Current = context;
+			return context;
+		}
+
+		/// <summary>A web request whose session holds the connection info, as the pages have it.</summary>
+		internal static KDConnectionInfo WithSession(KDConnectionInfo connInfo)
+		{
+			NewRequest().Session["ConnectionInfo"] = connInfo;
+			return connInfo;
 		}
 	}
 }

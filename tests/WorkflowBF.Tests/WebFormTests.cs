@@ -12,6 +12,7 @@ using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Form;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -95,19 +96,6 @@ namespace WorkflowBF.Tests
 	[Collection("System.Web")]
 	public class WebFormPickerTests
 	{
-		/// <summary>A request whose session is empty.</summary>
-		internal static void NewRequest()
-		{
-			// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
-			// read App.config outside a web host; the client one is put back.
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseUri, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
-		}
-
 		/// <summary>A one-field form; the field is typed in by the step's performer through the picker of that input mode.</summary>
 		internal static FormItem StoreField(int inputMode, out Form form)
 		{

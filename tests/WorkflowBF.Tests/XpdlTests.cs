@@ -15,6 +15,7 @@ using Kingdee.ERP.HRMS.BusinessFacade.HumanSystem;
 using Kingdee.ERP.HRMS.Data;
 using Process = Kingdee.Erp.Base.Workflow.Process;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -29,23 +30,6 @@ namespace WorkflowBF.Tests
 		public void Dispose()
 		{
 			HttpContext.Current = null;
-		}
-
-		/// <summary>
-		/// A web request whose session holds the connection info, as the pages have it (under Mono,
-		/// System.Web's first use swaps in the web configuration system; the client one is put back).
-		/// </summary>
-		internal static KDConnectionInfo WithSession(KDConnectionInfo connInfo)
-		{
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
-			context.Session["ConnectionInfo"] = connInfo;
-			HttpContext.Current = context;
-			return connInfo;
 		}
 
 		internal static KDConnectionInfo Conn(Guid user = default(Guid), string userName = null)
