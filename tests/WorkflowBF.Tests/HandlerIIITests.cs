@@ -44,7 +44,7 @@ namespace WorkflowBF.Tests
 		private static Staff MakeStaff(int type)
 		{
 			Staff s = new Staff();
-			Run("INSERT INTO ORG_Unit (ID, Code, Name, FullName) VALUES (?, ?, ?, ?)", s.Unit, "U" + s.Tag, "Unit " + s.Tag, "Unit " + s.Tag);
+			AddUnit(s.Unit, Guid.Empty, "U" + s.Tag, "Unit " + s.Tag, false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk')", s.Position, s.Unit);
 			AddEmployee(s.Pat, s.PatUser, "Pat " + s.Tag, type, s.Position);
 			AddEmployee(s.Olga, s.OlgaUser, "Olga " + s.Tag, 1, s.Position);

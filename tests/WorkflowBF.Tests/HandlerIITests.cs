@@ -45,8 +45,8 @@ namespace WorkflowBF.Tests
 		{
 			Staff s = new Staff();
 			string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-			Run("INSERT INTO ORG_Unit (ID, Code, Name, FullName) VALUES (?, ?, ?, ?), (?, ?, ?, ?)",
-				s.Unit, "U" + tag, "Sales " + tag, "Sales " + tag, s.Unit2, "V" + tag, "Audit " + tag, "Audit " + tag);
+			AddUnit(s.Unit, Guid.Empty, "U" + tag, "Sales " + tag, false);
+			AddUnit(s.Unit2, Guid.Empty, "V" + tag, "Audit " + tag, false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk'), (?, ?, 'Auditor')", s.Position, s.Unit, s.NewPosition, s.Unit2);
 			Run("INSERT INTO Org_JobClass (ID, Name) VALUES (?, 'L1'), (?, 'L2')", s.Level, s.NewLevel);
 			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, s.Position);

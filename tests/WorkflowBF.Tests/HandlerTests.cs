@@ -43,7 +43,7 @@ namespace WorkflowBF.Tests
 		{
 			Staff s = new Staff();
 			string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
-			Run("INSERT INTO ORG_Unit (ID, Code, Name, FullName) VALUES (?, ?, ?, ?)", s.Unit, "U" + tag, "Unit " + tag, "Unit " + tag);
+			AddUnit(s.Unit, Guid.Empty, "U" + tag, "Unit " + tag, false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, ?), (?, ?, ?)", s.Position, s.Unit, "Clerk", s.NewPosition, s.Unit, "Adviser");
 			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, status, s.Position);
 			AddEmployee(s.Olga, s.OlgaUser, "Olga " + tag, 1, s.Position);

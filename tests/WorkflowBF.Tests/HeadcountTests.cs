@@ -30,7 +30,7 @@ namespace WorkflowBF.Tests
 		private static Guid AddPosition(int? headcount)
 		{
 			Guid unit = Guid.NewGuid(), position = Guid.NewGuid();
-			Run("INSERT INTO ORG_Unit (ID, Code, Name, FullName) VALUES (?, ?, 'Unit', 'Unit')", unit, "U" + unit.ToString("N"));
+			AddUnit(unit, Guid.Empty, "U" + unit.ToString("N"), "Unit", false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk')", position, unit);
 			if (headcount != null)
 			{

@@ -53,13 +53,6 @@ namespace WorkflowBF.Tests
 			return o;
 		}
 
-		private static void AddUnit(Guid id, Guid parent, string code, string name, bool company)
-		{
-			DbUtils.RunCommand("INSERT INTO ORG_Unit (ID, ParentID, Code, Name, FullName, IsCompany) VALUES (?, ?, ?, ?, ?, ?)",
-				DbUtils.MakeGuidInParam("", id), OrNull(parent), DbUtils.MakeNVarCharInParam("", code, 150),
-				DbUtils.MakeNVarCharInParam("", name, 150), DbUtils.MakeNVarCharInParam("", name, 800), DbUtils.MakeBitInParam("", company));
-		}
-
 		private static void AddPosition(Guid id, Guid unit, Guid parent, string name, bool principal)
 		{
 			DbUtils.RunCommand("INSERT INTO ORG_Position (ID, UnitID, ParentID, Name, IsPrincipal) VALUES (?, ?, ?, ?, ?)",
@@ -83,11 +76,6 @@ namespace WorkflowBF.Tests
 		{
 			DbUtils.RunCommand("INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary) VALUES (?, ?, ?)",
 				DbUtils.MakeGuidInParam("", position), DbUtils.MakeGuidInParam("", employee), DbUtils.MakeBitInParam("", primary));
-		}
-
-		private static IDbDataParameter OrNull(Guid value)
-		{
-			return value == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", value);
 		}
 
 		private static Participant MakeParticipant(ParticipantType type, Guid id)

@@ -30,6 +30,20 @@ namespace WorkflowBF.Tests
 			return DbUtils.RunScalarCommand(sql, Params(values));
 		}
 
+		/// <summary>A unit (its full name its name) under the parent (Guid.Empty: none).</summary>
+		internal static void AddUnit(Guid id, Guid parent, string code, string name, bool company)
+		{
+			DbUtils.RunCommand("INSERT INTO ORG_Unit (ID, ParentID, Code, Name, FullName, IsCompany) VALUES (?, ?, ?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", id), OrNull(parent), DbUtils.MakeNVarCharInParam("", code, 150),
+				DbUtils.MakeNVarCharInParam("", name, 150), DbUtils.MakeNVarCharInParam("", name, 800), DbUtils.MakeBitInParam("", company));
+		}
+
+		/// <summary>The id, or a NULL for Guid.Empty.</summary>
+		internal static IDbDataParameter OrNull(Guid value)
+		{
+			return value == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", value);
+		}
+
 		/// <summary>
 		/// A web request with an empty session, made HttpContext.Current. Under Mono, System.Web's first use
 		/// swaps in the web configuration system, which cannot read App.config outside a web host (and then
