@@ -62,20 +62,12 @@ namespace WorkflowBF.Tests
 
 		private static void AddEmployee(Guid id, string code, string name, Guid primaryPosition, Guid user)
 		{
-			DbUtils.RunCommand("INSERT INTO HM_Employees (EM_ID, Code, Name) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", id),
-				DbUtils.MakeNVarCharInParam("", code, 50), DbUtils.MakeNVarCharInParam("", name, 100));
+			TestDb.AddEmployee(id, code, name);
 			Hold(primaryPosition, id, true);
 			if (user != Guid.Empty)
 			{
-				DbUtils.RunCommand("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", user),
-					DbUtils.MakeNVarCharInParam("", "u" + user.ToString("N"), 50), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeGuidInParam("", id));
+				AddAccount(user, "u" + user.ToString("N"), name, id);
 			}
-		}
-
-		private static void Hold(Guid position, Guid employee, bool primary)
-		{
-			DbUtils.RunCommand("INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary) VALUES (?, ?, ?)",
-				DbUtils.MakeGuidInParam("", position), DbUtils.MakeGuidInParam("", employee), DbUtils.MakeBitInParam("", primary));
 		}
 
 		private static Participant MakeParticipant(ParticipantType type, Guid id)

@@ -92,8 +92,7 @@ namespace WorkflowBF.Tests
 			DbUtils.RunCommand("INSERT INTO HM_Employees (EM_ID, Code, Name, Email) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", employee),
 				DbUtils.MakeNVarCharInParam("", name, 50), DbUtils.MakeNVarCharInParam("", name, 100),
 				DbUtils.MakeNVarCharInParam("", name + "@example.com", 100));
-			DbUtils.RunCommand("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", user),
-				DbUtils.MakeNVarCharInParam("", name, 50), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeGuidInParam("", employee));
+			AddAccount(user, name, name, employee);
 			return user;
 		}
 

@@ -44,14 +44,11 @@ namespace WorkflowBF.Tests
 		private static User AddUser(string name, Guid position)
 		{
 			Guid employee = Guid.NewGuid(), user = Guid.NewGuid();
-			DbUtils.RunCommand("INSERT INTO HM_Employees (EM_ID, Code, Name) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", employee),
-				DbUtils.MakeNVarCharInParam("", name, 50), DbUtils.MakeNVarCharInParam("", name, 100));
-			DbUtils.RunCommand("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", user),
-				DbUtils.MakeNVarCharInParam("", name + user.ToString("N"), 50), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeGuidInParam("", employee));
+			AddEmployee(employee, name, name);
+			AddAccount(user, name + user.ToString("N"), name, employee);
 			if (position != Guid.Empty)
 			{
-				DbUtils.RunCommand("INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary) VALUES (?, ?, 1)",
-					DbUtils.MakeGuidInParam("", position), DbUtils.MakeGuidInParam("", employee));
+				Hold(position, employee, true);
 			}
 			return User.GetUser(user);
 		}

@@ -38,6 +38,27 @@ namespace WorkflowBF.Tests
 				DbUtils.MakeNVarCharInParam("", name, 150), DbUtils.MakeNVarCharInParam("", name, 800), DbUtils.MakeBitInParam("", company));
 		}
 
+		/// <summary>An employee of only a code and a name.</summary>
+		internal static void AddEmployee(Guid id, string code, string name)
+		{
+			DbUtils.RunCommand("INSERT INTO HM_Employees (EM_ID, Code, Name) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", id),
+				DbUtils.MakeNVarCharInParam("", code, 50), DbUtils.MakeNVarCharInParam("", name, 100));
+		}
+
+		/// <summary>The employee holding the position.</summary>
+		internal static void Hold(Guid position, Guid employee, bool primary)
+		{
+			DbUtils.RunCommand("INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary) VALUES (?, ?, ?)",
+				DbUtils.MakeGuidInParam("", position), DbUtils.MakeGuidInParam("", employee), DbUtils.MakeBitInParam("", primary));
+		}
+
+		/// <summary>The employee's user account.</summary>
+		internal static void AddAccount(Guid user, string account, string name, Guid employee)
+		{
+			DbUtils.RunCommand("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID) VALUES (?, ?, ?, ?)", DbUtils.MakeGuidInParam("", user),
+				DbUtils.MakeNVarCharInParam("", account, 50), DbUtils.MakeNVarCharInParam("", name, 100), DbUtils.MakeGuidInParam("", employee));
+		}
+
 		/// <summary>The id, or a NULL for Guid.Empty.</summary>
 		internal static IDbDataParameter OrNull(Guid value)
 		{
