@@ -46,23 +46,14 @@ namespace WorkflowBF.Tests
 			Staff s = new Staff();
 			AddUnit(s.Unit, Guid.Empty, "U" + s.Tag, "Unit " + s.Tag, false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk')", s.Position, s.Unit);
-			AddEmployee(s.Pat, s.PatUser, "Pat " + s.Tag, type, s.Position);
-			AddEmployee(s.Olga, s.OlgaUser, "Olga " + s.Tag, 1, s.Position);
+			AddEmployee(s.Pat, s.PatUser, "Pat " + s.Tag, 1, type, s.Position);
+			AddEmployee(s.Olga, s.OlgaUser, "Olga " + s.Tag, 1, 1, s.Position);
 			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
 				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Pat, s.Position, s.Unit, new DateTime(2960, 1, 1));
 
 			NewRequest();
 			WebUtils.CurrentUser = User.GetUser("u" + s.OlgaUser.ToString("N"));
 			return s;
-		}
-
-		private static void AddEmployee(Guid id, Guid user, string name, int type, Guid position)
-		{
-			Run("INSERT INTO HM_Employees (EM_ID, Code, Name, Status, IDCardID) VALUES (?, ?, ?, 1, ?)", id, name, name, "ID" + name);
-			Run("INSERT INTO HM_EM_WorkInfo (EM_ID, Type_, InPositionDate) VALUES (?, ?, ?)", id, type, new DateTime(2960, 1, 1));
-			Run(@"INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary, IsInludedInPositionSetting, IsInludedInUnitCount)
-				VALUES (?, ?, 1, 1, 1)", position, id);
-			Run("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID, isstop) VALUES (?, ?, ?, ?, 0)", user, "u" + user.ToString("N"), name, id);
 		}
 
 		/// <summary>An instance of a process of its own whose form holds the values: name, value id, value text, ...</summary>

@@ -45,8 +45,8 @@ namespace WorkflowBF.Tests
 			string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
 			AddUnit(s.Unit, Guid.Empty, "U" + tag, "Unit " + tag, false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, ?), (?, ?, ?)", s.Position, s.Unit, "Clerk", s.NewPosition, s.Unit, "Adviser");
-			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, status, s.Position);
-			AddEmployee(s.Olga, s.OlgaUser, "Olga " + tag, 1, s.Position);
+			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, status, 1, s.Position);
+			AddEmployee(s.Olga, s.OlgaUser, "Olga " + tag, 1, 1, s.Position);
 			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
 				VALUES (?, ?, ?, ?, ?, 1, ?)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1), status == 1 ? 1 : 0);
 
@@ -54,15 +54,6 @@ namespace WorkflowBF.Tests
 			NewRequest();
 			WebUtils.CurrentUser = User.GetUser(account);
 			return s;
-		}
-
-		private static void AddEmployee(Guid id, Guid user, string name, int status, Guid position)
-		{
-			Run("INSERT INTO HM_Employees (EM_ID, Code, Name, Status, IDCardID) VALUES (?, ?, ?, ?, ?)", id, name, name, status, "ID" + name);
-			Run("INSERT INTO HM_EM_WorkInfo (EM_ID, Type_, InPositionDate) VALUES (?, 1, ?)", id, new DateTime(2960, 1, 1));
-			Run(@"INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary, IsInludedInPositionSetting, IsInludedInUnitCount)
-				VALUES (?, ?, 1, 1, 1)", position, id);
-			Run("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID, isstop) VALUES (?, ?, ?, ?, ?)", user, "u" + user.ToString("N"), name, id, status == 1 ? 0 : 1);
 		}
 
 		/// <summary>An instance of the process whose form holds the values: name, value id, value text, ...</summary>

@@ -45,6 +45,19 @@ namespace WorkflowBF.Tests
 				DbUtils.MakeNVarCharInParam("", code, 50), DbUtils.MakeNVarCharInParam("", name, 100));
 		}
 
+		/// <summary>
+		/// An employee of this status and employee type since 2960, on the post as his primary one counted in
+		/// its headcount, with an account (stopped unless his status is 1, in service) named "u" + the user id.
+		/// </summary>
+		internal static void AddEmployee(Guid id, Guid user, string name, int status, int type, Guid position)
+		{
+			Run("INSERT INTO HM_Employees (EM_ID, Code, Name, Status, IDCardID) VALUES (?, ?, ?, ?, ?)", id, name, name, status, "ID" + name);
+			Run("INSERT INTO HM_EM_WorkInfo (EM_ID, Type_, InPositionDate) VALUES (?, ?, ?)", id, type, new DateTime(2960, 1, 1));
+			Run(@"INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary, IsInludedInPositionSetting, IsInludedInUnitCount)
+				VALUES (?, ?, 1, 1, 1)", position, id);
+			Run("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID, isstop) VALUES (?, ?, ?, ?, ?)", user, "u" + user.ToString("N"), name, id, status == 1 ? 0 : 1);
+		}
+
 		/// <summary>The employee holding the position.</summary>
 		internal static void Hold(Guid position, Guid employee, bool primary)
 		{
