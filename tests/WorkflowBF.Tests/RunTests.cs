@@ -119,11 +119,6 @@ namespace WorkflowBF.Tests
 			return false;
 		}
 
-		private static int Count(string sql, Guid id)
-		{
-			return (int)DbUtils.RunScalarCommand(sql, DbUtils.MakeGuidInParam("", id));
-		}
-
 		[Fact]
 		public void RUN1_InstanceUnderAChosenIdIsInitiatedWithItsVariables()
 		{

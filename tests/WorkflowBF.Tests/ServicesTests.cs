@@ -104,11 +104,6 @@ namespace WorkflowBF.Tests
 			Assert.Equal("ID,EM_ID,HRMS_UserField_2,HRMS_UserField_3", Columns(table));
 		}
 
-		private static int Count(string sql, object id)
-		{
-			return (int)DbUtils.RunScalarCommand(sql, DbUtils.MakeNVarCharInParam("", id.ToString(), 50));
-		}
-
 		private static Process NewProcess(PublicationStatus status)
 		{
 			Guid id = Guid.NewGuid();

@@ -30,6 +30,12 @@ namespace WorkflowBF.Tests
 			return DbUtils.RunScalarCommand(sql, Params(values));
 		}
 
+		/// <summary>The count the SQL gives.</summary>
+		internal static int Count(string sql, params object[] values)
+		{
+			return (int)Scalar(sql, values);
+		}
+
 		/// <summary>A unit (its full name its name) under the parent (Guid.Empty: none).</summary>
 		internal static void AddUnit(Guid id, Guid parent, string code, string name, bool company)
 		{

@@ -7,6 +7,7 @@ using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Form;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -216,7 +217,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(l.Org.Ann.ToString(), data.GetStringID(Field(l.Deputy)));
 			Assert.Equal("N", data.GetString(Field(l.Yes)));
 			Assert.Equal(AssignmentManager.Completed, Status(l.Assignment));
-			Assert.Equal(l.Org.Dora.ToString(), XpdlTests.Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ? AND FActivityID = ? AND FStatus = 0",
+			Assert.Equal(l.Org.Dora.ToString(), Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ? AND FActivityID = ? AND FStatus = 0",
 				l.Instance, l.Confirm).ToString());
 
 			// the same submit again: the assignment is done

@@ -87,11 +87,6 @@ namespace WorkflowBF.Tests
 				DbUtils.MakeGuidInParam("", service), DbUtils.MakeNVarCharInParam("", processId, 36), DbUtils.MakeGuidInParam("", owner), DbUtils.MakeInt32InParam("", (int)type));
 		}
 
-		internal static object Scalar(string sql, params object[] values)
-		{
-			return DbUtils.RunScalarCommand(sql, Array.ConvertAll(values, v => DbUtils.MakeNVarCharInParam("", v == null ? null : v.ToString(), 255)));
-		}
-
 		/// <summary>A built-in service of its own with the leave handler (HandlerID 1), with the definition as its built-in process.</summary>
 		internal static Guid LeaveService(out Process process, params string[][] performers)
 		{
