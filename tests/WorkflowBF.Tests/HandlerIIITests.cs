@@ -56,25 +56,6 @@ namespace WorkflowBF.Tests
 			return s;
 		}
 
-		/// <summary>An instance of a process of its own whose form holds the values: name, value id, value text, ...</summary>
-		private static ProcessInstance Instance(Staff s, params object[] values)
-		{
-			Guid process = Guid.NewGuid();
-			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
-			for (int i = 0; i < values.Length; i += 3)
-			{
-				Guid variable = Guid.NewGuid();
-				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, Name_EN, DataType) VALUES (?, ?, ?, ?, 0)", variable, process, values[i], values[i]);
-				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
-					SecurityElement.Escape((string)values[i + 2]));
-			}
-			xml.Append("</FORMDATA>");
-			Guid id = Guid.NewGuid();
-			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
-				id, process, xml.ToString(), DateTime.Now, s.Olga);
-			return ProcessInstanceFactory.Instance.GetProcessInstance(id);
-		}
-
 		private static IBizInfoHandler Handler(int index)
 		{
 			return BizInfoHandlerManager.Instance.GetBizInfoHandler(index);
@@ -89,7 +70,7 @@ namespace WorkflowBF.Tests
 			object[] all = new object[values.Length + more.Length];
 			values.CopyTo(all, 0);
 			more.CopyTo(all, values.Length);
-			ProcessInstance pi = Instance(s, all);
+			ProcessInstance pi = FormInstance(s.Olga, all);
 			Handler(2).Handle(pi, pi.ProcessData, pi.Id);
 			return pi;
 		}
@@ -158,7 +139,7 @@ namespace WorkflowBF.Tests
 		public void HR22_OnlyAProbationerMayBeConfirmed_AnUnreadableDateIsNamed()
 		{
 			Staff s = MakeStaff(1);
-			ProcessInstance pi = Instance(s, "员工姓名", s.Pat, "Pat", "职位", s.Position, "Clerk", "试用部门", s.Unit, "Unit",
+			ProcessInstance pi = FormInstance(s.Olga, "员工姓名", s.Pat, "Pat", "职位", s.Position, "Clerk", "试用部门", s.Unit, "Unit",
 				"试用开始时间", "", "2975-09-01", "转正时间", "", "soon");
 			Assert.EndsWith(Kingdee.ERP.HRMS.Common.HRResource.GetResource(" 已是正式职员", "009004025665"), Check(Handler(2), pi));
 			Exception e = Assert.ThrowsAny<Exception>(() => Handler(2).TempSaveData(pi, pi.ProcessData, pi.Id));
@@ -171,7 +152,7 @@ namespace WorkflowBF.Tests
 		public void HR23_OnboardingIsMarkedRunningOnSubmit_DoneOnApproval_AndMayNotRunTwice()
 		{
 			Staff s = MakeStaff(3);
-			ProcessInstance pi = Instance(s, "职员姓名", s.Pat, "Pat", "所属组织单元", s.Unit, "Unit", "入职职位", s.Position, "Clerk",
+			ProcessInstance pi = FormInstance(s.Olga, "职员姓名", s.Pat, "Pat", "所属组织单元", s.Unit, "Unit", "入职职位", s.Position, "Clerk",
 				"入本职位日期", "", "2976-10-01");
 			Assert.Null(Check(Handler(12), pi));
 			Handler(12).TempSaveData(pi, pi.ProcessData, pi.Id);
@@ -193,7 +174,7 @@ namespace WorkflowBF.Tests
 			Run("INSERT INTO rec_applicant (ID, FName, FSex) VALUES (?, 'Ann', 2)", applicant);
 			Run("INSERT INTO rec_diploma (FID, FName) VALUES (?, ?)", diploma, "Master " + s.Tag);
 			Run("INSERT INTO rec_interview (ID, FApplicantID, FPositionID) VALUES (?, ?, ?)", interview, applicant, s.Position);
-			return Instance(s, "应聘人姓名", interview, "Ann", "应聘部门", s.Unit, "Unit", "应聘职位", s.Position, "Clerk",
+			return FormInstance(s.Olga, "应聘人姓名", interview, "Ann", "应聘部门", s.Unit, "Unit", "应聘职位", s.Position, "Clerk",
 				"出生日期", "", "1990-05-01", "最高学历", "", "Master " + s.Tag, "毕业院校", "", "City University", "专业", "", "Law",
 				"到岗日期", "", "2976-11-01");
 		}
@@ -252,7 +233,7 @@ namespace WorkflowBF.Tests
 
 		private static ProcessInstance Leave(Staff s, string type, string from, string to, string days)
 		{
-			return Instance(s, "姓名", s.Pat, "Pat", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit", "请假类型", "", type,
+			return FormInstance(s.Olga, "姓名", s.Pat, "Pat", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit", "请假类型", "", type,
 				"请假开始时间", "", from, "请假结束时间", "", to, "请假时间长度", "", days);
 		}
 
@@ -372,7 +353,7 @@ namespace WorkflowBF.Tests
 			ServiceData2Table.Load(service, ProcessServiceVariantFactory.Instance.GetProcessServiceVariant(applicant), "Parking " + s.Tag);
 			string table = ServiceFactory.Instance.GetService(service.Id).Table.SysName;
 
-			ProcessInstance pi = Instance(s, "申请人", s.Pat, "Pat", "事由", "", "new car", "日期", "", "2976-09-01");
+			ProcessInstance pi = FormInstance(s.Olga, "申请人", s.Pat, "Pat", "事由", "", "new car", "日期", "", "2976-09-01");
 			Run("UPDATE Wf_ProcesseVariants SET DataType = 13 WHERE ProcessId = ? AND Name = '申请人'", pi.ProcessId);
 			Run("INSERT INTO t_wf_defProcess (FProcessID, FServiceID, FName) VALUES (?, ?, 'Parking')", pi.ProcessId.ToString(), service.Id);
 			Handler(0).Handle(pi, pi.ProcessData, pi.Id);

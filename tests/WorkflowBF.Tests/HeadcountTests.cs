@@ -57,20 +57,7 @@ namespace WorkflowBF.Tests
 		/// </summary>
 		private static string Check(int handler, params object[] values)
 		{
-			Guid process = Guid.NewGuid();
-			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
-			for (int i = 0; i < values.Length; i += 3)
-			{
-				Guid variable = Guid.NewGuid();
-				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, Name_EN, DataType) VALUES (?, ?, ?, ?, 0)", variable, process, values[i], values[i]);
-				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
-					SecurityElement.Escape((string)values[i + 2]));
-			}
-			xml.Append("</FORMDATA>");
-			Guid id = Guid.NewGuid();
-			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime) VALUES (?, ?, ?, 1, ?)",
-				id, process, xml.ToString(), DateTime.Now);
-			ProcessInstance pi = ProcessInstanceFactory.Instance.GetProcessInstance(id);
+			ProcessInstance pi = FormInstance(Guid.Empty, values);
 			string message;
 			return BizInfoHandlerManager.Instance.GetBizInfoHandler(handler).DoCheckData(pi.ProcessId, pi.ProcessData, out message) ? null : message;
 		}

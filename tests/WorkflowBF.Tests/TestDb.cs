@@ -3,9 +3,12 @@ using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Reflection;
+using System.Security;
+using System.Text;
 using System.Web;
 using System.Web.SessionState;
 using Kingdee.BOS.SystemFramework;
+using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Data;
 
 namespace WorkflowBF.Tests
@@ -49,6 +52,28 @@ namespace WorkflowBF.Tests
 		{
 			DbUtils.RunCommand("INSERT INTO HM_Employees (EM_ID, Code, Name) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", id),
 				DbUtils.MakeNVarCharInParam("", code, 50), DbUtils.MakeNVarCharInParam("", name, 100));
+		}
+
+		/// <summary>
+		/// An instance of a process of its own whose form holds the values (name, value id, value text, ...),
+		/// started by the initiator (Guid.Empty: none).
+		/// </summary>
+		internal static ProcessInstance FormInstance(Guid initiator, params object[] values)
+		{
+			Guid process = Guid.NewGuid();
+			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				Guid variable = Guid.NewGuid();
+				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, Name_EN, DataType) VALUES (?, ?, ?, ?, 0)", variable, process, values[i], values[i]);
+				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
+					SecurityElement.Escape((string)values[i + 2]));
+			}
+			xml.Append("</FORMDATA>");
+			Guid id = Guid.NewGuid();
+			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
+				id, process, xml.ToString(), DateTime.Now, initiator == Guid.Empty ? null : (object)initiator);
+			return ProcessInstanceFactory.Instance.GetProcessInstance(id);
 		}
 
 		/// <summary>
