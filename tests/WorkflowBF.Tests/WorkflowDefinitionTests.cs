@@ -501,6 +501,15 @@ namespace WorkflowBF.Tests
 			DataRow manager = owners.GetProcessOwnerTypeList(process.Id, "").Rows[0];
 			Assert.Equal("Manager", manager["position"]);
 			Assert.Equal("( Max " + org.Tag + " ) ", manager["positionOwner"]);
+
+			// job owners: one whose job is gone is passed over and pruned, the current one named
+			Process byJob = NewProcess();
+			Guid job = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO ORG_Job (ID, Name) VALUES (?, 'Accountant')", DbUtils.MakeGuidInParam("", job));
+			owners.CreateProcessOwner(service, byJob.Id, job, 16);
+			owners.CreateProcessOwner(service, byJob.Id, Guid.NewGuid(), 16);
+			Assert.Equal("Accountant", owners.GetProcessOwnerTypeList(byJob.Id, "16").Rows.Cast<DataRow>().Single()["job"]);
+			Assert.Single(owners.GetProcessOwner(byJob.Id).Rows);
 		}
 
 		[Fact]
