@@ -8,9 +8,9 @@
 <script runat="server">
 	// The workflow form of an assignment of the XPDL engine (?AssignmentID=, else the oldest open one
 	// of the signed-in employee): editable while the assignment is open and the employee's (with
-	// ?ProxyID= the principal's), else read only. FormBuilder renders the whole page; its toolbar
-	// actions post back "save" (keep the posted values in the process instance) and "agreeTo" (keep
-	// them and submit the assignment).
+	// ?ProxyID= the principal's), else read only; ?Mode=read reads it, ?Mode=design shows it in the
+	// form designer's mode. FormBuilder renders the whole page; its toolbar actions post back "save"
+	// (keep the posted values in the process instance) and "agreeTo" (keep them and submit the assignment).
 	void Page_Load(object sender, EventArgs e)
 	{
 		if (WebUtils.CurrentUser == null)
@@ -40,7 +40,7 @@
 		bool mine = Convert.ToInt32(assignment["FStatus"]) <= 2 && string.Equals(assignment["FResourceID"].ToString(), EmployeeID, StringComparison.OrdinalIgnoreCase);
 		if (!IsPostBack)
 		{
-			MyForm.Mode = mine && Request["Mode"] != "read" ? FormBuilder.EDIT_MODE : FormBuilder.READ_MODE;
+			MyForm.Mode = Request["Mode"] == "design" ? FormBuilder.DESIGN_MODE : mine && Request["Mode"] != "read" ? FormBuilder.EDIT_MODE : FormBuilder.READ_MODE;
 			MyForm.Process = instance.Process;
 			MyForm.FormId = instance.Process.FormId.ToString();
 			MyForm.ProcessInstanceID = instance.Id;

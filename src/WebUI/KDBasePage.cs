@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Kingdee.BOS.SystemFramework;
 using Kingdee.Erp.Base.Workflow.Client;
+using Kingdee.ERP.HRMS.Base.Workflow;
 
 namespace Kingdee.ERP.HRMS.WebUI
 {
@@ -49,8 +50,7 @@ namespace Kingdee.ERP.HRMS.WebUI
 		/// </summary>
 		public bool SubmitAssignment(string assignment, int result, string backActivityIds, out ArrayList activitInstanceInforList, out bool isAllfollowed, out string noHandlerAcitivitys)
 		{
-			return AssignmentManager.SubmitAssignment(Session["ConnectionInfo"] as KDConnectionInfo, assignment, result < 0 ? backActivityIds : null, null, null,
-				out activitInstanceInforList, out isAllfollowed, out noHandlerAcitivitys);
+			return Submit(assignment, result < 0 ? backActivityIds : null, null, null, out activitInstanceInforList, out isAllfollowed, out noHandlerAcitivitys);
 		}
 
 		private bool Submit(string backActivityIds, string nextActivityIds, string empIds)
@@ -58,8 +58,21 @@ namespace Kingdee.ERP.HRMS.WebUI
 			ArrayList activities;
 			bool isAllFollowed;
 			string noHandlerActivities;
-			return AssignmentManager.SubmitAssignment(Session["ConnectionInfo"] as KDConnectionInfo, AssignmentID, backActivityIds, nextActivityIds, empIds,
+			return Submit(AssignmentID, backActivityIds, nextActivityIds, empIds, out activities, out isAllFollowed, out noHandlerActivities);
+		}
+
+		/// <summary>
+		/// Every submit goes here: the engine's submit, then, once the whole activity is done, the
+		/// outcome of a process that has ended handed on to its business (WorkflowWebUtils.OnAssignmentSubmitted).
+		/// </summary>
+		private bool Submit(string assignment, string backActivityIds, string nextActivityIds, string empIds,
+			out ArrayList activities, out bool isAllFollowed, out string noHandlerActivities)
+		{
+			bool submitted = AssignmentManager.SubmitAssignment(Session["ConnectionInfo"] as KDConnectionInfo, assignment, backActivityIds, nextActivityIds, empIds,
 				out activities, out isAllFollowed, out noHandlerActivities);
+			if (submitted && isAllFollowed)
+				WorkflowWebUtils.OnAssignmentSubmitted(assignment);
+			return submitted;
 		}
 	}
 }

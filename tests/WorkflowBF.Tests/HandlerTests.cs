@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Security;
 using System.Text;
@@ -88,24 +89,46 @@ namespace WorkflowBF.Tests
 			return pi;
 		}
 
+		/// <summary>The values (name, value id, value text, ...) of the key data of the service's built-in definition, as a draft holds them.</summary>
+		private static IProcessData BuiltInData(Service service, params object[] values)
+		{
+			Guid process = new Guid(new ServiceOperation(service).GetProcessId());
+			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
+			for (int i = 0; i < values.Length; i += 3)
+			{
+				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", ProcessFormKeyData.GetInstance(process, (string)values[i]).ID, values[i + 1], values[i + 2]);
+			}
+			Guid draft = Guid.NewGuid();
+			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime) VALUES (?, ?, ?, 0, ?)", draft, process, xml.Append("</FORMDATA>").ToString(), DateTime.Now);
+			return ProcessInstanceFactory.Instance.GetProcessInstance(draft).ProcessData;
+		}
+
+		// The built-in definitions the database brings: a resignation and a leave of Ed, submitted by Olga, are
+		// stored pending and go to the principal of Ed's unit (Pat).
 		[Fact]
-		public void HR5_ASubmittedResignationIsStoredAsAPendingRecord()
+		public void HR5_XB8_SubmittedResignationAndLeaveArePendingWithThePrincipalOfTheUnit()
 		{
 			Staff s = MakeStaff(1);
+			Guid principal = Guid.NewGuid(), pat = Guid.NewGuid();
+			Run("INSERT INTO ORG_Position (ID, UnitID, Name, IsPrincipal) VALUES (?, ?, 'Head', 1)", principal, s.Unit);
+			AddEmployee(pat, Guid.NewGuid(), "Pat " + s.Ed.ToString("N").Substring(0, 8), 1, 1, principal);
 			HttpContext.Current.Session["ConnectionInfo"] = XpdlTests.Conn(s.OlgaUser, "Olga");
-			Guid serviceId = new Guid("859816B9-5CB7-4B6D-9D06-63E61AF0F06D");
-			Run("UPDATE t_Wf_DefProcess SET BuiltIn = 0 WHERE FServiceID = ?", serviceId);   // the service's built-in process is ours
-			Kingdee.Erp.Base.Workflow.Process definition = XpdlTests.AddDefinition(serviceId, new[] { "Position", s.Position.ToString() });
-			Run("UPDATE t_Wf_DefProcess SET BuiltIn = 1 WHERE FProcessID = ?", definition.ProcessID);
-			new Kingdee.Erp.Base.Workflow.ProcessManage().ProceDefRelease(XpdlTests.Conn(), definition.ProcessID);
-			s.Process = new Guid(definition.ProcessID);
-			ProcessInstance draft = Instance(s, "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit",
-				"拟离职日期", "", "2971-06-01", "离职原因", Guid.Empty, "", "辞职类别", Guid.Empty, "", "辞职后管理部门", s.Unit, "Unit");
+			Service resignation = ServiceFactory.Instance.GetService(new Guid("859816B9-5CB7-4B6D-9D06-63E61AF0F06D"));
+			Service leave = ServiceFactory.Instance.GetService(new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55"));
+			object[] employee = { "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit" };
 
-			ServiceOperation.Submit(draft.ProcessData, ServiceFactory.Instance.GetService(serviceId));
+			ServiceOperation.Submit(BuiltInData(resignation, employee.Concat(new object[] {
+				"拟离职日期", "", "2971-06-01", "辞职后管理部门", s.Unit, "Unit" }).ToArray()), resignation);
+			ServiceOperation.Submit(BuiltInData(leave, employee.Concat(new object[] {
+				"请假类型", "", "事假", "请假开始时间", "", "2971-05-02", "请假结束时间", "", "2971-05-03", "请假时间长度", "", "1" }).ToArray()), leave);
 
-			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE EM_ID = ? AND ProcessInsID = ID", s.Ed));
-			Assert.Equal(new DateTime(2971, 6, 1), Scalar("SELECT DimissionDate FROM Wf_biz_DimissionInfo WHERE EM_ID = ?", s.Ed));
+			object dimission = Scalar("SELECT ID FROM Wf_biz_DimissionInfo WHERE EM_ID = ? AND ProcessInsID = ID AND IsValidStatus = 0", s.Ed);
+			Assert.Equal(new DateTime(2971, 6, 1), Scalar("SELECT DimissionDate FROM Wf_biz_DimissionInfo WHERE ID = ?", dimission));
+			object vacation = Scalar("SELECT ID FROM Wf_biz_VacationInfo WHERE EM_ID = ? AND VacationType = '事假'", s.Ed);
+			foreach (object instance in new[] { dimission, vacation })
+			{
+				Assert.Equal(pat.ToString(), Scalar("SELECT FResourceID FROM t_wf_runassignment WHERE FProcessInstID = ?", instance));
+			}
 		}
 
 		[Fact]
@@ -287,15 +310,34 @@ namespace WorkflowBF.Tests
 			Assert.Equal("OuterCompany", Scalar("SELECT FChangeType FROM HM_EM_ChangeRecord WHERE EM_ID = ?", s.Ed));
 		}
 
-		// A one-step process of the in-house engine: Olga's resignation form for Ed, its key data as variables.
-		private const string OneStep = @"<Process><Header><Id/><Name>{0}</Name><Description/>
+		// A process of the in-house engine: Olga's resignation form for Ed (Apply), then her approval (Approve, done
+		// by the user {1}); its key data as variables.
+		private const string TwoSteps = @"<Process><Header><Id/><Name>{0}</Name><Description/>
 			<StartActivity>Apply</StartActivity><PublicationStatus>0</PublicationStatus><IsCrossCompany>false</IsCrossCompany><Version>1</Version>
 			<Participant><Id/><Name>Applicant</Name><Description/><ParticipantType>5</ParticipantType><ParticipantId>2AEC7433-2597-4394-8DF5-417F739F1013</ParticipantId></Participant>
-			{1}</Header><Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>0</FinishMode><InstanceMode>1</InstanceMode>
-			<Participant><Name>Applicant</Name><Description/></Participant></Activity></Body></Process>";
+			<Participant><Id/><Name>Approver</Name><Description/><ParticipantType>2</ParticipantType><ParticipantId>{1}</ParticipantId></Participant>
+			{2}</Header><Body><Activity><Id/><Name>Apply</Name><StartMode>0</StartMode><FinishMode>1</FinishMode><InstanceMode>1</InstanceMode>
+			<Participant><Name>Applicant</Name><Description/></Participant></Activity>
+			<Activity><Id/><Name>Approve</Name><StartMode>0</StartMode><FinishMode>1</FinishMode><InstanceMode>1</InstanceMode>
+			<Participant><Name>Approver</Name><Description/></Participant></Activity>
+			<Transition><Id/><Name>Submit</Name><IsBackTransition>false</IsBackTransition><From>Apply</From><To>Approve</To></Transition></Body></Process>";
 
+		/// <summary>The resignation service's process (an owner of the service), approved by the user.</summary>
+		private static Process ResignationProcess(Staff s, Guid approver, StringBuilder variables)
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			doc.LoadXml(string.Format(TwoSteps, "Resign " + Guid.NewGuid().ToString("N").Substring(0, 8), approver, variables));
+			Process process = ProcessFactory.Instance.CreateProcess(doc);
+			Assert.True(process.Release());
+			Run("INSERT INTO HRMS_ServiceProcesses (ServiceID, ProcessId, OwnerId, OwnerType) VALUES (?, ?, ?, 14)",
+				new Guid("859816B9-5CB7-4B6D-9D06-63E61AF0F06D"), process.Id, s.Position);
+			return ProcessFactory.Instance.GetProcess(process.Id);
+		}
+
+		// The in-house engine's run facade calls the service's handler: the approver's task once the form is
+		// sent on, the approval archived once the instance completes; a process nobody can approve is refused.
 		[Fact]
-		public void HR6_TheStarterIsToldOfTheApprovedResignation_TheOldEngineArchivesIt()
+		public void HR6_HR11_TheInHouseEngineTellsTheApproverAndArchivesTheApprovedResignation()
 		{
 			Staff s = MakeStaff(1);
 			object[] values = { "姓名", s.Ed, "Ed", "职位", s.Position, "Clerk", "部门", s.Unit, "Unit", "拟离职日期", "", "2971-11-01",
@@ -305,14 +347,13 @@ namespace WorkflowBF.Tests
 			{
 				variables.AppendFormat("<Variant><Id/><Name>{0}</Name><DataType>3</DataType></Variant>", values[i]);
 			}
-			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-			doc.LoadXml(string.Format(OneStep, "Resign " + s.Ed.ToString("N").Substring(0, 8), variables));
-			Process process = ProcessFactory.Instance.CreateProcess(doc);
-			Assert.True(process.Release());
-			ProcessInstance pi = new WorkflowExecuteServiceProvider().CreateProcessInstance(ProcessFactory.Instance.GetProcess(process.Id));
+			WorkflowExecuteServiceProvider provider = new WorkflowExecuteServiceProvider();
+			WorkflowException refused = Assert.Throws<WorkflowException>(() => provider.CreateProcessInstance(ResignationProcess(s, Guid.NewGuid(), variables)));
+			Assert.Equal(Kingdee.ERP.HRMS.Common.HRResource.GetResource("流程某节点无相应处理人", "009004025624"), refused.Message);
+
+			Process process = ResignationProcess(s, s.OlgaUser, variables);
+			ProcessInstance pi = provider.CreateProcessInstance(process);
 			pi.Initiate();
-			pi.Start(true);
-			pi.StartActivityInstance.AddActor(User.GetUser(s.OlgaUser));
 			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
 			for (int i = 0; i < values.Length; i += 3)
 			{
@@ -320,9 +361,20 @@ namespace WorkflowBF.Tests
 					ProcessFormKeyData.GetInstance(process.Id, (string)values[i]).ID, values[i + 1], values[i + 2]);
 			}
 			pi.FormDataString = xml.Append("</FORMDATA>").ToString();
-			pi = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id);
+			provider.StartProcessInstance(pi);
+			ActivityInstance apply = pi.CreateStartActivityInstance();
+			apply.Init();
+			apply.AddActor(User.GetUser(s.OlgaUser));
+			apply.Complete();
 
-			Handler("859816B9-5CB7-4B6D-9D06-63E61AF0F06D").DoAfterProcessComplate(pi);
+			provider.Trans(apply);
+			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_Messages WHERE FReceiverID = ? AND FKind = 'task'", s.OlgaUser));
+			Assert.Null(Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));
+
+			ActivityInstance approve = ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).GetActiveActivityInstance();
+			approve.AddActor(User.GetUser(s.OlgaUser));
+			approve.Complete();
+			provider.Trans(approve);
 
 			Assert.Equal(1, Scalar("SELECT COUNT(*) FROM HRMS_Messages WHERE FReceiverID = ? AND FKind = 'message'", s.OlgaUser));
 			Assert.Equal(0, Scalar("SELECT IsValidStatus FROM Wf_biz_DimissionInfo WHERE ID = ?", pi.Id));

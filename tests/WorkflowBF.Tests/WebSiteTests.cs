@@ -188,6 +188,9 @@ namespace WorkflowBF.Tests
 			Assert.Contains("readonly=\"readonly\"", Tag(read, "days"));
 			Assert.Contains("disabled=\"disabled\"", Tag(read, "agree"));
 			Assert.DoesNotContain("lookup.gif", read);
+
+			// in design mode each field answers the designer's double-click
+			Assert.Contains("ondblclick=\"call_doubleclick(&#39;days&#39;)\"", Tag(max.Get(Page, "AssignmentID=" + l.Assignment + "&Mode=design"), "days"));
 		}
 
 		[Fact]
@@ -223,6 +226,47 @@ namespace WorkflowBF.Tests
 			// the same submit again: the assignment is done
 			html = max.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo");
 			Assert.Contains("未能提交", html);
+		}
+
+		// Carl's resignation, submitted through ServiceOperation.Submit, starts the service's built-in definition
+		// (given a form bound to its key data) at his unit's principal Max; Max's submit on the page ends the
+		// approval, and the program hands it to the resignation handler: its job is queued, its record stored.
+		[Fact]
+		public void XB8_HR11_AResignationApprovedOnThePageQueuesItsJobAndStoresItsRecord()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Run("INSERT INTO HM_EM_WorkInfo (EM_ID, Type_) VALUES (?, 1)", o.Carl);
+			Kingdee.ERP.HRMS.Human.Service service = Kingdee.ERP.HRMS.Human.ServiceFactory.Instance.GetService(new Guid("859816B9-5CB7-4B6D-9D06-63E61AF0F06D"));
+			Guid process = new Guid(new ServiceOperation(service).GetProcessId());
+			string[][] values = { new[] { "姓名", "Carl", o.Carl.ToString() }, new[] { "职位", "Clerk", o.Clerk.ToString() }, new[] { "部门", "Sales", o.Dept.ToString() },
+				new[] { "拟离职日期", "2974-02-01" }, new[] { "辞职后管理部门", "Sales", o.Dept.ToString() } };
+			Leave f = new Leave { Form = Guid.NewGuid() };
+			DbUtils.RunCommand("INSERT INTO Frm_Forms (Id) VALUES (?)", DbUtils.MakeGuidInParam("", f.Form));
+			DbUtils.RunCommand("UPDATE t_Wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", f.Form), DbUtils.MakeNVarCharInParam("", process.ToString(), 36));
+			f.Item(Guid.Empty, FormItemType.FormItemType_HtmlGeneric, "head", "head");
+			Guid cell = f.Item(f.Item(Guid.Empty, FormItemType.FormItemType_HtmlGeneric, "body", "body"), FormItemType.FormItemType_HtmlGeneric, "form", "form");
+			for (int i = 0; i < values.Length; i++)
+				DbUtils.RunCommand("UPDATE Frm_FormItems SET KeyDataID = ? WHERE Id = ?", DbUtils.MakeGuidInParam("", ProcessFormKeyData.GetInstance(process, values[i][0]).ID),
+					DbUtils.MakeGuidInParam("", f.Item(cell, FormItemType.FormItemType_HtmlInputText, "k" + i, "input", "ValueSource", 1)));
+			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(f.Form));
+			foreach (string[] value in values)
+			{
+				data.SetValue(ProcessFormKeyData.GetInstance(process, value[0]), value[1]);
+				if (value.Length > 2)
+					data.SetValueID(ProcessFormKeyData.GetInstance(process, value[0]), value[2]);
+			}
+			new ServiceOperation(data, service).Submit(Account(o.CarlUser), DbUtils.ConnectionString);
+			object instance = Scalar("SELECT Id FROM Wf_ProcessInstances WHERE DefinitionId = ? AND InitiatorEmId = ?", process, o.Carl);
+			string assignment = (string)Scalar("SELECT FID FROM t_wf_runassignment WHERE FProcessInstID = ? AND FResourceID = ?", instance, o.Max);
+
+			SiteClient max = new SiteClient(Account(o.MaxUser));
+			max.Get(Page, "AssignmentID=" + assignment);
+			Assert.Contains("alert('已提交。');", max.PostBack(Page, "AssignmentID=" + assignment, "agreeTo"));
+
+			Assert.Equal("closed.completed", Scalar("SELECT FState FROM t_wf_runobject WHERE FKey = ?", instance));
+			Assert.Equal(new DateTime(2974, 2, 1), Scalar("SELECT DimissionDate FROM Wf_biz_DimissionInfo WHERE ID = ? AND EM_ID = ? AND IsValidStatus = 0", instance, o.Carl));
+			Assert.Equal(new DateTime(2974, 2, 1), Scalar("SELECT StartAtTime FROM HRMS_JobSchedulers WHERE TaskName = 'Kingdee.ERP.HRMS.Base.Workflow.DimissionHandler,WorkflowBF' AND Args LIKE ?", "%" + instance + "%"));
+			Run("DELETE FROM HRMS_JobSchedulers WHERE Args LIKE ?", "%" + instance + "%");
 		}
 
 		private static void Right(Guid employee, Guid unit)

@@ -8,6 +8,7 @@ using System.Web;
 using System.Web.SessionState;
 using Kingdee.BOS.SystemFramework;
 using Kingdee.Erp.Base.Workflow;
+using Kingdee.Erp.Base.Workflow.Client;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Form;
 using Kingdee.ERP.HRMS.Human;
@@ -197,14 +198,27 @@ namespace WorkflowBF.Tests
 		[Fact]
 		public void XB14_BuiltInServicesHaveTheirOneStepProcess()
 		{
-			Service leave = ServiceFactory.Instance.GetService(new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55"));
+			foreach (string id in new[] { "859816B9-5CB7-4B6D-9D06-63E61AF0F06D", "F0BE0253-9325-49BD-810F-7D81A5FAFD55", "E868EBFA-3527-46DD-90E3-1B19B05F4BEA",
+				"01BE7EE3-81FA-4542-BB1C-82C2477F428C", "B313C077-9F2E-4229-A385-88F26E8A8383", "E0C8A753-D8E6-4224-AF80-9751D09A2120", "0FD0D226-6C6C-47DF-83E0-CC138203C18B" })
+			{
+				Service service = ServiceFactory.Instance.GetService(new Guid(id));
 
-			Kingdee.ERP.HRMS.Base.Workflow.Process process = ServiceOperation.GetProcess(leave);
+				Kingdee.ERP.HRMS.Base.Workflow.Process process = ServiceOperation.GetProcess(service);
 
-			Assert.Equal(new Guid("C6CC3A83-A5B2-4A1D-854C-3E7066E08E47"), process.Id);
-			Assert.Equal("C6CC3A83-A5B2-4A1D-854C-3E7066E08E47", ServiceOperation.GetProcessID(leave));
-			Assert.Equal(process.Id, ServiceOperation.GetProcess(leave).Id);
-			Assert.Equal(PublicationStatus.Released, ProcessFactory.Instance.GetProcess(process.Id).PublicationStatus);
+				Assert.Equal(new Guid(ServiceOperation.GetProcessID(service)), process.Id);
+				Assert.Equal(process.Id, ServiceOperation.GetProcess(service).Id);
+				process = ProcessFactory.Instance.GetProcess(process.Id);
+				Assert.Equal(PublicationStatus.Released, process.PublicationStatus);
+				// its own start activity with its one participant, though all seven share their ids
+				DataRow start = ActivityFactory.Instance.SchemaTable.NewRow();
+				process.StartActivity.CopyTo(start);
+				Assert.Equal(process.Id, start["ProcessId"]);
+				Assert.Equal(1, process.StartActivity.Participants.Count);
+				Assert.Equal(process.Id, process.StartActivity.Participants[0].ProcessId);
+				// key data: the service's variables (some built-in services have none); the owner
+				Assert.Equal(Count("SELECT COUNT(*) FROM Wf_serviceVariants WHERE ServiceID = ?", service.ID) > 0, Count("SELECT COUNT(*) FROM Wf_ProcesseVariants WHERE ProcessId = ?", process.Id) > 0);
+				Assert.Equal(1, Count("SELECT COUNT(*) FROM HRMS_ServiceProcesses WHERE ServiceID = ? AND ProcessID = ? AND OwnerType = 13", service.ID, process.Id));
+			}
 			Service custom = ServiceFactory.Instance.CreateService("xb14 " + Guid.NewGuid().ToString("N").Substring(0, 8), "");
 			Assert.Null(ServiceOperation.GetProcess(custom));
 			Assert.Equal(Guid.Empty.ToString(), ServiceOperation.GetProcessID(custom));
@@ -398,6 +412,30 @@ namespace WorkflowBF.Tests
 			Assert.Equal(instance.ToString(), ProcessManage.StartProcess(Conn(o.CarlUser, "Carl"), service.ToString(), process.ProcessID, Employee.GetEmployee(o.Carl),
 				instance, billTable.ToString(), "MessageCenter/WorkflowForm.aspx", "leave"));
 			return instance;
+		}
+
+		// Another module's bill: the approval of a training plan, started for the bill and submitted by its
+		// one approver, is handed to OnServiceProcessComplete once it ends, which sets the plan approved.
+		[Fact]
+		public void XB16_ATrainingPlanWhoseApprovalEndsOnASubmitIsSetApproved()
+		{
+			PeopleTests.Org o = PeopleTests.MakeOrg();
+			Process process = AddDefinition(new Guid(BuildInService.TrainPlan), new[] { "HUMAN", o.Max.ToString() });
+			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
+			Guid plan = Guid.NewGuid();
+			Run("INSERT INTO TR_TrainPlan (ID, Status) VALUES (?, 1)", plan);
+			WithSession(Conn(o.CarlUser, "Carl"));
+			ProcessManage.StartProcess(process.ProcessID, plan.ToString(), "TrainPlan");
+			string assignment = (string)Scalar("SELECT FID FROM t_wf_runassignment WHERE FProcessInstID = ?", plan);
+			ArrayList activities;
+			bool allFollowed;
+			string noHandler;
+
+			// as a page's submit does (KDBasePage): the engine's submit, then the join
+			Assert.True(AssignmentManager.SubmitAssignment(Conn(o.MaxUser), assignment, null, null, null, out activities, out allFollowed, out noHandler));
+			WorkflowWebUtils.OnAssignmentSubmitted(assignment);
+
+			Assert.Equal(2, Scalar("SELECT Status FROM TR_TrainPlan WHERE ID = ?", plan));
 		}
 
 		[Fact]

@@ -331,20 +331,20 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		#region Participants
 
 		/// <summary>
-		/// Runs a query on every access, joining participants to the link table for this activity's
-		/// id, which is bound to the positional ? parameter. The returned collection is backed by
-		/// the result table.
+		/// Runs a query on every access, joining this process's participants to the link table for
+		/// this activity's id (processes may share activity and participant ids). The returned
+		/// collection is backed by the result table.
 		/// </summary>
 		public virtual ParticipantCollection Participants{
 			get{
 				DbInfo dbinfo = new DbInfo();
 				string selectSql = @"
-					SELECT A.*
+					SELECT DISTINCT A.*
 						FROM Wf_Participants A,Wf_ActivityParticipants B
-							WHERE A.Id = B.ParticipantId and ActivityId= ?
+							WHERE A.Id = B.ParticipantId and ActivityId= ? and A.ProcessId = ?
 				";
 				DataTable data ;
-				dbinfo.RunSelectCommand(selectSql,out data,DbUtils.MakeGuidInParam("ActivityId",_id));
+				dbinfo.RunSelectCommand(selectSql,out data,DbUtils.MakeGuidInParam("ActivityId",_id),DbUtils.MakeGuidInParam("ProcessId",_processId));
 				return new ParticipantCollection(data);
 			}
 		}

@@ -259,7 +259,14 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				if(_startActivity == null)
 				{
-					_startActivity = ActivityFactory.Instance.GetActivity(this._startActivityId);
+					// this process's own row: processes may share activity ids (Wf_Activities is keyed by ProcessId, Id)
+					foreach (Activity activity in this.Activities)
+					{
+						if (activity.Id == this._startActivityId)
+						{
+							_startActivity = activity;
+						}
+					}
 					if (_startActivity != null) _startActivity.Process = this;
 				}
 				return _startActivity;

@@ -21,6 +21,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// <returns></returns>
 		public ProcessInstance CreateProcessInstance(Process process)
 		{
+			IBizInfoHandler handler = GetHandler(process);
+			string message;
+			if (handler != null && !handler.CheckBeforeProcessInsCreated(process, null, out message))
+			{
+				throw new WorkflowException(message);
+			}
 			return ProcessInstanceFactory.Instance.CreateProcessInstance(process);
 		}
 
@@ -31,6 +37,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public void StartProcessInstance(ProcessInstance processInst)
 		{
 			processInst.Start(false);
+			IBizInfoHandler handler = GetHandler(processInst.Definition);
+			if (handler != null)
+			{
+				handler.DoAfterProcessInsCreated(processInst);
+			}
 		}
 		
 		/// <summary>
@@ -40,7 +51,36 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// <returns>状态转移是否完成</returns>
 		public bool Trans(ActivityInstance activityInst)
 		{
-			return activityInst.Trans();
+			ProcessInstance processInst = activityInst.ProcessInstance;
+			IBizInfoHandler handler = GetHandler(processInst.Definition);
+			string message;
+			if (handler != null && !handler.CheckBeforeActivityInsTrans(processInst, activityInst, processInst.ProcessData, out message))
+			{
+				throw new WorkflowException(message);
+			}
+			bool transited = activityInst.Trans();
+			if (handler != null)
+			{
+				processInst = ProcessInstanceFactory.Instance.GetProcessInstance(processInst.Id);
+				if (processInst.IsCompleted)
+				{
+					handler.DoAfterProcessComplate(processInst);
+				}
+				else
+				{
+					handler.DoAfterActivityInsTrans(processInst, activityInst);
+				}
+			}
+			return transited;
+		}
+
+		/// <summary>
+		/// 流程所属服务的业务处理类（无服务时为 null）
+		/// </summary>
+		private static IBizInfoHandler GetHandler(Process process)
+		{
+			Kingdee.ERP.HRMS.Human.Service service = Kingdee.ERP.HRMS.Human.ServiceFactory.Instance.GetService(process);
+			return service == null ? null : service.BizInfoHandler;
 		}
 
 		/// <summary>

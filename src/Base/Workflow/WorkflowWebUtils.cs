@@ -290,6 +290,40 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             }
         }
 
+        /// <summary>
+        /// 工作流任务提交后：流程已结束（closed.completed）时把审批结果交给业务。
+        /// 服务申请（ServiceOperation.Submit 以流程实例 Id 启动，Wf_ProcessInstances 中有该实例）交给其服务的业务处理类，
+        /// 存入批准的业务数据；其他模块的单据交给 OnServiceProcessComplete（流程定义所属服务，单据 Id 即运行对象的键）。
+        /// </summary>
+        /// <param name="assignmentId">已提交的任务（t_wf_runassignment.FID）</param>
+        public static void OnAssignmentSubmitted(string assignmentId)
+        {
+            DataTable dt;
+            DbUtils.RunSelectCommand(@"SELECT o.FKey, o.FProcessID, d.FServiceID, p.Id AS InstanceId
+                FROM t_wf_runassignment a INNER JOIN t_wf_runobject o ON o.FKey = a.FProcessInstID
+                LEFT JOIN t_Wf_DefProcess d ON d.FProcessID = o.FProcessID
+                LEFT JOIN Wf_ProcessInstances p ON p.Id = o.FKey
+                WHERE a.FID = ? AND o.FState = 'closed.completed'", out dt, DbUtils.MakeNVarCharInParam("FID", assignmentId, 36));
+            if (dt.Rows.Count == 0)
+            {
+                return;
+            }
+            DataRow row = dt.Rows[0];
+            if (!(row["InstanceId"] is DBNull))
+            {
+                Kingdee.ERP.HRMS.Human.Service service = Kingdee.ERP.HRMS.Human.ServiceFactory.Instance.GetServiceByProcessId(row["FProcessID"].ToString());
+                if (service != null)
+                {
+                    ProcessInstance processIns = ProcessInstanceFactory.Instance.GetProcessInstance(new Guid(row["InstanceId"].ToString()));
+                    service.BizInfoHandler.Handle(processIns, processIns.ProcessData, processIns.Id);
+                }
+            }
+            else if (!(row["FServiceID"] is DBNull))
+            {
+                OnServiceProcessComplete(row["FServiceID"].ToString(), new Guid(row["FKey"].ToString()), CurrentUser(), null);
+            }
+        }
+
         private static Guid CurrentUser()
         {
             string currentUserName = WebUtils.GetCurrentUserName();
