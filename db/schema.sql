@@ -94,7 +94,8 @@ CREATE TABLE Wf_Participants (
 CREATE TABLE Wf_ActivityParticipants (
   ActivityId CHAR(36),
   Description VARCHAR(4000),
-  ParticipantId CHAR(36)
+  ParticipantId CHAR(36),
+  ProcessId CHAR(36) -- processes may share activity and participant ids
 );
 CREATE TABLE Wf_ProcessAttributes (
   AttributeKey VARCHAR(50),

@@ -272,7 +272,7 @@ namespace Kingdee.ERP.HRMS.Data
 					}
 					else
 					{
-						DropActivityRows(activityId);
+						DropActivityRows(id, activityId);
 					}
 				}
 				ImportDefinition(id, header, body, false, existing);
@@ -327,7 +327,7 @@ namespace Kingdee.ERP.HRMS.Data
 						DbUtils.GetInt32Value(a["ActivityType"]), DbUtils.GetInt32Value(a["InstanceMode"]), DbUtils.GetStringValue(a["Name"]),
 						DbUtils.GetInt32Value(a["Duration"]), DbUtils.GetInt32Value(a["DurationUnit"]), DbUtils.GetInt32Value(a["Priority"]),
 						DbUtils.GetStringValue(a["Layout"]), DbUtils.GetStringValue(a["Description"]));
-					SetActivityForm(to, DbUtils.GetGuidValue(a["FormId"]));
+					SetActivityForm(copyId, to, DbUtils.GetGuidValue(a["FormId"]));
 					activities.Add(from, to);
 				}
 
@@ -359,9 +359,9 @@ namespace Kingdee.ERP.HRMS.Data
 
 				foreach (KeyValuePair<Guid, Guid> a in activities)
 				{
-					foreach (DataRow r in Select("SELECT * FROM Wf_ActivityAttributes WHERE ActivityId = ?", a.Key).Rows)
+					foreach (DataRow r in Select("SELECT * FROM Wf_ActivityAttributes WHERE ProcessId = ? AND ActivityId = ?", id, a.Key).Rows)
 					{
-						AddActivityAttribute(a.Value, DbUtils.GetStringValue(r["AttributeKey"]), DbUtils.GetValue(r["AttributeValue"]) as string, DbUtils.GetInt32Value(r["DataType"]));
+						AddActivityAttribute(copyId, a.Value, DbUtils.GetStringValue(r["AttributeKey"]), DbUtils.GetValue(r["AttributeValue"]) as string, DbUtils.GetInt32Value(r["DataType"]));
 					}
 					foreach (DataRow v in Select("SELECT * FROM Wf_ActivityVaraints WHERE ActivityId = ?", a.Key).Rows)
 					{
@@ -372,12 +372,12 @@ namespace Kingdee.ERP.HRMS.Data
 					{
 						InsertWorkItemTemplate(Guid.NewGuid(), a.Value, DbUtils.GetStringValue(t["Subject"]), DbUtils.GetValue(t["Content"]) as string);
 					}
-					foreach (DataRow r in Select("SELECT * FROM Wf_ActivityParticipants WHERE ActivityId = ?", a.Key).Rows)
+					foreach (DataRow r in Select("SELECT * FROM Wf_ActivityParticipants WHERE ProcessId = ? AND ActivityId = ?", id, a.Key).Rows)
 					{
 						Guid participant;
 						if (participants.TryGetValue(DbUtils.GetGuidValue(r["ParticipantId"]), out participant))
 						{
-							AddParticipantToActivity(a.Value, participant, ActivityReferenceFollowing(DbUtils.GetValue(r["Description"]) as string, activities));
+							AddParticipantToActivity(copyId, a.Value, participant, ActivityReferenceFollowing(DbUtils.GetValue(r["Description"]) as string, activities));
 						}
 					}
 				}
@@ -465,7 +465,7 @@ namespace Kingdee.ERP.HRMS.Data
 			DropProcessParts(processId);
 			foreach (Guid activityId in Ids("SELECT Id FROM Wf_Activities WHERE ProcessId = ?", processId))
 			{
-				DropActivityRows(activityId);
+				DropActivityRows(processId, activityId);
 			}
 			ByProcess("DELETE FROM Wf_ProcessGagoryMembers WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM HRMS_ServiceProcesses WHERE ProcessID = ?", processId);
@@ -481,11 +481,11 @@ namespace Kingdee.ERP.HRMS.Data
 		{
 			ByProcess("DELETE FROM Wf_TransitionConditions WHERE TransitionId IN (SELECT Id FROM Wf_Transitions WHERE ProcessId = ?)", processId);
 			ByProcess("DELETE FROM Wf_Transitions WHERE ProcessId = ?", processId);
-			ByProcess("DELETE FROM Wf_ActivityParticipants WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
+			ByProcess("DELETE FROM Wf_ActivityParticipants WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM Wf_Participants WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM Wf_ProcesseVariants WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM Wf_ProcessAttributes WHERE ProcessId = ?", processId);
-			ByProcess("DELETE FROM Wf_ActivityAttributes WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
+			ByProcess("DELETE FROM Wf_ActivityAttributes WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM Wf_WorkItemTemplates WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
 		}
 
@@ -570,25 +570,27 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>Drops the activity, its transitions, participant links, attributes, variables and message template.</summary>
-		public void DropActivity(Guid id)
+		public void DropActivity(Guid processId, Guid id)
 		{
-			InTransaction(delegate { DropActivityRows(id); });
+			InTransaction(delegate { DropActivityRows(processId, id); });
 		}
 
-		public void SetActivityForm(Guid id1, System.Guid id2)
+		public void SetActivityForm(Guid processId, Guid id1, System.Guid id2)
 		{
-			DbUtils.RunCommand("UPDATE Wf_Activities SET FormId = ? WHERE Id = ?", GuidOrNull("FormId", id2), DbUtils.MakeGuidInParam("Id", id1));
+			DbUtils.RunCommand("UPDATE Wf_Activities SET FormId = ? WHERE ProcessId = ? AND Id = ?", GuidOrNull("FormId", id2),
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("Id", id1));
 		}
 
-		public void AddParticipantToActivity(Guid id, Guid participantId)
+		public void AddParticipantToActivity(Guid processId, Guid id, Guid participantId)
 		{
-			AddParticipantToActivity(id, participantId, null);
+			AddParticipantToActivity(processId, id, participantId, null);
 		}
 
 		/// <summary>desc tells whom the participant is relative to ("&lt;activity id or name&gt;,activity", "&lt;variable&gt;,process.variant").</summary>
-		public void AddParticipantToActivity(Guid id, Guid participantId, string desc)
+		public void AddParticipantToActivity(Guid processId, Guid id, Guid participantId, string desc)
 		{
-			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, ?)",
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ProcessId, ActivityId, ParticipantId, Description) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("ProcessId", processId),
 				DbUtils.MakeGuidInParam("ActivityId", id),
 				DbUtils.MakeGuidInParam("ParticipantId", participantId),
 				DbUtils.MakeNVarCharInParam("Description", desc, 1000));
@@ -610,7 +612,7 @@ namespace Kingdee.ERP.HRMS.Data
 			if (existing != null && existing.Contains(id))
 			{
 				DbUtils.RunCommand(@"UPDATE Wf_Activities SET StartMode = ?, FinishMode = ?, ActivityType = ?, InstanceMode = ?, Name = ?,
-					Duration = ?, DurationUnit = ?, Priority = ?, Layout = ?, Description = ? WHERE Id = ?",
+					Duration = ?, DurationUnit = ?, Priority = ?, Layout = ?, Description = ? WHERE ProcessId = ? AND Id = ?",
 					DbUtils.MakeInt32InParam("StartMode", startMode),
 					DbUtils.MakeInt32InParam("FinishMode", finishMode),
 					DbUtils.MakeInt32InParam("ActivityType", type),
@@ -621,6 +623,7 @@ namespace Kingdee.ERP.HRMS.Data
 					DbUtils.MakeInt32InParam("Priority", priority),
 					DbUtils.MakeLongVarWCharInParam("Layout", layout),
 					DbUtils.MakeNVarCharInParam("Description", description, 1000),
+					DbUtils.MakeGuidInParam("ProcessId", processId),
 					DbUtils.MakeGuidInParam("Id", id));
 			}
 			else
@@ -629,7 +632,7 @@ namespace Kingdee.ERP.HRMS.Data
 			}
 			foreach (XmlNode item in node.SelectNodes("Attributes/Item"))
 			{
-				AddActivityAttribute(id, XmlUtils.GetString(item, "Key"), XmlUtils.GetString(item, "Value"), XmlUtils.GetInt32(item, "DataType"));
+				AddActivityAttribute(processId, id, XmlUtils.GetString(item, "Key"), XmlUtils.GetString(item, "Value"), XmlUtils.GetInt32(item, "DataType"));
 			}
 			XmlNode template = node.SelectSingleNode("WorkItemTemplate");
 			if (template != null)
@@ -638,7 +641,7 @@ namespace Kingdee.ERP.HRMS.Data
 			}
 			foreach (XmlNode participant in node.SelectNodes("Participant"))
 			{
-				AddParticipantToActivity(id, ParticipantByName(processId, XmlUtils.GetString(participant, "Name")), XmlUtils.GetString(participant, "Description"));
+				AddParticipantToActivity(processId, id, ParticipantByName(processId, XmlUtils.GetString(participant, "Name")), XmlUtils.GetString(participant, "Description"));
 			}
 			return id;
 		}
@@ -663,19 +666,20 @@ namespace Kingdee.ERP.HRMS.Data
 			return id;
 		}
 
-		private void DropActivityRows(Guid activityId)
+		private void DropActivityRows(Guid processId, Guid activityId)
 		{
 			IDbDataParameter[] id = { DbUtils.MakeGuidInParam("ActivityId", activityId) };
-			DbUtils.RunCommand("DELETE FROM Wf_TransitionConditions WHERE TransitionId IN (SELECT Id FROM Wf_Transitions WHERE FromActivityId = ? OR ToActivityId = ?)",
-				DbUtils.MakeGuidInParam("From", activityId), DbUtils.MakeGuidInParam("To", activityId));
-			DbUtils.RunCommand("DELETE FROM Wf_Transitions WHERE FromActivityId = ? OR ToActivityId = ?",
-				DbUtils.MakeGuidInParam("From", activityId), DbUtils.MakeGuidInParam("To", activityId));
-			DbUtils.RunCommand("DELETE FROM Wf_ActivityParticipants WHERE ActivityId = ?", id);
-			DbUtils.RunCommand("DELETE FROM Wf_ActivityAttributes WHERE ActivityId = ?", id);
+			IDbDataParameter[] own = { DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("ActivityId", activityId) };
+			DbUtils.RunCommand("DELETE FROM Wf_TransitionConditions WHERE TransitionId IN (SELECT Id FROM Wf_Transitions WHERE ProcessId = ? AND (FromActivityId = ? OR ToActivityId = ?))",
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("From", activityId), DbUtils.MakeGuidInParam("To", activityId));
+			DbUtils.RunCommand("DELETE FROM Wf_Transitions WHERE ProcessId = ? AND (FromActivityId = ? OR ToActivityId = ?)",
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("From", activityId), DbUtils.MakeGuidInParam("To", activityId));
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityParticipants WHERE ProcessId = ? AND ActivityId = ?", own);
+			DbUtils.RunCommand("DELETE FROM Wf_ActivityAttributes WHERE ProcessId = ? AND ActivityId = ?", own);
 			DbUtils.RunCommand("DELETE FROM Wf_ActivityVaraints WHERE ActivityId = ?", id);
 			DbUtils.RunCommand("DELETE FROM Wf_WorkItemTemplates WHERE ActivityId = ?", id);
-			DbUtils.RunCommand("UPDATE Wf_Processes SET StartActivityId = NULL WHERE StartActivityId = ?", id);
-			DbUtils.RunCommand("DELETE FROM Wf_Activities WHERE Id = ?", id);
+			DbUtils.RunCommand("UPDATE Wf_Processes SET StartActivityId = NULL WHERE Id = ? AND StartActivityId = ?", own);
+			DbUtils.RunCommand("DELETE FROM Wf_Activities WHERE ProcessId = ? AND Id = ?", own);
 		}
 
 		#endregion
@@ -769,19 +773,22 @@ namespace Kingdee.ERP.HRMS.Data
 			return CreateParticipant(id, node, true, new Dictionary<Guid, Guid>());
 		}
 
-		/// <summary>Drops the participant and its links to activities.</summary>
-		public void DropParticipant(Guid id)
+		/// <summary>Drops the participant of the process and its links to activities.</summary>
+		public void DropParticipant(Guid processId, Guid id)
 		{
 			InTransaction(delegate
 			{
-				IDbDataParameter[] p = { DbUtils.MakeGuidInParam("Id", id) };
-				DbUtils.RunCommand("DELETE FROM Wf_ActivityParticipants WHERE ParticipantId = ?", p);
-				DbUtils.RunCommand("UPDATE Wf_Processes SET ResponsibleId = NULL WHERE ResponsibleId = ?", p);
-				DbUtils.RunCommand("DELETE FROM Wf_Participants WHERE Id = ?", p);
+				IDbDataParameter[] p = { DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("Id", id) };
+				DbUtils.RunCommand("DELETE FROM Wf_ActivityParticipants WHERE ProcessId = ? AND ParticipantId = ?", p);
+				DbUtils.RunCommand("UPDATE Wf_Processes SET ResponsibleId = NULL WHERE Id = ? AND ResponsibleId = ?", p);
+				DbUtils.RunCommand("DELETE FROM Wf_Participants WHERE ProcessId = ? AND Id = ?", p);
 			});
 		}
 
-		/// <summary>Drops each participant of a comma-separated id list (empty entries skipped).</summary>
+		/// <summary>
+		/// Drops each participant of a comma-separated id list (empty entries skipped). The list names
+		/// no process, so a participant id that several processes share is dropped from each of them.
+		/// </summary>
 		public void DropParticipant(string participantIds)
 		{
 			InTransaction(delegate
@@ -790,7 +797,10 @@ namespace Kingdee.ERP.HRMS.Data
 				{
 					if (id.Trim().Length > 0)
 					{
-						DropParticipant(new Guid(id.Trim()));
+						foreach (Guid processId in Ids("SELECT ProcessId FROM Wf_Participants WHERE Id = ?", new Guid(id.Trim())))
+						{
+							DropParticipant(processId, new Guid(id.Trim()));
+						}
 					}
 				}
 			});
@@ -996,15 +1006,15 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>The row also records the activity's process.</summary>
-		public void AddActivityAttribute(Guid id, string key, string v1, int v2)
+		public void AddActivityAttribute(Guid processId, Guid id, string key, string v1, int v2)
 		{
 			DbUtils.RunCommand(@"INSERT INTO Wf_ActivityAttributes (ActivityId, AttributeKey, AttributeValue, DataType, ProcessID)
-				SELECT ?, ?, ?, ?, (SELECT ProcessId FROM Wf_Activities WHERE Id = ?)",
+				VALUES (?, ?, ?, ?, ?)",
 				DbUtils.MakeGuidInParam("ActivityId", id),
 				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50),
 				DbUtils.MakeNVarCharInParam("AttributeValue", v1, 300),
 				DbUtils.MakeInt32InParam("DataType", v2),
-				DbUtils.MakeGuidInParam("Id", id));
+				DbUtils.MakeGuidInParam("ProcessID", processId));
 		}
 
 		public void UpdateActivityAttribute(Guid id, string key, string v1, int v2)
@@ -1151,10 +1161,10 @@ namespace Kingdee.ERP.HRMS.Data
 			return parameter;
 		}
 
-		private static DataTable Select(string sql, Guid id)
+		private static DataTable Select(string sql, params Guid[] ids)
 		{
 			DataTable table;
-			DbUtils.RunSelectCommand(sql, out table, DbUtils.MakeGuidInParam("Id", id));
+			DbUtils.RunSelectCommand(sql, out table, Array.ConvertAll(ids, id => DbUtils.MakeGuidInParam("Id", id)));
 			return table;
 		}
 

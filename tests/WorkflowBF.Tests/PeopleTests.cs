@@ -148,6 +148,7 @@ namespace WorkflowBF.Tests
 		{
 			Org o = MakeOrg();
 			Guid process = Guid.NewGuid(), unitStep = Guid.NewGuid(), step = Guid.NewGuid(), unitParticipant = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO Wf_Processes (Id, Name) VALUES (?, ?)", DbUtils.MakeGuidInParam("", process), DbUtils.MakeNVarCharInParam("", "p", 50));
 			foreach (Guid activity in new[] { unitStep, step })
 			{
 				DbUtils.RunCommand("INSERT INTO Wf_Activities (Id, Name, ProcessId) VALUES (?, ?, ?)", DbUtils.MakeGuidInParam("", activity),
@@ -157,9 +158,10 @@ namespace WorkflowBF.Tests
 				DbUtils.MakeGuidInParam("", unitParticipant), DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", o.Dept),
 				DbUtils.MakeInt32InParam("", (int)ParticipantType.OrganizationalUnit));
 			Participant supervisor = MakeParticipant(ParticipantType.Relation, Participant.Relation.Supervisor.Id);
-			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, NULL), (?, ?, ?)",
-				DbUtils.MakeGuidInParam("", unitStep), DbUtils.MakeGuidInParam("", unitParticipant),
-				DbUtils.MakeGuidInParam("", step), DbUtils.MakeGuidInParam("", supervisor.Id), DbUtils.MakeNVarCharInParam("", unitStep + ",activity", 4000));
+			supervisor.ProcessId = process;
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ProcessId, ActivityId, ParticipantId, Description) VALUES (?, ?, ?, NULL), (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", unitStep), DbUtils.MakeGuidInParam("", unitParticipant),
+				DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", step), DbUtils.MakeGuidInParam("", supervisor.Id), DbUtils.MakeNVarCharInParam("", unitStep + ",activity", 4000));
 
 			// the superior of the unit step's performer, the step not yet run: the unit's principal
 			// position is Manager, so the superior is Dora (Director), not the Manager above Clerk and Auditor
@@ -181,8 +183,8 @@ namespace WorkflowBF.Tests
 			DbUtils.RunCommand("INSERT INTO Wf_Participants (Id, ProcessId, ParticipantId, ParticipantType) VALUES (?, ?, ?, ?)",
 				DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeGuidInParam("", process),
 				DbUtils.MakeGuidInParam("", Participant.Relation.UpSupervisor.Id), DbUtils.MakeInt32InParam("", (int)ParticipantType.Relation));
-			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ActivityId, ParticipantId, Description) VALUES (?, ?, ?)",
-				DbUtils.MakeGuidInParam("", approve), DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeNVarCharInParam("", apply + ",activity", 4000));
+			DbUtils.RunCommand("INSERT INTO Wf_ActivityParticipants (ProcessId, ActivityId, ParticipantId, Description) VALUES (?, ?, ?, ?)",
+				DbUtils.MakeGuidInParam("", process), DbUtils.MakeGuidInParam("", approve), DbUtils.MakeGuidInParam("", upSupervisor), DbUtils.MakeNVarCharInParam("", apply + ",activity", 4000));
 			Activity applyStep = ActivityFactory.Instance.GetActivity(apply);
 
 			// Carl's indirect superior is Dora; Max has a direct superior (Dora) but no indirect one

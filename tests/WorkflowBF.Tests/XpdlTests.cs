@@ -219,6 +219,14 @@ namespace WorkflowBF.Tests
 				Assert.Equal(Count("SELECT COUNT(*) FROM Wf_serviceVariants WHERE ServiceID = ?", service.ID) > 0, Count("SELECT COUNT(*) FROM Wf_ProcesseVariants WHERE ProcessId = ?", process.Id) > 0);
 				Assert.Equal(1, Count("SELECT COUNT(*) FROM HRMS_ServiceProcesses WHERE ServiceID = ? AND ProcessID = ? AND OwnerType = 13", service.ID, process.Id));
 			}
+			// a form set on the leave process's step (put under test) leaves the other six steps as they were
+			Kingdee.ERP.HRMS.Base.Workflow.Process leave = ServiceOperation.GetProcess(ServiceFactory.Instance.GetService(new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55")));
+			leave.SetUnaderTest();
+			Guid form = Guid.NewGuid();
+			Run("INSERT INTO Frm_Forms (Id) VALUES (?)", form);
+			ProcessFactory.Instance.GetProcess(leave.Id).StartActivity.Form = FormFactory.Instance.GetForm(form);
+			Assert.Equal(leave.Id.ToString(), Scalar("SELECT GROUP_CONCAT(ProcessId) FROM Wf_Activities WHERE FormId = ?", form));
+			Assert.True(ProcessFactory.Instance.GetProcess(leave.Id).Release());
 			Service custom = ServiceFactory.Instance.CreateService("xb14 " + Guid.NewGuid().ToString("N").Substring(0, 8), "");
 			Assert.Null(ServiceOperation.GetProcess(custom));
 			Assert.Equal(Guid.Empty.ToString(), ServiceOperation.GetProcessID(custom));

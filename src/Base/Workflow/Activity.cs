@@ -331,7 +331,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		#region Participants
 
 		/// <summary>
-		/// Runs a query on every access, joining this process's participants to the link table for
+		/// Runs a query on every access, joining this process's participants to its link rows for
 		/// this activity's id (processes may share activity and participant ids). The returned
 		/// collection is backed by the result table.
 		/// </summary>
@@ -339,9 +339,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			get{
 				DbInfo dbinfo = new DbInfo();
 				string selectSql = @"
-					SELECT DISTINCT A.*
+					SELECT A.*
 						FROM Wf_Participants A,Wf_ActivityParticipants B
-							WHERE A.Id = B.ParticipantId and ActivityId= ? and A.ProcessId = ?
+							WHERE A.Id = B.ParticipantId and ActivityId= ? and A.ProcessId = ? and B.ProcessId = A.ProcessId
 				";
 				DataTable data ;
 				dbinfo.RunSelectCommand(selectSql,out data,DbUtils.MakeGuidInParam("ActivityId",_id),DbUtils.MakeGuidInParam("ProcessId",_processId));
@@ -512,7 +512,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			switch(valueType){
                 //判断要替换的id是变量还是环节，根据(refId， valueType) 确定要替换的id的Name
 				case "activity":
-                    Activity act = ActivityFactory.Instance.GetActivity(refId);
+                    Activity act = ActivityFactory.Instance.GetActivity(_processId, refId);
 					if(act != null){
 						// Replace substitutes every occurrence of the Guid text with the name. For
 						// example, "<guid>,activity" becomes "Approve,activity" when the activity

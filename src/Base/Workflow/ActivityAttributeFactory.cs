@@ -88,8 +88,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public void SetActivityAttribute(Activity activity, string key, object value)
 		{
 			WorkflowEnactmentRuleService dataProvider = new WorkflowEnactmentRuleService();
-			// The existence check chooses update or insert; neither service call here is given a
-			// process id.
+			// The existence check chooses update or insert; only the insert is given the process id.
 			if(ExistsAttribute(activity, key))
 			{				
 				dataProvider.UpdateActivityAttribute(
@@ -100,6 +99,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			else
 			{
 				dataProvider.AddActivityAttribute(
+					activity.Process.Id,
  					activity.Id,
 					key, DataTypeUtils.ConvertToString(value),
                     (int) DataTypeUtils.GetDataType(value));

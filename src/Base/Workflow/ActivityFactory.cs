@@ -85,6 +85,15 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             return null;
         }
 
+        /// <summary>The activity of this process: processes may share activity ids.</summary>
+        public Activity GetActivity(Guid processId, Guid activityId)
+        {
+            DataTable dt;
+            new DbInfo().RunSelectCommand("SELECT * FROM Wf_Activities WHERE ProcessId = ? AND Id = ?", out dt,
+                DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("Id", activityId));
+            return dt.Rows.Count != 0 ? new Activity(dt.Rows[0]) : null;
+        }
+
         public Activity GetActivity(Process process, String activityName)
         {
             DbInfo dbInfo = new DbInfo();
@@ -151,13 +160,14 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 									SELECT ActivityId
 										FROM Wf_ActivityParticipants
 											where (Description like ? or  Description like ?) and Description like '%activity%'
-												
+												and ProcessId = ?
 									)  and ProcessId = ?
 				";
             DataTable dt;
             dbInfo.RunSelectCommand(sql, out dt,
                 DbUtils.MakeNVarCharInParam("Name", "%" + activity.Name + "%", 4000),
                 DbUtils.MakeNVarCharInParam("Id", "%" + activity.Id + "%", 4000),
+                DbUtils.MakeGuidInParam("ProcessId", activity.Process.Id),
                 DbUtils.MakeGuidInParam("ProcessId", activity.Process.Id));
             return new ActivityCollection(dt);
         }
@@ -172,13 +182,14 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 									SELECT ActivityId
 										FROM Wf_ActivityParticipants
 											where (Description like ? or  Description like ?) and Description like '%process.variant%'
-												
+												and ProcessId = ?
 									)  and ProcessId = ?
 				";
             DataTable dt;
             dbInfo.RunSelectCommand(sql, out dt,
                 DbUtils.MakeNVarCharInParam("Name", "%" + keyData.Name + "%", 4000),
                 DbUtils.MakeNVarCharInParam("VariantId", "%" + keyData.ProcessServiceVariant.Id + "%", 4000),
+                DbUtils.MakeNVarCharInParam("ProcessId", keyData.ProcessID.ToString(), 4000),
                 DbUtils.MakeNVarCharInParam("ProcessId", keyData.ProcessID.ToString(), 4000));
             return new ActivityCollection(dt);
         }
@@ -190,11 +201,13 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 SELECT Wf_Activities.*
 FROM Wf_Activities INNER JOIN
       Wf_ActivityParticipants ON Wf_Activities.Id = Wf_ActivityParticipants.ActivityId
-where ParticipantId = ?";
+        AND Wf_Activities.ProcessId = Wf_ActivityParticipants.ProcessId
+where ParticipantId = ? AND Wf_Activities.ProcessId = ?";
 
             DataTable dt;
             dbInfo.RunSelectCommand(sql, out dt,
-                DbUtils.MakeNVarCharInParam("ParticipantId", participant.Id.ToString(), 4000));
+                DbUtils.MakeNVarCharInParam("ParticipantId", participant.Id.ToString(), 4000),
+                DbUtils.MakeGuidInParam("ProcessId", participant.ProcessId));
             if (dt.Rows.Count != 0)
             {
                 return new Activity((DataRow)dt.Rows[0]);
@@ -220,7 +233,7 @@ where ParticipantId = ?";
             WorkflowUtils.DoPreUpdateProcess(process);
 
             WorkflowEnactmentRuleService ws = new WorkflowEnactmentRuleService();
-            ws.DropActivity(activity.Id);
+            ws.DropActivity(process.Id, activity.Id);
         }
 
         public void RemoveActivity(Guid activityId)
@@ -262,7 +275,7 @@ where ParticipantId = ?";
             newActivityId = ws.CreateActivity(process.Id, (int)startMode, (int)finishMode, (int)type, (int)instanceMode,
                 name, duration, (int)durationUnit, priority, layout, description);
 
-            Activity newActivity = _instance.GetActivity(newActivityId);
+            Activity newActivity = _instance.GetActivity(process.Id, newActivityId);
             newActivity.Process = process;
             return newActivity;
         }
@@ -279,7 +292,7 @@ where ParticipantId = ?";
             WorkflowEnactmentRuleService ws = new WorkflowEnactmentRuleService();
             Guid newActivityId = ws.CreateActivity(process.Id, node);
 
-            Activity newActivity = _instance.GetActivity(newActivityId);
+            Activity newActivity = _instance.GetActivity(process.Id, newActivityId);
             newActivity.Process = process;
 
             return newActivity;
@@ -298,7 +311,7 @@ where ParticipantId = ?";
             WorkflowUtils.DoPreUpdateProcess(process);
 
             WorkflowEnactmentRuleService ws = new WorkflowEnactmentRuleService();
-            ws.AddParticipantToActivity(activity.Id, participantId);
+            ws.AddParticipantToActivity(process.Id, activity.Id, participantId);
         }
 
         public void AddParticipantToActivity(Activity activity, Guid participantId, String desc)
@@ -314,7 +327,7 @@ where ParticipantId = ?";
             WorkflowUtils.DoPreUpdateProcess(process);
 
             WorkflowEnactmentRuleService ws = new WorkflowEnactmentRuleService();
-            ws.AddParticipantToActivity(activity.Id, participantId, desc);
+            ws.AddParticipantToActivity(process.Id, activity.Id, participantId, desc);
         }
 
 
@@ -331,7 +344,7 @@ where ParticipantId = ?";
             WorkflowUtils.DoPreUpdateProcess(process);
 
             WorkflowEnactmentRuleService ws = new WorkflowEnactmentRuleService();
-            ws.SetActivityForm(activity.Id, form.Id);
+            ws.SetActivityForm(process.Id, activity.Id, form.Id);
         }
         #endregion .Public Methods(Incl:Remove,Create).
     }

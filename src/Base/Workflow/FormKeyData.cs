@@ -272,10 +272,7 @@ WHERE (Frm_FormItemActivities.ActivityId = ?) AND (Frm_FormItemActivities.AllowE
 			FROM Wf_ActivityParticipants
 			WHERE (Description LIKE '%process.variant%') 
 					AND (Description LIKE '%" + (this.ProcessServiceVariant.Name ?? string.Empty).Replace("'", "''") + @"%' or Description LIKE '%" + this.ProcessServiceVariant.Id + @"%') 
-					AND (ActivityId IN
-			          (SELECT id
-			         FROM wf_activities
-			         WHERE processid = ? )	)	";
+					AND (ProcessId = ?)	";
 
 
             int iCount = (int) DbUtils.RunScalarCommand(sqlString, DbUtils.MakeGuidInParam("ProcessID", process.Id));

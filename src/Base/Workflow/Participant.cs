@@ -124,11 +124,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				SELECT Description
 					FROM Wf_ActivityParticipants
 						WHERE (ParticipantId = ?) 
-							AND (ActivityId = ?)
+							AND (ActivityId = ?) AND (ProcessId = ?)
 					";
 			object value = new DbInfo().RunScalarCommand(strSql, 
 				DbUtils.MakeGuidInParam("ParticipantId", Id), 
-				DbUtils.MakeGuidInParam("ActivityId", activity.Id));
+				DbUtils.MakeGuidInParam("ActivityId", activity.Id),
+				DbUtils.MakeGuidInParam("ProcessId", ProcessId));
 			return DbUtils.GetStringValue(value);
 		}
 

@@ -98,6 +98,15 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			return new Participant(dt.Rows[0]);
 		}
 
+		/// <summary>The participant of this process: processes may share participant ids.</summary>
+		internal Participant GetParticipant(Guid processId, Guid participantId)
+		{
+			DataTable dt;
+			new DbInfo().RunSelectCommand("SELECT * FROM Wf_Participants WHERE ProcessId = ? AND Id = ?", out dt,
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("Id", participantId));
+			return dt.Rows.Count == 0 ? null : new Participant(dt.Rows[0]);
+		}
+
 		public ParticipantCollection GetParticipantList(Process process) 
 		{
 			string strSql = @"
@@ -129,12 +138,14 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 									(
 									SELECT ParticipantId
 										FROM Wf_ActivityParticipants
-											where ActivityId = ?
-									)
+											where ActivityId = ? and ProcessId = ?
+									)  and ProcessId = ?
 				";
 
-			IDbDataParameter[] arParams = new IDbDataParameter[1];
+			IDbDataParameter[] arParams = new IDbDataParameter[3];
 			arParams[0] = DbUtils.MakeGuidInParam("ActivityId", activity.Id);
+			arParams[1] = DbUtils.MakeGuidInParam("ProcessId", activity.Process.Id);
+			arParams[2] = DbUtils.MakeGuidInParam("ProcessId", activity.Process.Id);
 
 			DataTable dt;
 			DbInfo dbinfo = new DbInfo();
@@ -158,17 +169,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 									SELECT ParticipantId
 										FROM Wf_ActivityParticipants
 											where (Description like ? or  Description like ?) and Description like '%process.variant%'
-									
+												and ProcessId = ?
 									)  and ProcessId = ?
 				";
 
 			// The array order matches the order of the ? markers. Name and ID are wrapped in % for
 			// a contains match, so a Name of "Dept" becomes "%Dept%". ProcessId is sent as text of
 			// up to 50 characters.
-			IDbDataParameter[] arParams = new IDbDataParameter[3];
+			IDbDataParameter[] arParams = new IDbDataParameter[4];
 			arParams[0] = DbUtils.MakeNVarCharInParam("Name", "%" + keyData.Name + "%", 4000);
 			arParams[1] = DbUtils.MakeNVarCharInParam("ID", "%" + keyData.ID.ToString() + "%", 4000);
 			arParams[2] = DbUtils.MakeNVarCharInParam("ProcessId", keyData.ProcessID.ToString(), 50);
+			arParams[3] = DbUtils.MakeNVarCharInParam("ProcessId", keyData.ProcessID.ToString(), 50);
 
 			DataTable dt;
 			DbInfo dbinfo = new DbInfo();
@@ -195,7 +207,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			WorkflowUtils.DoPreUpdateProcess(process);
 
 			WorkflowEnactmentRuleService enactmentRuleService = new WorkflowEnactmentRuleService();
-			enactmentRuleService.DropParticipant(participant.Id);
+			enactmentRuleService.DropParticipant(participant.ProcessId, participant.Id);
 		}
 
 		/// <summary>
@@ -237,7 +249,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			Guid id = enactmentRuleService.CreateParticipant(process.Id, participantId, participantType, name, description);
 			// Reads the new row back by the id the service returned, so the result reflects what
 			// was stored.
-			return GetParticipant(id);
+			return GetParticipant(process.Id, id);
 		}
 
 		public Participant CreateParticipant(Process process, XmlNode node) 
@@ -252,7 +264,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
 			WorkflowEnactmentRuleService enactmentRuleService = new WorkflowEnactmentRuleService();
 			Guid id = enactmentRuleService.CreateParticipant(process.Id, node);
-			return GetParticipant(id);
+			return GetParticipant(process.Id, id);
 		}
 
 		/// <summary>

@@ -1345,7 +1345,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     case "activity":
                         {
-                            targetActivity = ActivityFactory.Instance.GetActivity(activityId);
+                            targetActivity = ActivityFactory.Instance.GetActivity(activity.Process.Id, activityId);
                             if (targetActivity != null)
                             {
                                 return GetPositionList(targetActivity.Participants, targetActivity, startUser, false);
@@ -1410,7 +1410,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     case "activity":
                         {
-                            targetActivity = ActivityFactory.Instance.GetActivity(activityId);
+                            targetActivity = ActivityFactory.Instance.GetActivity(activity.Process.Id, activityId);
                             if (targetActivity != null)
                             {
                                 return GetUserList(targetActivity.Participants, targetActivity, startUser, false);
@@ -1491,7 +1491,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 }
                                 activityId = orginalActi.Id;
                             }
-                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityId);
+                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activity.Process.Id, activityId);
                             if (targetActivity != null)
                             {
                                 ActivityInstance inst = processIns.GetActivityInstance(targetActivity);
@@ -1585,7 +1585,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 }
                                 activityId = orginalActi.Id;
                             }
-                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityId);
+                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activity.Process.Id, activityId);
                             if (targetActivity != null)
                             {
                                 ActivityInstance inst = processIns.GetActivityInstance(targetActivity);
@@ -1701,7 +1701,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 }
                                 activityId = orginalActi.Id;
                             }
-                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityId);
+                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityInst.Definition.Process.Id, activityId);
                             if (targetActivity != null)
                             {
                                 ActivityInstance inst = activityInst.ProcessInstance.GetActivityInstance(targetActivity);
@@ -1819,7 +1819,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 }
                                 activityId = orginalActi.Id;
                             }
-                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityId);
+                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityInst.Definition.Process.Id, activityId);
                             if (targetActivity != null)
                             {
                                 ActivityInstance inst = activityInst.ProcessInstance.GetActivityInstance(targetActivity);

@@ -135,7 +135,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				if(m_responsible == null)
 				{
-					m_responsible = ParticipantFactory.Instance.GetParticipant(_responsibleId);
+					m_responsible = ParticipantFactory.Instance.GetParticipant(this.Id, _responsibleId);
 				}
 				return m_responsible;
 			}
@@ -2193,7 +2193,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			try
 			{
 				Guid ActivityID = new Guid(desc);
-				return ActivityFactory.Instance.GetActivity(ActivityID);
+				return ActivityFactory.Instance.GetActivity(process.Id, ActivityID);
 			}
 			catch
 			{

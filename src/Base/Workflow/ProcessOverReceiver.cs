@@ -169,7 +169,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                         {
                             throw new ArgumentException();
                         }
-                        Activity activity = ActivityFactory.Instance.GetActivity(ReceiverID);
+                        Activity activity = ActivityFactory.Instance.GetActivity(ProcessID, ReceiverID);
                         ActivityInstance activityInstance = this.ProcessInstance.GetActivityInstance(activity);
                         if (activityInstance != null)
                         {

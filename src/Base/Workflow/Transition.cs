@@ -99,7 +99,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				if(_fromActivity == null)
 				{
-					_fromActivity = ActivityFactory.Instance.GetActivity(this._fromActivityId);
+					_fromActivity = ActivityFactory.Instance.GetActivity(this._processId, this._fromActivityId);
 				}
 				return _fromActivity;
 			}
@@ -113,7 +113,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				if(_toActivity == null)
 				{
-					_toActivity =ActivityFactory.Instance.GetActivity(this._toActivityId);
+					_toActivity =ActivityFactory.Instance.GetActivity(this._processId, this._toActivityId);
 				}
 				return _toActivity;
 			}
