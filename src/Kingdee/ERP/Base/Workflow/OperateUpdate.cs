@@ -14,33 +14,15 @@ namespace Kingdee.Erp.Base.Workflow
         /// <summary>Adds the operation the fields (Id, Name, Alias, Description, Sequence, OperateType, Url, MethodId, BizObjId) describe.</summary>
         public void Add(KDConnectionInfo connInfo, ListDictionary listDictionary)
         {
-            DbUtils.RunCommand("INSERT INTO T_WF_Operate (FID, FName, FAlias, FDescription, FSequence, FOperateType, FUrl, FMethodID, FBizObjID) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
-                connInfo.ConnectionString,
-                DbUtils.MakeNVarCharInParam("FID", (string)listDictionary["Id"], 36),
-                DbUtils.MakeNVarCharInParam("FName", (string)listDictionary["Name"], 100),
-                DbUtils.MakeNVarCharInParam("FAlias", (string)listDictionary["Alias"], 100),
-                DbUtils.MakeNVarCharInParam("FDescription", (string)listDictionary["Description"], 255),
-                DbUtils.MakeInt32InParam("FSequence", (int)listDictionary["Sequence"]),
-                DbUtils.MakeInt32InParam("FOperateType", (int)listDictionary["OperateType"]),
-                DbUtils.MakeNVarCharInParam("FUrl", (string)listDictionary["Url"], 255),
-                DbUtils.MakeNVarCharInParam("FMethodID", (string)listDictionary["MethodId"], 36),
-                DbUtils.MakeNVarCharInParam("FBizObjID", (string)listDictionary["BizObjId"], 36));
+            DbUtils.RunCommand("INSERT INTO T_WF_Operate (FName, FAlias, FDescription, FSequence, FOperateType, FUrl, FMethodID, FBizObjID, FID) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                connInfo.ConnectionString, Parameters(listDictionary));
         }
 
         /// <summary>Writes the fields over those of the operation with the Id.</summary>
         public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary)
         {
             DbUtils.RunCommand("UPDATE T_WF_Operate SET FName = ?, FAlias = ?, FDescription = ?, FSequence = ?, FOperateType = ?, FUrl = ?, FMethodID = ?, FBizObjID = ? WHERE FID = ?",
-                connInfo.ConnectionString,
-                DbUtils.MakeNVarCharInParam("FName", (string)listDictionary["Name"], 100),
-                DbUtils.MakeNVarCharInParam("FAlias", (string)listDictionary["Alias"], 100),
-                DbUtils.MakeNVarCharInParam("FDescription", (string)listDictionary["Description"], 255),
-                DbUtils.MakeInt32InParam("FSequence", (int)listDictionary["Sequence"]),
-                DbUtils.MakeInt32InParam("FOperateType", (int)listDictionary["OperateType"]),
-                DbUtils.MakeNVarCharInParam("FUrl", (string)listDictionary["Url"], 255),
-                DbUtils.MakeNVarCharInParam("FMethodID", (string)listDictionary["MethodId"], 36),
-                DbUtils.MakeNVarCharInParam("FBizObjID", (string)listDictionary["BizObjId"], 36),
-                DbUtils.MakeNVarCharInParam("FID", (string)listDictionary["Id"], 36));
+                connInfo.ConnectionString, Parameters(listDictionary));
         }
 
         public void Delete(KDConnectionInfo connInfo, string id)
@@ -51,6 +33,21 @@ namespace Kingdee.Erp.Base.Workflow
 
         public void Dispose()
         {
+        }
+
+        /// <summary>The fields in the order of the UPDATE, the Id last.</summary>
+        private static System.Data.IDbDataParameter[] Parameters(ListDictionary list)
+        {
+            return new System.Data.IDbDataParameter[] {
+                DbUtils.MakeNVarCharInParam("FName", (string)list["Name"], 100),
+                DbUtils.MakeNVarCharInParam("FAlias", (string)list["Alias"], 100),
+                DbUtils.MakeNVarCharInParam("FDescription", (string)list["Description"], 255),
+                DbUtils.MakeInt32InParam("FSequence", (int)list["Sequence"]),
+                DbUtils.MakeInt32InParam("FOperateType", (int)list["OperateType"]),
+                DbUtils.MakeNVarCharInParam("FUrl", (string)list["Url"], 255),
+                DbUtils.MakeNVarCharInParam("FMethodID", (string)list["MethodId"], 36),
+                DbUtils.MakeNVarCharInParam("FBizObjID", (string)list["BizObjId"], 36),
+                DbUtils.MakeNVarCharInParam("FID", (string)list["Id"], 36) };
         }
     }
 }
