@@ -391,7 +391,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		{
 			get
 			{
-				return ActivityFactory.Instance.GetActivity(this.ProcessInstance.Definition.Id, this.DefinitionId);
+				return ActivityFactory.Instance.GetActivity(this.ProcessInstance.ProcessId, this.DefinitionId);
 			}
 		}
 		 

@@ -1701,7 +1701,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 }
                                 activityId = orginalActi.Id;
                             }
-                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityInst.Definition.Process.Id, activityId);
+                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityInst.ProcessInstance.ProcessId, activityId);
                             if (targetActivity != null)
                             {
                                 ActivityInstance inst = activityInst.ProcessInstance.GetActivityInstance(targetActivity);
@@ -1819,7 +1819,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 }
                                 activityId = orginalActi.Id;
                             }
-                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityInst.Definition.Process.Id, activityId);
+                            Activity targetActivity = ActivityFactory.Instance.GetActivity(activityInst.ProcessInstance.ProcessId, activityId);
                             if (targetActivity != null)
                             {
                                 ActivityInstance inst = activityInst.ProcessInstance.GetActivityInstance(targetActivity);
