@@ -1,7 +1,5 @@
 <%@ Application Language="C#" %>
 <%@ Import Namespace="System.Configuration" %>
-<%@ Import Namespace="System.Globalization" %>
-<%@ Import Namespace="Kingdee.BOS.SystemFramework" %>
 <%@ Import Namespace="Kingdee.ERP.HRMS.Base.Workflow" %>
 <%@ Import Namespace="Kingdee.ERP.HRMS.Common" %>
 <%@ Import Namespace="Kingdee.ERP.HRMS.Common.Schedule" %>
@@ -20,7 +18,7 @@
 		int seconds = int.Parse(ConfigurationManager.AppSettings["SchedulerIntervalSeconds"] ?? "60");
 		if (seconds > 0)
 		{
-			string task = typeof(ProxyScheduleJob).FullName + "," + typeof(ProxyScheduleJob).Assembly.GetName().Name;
+			string task = SimpleSchedulerService.TaskName(typeof(ProxyScheduleJob));
 			if (Convert.ToInt32(DbUtils.RunScalarCommand("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE TaskName = ?", DbUtils.MakeNVarCharInParam("", task, 255))) == 0)
 				SimpleSchedulerService.Instance.AddJob(new JobEntry(DateTime.Today, typeof(ProxyScheduleJob), ""));
 			SimpleSchedulerService.Instance.Start(TimeSpan.FromSeconds(seconds));
@@ -30,15 +28,5 @@
 	void Application_End(object sender, EventArgs e)
 	{
 		SimpleSchedulerService.Instance.Stop();
-	}
-
-	// Every session works on the module's database; Login.aspx names the user.
-	void Session_Start(object sender, EventArgs e)
-	{
-		KDConnectionInfo connection = new KDConnectionInfo();
-		connection.ConnectionString = DbUtils.ConnectionString;
-		connection.CurrentCultureInfo = new CultureInfo(HRMSRuntime.DbSetting.Language ?? "zh-CHS");
-		connection.DataBaseType = DB.SQLServer;
-		Session["ConnectionInfo"] = connection;
 	}
 </script>

@@ -1,5 +1,4 @@
 <%@ Page Language="C#" EnableSessionState="True" %>
-<%@ Import Namespace="Kingdee.BOS.SystemFramework" %>
 <%@ Import Namespace="Kingdee.ERP.HRMS.WebUI" %>
 <script runat="server">
 	// A stand-in for signing in (not rebuilt here): ?account= names an account of HRMS_Users, which
@@ -17,9 +16,6 @@
 			return;
 		}
 		WebUtils.CurrentUser = user;
-		KDConnectionInfo connection = (KDConnectionInfo)Session["ConnectionInfo"];
-		connection.UserID = user.ID.ToString();
-		connection.UserName = user.Name;
 		Response.Redirect(string.IsNullOrEmpty(Request["ReturnUrl"]) ? "MessageCenter/WorkflowForm.aspx" : Request["ReturnUrl"]);
 	}
 </script>

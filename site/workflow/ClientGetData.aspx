@@ -13,12 +13,16 @@
 	//   source=getpositionproperty|getunitfullname&positionId=   the position's property, its unit's full name
 	//   source=checktableviewright          1 (every signed-in user may look at the employee's cards)
 
+	// Employees with the unit of their primary post: the pickers of employees, those out of position and
+	// those to re-engage list them all.
+	const string Employees = "SELECT e.EM_ID, e.Name, u.Code FROM HM_Employees e INNER JOIN ORG_Position_Employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1 INNER JOIN ORG_Position p ON p.ID = pe.PositionID INNER JOIN ORG_Unit u ON u.ID = p.UnitID ORDER BY e.Code";
+
 	// The lists of the picker kinds: id and name, then the unit code where the range applies.
 	static readonly Dictionary<string, string> Kinds = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
 	{
-		{ "employee", "SELECT e.EM_ID, e.Name, u.Code FROM HM_Employees e INNER JOIN ORG_Position_Employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1 INNER JOIN ORG_Position p ON p.ID = pe.PositionID INNER JOIN ORG_Unit u ON u.ID = p.UnitID ORDER BY e.Code" },
-		{ "outofposition", "SELECT e.EM_ID, e.Name, u.Code FROM HM_Employees e INNER JOIN ORG_Position_Employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1 INNER JOIN ORG_Position p ON p.ID = pe.PositionID INNER JOIN ORG_Unit u ON u.ID = p.UnitID ORDER BY e.Code" },
-		{ "reengage", "SELECT e.EM_ID, e.Name, u.Code FROM HM_Employees e INNER JOIN ORG_Position_Employee pe ON pe.EmID = e.EM_ID AND pe.IsPrimary = 1 INNER JOIN ORG_Position p ON p.ID = pe.PositionID INNER JOIN ORG_Unit u ON u.ID = p.UnitID ORDER BY e.Code" },
+		{ "employee", Employees },
+		{ "outofposition", Employees },
+		{ "reengage", Employees },
 		{ "orgunit", "SELECT ID, Name, Code FROM ORG_Unit ORDER BY Code" },
 		{ "position", "SELECT p.ID, p.Name, u.Code FROM ORG_Position p INNER JOIN ORG_Unit u ON u.ID = p.UnitID ORDER BY u.Code, p.Name" },
 		{ "speciality", "SELECT ID, Name, NULL FROM HM_EM_Speciality ORDER BY Index_" },
@@ -59,19 +63,20 @@
 	static string Search(string kind, string range, string filter)
 	{
 		DataTable table;
+		string sql;
 		if (string.Equals(kind, "pubcode", StringComparison.OrdinalIgnoreCase))
 			DbUtils.RunSelectCommand("SELECT FID, FName, NULL FROM hr_base_publiccode WHERE FCategoryTypeID = ? ORDER BY FName", out table,
 				DbUtils.MakeNVarCharInParam("", filter, 36));
-		else if (kind != null && Kinds.ContainsKey(kind))
-			DbUtils.RunSelectCommand(Kinds[kind], out table);
+		else if (kind != null && Kinds.TryGetValue(kind, out sql))
+			DbUtils.RunSelectCommand(sql, out table);
 		else
 			return "[]";
-		string[] codes = (range ?? "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+		string[] codes = Array.ConvertAll((range ?? "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries), c => c.Trim());
 		StringBuilder json = new StringBuilder("[");
 		foreach (DataRow row in table.Rows)
 		{
 			string code = row[2] is DBNull ? null : row[2].ToString();
-			if (code != null && codes.Length > 0 && !Array.Exists(codes, c => code.StartsWith(c.Trim(), StringComparison.OrdinalIgnoreCase)))
+			if (code != null && codes.Length > 0 && !Array.Exists(codes, c => code.StartsWith(c, StringComparison.OrdinalIgnoreCase)))
 				continue;
 			if (json.Length > 1)
 				json.Append(",");

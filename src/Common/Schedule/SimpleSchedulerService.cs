@@ -27,7 +27,13 @@ namespace Kingdee.ERP.HRMS.Common.Schedule
 
 		public void AddJob(JobEntry jobEntry)
 		{
-			AddJob(jobEntry.JobType.FullName + "," + jobEntry.JobType.Assembly.GetName().Name, jobEntry.StartAtTime, jobEntry.ArgsString ?? "");
+			AddJob(TaskName(jobEntry.JobType), jobEntry.StartAtTime, jobEntry.ArgsString ?? "");
+		}
+
+		/// <summary>The task name a row of the job type is queued under: "Full.Type.Name,Assembly".</summary>
+		public static string TaskName(Type jobType)
+		{
+			return jobType.FullName + "," + jobType.Assembly.GetName().Name;
 		}
 
 		/// <summary>Queues a job under a task name of its own: "Full.Type.Name,Assembly", where the assembly may be another one.</summary>
