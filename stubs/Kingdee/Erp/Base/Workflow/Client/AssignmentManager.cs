@@ -83,9 +83,7 @@ namespace Kingdee.Erp.Base.Workflow.Client
 			Model.Process process = DefinitionManager.GetProcessDefinition("Global", processId);
 			if (process == null)
 				throw new ArgumentException("There is no process definition " + processId + ".");
-			DataTable dt;
-			DbUtils.RunSelectCommand("SELECT FEmpID FROM HRMS_Users WHERE ID = ?", connstr, out dt, DbUtils.MakeNVarCharInParam("ID", userId, 36));
-			string initiator = dt.Rows.Count == 0 ? null : dt.Rows[0][0].ToString();
+			string initiator = EmployeeOfUser(connstr, userId);
 
 			ArrayList activities;
 			WfBusinessManager.GetFirstToolActivity(process.StartActivity, out activities);
@@ -93,16 +91,12 @@ namespace Kingdee.Erp.Base.Workflow.Client
 			foreach (Model.Activity activity in activities)
 			{
 				List<string> done = new List<string>();
-				for (int i = 0; i < activity.Performers.Count; i++)
+				foreach (KeyValuePair<string, string> employee in Performers.ResolveAll(connstr, activity, initiator))
 				{
-					List<KeyValuePair<string, string>> employees = Performers.Resolve(connstr, activity.Performers[i], initiator);
-					foreach (KeyValuePair<string, string> employee in employees ?? new List<KeyValuePair<string, string>>())
+					if (!done.Contains(employee.Key))
 					{
-						if (!done.Contains(employee.Key))
-						{
-							done.Add(employee.Key);
-							assignments.Add(new[] { Guid.NewGuid().ToString(), activity.Id, activity.Name, employee.Key, employee.Value });
-						}
+						done.Add(employee.Key);
+						assignments.Add(new[] { Guid.NewGuid().ToString(), activity.Id, activity.Name, employee.Key, employee.Value });
 					}
 				}
 				if (done.Count == 0)
@@ -121,16 +115,7 @@ namespace Kingdee.Erp.Base.Workflow.Client
 				DbUtils.MakeNVarCharInParam("FInitiatorID", userId, 36),
 				DbUtils.MakeDateTimeInParam("FCreationDateTime", now));
 			foreach (string[] a in assignments)
-			{
-				DbUtils.RunCommand("INSERT INTO t_wf_runassignment (FID, FCreationDateTime, FProcessInstID, FActivityID, FActivityName, FResourceID, FResourceName, FStatus) VALUES (?, ?, ?, ?, ?, ?, ?, 0)", connstr,
-					DbUtils.MakeNVarCharInParam("FID", a[0], 36),
-					DbUtils.MakeDateTimeInParam("FCreationDateTime", now),
-					DbUtils.MakeNVarCharInParam("FProcessInstID", bizObjId, 255),
-					DbUtils.MakeNVarCharInParam("FActivityID", a[1], 255),
-					DbUtils.MakeNVarCharInParam("FActivityName", a[2], 255),
-					DbUtils.MakeNVarCharInParam("FResourceID", a[3], 255),
-					DbUtils.MakeNVarCharInParam("FResourceName", a[4], 255));
-			}
+				InsertAssignment(connstr, a[0], now, bizObjId, a[1], a[2], a[3], a[4]);
 			assignmentId = assignments.Count == 0 ? null : assignments[0][0];
 			return activities;
 		}
@@ -231,16 +216,11 @@ namespace Kingdee.Erp.Base.Workflow.Client
 				if (employees.Count > 0)
 				{
 					foreach (string employee in employees)
-						assignees.AddRange(Employees(connstr, "SELECT EM_ID, Name FROM HM_Employees WHERE EM_ID = ?", employee));
+						assignees.AddRange(Performers.Employee(connstr, employee));
 				}
 				else
 				{
-					for (int i = 0; i < activity.Performers.Count; i++)
-					{
-						List<KeyValuePair<string, string>> resolved = Performers.Resolve(connstr, activity.Performers[i], initiator);
-						if (resolved != null)
-							assignees.AddRange(resolved);
-					}
+					assignees = Performers.ResolveAll(connstr, activity, initiator);
 				}
 				List<string> done = new List<string>();
 				foreach (KeyValuePair<string, string> employee in assignees)
@@ -248,14 +228,7 @@ namespace Kingdee.Erp.Base.Workflow.Client
 					if (done.Contains(employee.Key))
 						continue;
 					done.Add(employee.Key);
-					DbUtils.RunCommand("INSERT INTO t_wf_runassignment (FID, FCreationDateTime, FProcessInstID, FActivityID, FActivityName, FResourceID, FResourceName, FStatus) VALUES (?, ?, ?, ?, ?, ?, ?, 0)", connstr,
-						DbUtils.MakeNVarCharInParam("FID", Guid.NewGuid().ToString(), 36),
-						DbUtils.MakeDateTimeInParam("FCreationDateTime", now),
-						DbUtils.MakeNVarCharInParam("FProcessInstID", instanceId, 255),
-						DbUtils.MakeNVarCharInParam("FActivityID", activity.Id, 255),
-						DbUtils.MakeNVarCharInParam("FActivityName", activity.Name, 255),
-						DbUtils.MakeNVarCharInParam("FResourceID", employee.Key, 255),
-						DbUtils.MakeNVarCharInParam("FResourceName", employee.Value, 255));
+					InsertAssignment(connstr, Guid.NewGuid().ToString(), now, instanceId, activity.Id, activity.Name, employee.Key, employee.Value);
 				}
 				if (done.Count == 0)
 					noHandlerActivities += (noHandlerActivities.Length == 0 ? "" : ",") + activity.Name;
@@ -269,19 +242,27 @@ namespace Kingdee.Erp.Base.Workflow.Client
 			WfProxyInfo proxy = WorkflowRuntime.WfProxy as WfProxyInfo;
 			if (proxy != null && proxy.AssignmentID == assignmentId)
 				return proxy.PrincipalID;
-			List<KeyValuePair<string, string>> user = Employees(connstr, "SELECT FEmpID, Name FROM HRMS_Users WHERE ID = ?", UserId(connInfo));
+			return EmployeeOfUser(connstr, UserId(connInfo));
+		}
+
+		/// <summary>The employee (HRMS_Users.FEmpID) of the user; null when no user has that id.</summary>
+		private static string EmployeeOfUser(string connstr, string userId)
+		{
+			List<KeyValuePair<string, string>> user = Performers.Employees(connstr, "SELECT FEmpID, Name FROM HRMS_Users WHERE ID = ?", userId);
 			return user.Count == 0 ? null : user[0].Key;
 		}
 
-		/// <summary>The rows (id, name) of a query by one id.</summary>
-		private static List<KeyValuePair<string, string>> Employees(string connstr, string sql, string id)
+		/// <summary>An open assignment (FStatus 0) of the activity to the employee.</summary>
+		private static void InsertAssignment(string connstr, string id, DateTime now, string instanceId, string activityId, string activityName, string employeeId, string employeeName)
 		{
-			DataTable dt;
-			DbUtils.RunSelectCommand(sql, connstr, out dt, DbUtils.MakeNVarCharInParam("id", id, 36));
-			List<KeyValuePair<string, string>> rows = new List<KeyValuePair<string, string>>();
-			foreach (DataRow row in dt.Rows)
-				rows.Add(new KeyValuePair<string, string>(row[0].ToString(), row[1].ToString()));
-			return rows;
+			DbUtils.RunCommand("INSERT INTO t_wf_runassignment (FID, FCreationDateTime, FProcessInstID, FActivityID, FActivityName, FResourceID, FResourceName, FStatus) VALUES (?, ?, ?, ?, ?, ?, ?, 0)", connstr,
+				DbUtils.MakeNVarCharInParam("FID", id, 36),
+				DbUtils.MakeDateTimeInParam("FCreationDateTime", now),
+				DbUtils.MakeNVarCharInParam("FProcessInstID", instanceId, 255),
+				DbUtils.MakeNVarCharInParam("FActivityID", activityId, 255),
+				DbUtils.MakeNVarCharInParam("FActivityName", activityName, 255),
+				DbUtils.MakeNVarCharInParam("FResourceID", employeeId, 255),
+				DbUtils.MakeNVarCharInParam("FResourceName", employeeName, 255));
 		}
 
 		private static List<string> Ids(string ids)

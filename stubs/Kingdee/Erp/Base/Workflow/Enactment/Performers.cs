@@ -26,15 +26,34 @@ namespace Kingdee.Erp.Base.Workflow.Enactment
 			switch (participant.RelationType)
 			{
 				case Model.RelationType.None:
-					return Employees(connstr, "SELECT EM_ID, Name FROM HM_Employees WHERE EM_ID = ?", participant.ParterId);
+					return Employee(connstr, participant.ParterId);
 				case Model.RelationType.Self:
-					return Employees(connstr, "SELECT EM_ID, Name FROM HM_Employees WHERE EM_ID = ?", initiatorEmpId);
+					return Employee(connstr, initiatorEmpId);
 				case Model.RelationType.Manager:
 				case Model.RelationType.CPAndManager:
 					return Managers(connstr, initiatorEmpId);
 				default:
 					return null;
 			}
+		}
+
+		/// <summary>The employees of all the activity's performers in their order, those decided later left out.</summary>
+		public static List<KeyValuePair<string, string>> ResolveAll(string connstr, Model.Activity activity, string initiatorEmpId)
+		{
+			List<KeyValuePair<string, string>> employees = new List<KeyValuePair<string, string>>();
+			for (int i = 0; i < activity.Performers.Count; i++)
+			{
+				List<KeyValuePair<string, string>> resolved = Resolve(connstr, activity.Performers[i], initiatorEmpId);
+				if (resolved != null)
+					employees.AddRange(resolved);
+			}
+			return employees;
+		}
+
+		/// <summary>The employee (id, name) of that id; none for no id.</summary>
+		public static List<KeyValuePair<string, string>> Employee(string connstr, string empId)
+		{
+			return Employees(connstr, "SELECT EM_ID, Name FROM HM_Employees WHERE EM_ID = ?", empId);
 		}
 
 		/// <summary>Whether someone can do the activity: a performer that resolves to an employee, or to one decided later.</summary>
@@ -72,7 +91,8 @@ namespace Kingdee.Erp.Base.Workflow.Enactment
 			return Employees(connstr, "SELECT e.EM_ID, e.Name FROM org_position_employee pe INNER JOIN ORG_Position p ON p.ID = pe.PositionID INNER JOIN HM_Employees e ON e.EM_ID = pe.EmID WHERE p.UnitID = ? AND p.IsPrincipal = 1", unitId);
 		}
 
-		private static List<KeyValuePair<string, string>> Employees(string connstr, string sql, string id)
+		/// <summary>The rows (id, name) of a query by one id; none for no id.</summary>
+		internal static List<KeyValuePair<string, string>> Employees(string connstr, string sql, string id)
 		{
 			List<KeyValuePair<string, string>> employees = new List<KeyValuePair<string, string>>();
 			if (string.IsNullOrEmpty(id))
