@@ -862,7 +862,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                         Position position4 = employee3.PrimaryPosition;
                         if (position4 != null)
                         {
-                            Position position5 = position4.HigherUp == null ? null : position4.HigherUp.HigherUp;
+                            Position higherUp = position4.HigherUp;
+                            Position position5 = higherUp == null ? null : higherUp.HigherUp;
                             if (position5 != null)
                             {
                                 EmployeeCollection owners = position5.Owners;

@@ -193,9 +193,6 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 case PublicationStatus.UnderRevision: {
                     throw new WorkflowException("can not create a underRevision process's instance.");
                 }
-                case PublicationStatus.UnderTest: {
-                    return CreateProcessInstanceInternal(toCreatedID, process);
-                }
                 default: {
                     return CreateProcessInstanceInternal(toCreatedID,process);
                 }
