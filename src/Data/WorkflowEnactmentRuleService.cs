@@ -32,9 +32,7 @@ namespace Kingdee.ERP.HRMS.Data
 		/// <summary>Links an owner (employee, position, unit or job) to the process it uses for the service.</summary>
 		public void CreateServiceProcess(Guid serviceId, Guid processId, Guid ownerId, int ownerType)
 		{
-			DbUtils.RunCommand("INSERT INTO HRMS_ServiceProcesses (ServiceId, ProcessId, OwnerId, OwnerType) VALUES (?, ?, ?, ?)",
-				DbUtils.MakeGuidInParam("ServiceId", serviceId), DbUtils.MakeGuidInParam("ProcessId", processId),
-				DbUtils.MakeGuidInParam("OwnerId", ownerId), DbUtils.MakeInt32InParam("OwnerType", ownerType));
+			CreateProcessOwner(serviceId, processId, ownerId, ownerType);
 		}
 
 		public void UpdateService(Guid serviceId, string name, string desc)
@@ -463,10 +461,8 @@ namespace Kingdee.ERP.HRMS.Data
 		private void DropProcessRows(Guid processId)
 		{
 			DropProcessParts(processId);
-			foreach (Guid activityId in Ids("SELECT Id FROM Wf_Activities WHERE ProcessId = ?", processId))
-			{
-				DropActivityRows(processId, activityId);
-			}
+			ByProcess("DELETE FROM Wf_ActivityVaraints WHERE ActivityId IN (SELECT Id FROM Wf_Activities WHERE ProcessId = ?)", processId);
+			ByProcess("DELETE FROM Wf_Activities WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM Wf_ProcessGagoryMembers WHERE ProcessId = ?", processId);
 			ByProcess("DELETE FROM HRMS_ServiceProcesses WHERE ProcessID = ?", processId);
 			ByProcess("DELETE FROM Wf_Processes WHERE Id = ?", processId);
