@@ -52,9 +52,7 @@ namespace Kingdee.ERP.HRMS.Common
         /// <summary>How many definitions the filter (a WHERE condition, may be empty) lets through.</summary>
         public int GetRows(KDConnectionInfo connInfo, string sFilter, string sSort)
         {
-            DataTable dt;
-            DbUtils.RunSelectCommand("SELECT COUNT(*) FROM t_wf_DefProcess" + Where(sFilter), connInfo.ConnectionString, out dt);
-            return Convert.ToInt32(dt.Rows[0][0]);
+            return Count(connInfo, "SELECT COUNT(*) FROM t_wf_DefProcess" + Where(sFilter));
         }
 
         /// <summary>The first process of the service that the owner (an employee id) may start; "" when none.</summary>

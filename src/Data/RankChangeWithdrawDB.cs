@@ -40,10 +40,7 @@ namespace Kingdee.ERP.HRMS.Data
 		/// <summary>Removes the queued job-level change of the employee due on that date.</summary>
 		public void DeleteJob(Guid guid, DateTime dateTime)
 		{
-			DbUtils.RunCommand("DELETE FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND Args LIKE ?",
-				DbUtils.MakeNVarCharInParam("", "Kingdee.ERP.HRMS.Base.Workflow.RankChangeHandler,WorkflowBF", 255),
-				DbUtils.MakeDateTimeInParam("", dateTime),
-				DbUtils.MakeNVarCharInParam("", "%" + guid + "%", 100));
+			Kingdee.ERP.HRMS.Common.Schedule.SimpleSchedulerService.Instance.RemoveJob(typeof(Kingdee.ERP.HRMS.Base.Workflow.RankChangeHandler), dateTime, guid.ToString());
 		}
 	}
 }

@@ -50,6 +50,15 @@ namespace Kingdee.ERP.HRMS.Common.Schedule
 				DbUtils.MakeDateTimeInParam("", DateTime.Now));
 		}
 
+		/// <summary>Removes the queued rows of the job type due at that time whose arguments contain the text.</summary>
+		public void RemoveJob(Type jobType, DateTime startAtTime, string argsContaining)
+		{
+			DbUtils.RunCommand("DELETE FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND Args LIKE ?",
+				DbUtils.MakeNVarCharInParam("", TaskName(jobType), 255),
+				DbUtils.MakeDateTimeInParam("", startAtTime),
+				DbUtils.MakeNVarCharInParam("", "%" + argsContaining + "%", 100));
+		}
+
 		/// <summary>Runs the due rows every interval from now on (the site's start calls this).</summary>
 		public void Start(TimeSpan interval)
 		{

@@ -53,10 +53,7 @@ namespace Hireing.Data
 		/// <summary>Removes the queued confirmation of the employee due on that date.</summary>
 		public void DeleteJob(Guid guid, DateTime dateTime)
 		{
-			DbUtils.RunCommand("DELETE FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND Args LIKE ?",
-				DbUtils.MakeNVarCharInParam("", "Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler,WorkflowBF", 255),
-				DbUtils.MakeDateTimeInParam("", dateTime),
-				DbUtils.MakeNVarCharInParam("", "%" + guid + "%", 100));
+			Kingdee.ERP.HRMS.Common.Schedule.SimpleSchedulerService.Instance.RemoveJob(typeof(Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler), dateTime, guid.ToString());
 		}
 	}
 }
