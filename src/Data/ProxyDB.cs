@@ -109,16 +109,7 @@ namespace Kingdee.ERP.HRMS.Data
 		{
 			List<IDbDataParameter> parameters = new List<IDbDataParameter>();
 			foreach (object value in values)
-			{
-				if (value is Guid)
-					parameters.Add(DbUtils.MakeGuidInParam("", (Guid)value));
-				else if (value is DateTime)
-					parameters.Add(DbUtils.MakeDateTimeInParam("", (DateTime)value));
-				else if (value is int)
-					parameters.Add(DbUtils.MakeInt32InParam("", (int)value));
-				else
-					parameters.Add(DbUtils.MakeNVarCharInParam("", value == null ? null : value.ToString(), 500));
-			}
+				parameters.Add(DbUtils.MakeInParam("", value));
 			return parameters.ToArray();
 		}
 	}
