@@ -16,19 +16,30 @@ namespace Kingdee.ERP.HRMS.Data
 				DbUtils.MakeGuidInParam("", guid));
 			if (validDate is DateTime)
 			{
-				DateTime date = (DateTime)validDate;
-				DbUtils.RunCommand("DELETE FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL AND FStartDate = ?",
-					DbUtils.MakeGuidInParam("", empId), DbUtils.MakeDateTimeInParam("", date));
-				DbUtils.RunCommand(@"UPDATE HM_EM_JobLevelHistory SET FEndDate = NULL, FEndRemark = NULL, FEndOperatorID = NULL
-					WHERE EM_ID = ? AND FEndDate = ?",
-					DbUtils.MakeGuidInParam("", empId), DbUtils.MakeDateTimeInParam("", date));
+				ReopenJobLevelPeriod(empId, (DateTime)validDate);
 			}
+			SetJobLevel(empId, id);
+			UndoRankChange(guid);
+		}
+
+		/// <summary>Drops the employee's open job-level period that began on the date and opens again the one that ended then.</summary>
+		internal static void ReopenJobLevelPeriod(Guid empId, DateTime date)
+		{
+			DbUtils.RunCommand("DELETE FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL AND FStartDate = ?",
+				DbUtils.MakeGuidInParam("", empId), DbUtils.MakeDateTimeInParam("", date));
+			DbUtils.RunCommand(@"UPDATE HM_EM_JobLevelHistory SET FEndDate = NULL, FEndRemark = NULL, FEndOperatorID = NULL
+				WHERE EM_ID = ? AND FEndDate = ?",
+				DbUtils.MakeGuidInParam("", empId), DbUtils.MakeDateTimeInParam("", date));
+		}
+
+		/// <summary>The employee's job level is jobLevelId (none for an empty Guid), his date on it the start of his open period.</summary>
+		internal static void SetJobLevel(Guid empId, Guid jobLevelId)
+		{
 			DbUtils.RunCommand(@"UPDATE HM_EM_WorkInfo SET GradeID = ?,
 				FInJobLevelDate = (SELECT MAX(FStartDate) FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL)
 				WHERE EM_ID = ?",
-				id == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", id),
+				jobLevelId == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", jobLevelId),
 				DbUtils.MakeGuidInParam("", empId), DbUtils.MakeGuidInParam("", empId));
-			UndoRankChange(guid);
 		}
 
 		/// <summary>Withdraws the record (FIsValidStatus 2).</summary>

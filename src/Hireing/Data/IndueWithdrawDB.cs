@@ -27,17 +27,8 @@ namespace Hireing.Data
 			Guid levelAfter = record.Rows.Count == 0 ? Guid.Empty : DbUtils.GetGuidValue(record.Rows[0]["FJobLevelIDAfterIndue"]);
 			if (levelAfter != Guid.Empty && levelAfter != jobLevelID)
 			{
-				DateTime date = DbUtils.GetDateTimeValue(record.Rows[0]["IndueDate"]).Date;
-				DbUtils.RunCommand("DELETE FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL AND FStartDate = ?",
-					DbUtils.MakeGuidInParam("", emID), DbUtils.MakeDateTimeInParam("", date));
-				DbUtils.RunCommand(@"UPDATE HM_EM_JobLevelHistory SET FEndDate = NULL, FEndRemark = NULL, FEndOperatorID = NULL
-					WHERE EM_ID = ? AND FEndDate = ?",
-					DbUtils.MakeGuidInParam("", emID), DbUtils.MakeDateTimeInParam("", date));
-				DbUtils.RunCommand(@"UPDATE HM_EM_WorkInfo SET GradeID = ?,
-					FInJobLevelDate = (SELECT MAX(FStartDate) FROM HM_EM_JobLevelHistory WHERE EM_ID = ? AND FEndDate IS NULL)
-					WHERE EM_ID = ?",
-					jobLevelID == Guid.Empty ? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", jobLevelID),
-					DbUtils.MakeGuidInParam("", emID), DbUtils.MakeGuidInParam("", emID));
+				RankChangeWithdrawDB.ReopenJobLevelPeriod(emID, DbUtils.GetDateTimeValue(record.Rows[0]["IndueDate"]).Date);
+				RankChangeWithdrawDB.SetJobLevel(emID, jobLevelID);
 			}
 			DbUtils.RunCommand("UPDATE HM_EM_WorkInfo SET Type_ = ? WHERE EM_ID = ?",
 				DbUtils.MakeInt32InParam("", ProbationType), DbUtils.MakeGuidInParam("", emID));
