@@ -95,11 +95,8 @@ namespace Kingdee.ERP.HRMS.Data
 		/// <summary>Drops each application of a comma-separated id list.</summary>
 		public void DropServiceData(string serviceDataIds)
 		{
-			foreach (string id in serviceDataIds.Split(','))
-			{
-				if (id.Trim().Length > 0)
-					DropServiceData(new Guid(id.Trim()));
-			}
+			foreach (Guid id in WorkflowExecuteRuleService.SplitIds(serviceDataIds))
+				DropServiceData(id);
 		}
 
 		public void SetServiceDataStatus(Guid id, int status)
@@ -129,11 +126,8 @@ namespace Kingdee.ERP.HRMS.Data
 		/// <summary>Drops each step detail of a comma-separated id list.</summary>
 		public void DropServiceDataDetail(string serviceDataDetailIds)
 		{
-			foreach (string id in serviceDataDetailIds.Split(','))
-			{
-				if (id.Trim().Length > 0)
-					DropServiceDataDetail(new Guid(id.Trim()));
-			}
+			foreach (Guid id in WorkflowExecuteRuleService.SplitIds(serviceDataDetailIds))
+				DropServiceDataDetail(id);
 		}
 
 		public void UpdateServiceDataDetail(Guid id, string feedback, int nodestatus, string operationTable, Guid operationRowId)
@@ -789,14 +783,11 @@ namespace Kingdee.ERP.HRMS.Data
 		{
 			InTransaction(delegate
 			{
-				foreach (string id in participantIds.Split(','))
+				foreach (Guid id in WorkflowExecuteRuleService.SplitIds(participantIds))
 				{
-					if (id.Trim().Length > 0)
+					foreach (Guid processId in Ids("SELECT ProcessId FROM Wf_Participants WHERE Id = ?", id))
 					{
-						foreach (Guid processId in Ids("SELECT ProcessId FROM Wf_Participants WHERE Id = ?", new Guid(id.Trim())))
-						{
-							DropParticipant(processId, new Guid(id.Trim()));
-						}
+						DropParticipant(processId, id);
 					}
 				}
 			});

@@ -311,15 +311,14 @@ namespace Kingdee.ERP.HRMS.Data
 
 		#endregion
 
-		private static System.Collections.Generic.List<Guid> SplitIds(string ids)
+		/// <summary>The ids of a comma-separated list, empty entries skipped, each read as it is reached.</summary>
+		internal static System.Collections.Generic.IEnumerable<Guid> SplitIds(string ids)
 		{
-			System.Collections.Generic.List<Guid> list = new System.Collections.Generic.List<Guid>();
 			foreach (string id in ids.Split(','))
 			{
 				if (id.Trim().Length != 0)
-					list.Add(new Guid(id.Trim()));
+					yield return new Guid(id.Trim());
 			}
-			return list;
 		}
 	}
 }
