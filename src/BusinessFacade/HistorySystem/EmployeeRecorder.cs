@@ -84,7 +84,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 					DbUtils.MakeVarCharInParam("", change.Kind, 30),
 					IdParam(change.Before), NameParam(change.Before), UnitIdParam(change.Before), UnitNameParam(change.Before),
 					IdParam(change.After), NameParam(change.After), UnitIdParam(change.After), UnitNameParam(change.After),
-					DateParam(change.Date),
+					DbUtils.MakeInParam("", DbUtils.GetNullValue(change.Date)),
 					DbUtils.MakeNVarCharInParam("", change.Reason, 500),
 					DbUtils.MakeGuidInParam("", OperatorID),
 					DbUtils.MakeVarCharInParam("", CurrentLanguage, 20),
@@ -105,19 +105,13 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 
 		private static System.Data.IDbDataParameter UnitIdParam(Position position)
 		{
-			return position == null || position.OrgUnitID == Guid.Empty
-				? DbUtils.MakeNVarCharInParam("", null, 36) : DbUtils.MakeGuidInParam("", position.OrgUnitID);
+			return DbUtils.MakeInParam("", DbUtils.GetNullValue(position == null ? Guid.Empty : position.OrgUnitID));
 		}
 
 		private static System.Data.IDbDataParameter UnitNameParam(Position position)
 		{
 			OrganizationalUnit unit = position == null || position.OrgUnitID == Guid.Empty ? null : position.OrganizationalUnit;
 			return DbUtils.MakeNVarCharInParam("", unit == null ? null : unit.Name, 150);
-		}
-
-		internal static System.Data.IDbDataParameter DateParam(DateTime date)
-		{
-			return date == DateTime.MinValue ? DbUtils.MakeNVarCharInParam("", null, 1) : DbUtils.MakeDateTimeInParam("", date);
 		}
 	}
 }

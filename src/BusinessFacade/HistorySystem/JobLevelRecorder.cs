@@ -34,7 +34,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 			{
 				DbUtils.RunCommand(@"UPDATE HM_EM_JobLevelHistory SET FEndDate = ?, FEndRemark = ?, FEndOperatorID = ?
 					WHERE EM_ID = ? AND FEndDate IS NULL",
-					EmployeeRecorder.DateParam((DateTime)stop[2]),
+					DbUtils.MakeInParam("", DbUtils.GetNullValue((DateTime)stop[2])),
 					DbUtils.MakeNVarCharInParam("", (string)stop[1], 500),
 					DbUtils.MakeGuidInParam("", OperatorID),
 					DbUtils.MakeGuidInParam("", (Guid)stop[0]));
@@ -48,7 +48,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 					DbUtils.MakeGuidInParam("", (Guid)start[0]),
 					DbUtils.MakeNVarCharInParam("", (string)start[1], 100),
 					DbUtils.MakeNVarCharInParam("", (string)start[2], 100),
-					EmployeeRecorder.DateParam((DateTime)start[3]),
+					DbUtils.MakeInParam("", DbUtils.GetNullValue((DateTime)start[3])),
 					DbUtils.MakeNVarCharInParam("", (string)start[4], 100),
 					DbUtils.MakeNVarCharInParam("", (string)start[5], 100),
 					DbUtils.MakeNVarCharInParam("", (string)start[6], 100),

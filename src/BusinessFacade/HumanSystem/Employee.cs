@@ -318,7 +318,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 			{
 				Guid empId = new Guid(id);
 				DbUtils.RunCommand("UPDATE HM_Employees SET Status = 3, RetirementDate = ? WHERE EM_ID = ?",
-					dt == DateTime.MinValue ? DbUtils.MakeNVarCharInParam("", null, 1) : DbUtils.MakeDateTimeInParam("", dt),
+					DbUtils.MakeInParam("", DbUtils.GetNullValue(dt)),
 					DbUtils.MakeGuidInParam("", empId));
 				DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
 			}

@@ -52,13 +52,8 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.RCSystem
         {
             DbUtils.RunCommand(@"UPDATE rec_interview SET FHireDate = ?, FStatus = ?, FToPositionDate = ?, FEmploymentWorkflowStatus = ?
                 WHERE ID = ?",
-                Date(HireDate), DbUtils.MakeInt32InParam("FStatus", Status), Date(ToPositionDate),
+                DbUtils.MakeInParam("", DbUtils.GetNullValue(HireDate)), DbUtils.MakeInt32InParam("FStatus", Status), DbUtils.MakeInParam("", DbUtils.GetNullValue(ToPositionDate)),
                 DbUtils.MakeInt32InParam("FEmploymentWorkflowStatus", (int)EmploymentWorkflowStatus), DbUtils.MakeGuidInParam("ID", ID));
-        }
-
-        private static IDbDataParameter Date(DateTime date)
-        {
-            return date == DateTime.MinValue ? DbUtils.MakeNVarCharInParam("", null, 1) : DbUtils.MakeDateTimeInParam("", date);
         }
     }
 }

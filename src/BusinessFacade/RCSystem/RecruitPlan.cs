@@ -29,10 +29,8 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.RCSystem
 
 		public void Save()
 		{
-			IDbDataParameter date = DbUtils.MakeDateTimeInParam("ApproveDate", ApproveDate);
-			date.Value = DbUtils.GetNullValue(ApproveDate);
 			DbUtils.RunCommand("UPDATE RC_RecruitPlan SET ApproveStatus = ?, ApproveDate = ? WHERE ID = ?",
-				DbUtils.MakeInt32InParam("ApproveStatus", ApproveStatus), date, DbUtils.MakeGuidInParam("ID", _id));
+				DbUtils.MakeInt32InParam("ApproveStatus", ApproveStatus), DbUtils.MakeInParam("ApproveDate", DbUtils.GetNullValue(ApproveDate)), DbUtils.MakeGuidInParam("ID", _id));
 		}
 	}
 }

@@ -29,10 +29,8 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
 
 		public void Save()
 		{
-			IDbDataParameter date = DbUtils.MakeDateTimeInParam("ApproveDate", ApproveDate);
-			date.Value = DbUtils.GetNullValue(ApproveDate);
 			DbUtils.RunCommand("UPDATE TR_TrainActivity SET RunStatus = ?, ApproveDate = ? WHERE ID = ?",
-				DbUtils.MakeInt32InParam("RunStatus", RunStatus), date, DbUtils.MakeGuidInParam("ID", _id));
+				DbUtils.MakeInt32InParam("RunStatus", RunStatus), DbUtils.MakeInParam("ApproveDate", DbUtils.GetNullValue(ApproveDate)), DbUtils.MakeGuidInParam("ID", _id));
 		}
 
 		/// <summary>The class's channel; v = 1 asks for its main one. Guid.Empty when there is none.</summary>
