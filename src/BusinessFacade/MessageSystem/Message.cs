@@ -53,17 +53,11 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.MessageSystem
         /// </summary>
         public static void InsertAlertMessage(Guid guid, System.Guid iD1, System.Guid iD2, string mailtitle, string mailcontent, bool v)
         {
-            Kingdee.ERP.HRMS.Data.DbUtils.RunCommand(
-                "INSERT INTO HRMS_Messages (ID, FReceiverID, FSenderID, FTitle, FContent, FKind, FCreateTime) VALUES (?, ?, ?, ?, ?, 'alert', ?)",
-                Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", guid),
-                Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", iD1),
-                Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("", iD2),
-                Kingdee.ERP.HRMS.Data.DbUtils.MakeNVarCharInParam("", mailtitle, 500),
-                Kingdee.ERP.HRMS.Data.DbUtils.MakeTextInParam("", mailcontent),
-                Kingdee.ERP.HRMS.Data.DbUtils.MakeDateTimeInParam("", DateTime.Now));
+            Insert(guid, iD1, iD2, mailtitle, mailcontent, "alert", null, null);
         }
 
-        private static void Insert(Guid id, Guid receiverId, Guid senderId, string title, string content, string kind, string url, Guid sourceId)
+        /// <summary>sourceId: a Guid, or null for none.</summary>
+        private static void Insert(Guid id, Guid receiverId, Guid senderId, string title, string content, string kind, string url, object sourceId)
         {
             DbUtils.RunCommand(
                 "INSERT INTO HRMS_Messages (ID, FReceiverID, FSenderID, FTitle, FContent, FKind, FCreateTime, FUrl, FSourceID) VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?)",
@@ -75,7 +69,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.MessageSystem
                 DbUtils.MakeNVarCharInParam("FKind", kind, 20),
                 DbUtils.MakeDateTimeInParam("FCreateTime", DateTime.Now),
                 DbUtils.MakeNVarCharInParam("FUrl", url, 1000),
-                DbUtils.MakeGuidInParam("FSourceID", sourceId));
+                DbUtils.MakeInParam("FSourceID", sourceId));
         }
     }
 }
