@@ -8,9 +8,9 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 		public Guid ID { get; set; }
 
 		/// <summary>The company a unit belongs to: the unit itself or the nearest unit above it marked IsCompany; null when none is.</summary>
-		internal static Company GetCompany(Guid orgUnitId)
+		internal static Company GetCompany(OrganizationalUnit orgUnit)
 		{
-			for (OrganizationalUnit unit = OrganizationalUnit.GetOrganizationalUnit(orgUnitId); unit != null; unit = unit.HigherUp)
+			for (OrganizationalUnit unit = orgUnit; unit != null; unit = unit.HigherUp)
 			{
 				if (unit.IsCompany)
 				{

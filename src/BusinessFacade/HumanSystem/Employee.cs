@@ -184,7 +184,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 		/// <summary>The company the employee's unit belongs to, or null.</summary>
 		public Company Company
 		{
-			get { return OrganizationalUnit == null ? null : Company.GetCompany(OrganizationalUnit.ID); }
+			get { return Company.GetCompany(OrganizationalUnit); }
 		}
 
 		public EmployeeWorkInfo WorkInfo

@@ -165,7 +165,7 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 		public static Guid GetCompanyID(Guid b_PositionID)
 		{
 			Position position = GetPosition(b_PositionID);
-			Company company = position == null || position.OrgUnitID == Guid.Empty ? null : Company.GetCompany(position.OrgUnitID);
+			Company company = position == null ? null : Company.GetCompany(position.OrganizationalUnit);
 			return company == null ? Guid.Empty : company.ID;
 		}
 
