@@ -133,6 +133,21 @@ namespace Kingdee.ERP.HRMS.Data
 			Execute(connectionString, Isolation.None, sql, parameters, c => c.ExecuteNonQuery());
 		}
 
+		/// <summary>Inserts the row into the table: a column of the row's table for each column of the row.</summary>
+		public static void InsertRow(string tableName, DataRow row)
+		{
+			DataColumnCollection columns = row.Table.Columns;
+			System.Text.StringBuilder names = new System.Text.StringBuilder(), markers = new System.Text.StringBuilder();
+			IDbDataParameter[] parameters = new IDbDataParameter[columns.Count];
+			for (int i = 0; i < columns.Count; i++)
+			{
+				names.Append(i == 0 ? "" : ", ").Append(columns[i].ColumnName);
+				markers.Append(i == 0 ? "?" : ", ?");
+				parameters[i] = MakeInParam("", row[i]);
+			}
+			RunCommand("INSERT INTO " + tableName + " (" + names + ") VALUES (" + markers + ")", parameters);
+		}
+
 
 		public static void RunSelectCommand(string sql, out DataTable table, params IDbDataParameter[] parameters)
 		{

@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Data;
-using System.Text;
 using Kingdee.ERP.HRMS.Data;
 
 namespace Kingdee.ERP.HRMS.BusinessFacade.BaseSystem
@@ -103,24 +101,8 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.BaseSystem
 		{
 			foreach (DataRow row in dataTable.Rows)
 			{
-				if (row.RowState != DataRowState.Added)
-					continue;
-				StringBuilder columns = new StringBuilder();
-				StringBuilder markers = new StringBuilder();
-				ArrayList parameters = new ArrayList();
-				foreach (DataColumn column in dataTable.Columns)
-				{
-					if (parameters.Count > 0)
-					{
-						columns.Append(", ");
-						markers.Append(", ");
-					}
-					columns.Append(column.ColumnName);
-					markers.Append("?");
-					parameters.Add(DbUtils.MakeInParam(column.ColumnName, row[column]));
-				}
-				DbUtils.RunCommand("INSERT INTO " + m_sysName + " (" + columns + ") VALUES (" + markers + ")",
-					(IDbDataParameter[])parameters.ToArray(typeof(IDbDataParameter)));
+				if (row.RowState == DataRowState.Added)
+					DbUtils.InsertRow(m_sysName, row);
 			}
 			dataTable.AcceptChanges();
 		}

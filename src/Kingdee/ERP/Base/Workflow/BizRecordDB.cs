@@ -85,16 +85,7 @@ namespace Kingdee.Erp.Base.Workflow
 
 		private void Insert(DataRow row)
 		{
-			DataColumnCollection columns = row.Table.Columns;
-			StringBuilder names = new StringBuilder(), markers = new StringBuilder();
-			IDbDataParameter[] parameters = new IDbDataParameter[columns.Count];
-			for (int i = 0; i < columns.Count; i++)
-			{
-				names.Append(i == 0 ? "" : ", ").Append(columns[i].ColumnName);
-				markers.Append(i == 0 ? "?" : ", ?");
-				parameters[i] = DbUtils.MakeInParam("", row[i]);
-			}
-			DbUtils.RunCommand("INSERT INTO " + _tableName + " (" + names + ") VALUES (" + markers + ")", parameters);
+			DbUtils.InsertRow(_tableName, row);
 		}
 
 		private void Update(DataRow row)
