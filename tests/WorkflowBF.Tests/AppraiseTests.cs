@@ -5,24 +5,12 @@ using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.BusinessFacade.EvateSystem;
 using Kingdee.ERP.HRMS.Data;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
 	public class AppraiseTests
 	{
-		private static Activity NewActivity()
-		{
-			DataTable table = ActivityFactory.Instance.SchemaTable.Clone();
-			DataRow row = table.NewRow();
-			foreach (DataColumn column in table.Columns)
-				row[column] = 0;
-			row["Id"] = Guid.NewGuid();
-			row["Name"] = "appraisal step";
-			row["ProcessId"] = row["FormId"] = Guid.Empty;
-			row["Description"] = row["Layout"] = "";
-			return new Activity(row);
-		}
-
 		private static Evaluation NewEvaluation(Guid procInstId)
 		{
 			Guid id = Guid.NewGuid();
@@ -43,7 +31,7 @@ namespace WorkflowBF.Tests
 		{
 			Guid procInst = Guid.NewGuid(), actor = Guid.NewGuid();
 			Evaluation evaluation = NewEvaluation(procInst);
-			Activity second = NewActivity(), first = NewActivity();
+			Activity second = NewActivity(Guid.NewGuid(), "appraisal step"), first = NewActivity(Guid.NewGuid(), "appraisal step");
 			MainDataFactory factory = MainDataFactory.Instance;
 
 			MainData step2 = factory.CreateMainData(evaluation.ID, second, actor, 87.5m, "good work", "keep on", 2, 1, 0);
@@ -78,7 +66,7 @@ namespace WorkflowBF.Tests
 		[Fact]
 		public void AP2_PerTargetScoresOfAStepAreStoredReadBackAndCleared()
 		{
-			MainData step = MainDataFactory.Instance.CreateMainData(NewEvaluation(Guid.NewGuid()).ID, NewActivity(), Guid.NewGuid(), 0m, "", "", 1, 0, 0);
+			MainData step = MainDataFactory.Instance.CreateMainData(NewEvaluation(Guid.NewGuid()).ID, NewActivity(Guid.NewGuid(), "appraisal step"), Guid.NewGuid(), 0m, "", "", 1, 0, 0);
 			Guid target1 = NewTarget(), target2 = NewTarget();
 
 			DetailData detail = DetailDataFactory.Instance.CreateDetailData(step.Id, target1, 9.5m);

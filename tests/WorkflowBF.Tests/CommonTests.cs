@@ -4,25 +4,12 @@ using System.Globalization;
 using System.Threading;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
 	public class CommonTests
 	{
-		private static Activity NewActivity(Guid id, string name)
-		{
-			DataTable table = ActivityFactory.Instance.SchemaTable.Clone();
-			DataRow row = table.NewRow();
-			foreach (DataColumn column in table.Columns)
-				row[column] = 0;
-			row["Id"] = id;
-			row["Name"] = name;
-			row["ProcessId"] = Guid.Empty;
-			row["FormId"] = Guid.Empty;
-			row["Description"] = row["Layout"] = "";
-			return new Activity(row);
-		}
-
 		[Fact]
 		public void EngineCollectionFindsAndRemovesAnItemByAFreshObjectWithTheSameId()
 		{

@@ -6,6 +6,7 @@ using Kingdee.ERP.HRMS.Data;
 using Kingdee.ERP.HRMS.Form;
 using Kingdee.ERP.HRMS.Web.Utils;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 using Web = System.Web.UI.HtmlControls;
 
 namespace WorkflowBF.Tests
@@ -210,8 +211,8 @@ namespace WorkflowBF.Tests
             FormFactory.Instance.DropForm(FormFactory.Instance.GetForm(f.FormId));
 
             Assert.Null(FormFactory.Instance.GetForm(f.FormId));
-            Assert.Equal(0, DbUtils.RunScalarCommand("select count(*) from Frm_FormItems where FormId=?", DbUtils.MakeGuidInParam("FormId", f.FormId)));
-            Assert.Equal(0, DbUtils.RunScalarCommand("select count(*) from Frm_FormItemActivities where FormItemId=?", DbUtils.MakeGuidInParam("Id", f.Text)));
+            Assert.Equal(0, Count("select count(*) from Frm_FormItems where FormId=?", f.FormId));
+            Assert.Equal(0, Count("select count(*) from Frm_FormItemActivities where FormItemId=?", f.Text));
             Form clone = FormFactory.Instance.GetForm(cloneId);
             Assert.Equal(15, clone.AllItems.Count);
             Assert.Equal(new[] { "head", "body" }, new[] { clone.Items[0].Name, clone.Items[1].Name });

@@ -49,8 +49,9 @@ namespace WorkflowBF.Tests
 			AddUnit(s.Unit2, Guid.Empty, "V" + tag, "Audit " + tag, false);
 			Run("INSERT INTO ORG_Position (ID, UnitID, Name) VALUES (?, ?, 'Clerk'), (?, ?, 'Auditor')", s.Position, s.Unit, s.NewPosition, s.Unit2);
 			Run("INSERT INTO Org_JobClass (ID, Name) VALUES (?, 'L1'), (?, 'L2')", s.Level, s.NewLevel);
-			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, s.Position);
-			AddEmployee(s.Olga, s.OlgaUser, "Olga " + tag, s.Position);
+			AddEmployee(s.Ed, s.EdUser, "Ed " + tag, 1, 1, s.Position);
+			AddEmployee(s.Olga, s.OlgaUser, "Olga " + tag, 1, 1, s.Position);
+			Run("UPDATE HM_Employees SET Sex = 1 WHERE EM_ID IN (?, ?)", s.Ed, s.Olga);
 			Run("UPDATE HM_EM_WorkInfo SET GradeID = ? WHERE EM_ID = ?", s.Level, s.Ed);
 			Run(@"INSERT INTO Wf_biz_InPositionInfo (ID, EM_ID, PositionID, UnitID, InPositionDate, IsPrimary, IsCurStatus)
 				VALUES (?, ?, ?, ?, ?, 1, 1)", Guid.NewGuid(), s.Ed, s.Position, s.Unit, new DateTime(2960, 1, 1));
@@ -59,15 +60,6 @@ namespace WorkflowBF.Tests
 			NewRequest();
 			WebUtils.CurrentUser = User.GetUser("u" + s.OlgaUser.ToString("N"));
 			return s;
-		}
-
-		private static void AddEmployee(Guid id, Guid user, string name, Guid position)
-		{
-			Run("INSERT INTO HM_Employees (EM_ID, Code, Name, Status, Sex, IDCardID) VALUES (?, ?, ?, 1, 1, ?)", id, name, name, "ID" + name);
-			Run("INSERT INTO HM_EM_WorkInfo (EM_ID, Type_, InPositionDate) VALUES (?, 1, ?)", id, new DateTime(2960, 1, 1));
-			Run(@"INSERT INTO ORG_Position_Employee (PositionID, EmID, IsPrimary, IsInludedInPositionSetting, IsInludedInUnitCount)
-				VALUES (?, ?, 1, 1, 1)", position, id);
-			Run("INSERT INTO HRMS_Users (ID, Account, Name, FEmpID, isstop) VALUES (?, ?, ?, ?, 0)", user, "u" + user.ToString("N"), name, id);
 		}
 
 		/// <summary>An instance of the process whose form holds the values: name, value id, value text, ...</summary>

@@ -93,14 +93,20 @@ namespace WorkflowBF.Tests
 		private static IProcessData BuiltInData(Service service, params object[] values)
 		{
 			Guid process = new Guid(new ServiceOperation(service).GetProcessId());
+			Guid draft = Guid.NewGuid();
+			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime) VALUES (?, ?, ?, 0, ?)", draft, process, KeyDataFormData(process, values), DateTime.Now);
+			return ProcessInstanceFactory.Instance.GetProcessInstance(draft).ProcessData;
+		}
+
+		/// <summary>The form data holding the values (name, value id, value text, ...) of the process's key data.</summary>
+		private static string KeyDataFormData(Guid process, object[] values)
+		{
 			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
 			for (int i = 0; i < values.Length; i += 3)
 			{
 				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", ProcessFormKeyData.GetInstance(process, (string)values[i]).ID, values[i + 1], values[i + 2]);
 			}
-			Guid draft = Guid.NewGuid();
-			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime) VALUES (?, ?, ?, 0, ?)", draft, process, xml.Append("</FORMDATA>").ToString(), DateTime.Now);
-			return ProcessInstanceFactory.Instance.GetProcessInstance(draft).ProcessData;
+			return xml.Append("</FORMDATA>").ToString();
 		}
 
 		// The built-in definitions the database brings: a resignation and a leave of Ed, submitted by Olga, are
@@ -354,13 +360,7 @@ namespace WorkflowBF.Tests
 			Process process = ResignationProcess(s, s.OlgaUser, variables);
 			ProcessInstance pi = provider.CreateProcessInstance(process);
 			pi.Initiate();
-			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
-			for (int i = 0; i < values.Length; i += 3)
-			{
-				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>",
-					ProcessFormKeyData.GetInstance(process.Id, (string)values[i]).ID, values[i + 1], values[i + 2]);
-			}
-			pi.FormDataString = xml.Append("</FORMDATA>").ToString();
+			pi.FormDataString = KeyDataFormData(process.Id, values);
 			provider.StartProcessInstance(pi);
 			ActivityInstance apply = pi.CreateStartActivityInstance();
 			apply.Init();

@@ -136,7 +136,7 @@ namespace WorkflowBF.Tests
 				string mails = string.Join("\n", smtp.Mails);
 				Assert.Contains("<agent" + tag + "@example.com>", mails);
 				Assert.Contains("<principal" + tag + "@example.com>", mails);
-				Assert.Equal(2, (int)DbUtils.RunScalarCommand("SELECT COUNT(*) FROM HRMS_Messages WHERE FSenderID = ?", DbUtils.MakeGuidInParam("", principalUser)));
+				Assert.Equal(2, Count("SELECT COUNT(*) FROM HRMS_Messages WHERE FSenderID = ?", principalUser));
 
 				ProxyInfo copy = saved.Copy().CopyAndSave();
 				ProxyInfo stored = new Proxy().GetProxyInfo(copy.ID);
@@ -213,7 +213,7 @@ namespace WorkflowBF.Tests
 
 		private static int ProcessLinks(Guid proxyId)
 		{
-			return (int)DbUtils.RunScalarCommand("SELECT COUNT(*) FROM HR_WF_ProxyProcess WHERE FProxyID = ?", DbUtils.MakeGuidInParam("", proxyId));
+			return Count("SELECT COUNT(*) FROM HR_WF_ProxyProcess WHERE FProxyID = ?", proxyId);
 		}
 
 		private static Guid InsertProcess(string name)

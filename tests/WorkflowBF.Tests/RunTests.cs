@@ -109,16 +109,6 @@ namespace WorkflowBF.Tests
 			return ProcessInstanceFactory.Instance.GetProcessInstance(pi.Id).State;
 		}
 
-		private static bool Holds(WorkItemCollection items, WorkItem item)
-		{
-			foreach (WorkItem each in items)
-			{
-				if (each.Id == item.Id)
-					return true;
-			}
-			return false;
-		}
-
 		[Fact]
 		public void RUN1_InstanceUnderAChosenIdIsInitiatedWithItsVariables()
 		{
@@ -169,8 +159,8 @@ namespace WorkflowBF.Tests
 			Assert.True(apply.IsTransited);
 			WorkItem item = approve.WorkItems[0];
 			Assert.Equal(o.Bob.ID, item.Participants[0].ID);
-			Assert.True(Holds(new WorkflowExecuteServiceProvider().GetWorkItems(o.Bob), item));
-			Assert.False(Holds(new WorkflowExecuteServiceProvider().GetWorkItems(o.Ann), item));
+			Assert.True(new WorkflowExecuteServiceProvider().GetWorkItems(o.Bob).Contains(item));
+			Assert.False(new WorkflowExecuteServiceProvider().GetWorkItems(o.Ann).Contains(item));
 
 			item.Complete();
 			approve.AddActor(o.Bob);
@@ -287,14 +277,14 @@ namespace WorkflowBF.Tests
 			pi.StartActivityInstance.Complete(true);
 			WorkItem item = Active(pi).WorkItems[0];
 
-			Assert.True(Holds(WorkItemFactory.Instance.GetUserUnReadWorkItemList(o.Bob), item));
+			Assert.True(WorkItemFactory.Instance.GetUserUnReadWorkItemList(o.Bob).Contains(item));
 			item.SetRead();
-			Assert.False(Holds(WorkItemFactory.Instance.GetUserUnReadWorkItemList(o.Bob), item));
-			Assert.True(Holds(WorkItemFactory.Instance.GetUserWorkItemList(o.Bob), item));
+			Assert.False(WorkItemFactory.Instance.GetUserUnReadWorkItemList(o.Bob).Contains(item));
+			Assert.True(WorkItemFactory.Instance.GetUserWorkItemList(o.Bob).Contains(item));
 
 			item.Reassign(o.Bob, o.Carl);
-			Assert.False(Holds(WorkItemFactory.Instance.GetUserWorkItemList(o.Bob), item));
-			Assert.True(Holds(WorkItemFactory.Instance.GetUserWorkItemList(o.Carl), item));
+			Assert.False(WorkItemFactory.Instance.GetUserWorkItemList(o.Bob).Contains(item));
+			Assert.True(WorkItemFactory.Instance.GetUserWorkItemList(o.Carl).Contains(item));
 
 			UserCollection both = new UserCollection();
 			both.Add(o.Bob);
@@ -302,11 +292,11 @@ namespace WorkflowBF.Tests
 			both.Add(o.Ann);
 			item.Reassign(both);
 			Assert.Equal(2, item.Participants.Count);
-			Assert.False(Holds(WorkItemFactory.Instance.GetUserAllWorkItemList(o.Carl), item));
+			Assert.False(WorkItemFactory.Instance.GetUserAllWorkItemList(o.Carl).Contains(item));
 
 			item.Complete();
-			Assert.False(Holds(WorkItemFactory.Instance.GetUserWorkItemList(o.Bob), item));
-			Assert.True(Holds(WorkItemFactory.Instance.GetUserActedWorkItemList(o.Bob), item));
+			Assert.False(WorkItemFactory.Instance.GetUserWorkItemList(o.Bob).Contains(item));
+			Assert.True(WorkItemFactory.Instance.GetUserActedWorkItemList(o.Bob).Contains(item));
 		}
 
 		[Fact]

@@ -3,6 +3,7 @@ using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Common.Schedule;
 using Kingdee.ERP.HRMS.Data;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -57,10 +58,8 @@ namespace WorkflowBF.Tests
 			Assert.Equal(0, Status(planningEnded));
 			Assert.Equal(1, Status(startedRunning));
 			Assert.Null(JobState("Kingdee.ERP.HRMS.Base.Workflow.ProxyScheduleJob,WorkflowBF", args));
-			Assert.NotEqual(0, (int)DbUtils.RunScalarCommand(
-				"SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND FCreateTime >= ?",
-				DbUtils.MakeNVarCharInParam("", "Kingdee.ERP.HRMS.Base.Workflow.ProxyScheduleJob,WorkflowBF", 255),
-				DbUtils.MakeDateTimeInParam("", DateTime.Today.AddDays(1)), DbUtils.MakeDateTimeInParam("", before)));
+			Assert.NotEqual(0, Count("SELECT COUNT(*) FROM HRMS_JobSchedulers WHERE TaskName = ? AND StartAtTime = ? AND FCreateTime >= ?",
+				"Kingdee.ERP.HRMS.Base.Workflow.ProxyScheduleJob,WorkflowBF", DateTime.Today.AddDays(1), before));
 		}
 
 		[Fact]

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -30,13 +28,7 @@ namespace WorkflowBF.Tests
 			{
 				if (s_host == null)
 				{
-					// Under Mono, System.Web's first use swaps in the web configuration system, which cannot
-					// read App.config outside a web host; the client one is put back.
-					FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-					object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-					string site = Deploy();
-					s_host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", site);
-					if (configSystem != null) configSystem.SetValue(null, clientConfig);
+					s_host = TestDb.KeepingClientConfiguration(() => (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", Deploy()));
 				}
 				return s_host;
 			}

@@ -16,6 +16,20 @@ namespace WorkflowBF.Tests
 	/// <summary>Helpers the test files share (use with <c>using static WorkflowBF.Tests.TestDb;</c>).</summary>
 	internal static class TestDb
 	{
+		/// <summary>An activity that is not stored (no process, no form), with that id and name.</summary>
+		internal static Activity NewActivity(Guid id, string name)
+		{
+			DataTable table = ActivityFactory.Instance.SchemaTable.Clone();
+			DataRow row = table.NewRow();
+			foreach (DataColumn column in table.Columns)
+				row[column] = 0;
+			row["Id"] = id;
+			row["Name"] = name;
+			row["ProcessId"] = row["FormId"] = Guid.Empty;
+			row["Description"] = row["Layout"] = "";
+			return new Activity(row);
+		}
+
 		/// <summary>The values as positional parameters, each typed by its value (DbUtils.MakeInParam).</summary>
 		internal static IDbDataParameter[] Params(object[] values)
 		{
@@ -110,19 +124,30 @@ namespace WorkflowBF.Tests
 		}
 
 		/// <summary>
-		/// A web request with an empty session, made HttpContext.Current. Under Mono, System.Web's first use
-		/// swaps in the web configuration system, which cannot read App.config outside a web host (and then
-		/// the scheduler's Trace of a failed job throws); the client one is put back.
+		/// What start gives, start being the first use of System.Web. Under Mono that use swaps in the web
+		/// configuration system, which cannot read App.config outside a web host (and then the scheduler's
+		/// Trace of a failed job throws); the client one is put back.
 		/// </summary>
+		internal static T KeepingClientConfiguration<T>(Func<T> start)
+		{
+			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
+			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
+			T result = start();
+			if (configSystem != null) configSystem.SetValue(null, clientConfig);
+			return result;
+		}
+
+		/// <summary>A web request with an empty session, made HttpContext.Current.</summary>
 		internal static HttpContext NewRequest()
 		{
 			string connectionString = DbUtils.ConnectionString;   // read before System.Web starts (see DbUtils)
-			FieldInfo configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-			object clientConfig = configSystem == null ? null : configSystem.GetValue(null);
-			HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-			SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
-				new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-			if (configSystem != null) configSystem.SetValue(null, clientConfig);
+			HttpContext context = KeepingClientConfiguration(delegate
+			{
+				HttpContext request = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+				SessionStateUtility.AddHttpSessionStateToContext(request, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+					new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+				return request;
+			});
 			HttpContext.Current = context;
 			return context;
 		}

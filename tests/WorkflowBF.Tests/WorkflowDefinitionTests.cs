@@ -7,6 +7,7 @@ using Kingdee.ERP.HRMS.Assistant;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Data;
 using Xunit;
+using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
@@ -172,7 +173,8 @@ namespace WorkflowBF.Tests
 			ActivityVariantFactory.Instance.CreateActivityVariant(process.GetActivity("Apply"), xml.SelectSingleNode("/Process/Header/Variant"));
 
 			XmlDocument copy = ProcessFactory.Instance.GetProcess(process.Id).ToXml();
-			Assert.Equal(Comparable(xml).Substring(Comparable(xml).IndexOf("<Body>")), Comparable(copy).Substring(Comparable(copy).IndexOf("<Body>")));
+			string expected = Comparable(xml), actual = Comparable(copy);
+			Assert.Equal(expected.Substring(expected.IndexOf("<Body>")), actual.Substring(actual.IndexOf("<Body>")));
 			Assert.Equal(2, copy.SelectNodes("/Process/Header/Participant").Count);
 			Assert.Equal("3", process.Variants.Cast<ProcessVariant>().Single().DefaultValue);
 			Assert.Equal("Days", ActivityVariantFactory.Instance.GetActivityVariantList(process.GetActivity("Apply")).Cast<ActivityVariant>().Single().Name);
@@ -209,7 +211,7 @@ namespace WorkflowBF.Tests
 
 			Assert.Throws<ArgumentException>(() => ProcessFactory.Instance.CreateProcess(xml));
 			Assert.Null(ProcessFactory.Instance.GetProcess(id));
-			Assert.Equal(0, DbUtils.GetInt32Value(DbUtils.RunScalarCommand("SELECT count(*) FROM Wf_Participants WHERE ProcessId = ?", DbUtils.MakeGuidInParam("", id))));
+			Assert.Equal(0, Count("SELECT count(*) FROM Wf_Participants WHERE ProcessId = ?", id));
 		}
 
 		[Fact]
