@@ -54,26 +54,25 @@
 		MyForm.ProxyID = ProxyID;
 
 		string action = Request.Form["__EVENTTARGET"];
-		if (IsPostBack && (action == "save" || action == "agreeTo") && !mine)
+		const string NotYours = "未能提交：这个任务已经处理，或不是您的。";
+		if (!IsPostBack || (action != "save" && action != "agreeTo"))
+			return;
+		if (!mine)
 		{
-			Say("未能提交：这个任务已经处理，或不是您的。");
+			Say(NotYours);
+			return;
 		}
-		else if (IsPostBack && (action == "save" || action == "agreeTo"))
+		try
 		{
-			try
-			{
-				instance.ProcessData = MyForm.Data;
-				if (action == "save")
-					Say("已保存。");
-				else if (SubmitAssignment(instance.Id.ToString(), instance.Process.Name, null))
-					Say("已提交。");
-				else
-					Say("未能提交：这个任务已经处理，或不是您的。");
-			}
-			catch (ArgumentException ex)
-			{
-				Say(ex.Message);
-			}
+			instance.ProcessData = MyForm.Data;
+			if (action == "save")
+				Say("已保存。");
+			else
+				Say(SubmitAssignment(instance.Id.ToString(), instance.Process.Name, null) ? "已提交。" : NotYours);
+		}
+		catch (ArgumentException ex)
+		{
+			Say(ex.Message);
 		}
 	}
 

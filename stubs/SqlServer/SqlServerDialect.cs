@@ -297,11 +297,17 @@ namespace SqlServerStandIn
             // a function call: CONCAT, or CONVERT / CAST to a char type, gives a string
             string type, len;
             List<Node> a = l[g].Kids;
-            List<int[]> args = Items(a, 0, a.Count - 1);
-            int asAt = LastAs(a);
             if (W(l, i, "CONCAT")) str = true;
-            else if (W(l, i, "CONVERT")) str = args.Count >= 2 && TypeOf(a, args[0][0], args[0][1], out type, out len) && IsCharType(type);
-            else if (W(l, i, "CAST")) str = asAt >= 0 && TypeOf(a, asAt + 1, a.Count - 1, out type, out len) && IsCharType(type);
+            else if (W(l, i, "CONVERT"))
+            {
+                List<int[]> args = Items(a, 0, a.Count - 1);
+                str = args.Count >= 2 && TypeOf(a, args[0][0], args[0][1], out type, out len) && IsCharType(type);
+            }
+            else if (W(l, i, "CAST"))
+            {
+                int asAt = LastAs(a);
+                str = asAt >= 0 && TypeOf(a, asAt + 1, a.Count - 1, out type, out len) && IsCharType(type);
+            }
             return g;
         }
 
