@@ -65,19 +65,7 @@ namespace WorkflowBF.Tests
 		/// <summary>An instance of the process whose form holds the values: name, value id, value text, ...</summary>
 		private static ProcessInstance Instance(Staff s, params object[] values)
 		{
-			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
-			for (int i = 0; i < values.Length; i += 3)
-			{
-				Guid variable = Guid.NewGuid();
-				Run("INSERT INTO Wf_ProcesseVariants (Id, ProcessId, Name, DataType) VALUES (?, ?, ?, 0)", variable, s.Process, values[i]);
-				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
-					SecurityElement.Escape((string)values[i + 2]));
-			}
-			xml.Append("<TempVariant><Variant name=\"申请日期\" value=\"2980-01-02\" /></TempVariant></FORMDATA>");
-			Guid id = Guid.NewGuid();
-			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
-				id, s.Process, xml.ToString(), DateTime.Now, s.Olga);
-			return ProcessInstanceFactory.Instance.GetProcessInstance(id);
+			return FormInstance(s.Process, s.Olga, "<TempVariant><Variant name=\"申请日期\" value=\"2980-01-02\" /></TempVariant>", values);
 		}
 
 		private static IBizInfoHandler Handler(int index)

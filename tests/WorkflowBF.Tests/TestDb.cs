@@ -74,7 +74,12 @@ namespace WorkflowBF.Tests
 		/// </summary>
 		internal static ProcessInstance FormInstance(Guid initiator, params object[] values)
 		{
-			Guid process = Guid.NewGuid();
+			return FormInstance(Guid.NewGuid(), initiator, "", values);
+		}
+
+		/// <summary>The same for an instance of that process, its form data ending with tempVariants.</summary>
+		internal static ProcessInstance FormInstance(Guid process, Guid initiator, string tempVariants, params object[] values)
+		{
 			StringBuilder xml = new StringBuilder("<FORMDATA><Type>Variant</Type>");
 			for (int i = 0; i < values.Length; i += 3)
 			{
@@ -83,7 +88,7 @@ namespace WorkflowBF.Tests
 				xml.AppendFormat("<Variant id=\"{0}\"><VALUE id=\"{1}\">{2}</VALUE></Variant>", variable, values[i + 1],
 					SecurityElement.Escape((string)values[i + 2]));
 			}
-			xml.Append("</FORMDATA>");
+			xml.Append(tempVariants).Append("</FORMDATA>");
 			Guid id = Guid.NewGuid();
 			Run("INSERT INTO Wf_ProcessInstances (Id, DefinitionId, FormData, State, CreationTime, InitiatorEmId) VALUES (?, ?, ?, 1, ?, ?)",
 				id, process, xml.ToString(), DateTime.Now, initiator == Guid.Empty ? null : (object)initiator);
