@@ -249,12 +249,7 @@ namespace WorkflowBF.Tests
 				DbUtils.RunCommand("UPDATE Frm_FormItems SET KeyDataID = ? WHERE Id = ?", DbUtils.MakeGuidInParam("", ProcessFormKeyData.GetInstance(process, values[i][0]).ID),
 					DbUtils.MakeGuidInParam("", f.Item(cell, FormItemType.FormItemType_HtmlInputText, "k" + i, "input", "ValueSource", 1)));
 			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(f.Form));
-			foreach (string[] value in values)
-			{
-				data.SetValue(ProcessFormKeyData.GetInstance(process, value[0]), value[1]);
-				if (value.Length > 2)
-					data.SetValueID(ProcessFormKeyData.GetInstance(process, value[0]), value[2]);
-			}
+			XpdlTests.Fill(data, process, values);
 			new ServiceOperation(data, service).Submit(Account(o.CarlUser), DbUtils.ConnectionString);
 			object instance = Scalar("SELECT Id FROM Wf_ProcessInstances WHERE DefinitionId = ? AND InitiatorEmId = ?", process, o.Carl);
 			string assignment = (string)Scalar("SELECT FID FROM t_wf_runassignment WHERE FProcessInstID = ? AND FResourceID = ?", instance, o.Max);

@@ -120,6 +120,31 @@ namespace WorkflowBF.Tests
 			return form;
 		}
 
+		/// <summary>A key data form (KeyDataForm) that the definition shows.</summary>
+		internal static Guid DefinitionForm(Process process, params string[] keyData)
+		{
+			Guid form = KeyDataForm(process, keyData);
+			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", form), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
+			return form;
+		}
+
+		/// <summary>
+		/// Carl, with that mobile, may apply for leave of the new type by SMS: a released leave definition he
+		/// owns, its step the Manager's, showing a form of the key data.
+		/// </summary>
+		private static Process SmsLeaveProcess(PeopleTests.Org o, string mobile, string type, params string[] keyData)
+		{
+			DbUtils.RunCommand("UPDATE HM_Employees SET Mobile = ? WHERE EM_ID = ?", DbUtils.MakeNVarCharInParam("", mobile, 20), DbUtils.MakeGuidInParam("", o.Carl));
+			DbUtils.RunCommand("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited) VALUES (?, ?, 0)", DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", type, 50));
+			Guid leave = new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55");
+			Process process = AddDefinition(leave, new[] { "Position", o.Manager.ToString() });
+			DefinitionForm(process, keyData);
+			Own(leave, process.ProcessID, o.Carl, WorkflowOwnerType.Employee);
+			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
+			Kingdee.ERP.HRMS.Common.HRMSRuntime.DbSetting = new Kingdee.ERP.HRMS.Common.DbSetting { ConnectionString = DbUtils.ConnectionString, Language = "zh-CHS" };
+			return process;
+		}
+
 		/// <summary>The leave form bound to the definition, filled in for the employee.</summary>
 		internal static ProcessFormData LeaveForm(Process process, Employee employee)
 		{
@@ -128,17 +153,22 @@ namespace WorkflowBF.Tests
 				new[] { "职位", employee.PrimaryPosition.Name, employee.PrimaryPosition.ID.ToString() },
 				new[] { "部门", employee.OrgUnitName, employee.OrganizationalUnit.ID.ToString() },
 				new[] { "请假类型", "事假" }, new[] { "请假开始时间", "2026-03-02 09:00" }, new[] { "请假结束时间", "2026-03-03 18:00" }, new[] { "请假时间长度", "2" } };
-			Guid form = KeyDataForm(process, Array.ConvertAll(values, v => v[0]));
-			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", form), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
+			Guid form = DefinitionForm(process, Array.ConvertAll(values, v => v[0]));
 			ProcessFormData data = new ProcessFormData(FormFactory.Instance.GetForm(form));
+			Fill(data, new Guid(process.ProcessID), values);
+			return data;
+		}
+
+		/// <summary>Fills the form data with the values (key data name, text[, value id]) of the process's key data.</summary>
+		internal static void Fill(ProcessFormData data, Guid process, string[][] values)
+		{
 			foreach (string[] value in values)
 			{
-				ProcessFormKeyData keyData = ProcessFormKeyData.GetInstance(new Guid(process.ProcessID), value[0]);
+				ProcessFormKeyData keyData = ProcessFormKeyData.GetInstance(process, value[0]);
 				data.SetValue(keyData, value[1]);
 				if (value.Length > 2)
 					data.SetValueID(keyData, value[2]);
 			}
-			return data;
 		}
 
 		[Fact]
@@ -237,14 +267,7 @@ namespace WorkflowBF.Tests
 		{
 			PeopleTests.Org o = PeopleTests.MakeOrg();
 			string mobile = "139" + o.Tag, type = "事假" + o.Tag.Substring(0, 4);
-			DbUtils.RunCommand("UPDATE HM_Employees SET Mobile = ? WHERE EM_ID = ?", DbUtils.MakeNVarCharInParam("", mobile, 20), DbUtils.MakeGuidInParam("", o.Carl));
-			DbUtils.RunCommand("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited) VALUES (?, ?, 0)", DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", type, 50));
-			Guid leave = new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55");
-			Process process = AddDefinition(leave, new[] { "Position", o.Manager.ToString() });
-			LeaveForm(process, Employee.GetEmployee(o.Carl));
-			Own(leave, process.ProcessID, o.Carl, WorkflowOwnerType.Employee);
-			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
-			Kingdee.ERP.HRMS.Common.HRMSRuntime.DbSetting = new Kingdee.ERP.HRMS.Common.DbSetting { ConnectionString = DbUtils.ConnectionString, Language = "zh-CHS" };
+			Process process = SmsLeaveProcess(o, mobile, type, "姓名", "职位", "部门", "请假类型", "请假开始时间", "请假结束时间", "请假时间长度");
 
 			string reply = ProcessManage.DoVacationBySMS(mobile, "X#" + type + "#2");
 
@@ -277,15 +300,7 @@ namespace WorkflowBF.Tests
 		{
 			PeopleTests.Org o = PeopleTests.MakeOrg();
 			string mobile = "138" + o.Tag, type = "病假" + o.Tag.Substring(0, 4);
-			DbUtils.RunCommand("UPDATE HM_Employees SET Mobile = ? WHERE EM_ID = ?", DbUtils.MakeNVarCharInParam("", mobile, 20), DbUtils.MakeGuidInParam("", o.Carl));
-			DbUtils.RunCommand("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited) VALUES (?, ?, 0)", DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", type, 50));
-			Guid leave = new Guid("F0BE0253-9325-49BD-810F-7D81A5FAFD55");
-			Process process = AddDefinition(leave, new[] { "Position", o.Manager.ToString() });
-			Guid form = KeyDataForm(process, "请假类型", "请假开始时间", "请假结束时间", "请假时间长度", "职位", "部门");
-			DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", DbUtils.MakeGuidInParam("", form), DbUtils.MakeNVarCharInParam("", process.ProcessID, 36));
-			Own(leave, process.ProcessID, o.Carl, WorkflowOwnerType.Employee);
-			new ProcessManage().ProceDefRelease(Conn(), process.ProcessID);
-			Kingdee.ERP.HRMS.Common.HRMSRuntime.DbSetting = new Kingdee.ERP.HRMS.Common.DbSetting { ConnectionString = DbUtils.ConnectionString, Language = "zh-CHS" };
+			Process process = SmsLeaveProcess(o, mobile, type, "请假类型", "请假开始时间", "请假结束时间", "请假时间长度", "职位", "部门");
 
 			string reply = ProcessManage.DoVacationBySMS(mobile, "X#" + type + "#2");
 
