@@ -11,6 +11,10 @@ using Kingdee.BOS.SystemFramework;
 using Kingdee.ERP.HRMS.Base.Workflow;
 using Kingdee.ERP.HRMS.Data;
 
+// Under Mono the test host now and then crashes when test classes load types on several threads at once,
+// so the assembly runs its tests one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WorkflowBF.Tests
 {
 	/// <summary>Helpers the test files share (use with <c>using static WorkflowBF.Tests.TestDb;</c>).</summary>
