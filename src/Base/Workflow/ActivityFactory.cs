@@ -240,6 +240,11 @@ where ParticipantId = ? AND Wf_Activities.ProcessId = ?";
         {
             Activity activity = GetActivity(activityId);
 
+            if (activity == null)
+            {
+                throw new WorkflowException("activity not found: " + activityId.ToString());
+            }
+
             RemoveActivity(activity);
         }
 
