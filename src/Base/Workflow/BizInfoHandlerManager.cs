@@ -21,6 +21,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 	{
 		#region 单件
 		private static BizInfoHandlerManager instance = null;
+		private static readonly object syncRoot = new object();
 		private BizInfoHandlerManager(){}
 
 		/// <summary>
@@ -32,6 +33,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             {
                 // Built on first access; every later read returns the same object with the same
                 // handlers.
+                lock (syncRoot)
+                {
                 if (instance == null)
                 {
                     instance = new BizInfoHandlerManager();
@@ -52,6 +55,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     instance.Register(new ReEngageHandler());		//离退休申请单据转换为离退休单据
                     instance.Register(new RankChangeHandler());		//岗级异动申请单据转换为岗级异动单据
                     instance.Register(new RecEmploymentHandler());	//员工聘用归档业务信息处理器
+                }
                 }
 				return instance;
 			}			
