@@ -223,7 +223,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             {
                 for (int j = 0; j < combinedcode.Count; j++)
                 {
-                    if (combinedcode[j].ToString().IndexOf(combinedcode[i].ToString(), 0) >= 0 && combinedcode[j].ToString() != combinedcode[i].ToString())
+                    if (combinedcode[j].ToString().IndexOf(combinedcode[i].ToString(), 0) == 0 && combinedcode[j].ToString() != combinedcode[i].ToString())
                     {
                         combinedcode.Remove(combinedcode[j]);
                         if (j <= i)
