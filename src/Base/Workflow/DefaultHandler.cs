@@ -602,7 +602,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 try
                                 {
                                     DateTime date = DateTime.Parse(value);
-                                    value = date.ToString("yyyy-MM-dd HH:mm:ss");
+                                    value = date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 catch
                                 {
@@ -697,7 +697,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 case "datetime":
                     try
                     {
-                        sqlString = DateTime.Parse(sqlString).ToString();
+                        sqlString = DateTime.Parse(sqlString).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch
                     {
