@@ -212,7 +212,7 @@ public class DictField
 					{
 						this.__strReferenceID = dt.Rows[i]["ID"].ToString();
 					}
-					else if (dt.Rows[i]["sys_field_name_"].ToString().ToUpper()== ReferenceShowName.ToUpper())
+					if (dt.Rows[i]["sys_field_name_"].ToString().ToUpper()== ReferenceShowName.ToUpper())
 					{
 						this.__strReferenceShowID = dt.Rows[i]["ID"].ToString();
 					}
