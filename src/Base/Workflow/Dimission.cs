@@ -415,6 +415,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             CopyTo(row);
             currentTable.Rows.Add(row);
             DimissionDB.Instance.Save(currentTable);
+            _valueCache = row;
+            _isNullInstance = false;
         }
 
         private void DoUpdate()
