@@ -53,6 +53,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			Process process = processIns.Definition;
 			ProcessFormKeyData keyData = GetKeyData(process, "姓名");
 			Employee employee = Employee.GetEmployee(data.GetID(keyData));
+			if (employee == null)
+			{
+				throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(keyData).ToString()));
+			}
 			string desp = data.GetString(GetKeyData(process,"备注"));
 			Kingdee.K3.HR.Common.Log.LogProxy.Info("HRC00022", string.Format("{0}：{1}({2})", HRResource.GetResource("辞职：", "009019031884"), employee.Name, employee.Code));
 					
@@ -211,6 +215,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             ProcessFormKeyData keyData = GetKeyData(processIns.ProcessId, "姓名");
             Employee employee = Employee.GetEmployee(data.GetID(keyData));
+            if (employee == null)
+            {
+                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(keyData).ToString()));
+            }
             Kingdee.K3.HR.Common.Log.LogProxy.Info("HRC00022", string.Format("{0}：{1}({2})", HRResource.GetResource("辞职：", "009019031884"), employee.Name, employee.Code));
             string desp = data.GetString(GetKeyData(processIns.ProcessId, "备注"));
 
@@ -315,6 +323,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             ProcessFormKeyData keyData = GetKeyData(processIns.ProcessId, "姓名");
             Employee employee = Employee.GetEmployee(data.GetID(keyData));
+            if (employee == null)
+            {
+                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(keyData).ToString()));
+            }
             Kingdee.K3.HR.Common.Log.LogProxy.Info("HRC00022", string.Format("{0}：{1}({2})", HRResource.GetResource("辞职：", "009019031884"), employee.Name, employee.Code));
             string desp = data.GetString(GetKeyData(processIns.ProcessId, "备注"));
 
@@ -494,7 +506,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     string applyDate = data.GetString(keyData);
                     if (applyDate != null)
                     {
-                        DateTime appDate = DateTime.Parse(applyDate);
+                        DateTime appDate;
+                        if (!DateTime.TryParse(applyDate, out appDate))
+                        {
+                            message = HRResource.GetResource("拟离职日期或同步工资生效日期必须输入时间格式！ 如:2002-12-26", "009004052483");
+                            return false;
+                        }
                     }
                 }
             }
@@ -620,7 +637,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 // 记录薪资等级的停止情形
                 JobLevelRecorder rr = new JobLevelRecorder();
                 rr.OperatorID = operatorId;
-                string stopJoblevelCase = HRResource.GetResource("辞职", "009004025653");
+                string stopJoblevelCase = HRResource.GetResource("辞职", "009004025653", GetStringFromArgs(job.ArgsString,"#"));
                 rr.StopJobLevel(employee, stopJoblevelCase, leftTime);
                 rr.Record();
             }
