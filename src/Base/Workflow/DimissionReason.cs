@@ -79,6 +79,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow {
 
 			DbInfo db = new DbInfo();
 			db.RunSelectCommand(sql, out dt, DbUtils.MakeGuidInParam("", m_id));
+			if (dt.Rows.Count <= 0)
+			{
+				m_newObj = true;
+				return;
+			}
 			DataRow dr = dt.Rows[0];
 
 			IntiDimissionReason(dr);
