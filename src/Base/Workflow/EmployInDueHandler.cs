@@ -448,7 +448,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{//判断是否员工的转正日期在入集团日期之前
 
 				DateTime indueTime = DateTime.Parse(data.GetString(GetKeyData(processId, "转正时间")));
-				DateTime enterDate = DateTime.Parse(dt.Rows[0]["EnterGroupDate"].ToString());
+				DateTime enterDate;
+				DateTime.TryParse(dt.Rows[0]["EnterGroupDate"].ToString(), out enterDate);
 				if (DateTime.Compare(enterDate,indueTime)>0 
 					&& enterDate != DateTime.MinValue 
 					&& indueTime != DateTime.MinValue)
