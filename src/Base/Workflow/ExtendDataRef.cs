@@ -150,9 +150,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				return;
 			}
 
-			// Because && binds tighter than ||, this runs for a select with no form data, or for
-			// any control whose form data has no input for the item.
-			if((htmlControl is HtmlSelect) && data == null || data!=null && !data.HasInputValue(item))
+			// This runs only for a select, when there is no form data or the form data has no
+			// input for the item.
+			if((htmlControl is HtmlSelect) && (data == null || data!=null && !data.HasInputValue(item)))
 			{
 				this.bSelectControl = true;
 				HtmlSelect select=(HtmlSelect)htmlControl;
@@ -240,7 +240,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			// from T where ID = 'A1', with single quotes in val doubled.
 			sql=string.Format(sql,refShowFieldName,refTableName,refFieldName,val.Replace("'","''"));
 			
-			return (string)DbUtils.RunScalarCommand(sql);
+			object result = DbUtils.RunScalarCommand(sql);
+			if(result == System.DBNull.Value)
+			{
+				return val;
+			}
+			return result == null ? null : result.ToString();
 		}
 
 	}
