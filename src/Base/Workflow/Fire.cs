@@ -357,6 +357,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			CopyTo( row );
 			dt.Rows.Add( row );
 			FireDB.Instance.Save( dt );
+			_valueCache = row;
+			_isNullInstance = false;
 		}
 		
 		private void DoUpdate( )
