@@ -176,7 +176,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				if(dr["ItemId"].Equals(item.Id) == true)
 				{
-					return (string)dr["ItemValue"];
+					return dr["ItemValue"] as string;
 				}	
 			}
 			return null;
@@ -369,7 +369,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		private void CopyFormDataRow(XmlDocument doc, DataRow source)
 		{
 			Guid itemId = (Guid)source["ItemId"];
-			string valueStr = (string)source["ItemValue"];
+			string valueStr = source["ItemValue"].ToString();
 
 			if(! doc.HasChildNodes)
 			{
