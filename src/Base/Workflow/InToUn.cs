@@ -459,6 +459,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             this.CopyTo(row);
             aTable.Rows.Add(row);
             InToUnDB.Instance.Save(aTable);
+            _valueCache = row;
+            _isNullInstance = false;
         }
         /// <summary>
         /// 已存在的情况下
@@ -533,12 +535,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			if (datareader==null)
 				throw new ArgumentNullException("datareader");
 			_arrayList=new ArrayList();
-			while (datareader.Read())
+			try
 			{
-				Guid id = datareader.GetGuid(0);
-				this.Add(new InToUn(id));
+				while (datareader.Read())
+				{
+					Guid id = datareader.GetGuid(0);
+					this.Add(new InToUn(id));
+				}
 			}
-			datareader.Close();
+			finally
+			{
+				datareader.Close();
+			}
 		}
 
 
