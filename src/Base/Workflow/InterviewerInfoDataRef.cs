@@ -130,7 +130,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                         }
                     }
                     //如果不能成功获取则尝试以下方法
-                    else
+                    if (id == Guid.Empty)
                     {
                         if (HttpContext.Current.Session["workflow.refreshbill.value"] != null)
                         {
