@@ -52,6 +52,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		{
 			get
 			{
+				lock(this)
+				{
 				if (__dt == null) 
 				{
 					__dt = new DataTable();
@@ -59,11 +61,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					__dt.Columns.Add("Id", typeof(object));
 					__dt.Columns.Add("Name", typeof(object));
 					__dt.Columns.Add("Name_CHT", typeof(object));
-					__dt.Columns.Add("Name_EN`" , typeof(object));
+					__dt.Columns.Add("Name_EN" , typeof(object));
 					__dt.Columns.Add("Description" , typeof(object));
 					__dt.Columns.Add("ParticipantId" , typeof(object));
 					__dt.Columns.Add("ParticipantType" , typeof(object));
 					__dt.Columns.Add("ProcessId" , typeof(object));
+				}
 				}
 
 				// Clone copies the columns but no rows, so each caller gets its own empty table
@@ -217,6 +220,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public void RemoveParticipant(Guid participantId)
 		{
 			Participant participant = GetParticipant(participantId);
+			if (participant == null)
+			{
+				throw new WorkflowException("participant not found: " + participantId.ToString());
+			}
 			RemoveParticipant(participant);
 		}
         ///<summary>
