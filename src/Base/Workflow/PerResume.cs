@@ -719,6 +719,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             this.CopyTo(newRow);
             dataTable.Rows.Add(newRow);
             TransferOutDB.Instance.Save((DataTable)dataTable);
+            _valueCache = newRow;
+            _isNullInstance = false;
         }
 
         /// <summary>
@@ -823,6 +825,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             row["ApplicationDate"] = DbUtils.GetNullValue(this.ApplicationDate);
             //ApproveDate
             row["ApproveDate"] = DbUtils.GetNullValue(this.ApproveDate);
+            row["FPAEffectiveDate"] = DbUtils.GetNullValue(this.PaEffectiveDate);
         }
     }
 
@@ -836,12 +839,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 throw new ArgumentNullException("datareader"); 
             }
             _arrayList = new ArrayList();
-            while(datareader.Read())
+            try
             {
-                Guid identity = datareader.GetGuid(0);
-                this.Add(new TransferOut(identity));
+                while(datareader.Read())
+                {
+                    Guid identity = datareader.GetGuid(0);
+                    this.Add(new TransferOut(identity));
+                }
             }
-            datareader.Close();
+            finally
+            {
+                datareader.Close();
+            }
         }
         public TransferOutCollection()
         {
