@@ -322,6 +322,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             // Loads the whole row to read one field; GetPublicationStatus reads only that column.
             Process proc = GetProcess(processId);
+            if (proc == null)
+            {
+                throw new WorkflowException("can not get Process from DB with Guid "+processId);
+            }
             return proc.PublicationStatus;
         }
 
@@ -588,7 +592,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     parameters.Add(DbUtils.MakeNVarCharInParam("Id" + i, ids[i], 50));
                 }
             }
-            sqlText = sqlText + ")";
+            sqlText = sqlText + (parameters.Count == 0 ? "NULL)" : ")");
             DbInfo db = new DbInfo();
             DataTable dataTable;
             // Any failure of the query is reported as a plain Exception whose message is the
