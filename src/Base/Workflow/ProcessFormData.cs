@@ -48,6 +48,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				Load(processInstance.FormDataString);
 			}
+			else
+			{
+				m_table = CreateDataTable("FormData");
+			}
 		}
 
 		public ProcessInstance ProcessInstance
@@ -278,7 +282,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				if(dr["ItemId"].Equals(item.Id) == true)
 				{
-					return (string)dr["ItemValue"];
+					return dr["ItemValue"] as string;
 				}	
 			}
 			return null;
@@ -453,7 +457,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		private void CopyFormDataRow(XmlDocument doc, DataRow source)
 		{
 			Guid itemId = (Guid)source["ItemId"];
-			string valueStr = (string)source["ItemValue"];
+			string valueStr = source["ItemValue"] == System.DBNull.Value ? string.Empty : (string)source["ItemValue"];
 
 			if(! doc.HasChildNodes)
 			{
