@@ -134,6 +134,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 						{
                             string id = ids[i];
                             Position position = Position.GetPosition(new Guid(id));
+                            if (position == null) continue;
 							string name = position.Name;
 							// Each owner of the position is appended as "( name ) ", so owners A
 							// and B give "( A ) ( B ) ".
@@ -159,6 +160,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 						{
                             string id = ids[i];
                             Employee employee = Employee.GetEmployee(new Guid(id));
+                            if (employee == null) continue;
 							string name = employee.Name;
 
 							string position = "";
@@ -202,6 +204,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                             string id = ids[i];
 
 							OrganizationalUnit org = OrganizationalUnit.GetOrganizationalUnit(new Guid(id));
+                            if (org == null) continue;
 							string name = org.Name;
 
 							dr = dt.NewRow();
