@@ -33,6 +33,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		protected internal ProcessVariantData(ProcessInstance instance)
 		{
 			m_processInstance = instance;
+            m_table = CreateDataTable("FormData");
 			
 			if(instance.FormDataString != null)
 			{
@@ -421,7 +422,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         private void CopyFormDataRow(XmlDocument doc, DataRow source)
         {
             Guid itemId = (Guid)source["ItemId"];
-            string itemValue = (string)source["ItemValue"];
+            string itemValue = source["ItemValue"].ToString();
 
 
             if (!doc.HasChildNodes)
