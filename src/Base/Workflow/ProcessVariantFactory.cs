@@ -231,7 +231,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		}
 		/// <summary>
 		/// connInfo goes to the service as its first argument; the definition is then re-read
-		/// through GetProcessVariant(Guid).
+		/// through GetProcessVariant(Guid, string) on the same connection.
 		/// </summary>
 		public ProcessVariant CreateProcessVariant(string connInfo,string processId, 
 			DataType dataType, string name,string name_cht,string name_en,string defaultValue)
@@ -248,7 +248,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				name_en,
 				defaultValue);			
 
-			return GetProcessVariant(variantId);
+			return GetProcessVariant(variantId, connInfo);
 		}
 		/// <summary>
 		/// Inserts the row itself through DbUpdate instead of the service. The Id is generated here
