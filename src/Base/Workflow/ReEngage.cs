@@ -184,7 +184,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
 			_b_unitid = DbUtils.GetGuidValue(row["B_UnitID"]);
 
-			if(row["Sex"] != null)
+			if(row["Sex"] != null && row["Sex"] != DBNull.Value)
 			{
 				_sex = DbUtils.GetInt16Value(row["Sex"].ToString());
 			}
@@ -556,6 +556,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             CopyTo(row);
             table.Rows.Add(row);
             ReEngageDB.Instance.Save(table);
+            _valueCache = row;
+            _isNullInstance = false;
         }
         
         /// <summary>
