@@ -22,14 +22,19 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             
             _arrayList = new ArrayList();
             
-            // Column 0 must be a Guid. The reader is closed here once every row has been read.
-            while(datareader.Read())
+            // Column 0 must be a Guid. The reader is closed here, even if a row fails to load.
+            try
             {
-                Guid ID = datareader.GetGuid(0);
-                Add(new ReEngage(ID));
+                while(datareader.Read())
+                {
+                    Guid ID = datareader.GetGuid(0);
+                    Add(new ReEngage(ID));
+                }
             }
-            
-            datareader.Close();
+            finally
+            {
+                datareader.Close();
+            }
         }
         
         public ReEngageCollection()
