@@ -122,7 +122,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             InterView interView = new InterView(viewId);
             interView.HireDate = DateTime.Now;
             interView.Status = (int)Kingdee.ERP.HRMS.Human.ApplicantStatus.hired;
-            interView.ToPositionDate = DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "到岗日期")));
+            string toPositionDate = data.GetString(GetKeyData(processIns.ProcessId, "到岗日期"));
+            if (toPositionDate != null && toPositionDate != "")
+                interView.ToPositionDate = DateTime.Parse(toPositionDate);
             interView.EmploymentWorkflowStatus = EmploymentWorkflowStatus.Handled;
             interView.Save();
         }
