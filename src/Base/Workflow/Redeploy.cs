@@ -481,6 +481,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			CopyTo(newRow);
 			table.Rows.Add(newRow);
 			RedeployDB.Instance.Save(table);
+			this._valueCache = newRow;
+			this._isNullInstance = false;
 		}
 		
 		private void DoUpdate()
