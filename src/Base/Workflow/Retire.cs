@@ -230,6 +230,8 @@ public class Retire {
 			CopyTo(row);
       dt.Rows.Add(row);
 			RetireDB.Instance.Save(dt);
+			_valueCache = row;
+			_isNullInstance = false;
     }
 		private void DoUpdate() {
 			CopyTo(_valueCache);
@@ -285,11 +287,14 @@ public class RetireCollection: ICollection {
 			if (datareader == null)
 				throw new ArgumentNullException("datareader" );
             _arrayList = new ArrayList();
+			try {
 			while (datareader.Read()) {
 				Guid ID = datareader.GetGuid(0);
 				Add(new Retire(ID));
             }
+            } finally {
             datareader.Close();
+            }
         }
 		public RetireCollection() {
             _arrayList = new ArrayList();
