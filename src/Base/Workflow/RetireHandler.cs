@@ -125,7 +125,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 var jobRecorder = new JobLevelRecorder();
                 jobRecorder.OperatorID = operatorID;
 
-                string SourceTypeDesrciption = HRResource.GetResource("离退休", "009004025816");
+                string SourceTypeDesrciption = HRResource.GetResource("离退休", "009004025816", currentLanguage);
 
 
                 jobRecorder.StopJobLevel(employee, SourceTypeDesrciption, RetireDate);
