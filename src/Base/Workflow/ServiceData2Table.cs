@@ -107,7 +107,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         AppendFieldType(buffer, keyData);
       }
 
-      buffer.Append("</fieldesc>");
+      buffer.Append("</fielddesc>");
       buffer.Append("</table>");
       return buffer.ToString();
     }
