@@ -71,6 +71,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             Kingdee.Erp.Base.Workflow.ProcessManage.CheckUpgrad();
 
+            Employee initiator = ServiceOperation.CurrentEmployee;
+            if (initiator == null)
+            {
+                throw new InvalidOperationException("当前登录用户没有对应的员工！");
+            }
+
             ///A. 插入流程实例
             string commString = @"
 					INSERT INTO Wf_ProcessInstances
@@ -86,7 +92,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				DbUtils.MakeLongVarWCharInParam("InstanceData",null),
 				DbUtils.MakeInt32InParam("State",(int)ProcessState.Enabled),
 				DbUtils.MakeDateTimeInParam("CreationTime",DateTime.Now),
-                DbUtils.MakeGuidInParam("InitiatorEmId", ServiceOperation.CurrentEmployee.ID)
+                DbUtils.MakeGuidInParam("InitiatorEmId", initiator.ID)
 			    }
             );
 
@@ -155,6 +161,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             }
 
             Employee emp = Employee.GetEmployee(connstr, userAccount);
+            if (emp == null)
+            {
+                throw new InvalidOperationException("当前登录用户没有对应的员工！");
+            }
 
             ///B. 插入流程实例
             string commString = @"
