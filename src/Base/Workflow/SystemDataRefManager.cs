@@ -23,6 +23,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
   {
     #region 内部变量
     private static SystemDataRefManager instance = null;
+    private static readonly object syncRoot = new object();
     private ArrayList systemRefMapping = new ArrayList();
     #endregion
 
@@ -40,6 +41,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
     {
       get
       {
+        lock (syncRoot)
+        {
         if (instance == null)
         {
           instance = new SystemDataRefManager();
@@ -64,6 +67,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
           instance.Register(new InterviewerInfoDataRef());
         }
         return instance;
+        }
       }
     }
 
@@ -180,7 +184,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
           string sysTableName = row["TableSysName"].ToString();
           if (!hsTableName.ContainsKey(sysTableName))
           {
-            sbTreeXml.Append("<TreeNode Text='" + row["Table" + fieldName].ToString() + "' ID='" + sysTableName + "'>");
+            sbTreeXml.Append("<TreeNode Text='" + System.Security.SecurityElement.Escape(row["Table" + fieldName].ToString()) + "' ID='" + sysTableName + "'>");
             DataRow[] rows = dbTable.Select("TableSysName='" + sysTableName + "'");
             foreach (DataRow subRow in rows)
             {
@@ -211,7 +215,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 }
               }
 
-              sbTreeXml.Append("<TreeNode Text='" + subRow["Field" + fieldName].ToString() + "' ID='" + subRow["FieldSysName"].ToString() + "' Tag='" + strTag + "'></TreeNode>");
+              sbTreeXml.Append("<TreeNode Text='" + System.Security.SecurityElement.Escape(subRow["Field" + fieldName].ToString()) + "' ID='" + subRow["FieldSysName"].ToString() + "' Tag='" + strTag + "'></TreeNode>");
             }
             if (sysTableName == "HM_Employees")
             {
@@ -285,7 +289,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
           strTag = "UnRefLock";
         }
 
-        sbTreeXml.Append("<TreeNode Text='" + row[fieldName].ToString() + "' ID='" + row["tablefield"].ToString() + "' Tag='" + strTag + "'></TreeNode>");
+        sbTreeXml.Append("<TreeNode Text='" + System.Security.SecurityElement.Escape(row[fieldName].ToString()) + "' ID='" + row["tablefield"].ToString() + "' Tag='" + strTag + "'></TreeNode>");
       }
 
       sbTreeXml.Append("<TreeNode Text='" + HRResource.GetResource("企业服务年限", "009004025609") + "' ID='v_Report_WorkInfo.ServicePeriod' Tag='0'></TreeNode>");
