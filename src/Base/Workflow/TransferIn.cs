@@ -440,6 +440,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			dataTable.Rows.Add(row);
 			//保存改表
 			TransferInDB.Instance.Save(dataTable);
+			_valueCache = row;
+			_isNullInstance = false;
 		}
 
 		private void DoUpdate()
@@ -483,6 +485,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			row["TransferInDate"] = DbUtils.GetNullValue(TransferInDate);			
 			row["ApplicationDate"] = DbUtils.GetNullValue(ApplicationDate);			
 			row["ApproveDate"] = DbUtils.GetNullValue(ApproveDate);			
+			row["FPAEffectiveDate"] = DbUtils.GetNullValue(PaEffectiveDate);			
 			row["transferintype"] = DbUtils.GetNullValue(TransferInType);			
 			row["remark"] = DbUtils.GetNullValue(Remark);		
 		}
@@ -501,13 +504,19 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			}
 						
 			_arrayList = new System.Collections.ArrayList();
-			while (datareader.Read())
+			try
 			{
-				Guid id = datareader.GetGuid(0);
-				Add( new TransferIn(id));
+				while (datareader.Read())
+				{
+					Guid id = datareader.GetGuid(0);
+					Add( new TransferIn(id));
 
+				}
 			}
-			datareader.Close();
+			finally
+			{
+				datareader.Close();
+			}
 		}
 		public TransferInCollection()
 		{
