@@ -566,6 +566,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             CopyTo(row);
             table.Rows.Add(row);
             UnToInDB.Instance.Save(table);
+            _valueCache = row;
+            _isNullInstance = false;
         }
 
         private void DoUpdate()
