@@ -129,7 +129,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 applicationTime = DateTime.Parse(data.GetTempValue("申请日期"));
             }
             this.m_employeeName = data.GetString(keydata);
-            this.m_employeeUnitName = frompoUnit.Name;
+            this.m_employeeUnitName = frompoUnit != null ? frompoUnit.Name : null;
             this.m_employeePositionName = data.GetString(frompodeKeyData);
             DbUtils.RunCommand(sql,
                 DbUtils.MakeGuidInParam("Id", pId),
@@ -700,7 +700,7 @@ INSERT INTO wf_biz_inActiveServiceInfo
             Job job;
             OrganizationalUnit orgUnit = this.GetOrgUnit(tocodeKeyData, data, out job);
             empName = data.GetString(keydata);
-            empUnitName = orgUnit.Name;
+            empUnitName = orgUnit != null ? orgUnit.Name : null;
             empPosition = data.GetString(tocodeKeyData);
         }
         #endregion
