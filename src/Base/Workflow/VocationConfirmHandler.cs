@@ -194,8 +194,8 @@ VALUES (?, ?, ?, ?, ?, ?, ?, ?,?, ?, ?, ?, ?, ?)
                 @"select * from hrms_vocationtypequota a
 	                         JOIN hrms_vocationtypes b on a.vocationtypeid = b.vocationtypeid and a.em_id ='" + empID.ToString() + @"'
                                 where b.islimited=1 
-                                AND a.BeginDate <='" + vStartTime.ToShortDateString() + @"'                                 
-                                AND a.EndDate >='" + vEndTime.ToShortDateString() + @"'
+                                AND a.BeginDate <='" + vStartTime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + @"'                                 
+                                AND a.EndDate >='" + vEndTime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + @"'
                                 AND b.Name=?";
             DbUtils.RunSelectCommand(strSql, out myTable, DbUtils.MakeNVarCharInParam("Name", vacationTypeName, 50));
             if (myTable.Rows.Count > 0)
@@ -300,8 +300,8 @@ VALUES (?, ?, ?, ?, ?, ?, ?, ?,?, ?, ?, ?, ?, ?)
                 @"select * from hrms_vocationtypequota a
 	                         JOIN hrms_vocationtypes b on a.vocationtypeid = b.vocationtypeid and a.em_id ='" + empId.ToString() + @"'
                                 where b.islimited=1 
-                                AND a.BeginDate <='" + vStartTime.ToShortDateString() + @"'                                 
-                                AND a.EndDate >='" + vEndTime.ToShortDateString() + @"'
+                                AND a.BeginDate <='" + vStartTime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + @"'                                 
+                                AND a.EndDate >='" + vEndTime.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + @"'
                                 AND b.Name=?";
             DbUtils.RunSelectCommand(strSql, out myTable, DbUtils.MakeNVarCharInParam("Name", vacationTypeName, 50));
             if (myTable.Rows.Count > 0 && myTable.Rows[0]["VocationTypeRemainDays"] != DBNull.Value)
@@ -552,7 +552,9 @@ where ID = ?  ";
             else strCondition = " AND (1=2)";
             strSqlBd.Append(strCondition);
 
-            strSqlBd.Append(" AND Wf_biz_VacationInfo.EndTime >='" + startTime.ToString() + "' AND Wf_biz_VacationInfo.BeginTime <='" + stopTime.ToString() + "'");
+            strSqlBd.Append(" AND Wf_biz_VacationInfo.EndTime >= ? AND Wf_biz_VacationInfo.BeginTime <= ?");
+            parameters.Add(DbUtils.MakeDateTimeInParam("StartTime", startTime));
+            parameters.Add(DbUtils.MakeDateTimeInParam("StopTime", stopTime));
 
             DbUtils.RunSelectCommand(strSqlBd.ToString(), out AnnualVacationList, parameters.ToArray());
             if (AnnualVacationList != null)
