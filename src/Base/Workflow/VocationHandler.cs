@@ -350,8 +350,9 @@ VALUES (?, ?, ?, ?, ?, ?, ?, ?,?, ?, ?, ?, ?, ?, ?)
 								where ConfirmVacationID is null and EM_ID = '" + Empid + "'";
 
             sqlstr += " AND Wf_biz_VacationInfo.EndTime >= ?  AND Wf_biz_VacationInfo.BeginTime <= ? ";
+            sqlstr += " AND hrms_vocationtypes.name=?";
             DbUtils.RunSelectCommand(sqlstr, out dt, DbUtils.MakeDateTimeInParam("", startTime),
-                    DbUtils.MakeDateTimeInParam("", stopTime));
+                    DbUtils.MakeDateTimeInParam("", stopTime), DbUtils.MakeNVarCharInParam("", VocationTypeName, 50));
             if (dt != null)
             {
                 {
