@@ -10,6 +10,7 @@
  */
 using System;
 using System.Data;
+using System.Globalization;
 using Kingdee.ERP.HRMS.BusinessFacade.FrameSystem;
 using Kingdee.ERP.HRMS.BusinessFacade.HistorySystem;
 using Kingdee.ERP.HRMS.BusinessFacade.OrganizationSystem;
@@ -198,10 +199,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow ///abstract component
 			ORDER BY ApproveDate desc
 			";
             // Each quoted '{1}' and '{0}' is replaced by the employee GUID text and by dtime's
-            // ToString() text. SQL Server then converts that text when comparing it with the date
+            // ISO 8601 text. SQL Server then converts that text when comparing it with the date
             // columns.
             strSql = strSql.Replace("{1}", em_id.ToString());
-            strSql = strSql.Replace("{0}", dtime.ToString());
+            strSql = strSql.Replace("{0}", dtime.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture));
             DataTable dtsource;
             DbUtils.RunSelectCommand(strSql, out dtsource);
             return dtsource;
