@@ -45,11 +45,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             {
                 if(__dt == null)
                 {
-                    __dt = new DataTable();
-                    __dt.Columns.Add("Id", typeof(object));
-                    __dt.Columns.Add("ActivityId", typeof(object));
-                    __dt.Columns.Add("Subject", typeof(object));
-                    __dt.Columns.Add("Content", typeof(object));
+                    DataTable dt = new DataTable();
+                    dt.Columns.Add("Id", typeof(object));
+                    dt.Columns.Add("ActivityId", typeof(object));
+                    dt.Columns.Add("Subject", typeof(object));
+                    dt.Columns.Add("Content", typeof(object));
+                    __dt = dt;
                 }
                 // Callers get a clone: an empty table with the four columns, which they can fill
                 // without changing the cached schema.
@@ -127,6 +128,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         public void DropWorkItemTemplate(Activity activity)
         {
             WorkItemTemplate template = this.GetWorkItemTemplate(activity);
+            if (template == null)
+            {
+                return;
+            }
             // Only the single template that the step lookup returned is deleted.
             this.DropWorkItemTemplate(template.Id);
         }
