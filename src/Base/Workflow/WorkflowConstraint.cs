@@ -105,6 +105,14 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             {
                 throw ex;
             }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                if (ex.InnerException is WorkflowException)
+                {
+                    throw ex.InnerException;
+                }
+                throw new WorkflowException("Method \"" + methodName + "\" was stoped by execption");
+            }
             catch
             {
                 throw new WorkflowException("Method \"" + methodName + "\" was stoped by execption");
