@@ -143,6 +143,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			this.CopyTo(row);
 			emptyTable.Rows.Add(row);
 			WorkflowRightRangeDB.Instance.Save(emptyTable);
+			this._id = DbUtils.GetGuidValue(row["FID"]);
+			this._valueCache = row;
+			this._isNullInstance = false;
 		}
 		private void DoUpdate()
 		{
@@ -256,7 +259,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				for (int j = 0; j < arrayList.Count; j++)
 				{
-					if (arrayList[j].ToString().IndexOf(arrayList[i].ToString(), 0) >= 0 && arrayList[j].ToString() != arrayList[i].ToString())
+					if (arrayList[j].ToString().IndexOf(arrayList[i].ToString(), 0) == 0 && arrayList[j].ToString() != arrayList[i].ToString())
 					{
 						arrayList.Remove(arrayList[j]);
 						if (j <= i)
