@@ -55,12 +55,15 @@ namespace Kingdee.ERP.HRMS.Human
 		{
 			get
 			{
+				lock(this)
+				{
 				if(__dt == null)
 				{
 					__dt = new DataTable();
 					__dt.Columns.Add("Id",typeof(object));
 					__dt.Columns.Add("Name",typeof(object));
 					__dt.Columns.Add("Description",typeof(object));					
+				}
 				}
 				// Clone copies only the column schema, not the rows, so each caller gets its own
 				// empty table.
@@ -768,6 +771,8 @@ ORDER BY Name
 		public bool ExistProcess(string serviceName, Employee owner)
 		{
 			Service service = GetService(serviceName);
+			if(service == null)
+				return false;
             return GetProcess(service, owner) != null;
         }
 
