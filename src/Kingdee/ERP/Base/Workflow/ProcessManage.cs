@@ -329,7 +329,10 @@ public class ProcessManage
         if (dtProcess == null)
         {
             Position position = sender.PrimaryPosition;
-            dtProcess = ServiceDB.GetOwnedProcess(serviceId, position.ID.ToString(), false);
+            if (position != null)
+            {
+                dtProcess = ServiceDB.GetOwnedProcess(serviceId, position.ID.ToString(), false);
+            }
             if (dtProcess == null)
             {
                 //首先查找兼职职位
@@ -344,11 +347,11 @@ public class ProcessManage
                         }
                     }
                 }
-                if (position.HasJob)
+                if (position != null && position.HasJob)
                 {
                     dtProcess = ServiceDB.GetOwnedProcess(serviceId, position.Job.ID.ToString(), false);
                 }
-                if (dtProcess == null)
+                if (dtProcess == null && sender.OrganizationalUnit != null)
                 {
                     dtProcess = ServiceDB.GetOwnedProcess(serviceId, sender.OrganizationalUnit.Code, true);
                 }
@@ -1348,14 +1351,20 @@ public class ProcessManage
             //如果流程表单中定义了岗位
             itemKey = ProcessFormKeyData.GetInstance(processId, "职位");
             FormItem position_item = myForm.Data.GetFormItem(itemKey);
-            myForm.Data.SetValue(position_item, emp.PrimaryPosition.Name);
-            myForm.Data.SetValueID(position_item, emp.PrimaryPosition.ID.ToString());
+            if (emp.PrimaryPosition != null)
+            {
+                myForm.Data.SetValue(position_item, emp.PrimaryPosition.Name);
+                myForm.Data.SetValueID(position_item, emp.PrimaryPosition.ID.ToString());
+            }
 
             //如果流程表单中定义了部门
             itemKey = ProcessFormKeyData.GetInstance(processId, "部门");
             FormItem dept_item = myForm.Data.GetFormItem(itemKey);
-            myForm.Data.SetValue(dept_item, emp.OrgUnitName);
-            myForm.Data.SetValueID(dept_item, emp.OrganizationalUnit.ID.ToString());
+            if (emp.OrganizationalUnit != null)
+            {
+                myForm.Data.SetValue(dept_item, emp.OrgUnitName);
+                myForm.Data.SetValueID(dept_item, emp.OrganizationalUnit.ID.ToString());
+            }
         }
         catch (Exception ex)
         {
