@@ -307,8 +307,9 @@ namespace Kingdee.ERP.HRMS.Web.Utils
             webControlImage.Border = formItemImage.Border;
             if (formItemImage.Src != null && formItemImage.Src != "")
             {
-                webControlImage.Height = int.Parse(formItemImage.Height);
-                webControlImage.Width = int.Parse(formItemImage.Width);
+                int imageHeight, imageWidth;
+                if (int.TryParse(formItemImage.Height, out imageHeight)) webControlImage.Height = imageHeight;
+                if (int.TryParse(formItemImage.Width, out imageWidth)) webControlImage.Width = imageWidth;
                 webControlImage.Src = formItemImage.Src;
             }
             else
