@@ -15,12 +15,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 throw new ArgumentNullException("datareader");
             }
             _arrayList = new ArrayList();
-            while (datareader.Read())
+            try
             {
-                Guid ID = datareader.GetGuid(0);
-                Add(new UnToIn(ID));
+                while (datareader.Read())
+                {
+                    Guid ID = datareader.GetGuid(0);
+                    Add(new UnToIn(ID));
+                }
             }
-            datareader.Close();
+            finally
+            {
+                datareader.Close();
+            }
         }
 
         public UnToInCollection()
