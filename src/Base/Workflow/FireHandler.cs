@@ -221,6 +221,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ProcessFormKeyData outPositionUnitData = GetKeyData(process, "辞退后管理部门");
 
             Employee emp = Employee.GetEmployee(data.GetID(fireEmpKeyData));
+            if (emp == null)
+            {
+                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(fireEmpKeyData).ToString()));
+            }
             LogProxy.Info("HRC00024", string.Format("{0}：{1}({2})", HRResource.GetResource("辞退：", "009019029317"), emp.Name, emp.Code));
             
             DateTime dtSynPaDate = GetSynPaDate(processIns.ProcessId, data, "辞退日期");  
@@ -411,6 +415,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ProcessFormKeyData outPositionUnitData = GetKeyData(processId, "辞退后管理部门");
 
             Employee emp = Employee.GetEmployee(data.GetID(fireEmpKeyData));
+            if (emp == null)
+            {
+                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(fireEmpKeyData).ToString()));
+            }
             DateTime dtSynPaDate = GetSynPaDate(processIns.ProcessId, data, "辞退日期");
             LogProxy.Info("HRC00024", string.Format("{0}：{1}({2})", HRResource.GetResource("辞退：", "009019029317"), emp.Name, emp.Code));
             
@@ -508,6 +516,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ProcessFormKeyData outPositionUnitData = GetKeyData(processIns.ProcessId, "辞退后管理部门");
 
             Employee emp = Employee.GetEmployee(data.GetID(fireEmpKeyData));
+            if (emp == null)
+            {
+                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(fireEmpKeyData).ToString()));
+            }
 
             LogProxy.Info("HRC00024", string.Format("{0}：{1}({2})", HRResource.GetResource("辞退：", "009019029317"), emp.Name, emp.Code));
             
