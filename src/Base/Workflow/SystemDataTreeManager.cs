@@ -11,6 +11,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 	public class SystemDataTreeManager
 	{
         private static SystemDataTreeManager instance;
+        private static readonly object syncRoot = new object();
         private ArrayList systemTreeMapping = new ArrayList();
         private SystemDataTreeManager()
         {
@@ -20,7 +21,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             get
             {
-                
+                lock (syncRoot)
+                {
                 if (instance == null)
                 {
                     instance = new SystemDataTreeManager();
@@ -54,6 +56,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     instance.Register(new JobLevelChangeTypeTree());
                 }
                 return instance;
+                }
             }
         }
         public ISystemDataTree this[int index]
