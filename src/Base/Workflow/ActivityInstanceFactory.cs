@@ -561,6 +561,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public void RemoveTransition(Guid Id)
 		{
 			Transition transition = GetTransition(Id);
+			if (transition == null)
+			{
+				throw new WorkflowException("transition not found: " + Id.ToString());
+			}
 			RemoveTransition(transition);
 		}
 
