@@ -798,6 +798,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					sqlString+="'"+idsArray[i].Replace("'","''") +"'";
 				}
 			}
+			if (!sqlString.EndsWith("'")) sqlString+="NULL";
 			sqlString+=") Order by CreationTime desc";
 			DataTable dataTable;
 			try 
