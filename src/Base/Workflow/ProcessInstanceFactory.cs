@@ -729,11 +729,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			}
 			if(from!=DateTime.MinValue)
 			{
-				sqlString+=" \n and a.CreationTime >='"+from+"'";
+				sqlString+=" \n and a.CreationTime >='"+from.ToString("yyyy-MM-ddTHH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture)+"'";
 			}
 			if (to!=DateTime.MinValue)
 			{
-				sqlString+=" \n and a.CreationTime <='"+to+"'";
+				sqlString+=" \n and a.CreationTime <='"+to.ToString("yyyy-MM-ddTHH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture)+"'";
 			}
 			sqlString+=" \n Order by a.State desc,a.CreationTime desc";
 			//执行查询得到数据集

@@ -515,7 +515,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             string reckonDate = data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"));
             if (IsNotNull(reckonDate))
             {
-                reckonDate = "'" + DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"))).ToShortDateString() + "'";
+                reckonDate = "'" + DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"))).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "'";
             }
             else
             {

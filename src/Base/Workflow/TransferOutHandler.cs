@@ -625,7 +625,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
 
 
-                    potenetialenterdate = "'" + DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"))).ToShortDateString() + "'";
+                    potenetialenterdate = "'" + DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"))).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "'";
                 }
                 else
                 {
@@ -636,7 +636,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
 
 
-                    potenetialleavedate = "'" + DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟借调结束日期"))).ToShortDateString() + "'";
+                    potenetialleavedate = "'" + DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟借调结束日期"))).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) + "'";
                 }
                 else
                 {
@@ -769,7 +769,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			string potenetialenterdate = data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"));
 			if(IsNotNull(potenetialenterdate))
 			{
-				potenetialenterdate = "'"+DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"))).ToShortDateString()+"'";
+				potenetialenterdate = "'"+DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟报到日期"))).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)+"'";
 			}
 			else
 			{
@@ -778,7 +778,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			string potenetialleavedate = data.GetString(GetKeyData(processIns.ProcessId, "拟借调结束日期"));
 			if(IsNotNull(potenetialleavedate))
 			{
-				potenetialleavedate = "'"+DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟借调结束日期"))).ToShortDateString()+"'";
+				potenetialleavedate = "'"+DateTime.Parse(data.GetString(GetKeyData(processIns.ProcessId, "拟借调结束日期"))).ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)+"'";
 			}
 			else
 			{
