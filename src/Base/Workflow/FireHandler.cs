@@ -149,7 +149,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 JobLevelRecorder jobrecorder = new JobLevelRecorder();
                 jobrecorder.OperatorID = new Guid(GetStringFromArgs(job.ArgsString, "操作人"));
 
-                string remark = HRResource.GetResource("辞退","009004025683");
+                string remark = HRResource.GetResource("辞退","009004025683", GetStringFromArgs(job.ArgsString, "#"));
                 jobrecorder.StopJobLevel(employee, remark, fireDate);
 
                 jobrecorder.Record();
