@@ -319,7 +319,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             Employee emp = new Employee(data.GetID(keyPerson));
             m_employeeName = emp.Name;
-            m_employeeUnitName = lastOrgUnit.Name;
+            m_employeeUnitName = lastOrgUnit != null ? lastOrgUnit.Name : null;
             m_employeePositionName = data.GetString(keyLastPosition);
 
             if (data.GetString(GetKeyData(processId, "离退休日期")) != null && data.GetString(GetKeyData(processId, "离退休日期")) != "")

@@ -293,7 +293,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             }
             #endregion
             m_employeeName = data.GetString(keyEmp);
-            m_employeeUnitName = befOrgUnit.Name;
+            m_employeeUnitName = befOrgUnit != null ? befOrgUnit.Name : null;
             m_employeePositionName = data.GetString(keyBeforePosition);
             Kingdee.ERP.HRMS.Data.DbUtils.RunCommand(sql,
                 DbUtils.MakeGuidInParam("Id", pId),

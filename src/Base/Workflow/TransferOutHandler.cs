@@ -653,7 +653,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 }
 
                 m_employeeName = data.GetString(keyDataEmp);
-                m_employeeUnitName = orgA.Name;
+                m_employeeUnitName = orgA != null ? orgA.Name : null;
                 m_employeePositionName = data.GetString(keyDataPositionA);
                 DbUtils.RunCommand(sql
                     , DbUtils.MakeGuidInParam("Id", pId)//id
