@@ -45,6 +45,8 @@ namespace Kingdee.ERP.HRMS.Human
 		{
 			get
 			{
+				lock(this)
+				{
 				if(__dt == null)
 				{
 					__dt = new DataTable();
@@ -57,6 +59,7 @@ namespace Kingdee.ERP.HRMS.Human
 					__dt.Columns.Add("NodeStatus", typeof(object));
 					__dt.Columns.Add("OperationTable", typeof(object));
 					__dt.Columns.Add("OperationRowId", typeof(object));
+				}
 				}
 				// Clone copies only the columns and never the rows, so each caller gets its own
 				// empty table and cannot change the cached layout.

@@ -43,6 +43,8 @@ namespace Kingdee.ERP.HRMS.Human
 		{
 			get
 			{
+				lock(this)
+				{
 				if (__dt == null)
 				{
 					__dt = new DataTable();
@@ -54,6 +56,7 @@ namespace Kingdee.ERP.HRMS.Human
 					__dt.Columns.Add("Location", typeof(object));
 					__dt.Columns.Add("Status", typeof(object));
 					__dt.Columns.Add("DataId", typeof(object));
+				}
 				}
 				// Clone copies the columns but no rows, so each caller gets its own empty table
 				// and cannot alter the shared template.

@@ -39,6 +39,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             get
             {
+                lock(this)
+                {
                 if (__dt == null)
                 {
                     __dt = new DataTable();
@@ -56,6 +58,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     __dt.Columns.Add("Priority", typeof(System.Object));
                     __dt.Columns.Add("ProcessId", typeof(System.Object));
                     __dt.Columns.Add("FormId", typeof(System.Object));
+                }
                 }
 
                 return __dt.Clone();

@@ -58,6 +58,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			get 
 			{
 			
+				lock(this)
+				{
 				if (__dt == null) 
 				{
 					__dt = new DataTable();
@@ -70,6 +72,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					__dt.Columns.Add("State", typeof(object));
 					__dt.Columns.Add("CreationTime",typeof(object));
 
+				}
 				}
 				return __dt.Clone();
 			}
@@ -436,6 +439,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			get 
 			{
 			
+				lock(this)
+				{
 				if (__dt == null) 
 				{
 					__dt = new DataTable();
@@ -447,6 +452,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					__dt.Columns.Add("FromActivity", typeof(object));
 					__dt.Columns.Add("ToActivity", typeof(object));
 
+				}
 				}
 				return __dt.Clone();
 			}

@@ -50,12 +50,15 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		{
 			get
 			{
+				lock(this)
+				{
 				if (__dt == null)
 				{
 					__dt = new DataTable();
 					__dt.Columns.Add("Id", typeof(object));
 					__dt.Columns.Add("Name", typeof(object));
 					__dt.Columns.Add("Description", typeof(object));	
+				}
 				}
 
 				// Clone copies the columns but no rows, so each caller gets its own empty table

@@ -18,6 +18,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// Template built once on first use and never handed out itself, only as a structural copy.
         /// </summary>
         static private DataTable _schemaTable = null;
+        private static readonly object syncRoot = new object();
 
         private ProcessCategoryFactory()
         {
@@ -27,6 +28,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             get
             {
+                lock(syncRoot)
+                {
                 if (_schemaTable == null)
                 {
                     _schemaTable = new DataTable();
@@ -36,6 +39,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     _schemaTable.Columns.Add("Name_CHT");
                     _schemaTable.Columns.Add("Name_EN");
                     _schemaTable.Columns.Add("Description");
+                }
                 }
 
                 // Clone copies the five columns but no rows, so each caller gets a fresh empty

@@ -35,6 +35,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		{
 			get
 			{
+				lock(this)
+				{
 				if (__dt == null)
 				{
 					__dt = new DataTable();
@@ -42,6 +44,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					__dt.Columns.Add("Name", typeof(object));
 					__dt.Columns.Add("TransitionId", typeof(object));
 					__dt.Columns.Add("ValidateExpress", typeof(object));
+				}
 				}
 				return __dt.Clone();
 			}

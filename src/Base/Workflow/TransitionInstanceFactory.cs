@@ -50,6 +50,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			get
 			{
 				// The six columns are built only once and cached in __dt.
+				lock(this)
+				{
 				if (__dt == null)
 				{
 					__dt = new DataTable();
@@ -59,6 +61,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					__dt.Columns.Add("FromActivityInstId", typeof(object));
 					__dt.Columns.Add("ToActivityInstId", typeof(object));
 					__dt.Columns.Add("CreationTime", typeof(object));
+				}
 				}
 				// Clone copies the columns but no rows, so callers get an empty table they can
 				// fill without changing the cached one.

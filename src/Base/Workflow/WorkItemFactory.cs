@@ -58,6 +58,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			get
 			{
 				// Lazy Instance
+				lock(this)
+				{
 				if (__dt == null)
 				{
 					__dt = new DataTable();
@@ -70,6 +72,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					__dt.Columns.Add("CreationTime", typeof(object));
 					__dt.Columns.Add("ExpiringTime", typeof(object));
 					__dt.Columns.Add("FinishedTime", typeof(object));
+				}
 				}
 
 				// Clone copies the nine columns but no rows, so each caller gets an empty table
