@@ -384,6 +384,9 @@ namespace WorkflowBF.Tests
 			copy.B_Salary = 1200.5f;
 			copy.Save();
 			Assert.Equal(1200.5f, new Redeploy(copy.ID).B_Salary);
+			copy.B_Salary = 1300.5f;
+			copy.Save();
+			Assert.Equal(1300.5f, new Redeploy(copy.ID).B_Salary);
 			new Redeploy(copy.ID).Delete();
 			Assert.False(Redeploy.Exist("ID", copy.ID.ToString()));
 
@@ -396,6 +399,10 @@ namespace WorkflowBF.Tests
 			Assert.Equal(s.NewPosition, new UnToInCollection(Ids(unToIn))[0].A_PositionID);
 			Assert.Equal(1, new TransferOutCollection(Ids(transOut))[0].TransferOutUnit);
 			Assert.Equal(transOut, new TransferInCollection(Ids(transIn))[0].TransferOutID);
+			TransferIn transferIn = new TransferIn(transIn);
+			transferIn.PaEffectiveDate = new DateTime(2986, 8, 1);
+			transferIn.Save();
+			Assert.Equal(new DateTime(2986, 8, 1), new TransferIn(transIn).PaEffectiveDate);
 		}
 
 		[Fact]
