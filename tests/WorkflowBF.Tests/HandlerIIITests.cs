@@ -319,6 +319,9 @@ namespace WorkflowBF.Tests
 			Assert.Empty(VocationHandler.GetAnnualVacationList(new[] { "X" + s.Tag }).Rows);
 			Assert.Single(VocationHandler.GetAnnualVacationList(new[] { "U" + s.Tag }, "2976-03-01", "2976-03-31").Rows);
 			Assert.Empty(VocationHandler.GetAnnualVacationList(new[] { "U" + s.Tag }, "2976-04-01", "2976-04-30").Rows);
+			Run("INSERT INTO HRMS_VocationTypes (VocationTypeID, Name, IsLimited, Index_) VALUES (?, ?, 0, 2)", Guid.NewGuid(), "Sick " + s.Tag);
+			ProcessInstance sick = Leave(s, "Sick " + s.Tag, "2976-03-20", "2976-03-22", "2");
+			Handler(1).Handle(sick, sick.ProcessData, sick.Id);
 			Assert.Equal(2, VocationHandler.GetVacationDays(s.Pat, annual, new DateTime(2976, 3, 1), new DateTime(2976, 3, 31)));
 			Assert.Single(VocationConfirmHandler.GetAnnualVacationList(new[] { "U" + s.Tag }).Select("ID = '" + march.Id + "'"));
 		}
