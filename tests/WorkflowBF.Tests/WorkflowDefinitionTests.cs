@@ -530,6 +530,10 @@ namespace WorkflowBF.Tests
 			Assert.Equal(dept, WorkflowRightRange.GetProcessRange(org.Ann, org.Auditor, process));
 			Assert.Equal(company, WorkflowRightRange.GetProcessRange(org.Max, org.Manager, process));
 			Assert.Equal(2, WorkflowRightRange.GetRangesOfAll(process, org.Carl).Rows.Count);
+			Guid other = Guid.NewGuid();
+			DbUtils.RunCommand("INSERT INTO ORG_Unit (ID, Code, Name, StatusID) VALUES (?, ?, 'other', 1)", DbUtils.MakeGuidInParam("", other), DbUtils.MakeNVarCharInParam("", "X" + company, 50));
+			WorkflowRightRange.SetProcessRange(process, org.Ann, 13, new[] { org.Company.ToString(), other.ToString() });
+			Assert.Equal(2, WorkflowRightRange.GetDetailProcessRangeCode(org.Ann, process, 13).Rows.Count);
 
 			WorkflowRightRange own = new WorkflowRightRange();
 			own.ProcessID = process;
@@ -538,6 +542,9 @@ namespace WorkflowBF.Tests
 			own.Range = org.Dept;
 			own.Save();
 			Assert.Equal(dept, WorkflowRightRange.GetProcessRange(org.Max, org.Manager, process));
+			own.Range = org.Company;
+			own.Save();
+			Assert.Equal(company, WorkflowRightRange.GetProcessRange(org.Max, org.Manager, process));
 			WorkflowRightRange stored = new WorkflowRightRange(WorkflowRightRange.GetRangeByProcessAndOwner(process, org.Max).Rows[0]);
 			stored.Range = org.Company;
 			stored.SaveWithTrans();
