@@ -19,7 +19,7 @@ using static WorkflowBF.Tests.TestDb;
 namespace WorkflowBF.Tests
 {
 	/// <summary>
-	/// HR handlers III (issue 12): probation confirmation and its withdraw, onboarding, recruitment
+	/// HR handlers III: probation confirmation and its withdraw, onboarding, recruitment
 	/// hire, leave and its confirmation, the generic service. Each test puts in its own employee (Pat)
 	/// holding a post, an operator (Olga) signed in, and for each instance a process whose variables
 	/// carry the instance's form values. Effective dates lie in the 2976s, so that no other test's scheduler run

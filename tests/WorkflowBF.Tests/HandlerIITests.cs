@@ -19,7 +19,7 @@ using static WorkflowBF.Tests.TestDb;
 namespace WorkflowBF.Tests
 {
 	/// <summary>
-	/// HR handlers II (issue 11): redeployment, in to not in service and back, secondment out and back,
+	/// HR handlers II: redeployment, in to not in service and back, secondment out and back,
 	/// job-level change, and the withdraws of redeployment and job-level change. Each test puts in its
 	/// own employee (Ed) on a counted post of one unit, a second unit with the post he moves to, an
 	/// operator (Olga) signed in, and a process whose variables hold the form values. Effective dates

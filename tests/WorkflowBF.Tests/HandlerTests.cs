@@ -19,7 +19,7 @@ using static WorkflowBF.Tests.TestDb;
 namespace WorkflowBF.Tests
 {
 	/// <summary>
-	/// HR handlers I (issue 10): resignation, dismissal, retirement, re-engagement. Each test puts in
+	/// HR handlers I: resignation, dismissal, retirement, re-engagement. Each test puts in
 	/// its own employee (Ed) holding a post counted in the headcount, with an account, and an operator
 	/// (Olga) signed in; a process whose variables are the service's key data, and an instance of it
 	/// holding the form values. Effective dates lie in the 2970s, so that no other test's scheduler

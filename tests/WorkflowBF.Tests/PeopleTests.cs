@@ -18,7 +18,7 @@ using static WorkflowBF.Tests.TestDb;
 namespace WorkflowBF.Tests
 {
 	/// <summary>
-	/// People, organisation and the current user (issue 4): a small organisation put into the
+	/// People, organisation and the current user: a small organisation put into the
 	/// tables by each test, with fresh IDs.
 	///   company (IsCompany) ─ dept
 	///   Director (company, principal) ← Manager (dept, principal) ← Clerk, Auditor (dept)

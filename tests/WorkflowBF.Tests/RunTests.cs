@@ -17,7 +17,7 @@ using static WorkflowBF.Tests.TestDb;
 namespace WorkflowBF.Tests
 {
 	/// <summary>
-	/// Running processes of the in-house engine (issue 7). Each test defines its own process from XML
+	/// Running processes of the in-house engine. Each test defines its own process from XML
 	/// (as DEF2 does): Apply (start step, the applicant) → Approve (the applicant's supervisor), with a
 	/// back transition Approve → Apply, and a text variable Days. Ann holds Clerk, whose higher-up
 	/// position Manager Bob holds; Carl holds no position.
@@ -139,7 +139,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(chosen, ProcessFactory.Instance.GetProcess(draft.Id).CreateProcessInstance(chosen).Id);
 		}
 
-		// The done-when of issue 7: started, the approver's to-do, completed step by step.
+		// Started, the approver's to-do, completed step by step.
 		[Fact]
 		public void RUN2_RUN3_RUN4_RUN6_StartedProcessReachesTheSupervisorsToDoListAndEndsWhenApproved()
 		{

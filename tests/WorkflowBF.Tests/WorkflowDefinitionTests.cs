@@ -11,7 +11,7 @@ using static WorkflowBF.Tests.TestDb;
 
 namespace WorkflowBF.Tests
 {
-	/// <summary>Defining processes of the in-house engine (JOBS.md DEF1-DEF15).</summary>
+	/// <summary>Defining processes of the in-house engine.</summary>
 	public class WorkflowDefinitionTests
 	{
 		private static string Unique(string prefix)

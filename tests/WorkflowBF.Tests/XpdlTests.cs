@@ -21,7 +21,7 @@ using static WorkflowBF.Tests.TestDb;
 namespace WorkflowBF.Tests
 {
 	/// <summary>
-	/// The bridge to the XPDL engine (issue 8): definitions in t_wf_DefProcess, who may start them
+	/// The bridge to the XPDL engine: definitions in t_wf_DefProcess, who may start them
 	/// (HRMS_ServiceProcesses), starting and voiding approvals (t_wf_runobject, t_wf_runassignment),
 	/// business objects and approval records. Each test makes its own definitions with fresh ids.
 	/// </summary>
