@@ -128,7 +128,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				DbUtils.MakeGuidInParam("TypeID",typeid),
 				DbUtils.MakeInt32InParam("",sourceType),
 				DbUtils.MakeDateTimeInParam("FPAEffectiveDate", GetSynPaDate(processIns.ProcessId, data, "拟离职日期")));
-            if (sourceType == 0)
+            if (sourceType == (int)DiamissionSourceType.LZYY)
             {
                 UpdateEmpContInfo(data.GetID(posKeyData), employee.ID, false, "dimissionInNumberOwner", "dimissionOwner");
             }
@@ -296,7 +296,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             SaveUserField(pId, processIns.ProcessId, data);
             SaveRefEmpInfo(employee.ID, processIns.ProcessId, processIns.Id, data);
 
-            if (sourceType == 0)
+            if (sourceType == (int)DiamissionSourceType.LZYY)
             {
                 UpdateEmpContInfo(data.GetID(posKeyData), employee.ID, false, "dimissionInNumberOwner", "dimissionOwner");
             }
@@ -395,7 +395,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 DbUtils.MakeGuidInParam("", data.GetID(dimissionType)),
                 DbUtils.MakeInt32InParam("", sourceType),
                 DbUtils.MakeDateTimeInParam("FPAEffectiveDate", GetSynPaDate(processIns.ProcessId, data, "拟离职日期")));
-            if (sourceType == 0)
+            if (sourceType == (int)DiamissionSourceType.LZYY)
             {
                 UpdateEmpContInfo(data.GetID(posKeyData), employee.ID, false, "dimissionInNumberOwner", "dimissionOwner");
             }

@@ -50,7 +50,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 case "2260C7D0-9A6B-4905-A277-31DCAC29E4E1"://人才需求申请 - 新增 和 修改
                     //更新单据状态
                     ReqApplication reqApp = new ReqApplication(dataId);
-                    reqApp.Status = 3;
+                    reqApp.Status = (int)ReqAppStatus.Rejected;
                     reqApp.Save();
                     ReqApplication.UpdateReqPositionStatus(reqApp.ID, Convert.ToInt32(ReqAppStatus.Rejected));
                     break;
@@ -217,7 +217,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 case "2260C7D0-9A6B-4905-A277-31DCAC29E4E1"://人才需求申请 - 新增 和 修改
                     //更新单据状态
                     ReqApplication reqApp = new ReqApplication(dataId);
-                    reqApp.Status = 1;
+                    reqApp.Status = (int)ReqAppStatus.Approved;
                     reqApp.Save();
                     ReqApplication.UpdateReqPositionStatus(reqApp.ID, Convert.ToInt32(ReqAppStatus.Approved));
                     break;
