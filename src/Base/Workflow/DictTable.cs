@@ -183,10 +183,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// </summary>
         private void SynchroReport()
         {
-            DictReport abcd = new DictReport();
-            abcd.UpdateNewTable("chs", __strID, __strCategoryID, "");
-            abcd.UpdateNewTable("cht", __strID, __strCategoryID, "");
-            abcd.UpdateNewTable("en", __strID, __strCategoryID, "");
+            DictReport report = new DictReport();
+            report.UpdateNewTable("chs", __strID, __strCategoryID, "");
+            report.UpdateNewTable("cht", __strID, __strCategoryID, "");
+            report.UpdateNewTable("en", __strID, __strCategoryID, "");
         }
 
         /// <summary>
@@ -194,10 +194,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// </summary>
         private void SynchroReportDel(string tableID)
         {
-            DictReport abcd = new DictReport();
-            abcd.RemoveTable("chs", tableID, "{95181B20-B4B2-4FB7-816C-2C1454A0AB6B}", "");//在数据报表表Pub_Report中的FSourceID对应的ID都是数据报表类型下的POS处理，所以此处传一个已经固定的GUID值。
-            abcd.RemoveTable("cht", tableID, "{95181B20-B4B2-4FB7-816C-2C1454A0AB6B}", "");
-            abcd.RemoveTable("en", tableID, "{95181B20-B4B2-4FB7-816C-2C1454A0AB6B}", "");
+            DictReport report = new DictReport();
+            report.RemoveTable("chs", tableID, "{95181B20-B4B2-4FB7-816C-2C1454A0AB6B}", "");//在数据报表表Pub_Report中的FSourceID对应的ID都是数据报表类型下的POS处理，所以此处传一个已经固定的GUID值。
+            report.RemoveTable("cht", tableID, "{95181B20-B4B2-4FB7-816C-2C1454A0AB6B}", "");
+            report.RemoveTable("en", tableID, "{95181B20-B4B2-4FB7-816C-2C1454A0AB6B}", "");
         }
         
         /// <summary>

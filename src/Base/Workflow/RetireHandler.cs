@@ -657,21 +657,21 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             bool isOk = true;
             message = null;
 
-            ProcessFormKeyData paweKey = GetKeyData(processId, "同步工资生效日期");//离岗薪资同步日期
+            ProcessFormKeyData payrollSyncDateKey = GetKeyData(processId, "同步工资生效日期");//离岗薪资同步日期
             ProcessFormKeyData leaveKey = GetKeyData(processId, "离退日期"); //离岗日期
 
 
-            if (paweKey == null)
+            if (payrollSyncDateKey == null)
             {
                 isOk = true;
             }
             else
             {
-                if (string.IsNullOrEmpty(data.GetString(paweKey)))
+                if (string.IsNullOrEmpty(data.GetString(payrollSyncDateKey)))
                 {
                     isOk = true;
                 }
-                else if (DateTime.Parse(data.GetString(paweKey)) < DateTime.Parse(data.GetString(leaveKey)))
+                else if (DateTime.Parse(data.GetString(payrollSyncDateKey)) < DateTime.Parse(data.GetString(leaveKey)))
                 {
                     message = HRResource.GetResource("同步工资生效日期必须大于等于离退日期！", "009004052706");
                     isOk = false;

@@ -95,7 +95,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			int IsNoneUnitPosSetting = trans.IsNoneUnitPosSetting;
             string transOutDate = trans.TransferOutDate.ToString("yyyy-MM-dd");
             string applydate = trans.ApplicationDate.ToString("yyyy-MM-dd");
-            string potenepolady = job.StartAtTime.ToString("yyyy-MM-dd");
+            string approveDate = job.StartAtTime.ToString("yyyy-MM-dd");
 
 			Employee emp = new Employee(emID);
 			Position positionA = new Position(positionIDA);//原职位相关信息
@@ -215,7 +215,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     DbUtils.MakeNVarCharInParam("",positionA.OrganizationalUnit.Name,100),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(transOutDate)),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(applydate)),
-                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(potenepolady)),
+                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(approveDate)),
 					DbUtils.MakeGuidInParam("",transOutTypeID),
 					DbUtils.MakeInt32InParam("",1),
 					DbUtils.MakeGuidInParam("",superPosA),
@@ -249,7 +249,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     DbUtils.MakeNVarCharInParam("",positionB.OrganizationalUnit.Name,100),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(transOutDate)),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(applydate)),
-                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(potenepolady)),
+                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(approveDate)),
 					DbUtils.MakeGuidInParam("",transOutTypeID),
 					DbUtils.MakeInt32InParam("",0),
 					DbUtils.MakeGuidInParam("",superPosB),
@@ -315,7 +315,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     DbUtils.MakeNVarCharInParam("",positionA.OrganizationalUnit.Name,100),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(transOutDate)),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(applydate)),
-                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(potenepolady)),
+                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(approveDate)),
 					DbUtils.MakeGuidInParam("",transOutTypeID),
 					DbUtils.MakeInt32InParam("",1),
 					DbUtils.MakeGuidInParam("",superPosA),
@@ -348,7 +348,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                     DbUtils.MakeNVarCharInParam("",positionB.OrganizationalUnit.Name,100),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(transOutDate)),
                     DbUtils.MakeDateTimeInParam("",DateTime.Parse(applydate)),
-                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(potenepolady)),
+                    DbUtils.MakeDateTimeInParam("",DateTime.Parse(approveDate)),
 					DbUtils.MakeGuidInParam("",transOutTypeID),
 					DbUtils.MakeInt32InParam("",0),
 					DbUtils.MakeGuidInParam("",superPosB),
@@ -419,7 +419,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					DbUtils.RunCommand(sql,
 						DbUtils.MakeGuidInParam("",emID),
 						DbUtils.MakeGuidInParam("",this.trans.B_JobTitleID),
-						DbUtils.MakeDateTimeInParam("",DateTime.Parse(potenepolady)));
+						DbUtils.MakeDateTimeInParam("",DateTime.Parse(approveDate)));
 				}
 			}
 			#endregion
