@@ -269,7 +269,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     strBuilder.Append("\r\n");
                 }
-                string start,end,sch,spe;
+                string start,end,company,position;
                 start = Convert.ToDateTime(row["BeginDate"]).ToString("yyyy-MM-dd");
                 if (row["EndDate"] != DBNull.Value && row["EndDate"].ToString().Trim().Length > 0
                     && row["EndDate"].ToString().Trim() != "至今")
@@ -280,16 +280,16 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     end = currstr;
                 }
-                sch = row["CompanyName"] == DBNull.Value || row["CompanyName"].ToString().Trim().Length == 0 ? nullstr : (row["CompanyName"].ToString().Trim()).Replace("\r", "").Replace("\n", "");
-                spe = row["Position"] == DBNull.Value || row["Position"].ToString().Trim().Length == 0 ? nullstr : (row["Position"].ToString().Trim()).Replace("\r", "").Replace("\n", "");
-                strBuilder.AppendFormat("{0} {1} {2} {3}", start, end, sch, spe);
+                company = row["CompanyName"] == DBNull.Value || row["CompanyName"].ToString().Trim().Length == 0 ? nullstr : (row["CompanyName"].ToString().Trim()).Replace("\r", "").Replace("\n", "");
+                position = row["Position"] == DBNull.Value || row["Position"].ToString().Trim().Length == 0 ? nullstr : (row["Position"].ToString().Trim()).Replace("\r", "").Replace("\n", "");
+                strBuilder.AppendFormat("{0} {1} {2} {3}", start, end, company, position);
             }
             return strBuilder.ToString();
         }
         private string GetEduCourseInfo(DataTable dt)
         {
             System.Text.StringBuilder strBuilder = new System.Text.StringBuilder();
-            string start="",end="",sch="",spe="",ball="";
+            string start="",end="",school="",speciality="",diploma="";
             string nullstr = " ";
             string currstr = Kingdee.ERP.HRMS.Common.HRResource.GetResource("至今", "009004027059") + "      ";
             foreach (DataRow row in dt.Rows)
@@ -303,14 +303,14 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     end = Convert.ToDateTime(row["EndDate"]).ToString("yyyy-MM-dd");
                 }
-                sch = row["GraduateSchool"] == DBNull.Value || row["GraduateSchool"].ToString().Trim().Length == 0
+                school = row["GraduateSchool"] == DBNull.Value || row["GraduateSchool"].ToString().Trim().Length == 0
                           ? nullstr : row["GraduateSchool"].ToString().Replace("\n","").Replace("\r","");
 
-                spe = row["Speciality"] == DBNull.Value || row["Speciality"].ToString().Trim().Length == 0
+                speciality = row["Speciality"] == DBNull.Value || row["Speciality"].ToString().Trim().Length == 0
                           ? nullstr : row["Speciality"].ToString().Replace("\n", "").Replace("\r", "");
-                ball = row["Diploma"] == DBNull.Value || row["Diploma"].ToString().Trim().Length == 0
+                diploma = row["Diploma"] == DBNull.Value || row["Diploma"].ToString().Trim().Length == 0
                           ? nullstr : row["Diploma"].ToString().Replace("\n", "").Replace("\r", "");
-                strBuilder.AppendFormat("{0} {1} {2} {3} {4}\r\n", start, end, sch, spe, ball);
+                strBuilder.AppendFormat("{0} {1} {2} {3} {4}\r\n", start, end, school, speciality, diploma);
             }
             if (strBuilder.Length > 0)
             {

@@ -2088,18 +2088,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             ProcessFormKeyData instance = ProcessFormKeyData.GetInstance(variant.Id, processIns.Definition.Id);
             Guid processId = processIns.ProcessData.GetID(instance);
-            PositionCollection users = new PositionCollection();
+            PositionCollection positions = new PositionCollection();
             if (instance.DataType == DataType.Employee)
             {
                 Employee emp = Employee.GetEmployee(processId);
-                users.Add(emp.PrimaryPosition);
-                return users;
+                positions.Add(emp.PrimaryPosition);
+                return positions;
             }
             if (instance.DataType==DataType.Position)
             {
                 Position position = Position.GetPosition(processId);
-                users.Add(position);
-                return users;
+                positions.Add(position);
+                return positions;
             }
             return null;
         }

@@ -591,8 +591,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			xmlPackage.AppendChild(xmlProcesses);
 
             string attrs = @"Id|Name";
-			string vis=this.Id.ToString()+"|"+this.Name;
-			XmlElement xmlProcess=this.CreateXmlElement(xmlDoc,"WorkflowProcess",attrs,vis,null);
+			string processValues=this.Id.ToString()+"|"+this.Name;
+			XmlElement xmlProcess=this.CreateXmlElement(xmlDoc,"WorkflowProcess",attrs,processValues,null);
 			xmlProcesses.AppendChild(xmlProcess);
 
 			XmlElement xmlProcessHeader=this.CreateProcessHeader(xmlDoc);
@@ -1342,7 +1342,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			attrs="Id|Type";
             bool isStartActivity = (activity.Id.ToString() == this.StartActivity.Id.ToString());//this为受体不能修改
 			string applicationId;
-            string XOR = "APPLICATION";
+            string toolType = "APPLICATION";
 			if(isStartActivity)
 			{
 				applicationId=this.applicationIds[0];
@@ -1351,12 +1351,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				applicationId=this.applicationIds[1];
 			}
-            vals = applicationId + "|" + XOR;
-			XmlElement oorEleProperty=this.CreateXmlElement(xmlDoc,"Tool",attrs,vals,null);
+            vals = applicationId + "|" + toolType;
+			XmlElement toolElement=this.CreateXmlElement(xmlDoc,"Tool",attrs,vals,null);
 			XmlElement xmlActualParameters=this.AddActualParameters(xmlDoc,isStartActivity);
-			oorEleProperty.AppendChild(xmlActualParameters);
+			toolElement.AppendChild(xmlActualParameters);
 
-			impEle.AppendChild(oorEleProperty);
+			impEle.AppendChild(toolElement);
 			ele.AppendChild(impEle);
 
 			//创建文档头
@@ -1892,24 +1892,24 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// <returns></returns>
 		private XmlElement CreatePublicLayout(string id,string type,string transform,string display)
 		{
-			XmlElement nodeg;
+			XmlElement nodeGroup;
 			string attrs="id|onmousedown|type|style|transform";
 			string vals;
 
 			vals=id+"|node_onmousedown(evt)|"+type+"|visibility:visible;|translate"+transform;
-			nodeg=this.CreateXmlElement(layoutXml,"g",attrs,vals,null);
+			nodeGroup=this.CreateXmlElement(layoutXml,"g",attrs,vals,null);
 
-			XmlElement sjg=this.CreateXmlElement(layoutXml,"g","style","visibility:hidden;",null);
+			XmlElement hiddenBoxGroup=this.CreateXmlElement(layoutXml,"g","style","visibility:hidden;",null);
 
 			attrs="style|x|y|width|height";
 			vals="stroke:black;stroke-width:1;fill:white;opacity:0.9|-27.898|-1|81.6839|45.424";
-			sjg.AppendChild(this.CreateXmlElement(layoutXml,"rect",attrs,vals,null));
-			nodeg.AppendChild(sjg);
+			hiddenBoxGroup.AppendChild(this.CreateXmlElement(layoutXml,"rect",attrs,vals,null));
+			nodeGroup.AppendChild(hiddenBoxGroup);
 
 			attrs="x|y|style|text-anchor|startOffset";
 			vals="13|40|fill:rgb(0,0,0);font-size:14;font-family:SimSun,Arial|middle|0";
-			nodeg.AppendChild(this.CreateXmlElement(layoutXml,"text",attrs,vals,display));
-			return nodeg;
+			nodeGroup.AppendChild(this.CreateXmlElement(layoutXml,"text",attrs,vals,display));
+			return nodeGroup;
 		}
 
 		/// <summary>
