@@ -491,9 +491,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
 		public void Execute(JobEntry job)
 		{
-            RunInTransaction roolBack = new RunInTransaction();
-            roolBack.Run(new RunInTransactionWithParamsDelegate(this.SaveWithTrans), new object[] { job });
-            roolBack.Dispose();
+            RunInTransaction transaction = new RunInTransaction();
+            transaction.Run(new RunInTransactionWithParamsDelegate(this.SaveWithTrans), new object[] { job });
+            transaction.Dispose();
 		}
 		#region 私有函数
 		private void SaveWithTrans(params object[] paramsList)

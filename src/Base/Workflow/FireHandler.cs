@@ -176,10 +176,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 HistoryControl historyControl = new HistoryControl(HistoryControl.FireType, employee.ID, employee.ID);
                 historyControl.Save();
 
-                string fireCondit = employee.IDCardID;
-                if (fireCondit == null || fireCondit.Length == 0)
-                    fireCondit = employee.Passport;
-                historyControl.RecordEmp(employee.ID, fireCondit, HistoryControl.FireType, recorder.OperatorID);
+                string idNumber = employee.IDCardID;
+                if (idNumber == null || idNumber.Length == 0)
+                    idNumber = employee.Passport;
+                historyControl.RecordEmp(employee.ID, idNumber, HistoryControl.FireType, recorder.OperatorID);
             }
 
             //修改工资(现在记录在数据库中)
@@ -196,8 +196,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             }
             job1.StartTime = dtSynPaDate;
             job1.SyncType = SalarySyncType.Dimission;
-            SynchronizeSalaryAffair saff = new SynchronizeSalaryAffair();
-            saff.AddSalaryJobAfterAffair(job1);
+            SynchronizeSalaryAffair salarySync = new SynchronizeSalaryAffair();
+            salarySync.AddSalaryJobAfterAffair(job1);
         }
 
         /// <summary>

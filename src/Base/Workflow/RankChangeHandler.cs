@@ -452,8 +452,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             sSyncjob.OpType = AffairOperationType.Synchronization;
             sSyncjob.StartTime = synStartTime;
             sSyncjob.SyncType = SalarySyncType.RankChange;
-            SynchronizeSalaryAffair ba = new SynchronizeSalaryAffair();
-            ba.AddSalaryJobAfterAffair(sSyncjob);
+            SynchronizeSalaryAffair salarySync = new SynchronizeSalaryAffair();
+            salarySync.AddSalaryJobAfterAffair(sSyncjob);
             #endregion
         }
         #endregion

@@ -119,8 +119,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 job.StartTime = DateTime.Now;
                 job.SyncType = SalarySyncType.AllSync;
 
-                SynchronizeSalaryAffair sho = new SynchronizeSalaryAffair();
-                sho.AddSalaryJobAfterAffair(job);
+                SynchronizeSalaryAffair salarySync = new SynchronizeSalaryAffair();
+                salarySync.AddSalaryJobAfterAffair(job);
             }
 
             // 记录撤消日志

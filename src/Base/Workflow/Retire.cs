@@ -191,21 +191,21 @@ public class Retire {
         }
     }
 		public void SaveWithTrans() {
-      RunInTransaction RITS = new RunInTransaction();
+      RunInTransaction transaction = new RunInTransaction();
       RunInTransactionDelegate del;
 			if (_isNullInstance){
           del = new RunInTransactionDelegate(DoInsert);
         }else {
           del = new RunInTransactionDelegate(DoUpdate);
         }
-      RITS.Run(del);
-      RITS.Dispose();
+      transaction.Run(del);
+      transaction.Dispose();
     }
 		public void Delete() {
-            RunInTransaction RITS = new RunInTransaction();
+            RunInTransaction transaction = new RunInTransaction();
             RunInTransactionDelegate del = new RunInTransactionDelegate(DoDelete);
-            RITS.Run(del);
-            RITS.Dispose();
+            transaction.Run(del);
+            transaction.Dispose();
     }
 		/// <param name="fieldName">
 		/// 域名称

@@ -445,10 +445,10 @@ INSERT INTO wf_biz_inActiveServiceInfo
             DateTime payrollSyncDate = employeeChangeDate;
             if (payrollSyncKeyData != null)
             {
-                string keddata = data.GetString(payrollSyncKeyData);
-                if (!string.IsNullOrEmpty(keddata))
+                string payrollSyncDateText = data.GetString(payrollSyncKeyData);
+                if (!string.IsNullOrEmpty(payrollSyncDateText))
                 {
-                    payrollSyncDate = DateTime.Parse(keddata);
+                    payrollSyncDate = DateTime.Parse(payrollSyncDateText);
                     if (payrollSyncDate < employeeChangeDate)
                     {
                         message = HRResource.GetResource("同步工资生效日期必须大于等于生效日期！", "009004052343");
