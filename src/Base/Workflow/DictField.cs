@@ -102,63 +102,63 @@ public class DictField
 	public void Insert()
 	{
 		string lStrSql;			
-		string s1, s2, s3;
-		Guid l_G1, l_G2, l_G3;			
+		string nameCht, nameEn, allowNull;
+		Guid refFieldId, refShowFieldId, tableId;			
 		
-		Guid l_G;			
-		l_G = Guid.NewGuid();
-		ID = l_G.ToString();
+		Guid fieldId;			
+		fieldId = Guid.NewGuid();
+		ID = fieldId.ToString();
 
-		s1 = _strName_CHT;
-		s2 = _strName_EN;
+		nameCht = _strName_CHT;
+		nameEn = _strName_EN;
 		//如果name = '唯一标识'，表示员工档案的唯一标识字段，专门处理，不受改了关联表的中英文名字的支持
 		if (__strName.Trim() == "唯一标识")
 		{
-			s1 = "唯一標識";
-			s2 = "Unique ID";
+			nameCht = "唯一標識";
+			nameEn = "Unique ID";
 		}
 		
 		if (__strReferenceID == null || __strReferenceID == "")
 		{
-			l_G1 = Guid.Empty;
+			refFieldId = Guid.Empty;
 		}
 		else
 		{
-			l_G1 = new Guid(__strReferenceID);
+			refFieldId = new Guid(__strReferenceID);
 		}
 
 		if (__strReferenceShowID == null || __strReferenceShowID == "")
 		{
-			l_G2 = Guid.Empty;
+			refShowFieldId = Guid.Empty;
 		}
 		else
 		{
-			l_G2 = new Guid(__strReferenceShowID);
+			refShowFieldId = new Guid(__strReferenceShowID);
 		}
 
 		if (__strTableID == null || __strTableID == "")
 		{
-			l_G3 = Guid.Empty;
+			tableId = Guid.Empty;
 		}
 		else
 		{
-			l_G3 = new Guid(__strTableID);
+			tableId = new Guid(__strTableID);
 		}
 
-		s3 = (this.__blnAllowNull) ? "1" : "0";
+		allowNull = (this.__blnAllowNull) ? "1" : "0";
 		
-		lStrSql = @"INSERT HRMS_Fields(ID,Name,Name_CHT,Name_EN,sys_field_name_,DataType,DataLength,TableID,RefFieldID,RefShowFieldID,AllowNull,InputType,Remark,Built_in,FWeiSu,IsLocked,ImpPaDisPlay) VALUES(?,?,?,?,?,?,?,?,?,?,'" + s3 + @"',?,?,1,?,1,0)";
+		lStrSql = @"INSERT HRMS_Fields(ID,Name,Name_CHT,Name_EN,sys_field_name_,DataType,DataLength,TableID,RefFieldID,RefShowFieldID,AllowNull,InputType,Remark,Built_in,FWeiSu,IsLocked,ImpPaDisPlay) VALUES(?,?,?,?,?,?,?,?,?,?,'" + allowNull + @"',?,?,1,?,1,0)";
 		
-		DbUtils.RunCommand(lStrSql, DbUtils.MakeGuidInParam("", l_G),
+		DbUtils.RunCommand(lStrSql, DbUtils.MakeGuidInParam("", fieldId),
 			DbUtils.MakeNVarCharInParam("", __strName, 50),
-			DbUtils.MakeNVarCharInParam("", s1, 100),
-			DbUtils.MakeNVarCharInParam("", s2, 100),
+			DbUtils.MakeNVarCharInParam("", nameCht, 100),
+			DbUtils.MakeNVarCharInParam("", nameEn, 100),
 			DbUtils.MakeNVarCharInParam("", __strSystemName, 50),
 			DbUtils.MakeNVarCharInParam("", __strDataType, 50),
 			DbUtils.MakeInt32InParam("", __lngDataLength),
-			DbUtils.MakeGuidInParam("", l_G3),
-			DbUtils.MakeGuidInParam("", l_G1),
-			DbUtils.MakeGuidInParam("", l_G2),
+			DbUtils.MakeGuidInParam("", tableId),
+			DbUtils.MakeGuidInParam("", refFieldId),
+			DbUtils.MakeGuidInParam("", refShowFieldId),
 			DbUtils.MakeNVarCharInParam("", __strInputType, 50),
 			DbUtils.MakeNVarCharInParam("", __strRemark, 500),
 			DbUtils.MakeInt32InParam("", __lngScalor));

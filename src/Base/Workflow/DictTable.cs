@@ -736,22 +736,22 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         private int GetMaxValidTableSeq(OleDbConnection cn)
         {
             int RetValue;
-            int grabSeek;
-            int MaxNumOfSeek1, MaxNumOfSeek2;
-            MaxNumOfSeek1 = GetMaxSeq(cn, "sys_table_name", "HRMS_UserTable_", "HRMS_Tables", false, "");
-            MaxNumOfSeek2 = GetMaxSeq(cn, "name", "HRMS_UserTable_", "sysobjects", true, "");
+            int maxTableDescriptionSeq;
+            int maxHrmsTablesSeq, maxSysObjectsSeq;
+            maxHrmsTablesSeq = GetMaxSeq(cn, "sys_table_name", "HRMS_UserTable_", "HRMS_Tables", false, "");
+            maxSysObjectsSeq = GetMaxSeq(cn, "name", "HRMS_UserTable_", "sysobjects", true, "");
             //--前面的序号如果已经改变了的时候，仍然可以保证以前使用过的序号不被覆盖
             //--(引入放荡数据库的表后，可能会出表名不尽规范，从而导致修改工资表时出问题)
             //--如果修改了表名，在导入历史料据时将会出现表名不匹配的问题
 			//--放荡表名称
-			grabSeek = GetMaxSeq(cn, "FTableName", "HRMS_UserTable_", "t_tableDescription", false, "");
+			maxTableDescriptionSeq = GetMaxSeq(cn, "FTableName", "HRMS_UserTable_", "t_tableDescription", false, "");
             //----对于自定义表与离线数据库表来说，这个名字被选定就不能再修改
-            if (MaxNumOfSeek1 > MaxNumOfSeek2)
-                RetValue = MaxNumOfSeek1;
+            if (maxHrmsTablesSeq > maxSysObjectsSeq)
+                RetValue = maxHrmsTablesSeq;
             else
-                RetValue = MaxNumOfSeek2;
+                RetValue = maxSysObjectsSeq;
 			//----再比较放荡表与通常自定义表的名称1
-			if(RetValue<grabSeek) RetValue = grabSeek;
+			if(RetValue<maxTableDescriptionSeq) RetValue = maxTableDescriptionSeq;
             return RetValue;
         }
 
