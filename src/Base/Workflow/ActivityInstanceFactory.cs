@@ -599,13 +599,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		/// </summary>
 		public void RemoveTransition(string transitionids)
 		{
-			string str=transitionids;
-			string[] sic;
-			int intg;
-			sic=str.Split(',');
-			for(intg=0;intg<sic.Length;intg++)
+			string[] ids;
+			int i;
+			ids=transitionids.Split(',');
+			for(i=0;i<ids.Length;i++)
 			{
-				RemoveTransition(new System.Guid(sic[intg]));
+				RemoveTransition(new System.Guid(ids[i]));
 			}
 		}
 

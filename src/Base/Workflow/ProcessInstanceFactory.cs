@@ -496,12 +496,12 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				strs[1]="Order by d.CreationTime desc";
 			}
 
-			string srtTmp=String.Format(sqlString,
+			string sql=String.Format(sqlString,
 				bizTable,instDataTableName,HandleCondition(strs[0]),strs[1]);
 
 
 			DataTable dataTable;
-			DbUtils.RunSelectCommand(srtTmp, Isolation.None, out dataTable, DbUtils.MakeGuidInParam("ServiceID", serviceId));
+			DbUtils.RunSelectCommand(sql, Isolation.None, out dataTable, DbUtils.MakeGuidInParam("ServiceID", serviceId));
 			return dataTable;
 		}
 
@@ -615,11 +615,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
 		private string HandleCondition(string condition)
 		{
-			return HandleCondition3(HandleCondition2(condition));
+			return ReplaceDisagreeTokens(ReplaceAgreeTokens(condition));
 		}
 
 		//找出@agree#格式的实体，转成SQL语句
-		private string HandleCondition2(string condition)
+		private string ReplaceAgreeTokens(string condition)
 		{
 			int iFrom=condition.IndexOf("@agree#");
 			if(iFrom==-1)
@@ -638,9 +638,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				if(iLast>-1)
 				{
 					if(operat.IndexOf("=")>-1 || (operat.IndexOf("like")>-1 && operat.IndexOf("not like")<=-1))
-						return condition.Substring(0,iFrom)+ " ( a.FState = 'closed.completed' and h.id is not null)" + HandleCondition2(backS.Substring(iLast+1,backS.Length-iLast-1));
+						return condition.Substring(0,iFrom)+ " ( a.FState = 'closed.completed' and h.id is not null)" + ReplaceAgreeTokens(backS.Substring(iLast+1,backS.Length-iLast-1));
 					else
-						return condition.Substring(0,iFrom)+ " ( a.FState<> 'closed.completed' or h.id is null)" + HandleCondition2(backS.Substring(iLast+1,backS.Length-iLast-1));
+						return condition.Substring(0,iFrom)+ " ( a.FState<> 'closed.completed' or h.id is null)" + ReplaceAgreeTokens(backS.Substring(iLast+1,backS.Length-iLast-1));
 				}
 				else
 					return condition;
@@ -650,7 +650,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		}
 
 		//找出@disagree#格式的实体，转成SQL语句
-		private string HandleCondition3(string condition)
+		private string ReplaceDisagreeTokens(string condition)
 		{
 			int iFrom=condition.IndexOf("@disagree#");
 			if(iFrom==-1)
@@ -669,9 +669,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				if(iLast>-1)
 				{
 					if(operat.IndexOf("=")>-1 || (operat.IndexOf("like")>-1 && operat.IndexOf("not like")<=-1))
-						return condition.Substring(0,iFrom)+ " ( a.FState = 'closed.completed' and h.id is null)" + HandleCondition3(backS.Substring(iLast+1,backS.Length-iLast-1));
+						return condition.Substring(0,iFrom)+ " ( a.FState = 'closed.completed' and h.id is null)" + ReplaceDisagreeTokens(backS.Substring(iLast+1,backS.Length-iLast-1));
 					else
-						return condition.Substring(0,iFrom)+ " ( a.FState<> 'closed.completed' or h.id is not null )" + HandleCondition3(backS.Substring(iLast+1,backS.Length-iLast-1));
+						return condition.Substring(0,iFrom)+ " ( a.FState<> 'closed.completed' or h.id is not null )" + ReplaceDisagreeTokens(backS.Substring(iLast+1,backS.Length-iLast-1));
 				}
 				else
 					return condition;
