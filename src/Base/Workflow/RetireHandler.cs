@@ -804,7 +804,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// <returns></returns>
         private string MakeJobEntryArgs(IProcessData data, Guid processId, Guid id)
         {
-            object[] pka = {
+            object[] argParts = {
 					data.GetID(ProcessFormKeyData.GetInstance(processId, "离退休人员")).ToString(),",", //待离退休人员ID
 								CurrentUser.ID,",", //操作人员ID
                             data.GetID(ProcessFormKeyData.GetInstance(processId, "离退休后管理部门")).ToString(),",",//离退休后管理部门
@@ -814,7 +814,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 							CurrentLanguage//启动作业调度的员工当前语言
 						};
 
-            return string.Concat(pka);
+            return string.Concat(argParts);
         }
 
 
@@ -835,7 +835,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// <returns></returns>
         private string MakeJobEntryArgs(IProcessData data, Guid processid, string userAccount, Guid id)
         {
-            object[] pka = {
+            object[] argParts = {
 					data.GetID(ProcessFormKeyData.GetInstance(processid, "离退休人员")).ToString(),",", //待离退休人员ID
 								GUIUser(userAccount).ID,",", //操作人员ID
                                 data.GetID(ProcessFormKeyData.GetInstance(processid, "离退休后管理部门")).ToString(),",",//离退休后管理部门
@@ -845,7 +845,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 							CurrentLanguage//启动作业调度的员工当前语言
 						};
 
-            return string.Concat(pka);
+            return string.Concat(argParts);
         }
 
         private string GetStringFromArgs(string argsString, string argName)

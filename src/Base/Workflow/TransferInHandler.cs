@@ -302,7 +302,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             Workflow.Process process = processIns.Definition;
             //取得关键数据
             ProcessFormKeyData keyData = GetKeyData(process, "借调对象");
-            ProcessFormKeyData jsoKeyData = GetKeyData(process, "借调调出ID");
+            ProcessFormKeyData transferOutIdKeyData = GetKeyData(process, "借调调出ID");
             ProcessFormKeyData PositionKeyData = GetKeyData(process, "借调后调回的职位");
             ProcessFormKeyData zhichengKeyData = GetKeyData(process, "借调后调回的职称");
             ProcessFormKeyData zhijiKeyData = GetKeyData(process, "借调后调回的职级");
@@ -349,7 +349,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             sql = String.Format(sql, transferInDate);
             DbUtils.RunCommand(sql,
                 DbUtils.MakeGuidInParam("Id", newid),
-                DbUtils.MakeGuidInParam("", data.GetID(jsoKeyData)),
+                DbUtils.MakeGuidInParam("", data.GetID(transferOutIdKeyData)),
                 DbUtils.MakeGuidInParam("em_id", data.GetID(keyData)),
                 DbUtils.MakeNVarCharInParam("EmplyeeName", data.GetString(keyData), 50),
                 DbUtils.MakeGuidInParam("", org==null?Guid.Empty:org.ID),
@@ -478,7 +478,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             //取得关键数据
             ProcessFormKeyData keyData = GetKeyData(processIns.ProcessId, "借调对象");
-            ProcessFormKeyData jsoKeyData = GetKeyData(processIns.ProcessId, "借调调出ID");
+            ProcessFormKeyData transferOutIdKeyData = GetKeyData(processIns.ProcessId, "借调调出ID");
             ProcessFormKeyData PositionKeyData = GetKeyData(processIns.ProcessId, "借调后调回的职位");
             ProcessFormKeyData zhichengKeyData = GetKeyData(processIns.ProcessId, "借调后调回的职称");
             ProcessFormKeyData zhijiKeyData = GetKeyData(processIns.ProcessId, "借调后调回的职级");
@@ -529,7 +529,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
             DbUtils.RunCommand(sql,
                 DbUtils.MakeGuidInParam("Id", pId),
-                DbUtils.MakeGuidInParam("", data.GetID(jsoKeyData)),
+                DbUtils.MakeGuidInParam("", data.GetID(transferOutIdKeyData)),
                 DbUtils.MakeGuidInParam("em_id", data.GetID(keyData)),
                 DbUtils.MakeNVarCharInParam("EmplyeeName", data.GetString(keyData), 50),
                 DbUtils.MakeGuidInParam("", org == null ? Guid.Empty : org.ID),

@@ -190,19 +190,19 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					}
 				}
 			}
-			string text = "";
+			string codes = "";
 			if (dataTable != null)
 			{
 				foreach (DataRow dataRow in dataTable.Rows)
 				{
-					if (text != "")
+					if (codes != "")
 					{
-						text += ",";
+						codes += ",";
 					}
-					text += dataRow["CODE"].ToString();
+					codes += dataRow["CODE"].ToString();
 				}
 			}
-			return text;
+			return codes;
 		}
 		public static DataTable GetDetailProcessRangeCode(Guid paraID, Guid processID, int ownerType)
 		{
@@ -230,38 +230,38 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			{
 				return;
 			}
-			string text = "";
-			string text2 = "";
+			string sql = "";
+			string quotedUnitIds = "";
 			for (int i = 0; i < units.Length; i++)
 			{
 				string unit = units[i] == null ? null : units[i].Replace("'", "''");
 				if (i == 0)
 				{
-					text2 = "'" + unit + "'";
+					quotedUnitIds = "'" + unit + "'";
 				}
 				else
 				{
-					text2 = text2 + ",'" + unit + "'";
+					quotedUnitIds = quotedUnitIds + ",'" + unit + "'";
 				}
 			}
-			System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-			if (text2 != "''")
+			System.Collections.ArrayList unitCodes = new System.Collections.ArrayList();
+			if (quotedUnitIds != "''")
 			{
-				text = "Select ID,Code From ORG_Unit Where StatusID = 1 And ID In (" + text2 + ")";
+				sql = "Select ID,Code From ORG_Unit Where StatusID = 1 And ID In (" + quotedUnitIds + ")";
 				DataTable dataTable;
-				DbUtils.RunSelectCommand(text, out dataTable);
+				DbUtils.RunSelectCommand(sql, out dataTable);
 				foreach (DataRow dataRow in dataTable.Rows)
 				{
-					arrayList.Add(dataRow["Code"].ToString());
+					unitCodes.Add(dataRow["Code"].ToString());
 				}
 			}
-			for (int i = 0; i < arrayList.Count; i++)
+			for (int i = 0; i < unitCodes.Count; i++)
 			{
-				for (int j = 0; j < arrayList.Count; j++)
+				for (int j = 0; j < unitCodes.Count; j++)
 				{
-					if (arrayList[j].ToString().IndexOf(arrayList[i].ToString(), 0) == 0 && arrayList[j].ToString() != arrayList[i].ToString())
+					if (unitCodes[j].ToString().IndexOf(unitCodes[i].ToString(), 0) == 0 && unitCodes[j].ToString() != unitCodes[i].ToString())
 					{
-						arrayList.Remove(arrayList[j]);
+						unitCodes.Remove(unitCodes[j]);
 						if (j <= i)
 						{
 							i--;
@@ -270,20 +270,20 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 					}
 				}
 			}
-			string text3 = "null";
-			for (int i = 0; i < arrayList.Count; i++)
+			string quotedCodes = "null";
+			for (int i = 0; i < unitCodes.Count; i++)
 			{
-				string code = arrayList[i].ToString().Replace("'", "''");
+				string code = unitCodes[i].ToString().Replace("'", "''");
 				if (i == 0)
 				{
-					text3 = "'" + code + "'";
+					quotedCodes = "'" + code + "'";
 				}
 				else
 				{
-					text3 = text3 + ",'" + code + "'";
+					quotedCodes = quotedCodes + ",'" + code + "'";
 				}
 			}
-			WorkflowRightRangeDB.Instance.SetProcessRange(processID, ownerID, ownerType, text3);
+			WorkflowRightRangeDB.Instance.SetProcessRange(processID, ownerID, ownerType, quotedCodes);
 		}
 		public static DataTable GetRangeByProcessAndOwner(Guid processID, Guid ownerID)
 		{

@@ -243,8 +243,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 case "1C879F98-047A-4F52-9169-A2735DDE5EE6"://培训通知
                     //更新单据状态
                     RunInTransaction trans = new RunInTransaction();
-                    RunInTransactionWithParamsDelegate trpm = new RunInTransactionWithParamsDelegate(DoTrainActivityApp);
-                    trans.Run(trpm,dataId);
+                    RunInTransactionWithParamsDelegate doTrainActivityApp = new RunInTransactionWithParamsDelegate(DoTrainActivityApp);
+                    trans.Run(doTrainActivityApp,dataId);
                     break;
 
                 case "CC23E83E-4E41-42B1-82BA-4C113949D92E"://培训计划
