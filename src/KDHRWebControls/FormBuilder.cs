@@ -522,7 +522,7 @@ namespace Kingdee.ERP.HRMS.KDHRWebControls
 				}
 				string inputValue = data.GetString(item);
 				checkFormItemValue(item,ref inputValue);
-				data.SetValue(item,(object)inputValue);
+				data.SetValue(item,inputValue);
 			}
 			return true;
 		}
@@ -671,7 +671,7 @@ namespace Kingdee.ERP.HRMS.KDHRWebControls
 				{
 					bodyControl = conc;
 					//去掉body的ViewState
-					((HtmlContainerControl)conc).EnableViewState = false;	
+					conc.EnableViewState = false;	
 				}
 				Controls.Add(child);
 			}

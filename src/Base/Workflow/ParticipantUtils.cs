@@ -1041,7 +1041,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             {
                 PositionCollection positions3 = new PositionCollection();
                 OrganizationalUnit unit = OrganizationalUnit.GetOrganizationalUnit(participant.ParticipantId);
-                positions3.Add((Position)unit.PrincipalPosition);
+                positions3.Add(unit.PrincipalPosition);
                 return positions3;
             }
             if (participant.Type == ParticipantType.Relation)
@@ -1316,7 +1316,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     PositionCollection refPositions = new PositionCollection();
                     OrganizationalUnit unit = OrganizationalUnit.GetOrganizationalUnit(participant.ParticipantId);
-                    refPositions.Add((Position)unit.PrincipalPosition);
+                    refPositions.Add(unit.PrincipalPosition);
                     return refPositions;
                 }
                 else
@@ -1463,7 +1463,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     PositionCollection refPositions = new PositionCollection();
                     OrganizationalUnit unit = OrganizationalUnit.GetOrganizationalUnit(participant.ParticipantId);
-                    refPositions.Add((Position)unit.PrincipalPosition);
+                    refPositions.Add(unit.PrincipalPosition);
                     return refPositions;
                 }
                 else
@@ -1673,7 +1673,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     PositionCollection refPositions = new PositionCollection();
                     OrganizationalUnit unit = OrganizationalUnit.GetOrganizationalUnit(participant.ParticipantId);
-                    refPositions.Add((Position)unit.PrincipalPosition);
+                    refPositions.Add(unit.PrincipalPosition);
                     return refPositions;
                 }
                 else

@@ -718,7 +718,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             DataRow newRow = dataTable.NewRow();
             this.CopyTo(newRow);
             dataTable.Rows.Add(newRow);
-            TransferOutDB.Instance.Save((DataTable)dataTable);
+            TransferOutDB.Instance.Save(dataTable);
             _valueCache = newRow;
             _isNullInstance = false;
         }
@@ -729,7 +729,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         private void DoUpdate()
         {
             this.CopyTo(_valueCache);
-            TransferOutDB.Instance.Save((DataTable)_valueCache.Table);
+            TransferOutDB.Instance.Save(_valueCache.Table);
         }
         /// <summary>
         /// 从数据库中删除该实体
