@@ -181,11 +181,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 {
                     if (readOnly) //根据控件类型设置只读属性。
                     {
-                        if ((object)control is System.Web.UI.HtmlControls.HtmlInputControl)
-                            ((HtmlInputControl)(object)control).Attributes.Add("readonly", "readonly");
-                        else if ((object)control is System.Web.UI.HtmlControls.HtmlSelect)
+                        if (control is System.Web.UI.HtmlControls.HtmlInputControl)
+                            ((HtmlInputControl)control).Attributes.Add("readonly", "readonly");
+                        else if (control is System.Web.UI.HtmlControls.HtmlSelect)
                         {
-                            HtmlSelect combo = (HtmlSelect)(object)control;
+                            HtmlSelect combo = (HtmlSelect)control;
                             combo.Disabled = true;
                         }
                     }
@@ -198,11 +198,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
                     if (GetQueryString(control, "Mode") != null && GetQueryString(control, "Mode") == "read")
                     {
-                        if ((object)control is System.Web.UI.HtmlControls.HtmlInputControl)
-                            ((HtmlInputControl)(object)control).Value = data.GetString(item);
-                        else if ((object)control is System.Web.UI.HtmlControls.HtmlSelect)
+                        if (control is System.Web.UI.HtmlControls.HtmlInputControl)
+                            ((HtmlInputControl)control).Value = data.GetString(item);
+                        else if (control is System.Web.UI.HtmlControls.HtmlSelect)
                         {
-                            HtmlSelect combo = (HtmlSelect)(object)control;
+                            HtmlSelect combo = (HtmlSelect)control;
                             string value = data.GetString(item).Trim();
                             for (int k = 0; k < combo.Items.Count; k++)
                             {
@@ -215,9 +215,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
                             }
                         }
-                        else if ((object)control is System.Web.UI.HtmlControls.HtmlTextArea)
+                        else if (control is System.Web.UI.HtmlControls.HtmlTextArea)
                         {
-                            ((HtmlTextArea)(object)control).Value = data.GetString(item);
+                            ((HtmlTextArea)control).Value = data.GetString(item);
                         }
                         if (IsNeedHidden)
                         {
@@ -239,11 +239,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                             }
                             else if (data != null && data.HasInputValue(item))
                             {
-                                if ((object)control is System.Web.UI.HtmlControls.HtmlInputControl)
-                                    ((HtmlInputControl)(object)control).Value = data.GetString(item);
-                                else if ((object)control is System.Web.UI.HtmlControls.HtmlSelect)
+                                if (control is System.Web.UI.HtmlControls.HtmlInputControl)
+                                    ((HtmlInputControl)control).Value = data.GetString(item);
+                                else if (control is System.Web.UI.HtmlControls.HtmlSelect)
                                 {
-                                    HtmlSelect combo = (HtmlSelect)(object)control;
+                                    HtmlSelect combo = (HtmlSelect)control;
                                     string value = data.GetString(item).Trim();
                                     for (int k = 0; k < combo.Items.Count; k++)
                                     {
@@ -256,9 +256,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
                                     }
                                 }
-                                else if ((object)control is System.Web.UI.HtmlControls.HtmlTextArea)
+                                else if (control is System.Web.UI.HtmlControls.HtmlTextArea)
                                 {
-                                    ((HtmlTextArea)(object)control).Value = data.GetString(item);
+                                    ((HtmlTextArea)control).Value = data.GetString(item);
                                 }
                                 if (IsNeedHidden)
                                 {
@@ -280,11 +280,11 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                                 {
                                     if (data.HasInputValue(item))
                                     {
-                                        if ((object)control is System.Web.UI.HtmlControls.HtmlInputControl)
-                                            ((HtmlInputControl)(object)control).Value = data.GetString(item);
-                                        else if ((object)control is System.Web.UI.HtmlControls.HtmlSelect)
+                                        if (control is System.Web.UI.HtmlControls.HtmlInputControl)
+                                            ((HtmlInputControl)control).Value = data.GetString(item);
+                                        else if (control is System.Web.UI.HtmlControls.HtmlSelect)
                                         {
-                                            HtmlSelect combo = (HtmlSelect)(object)control;
+                                            HtmlSelect combo = (HtmlSelect)control;
                                             string value = data.GetString(item).Trim();
                                             for (int k = 0; k < combo.Items.Count; k++)
                                             {
@@ -297,9 +297,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
                                             }
                                         }
-                                        else if ((object)control is System.Web.UI.HtmlControls.HtmlTextArea)
+                                        else if (control is System.Web.UI.HtmlControls.HtmlTextArea)
                                         {
-                                            ((HtmlTextArea)(object)control).Value = data.GetString(item);
+                                            ((HtmlTextArea)control).Value = data.GetString(item);
                                         }
                                         if (IsNeedHidden)
                                         {
@@ -351,7 +351,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
         public override object GetRefData(FormItem item, ProcessFormData data)
         {
-            if ((object)position == null)
+            if (position == null)
             {
                 object RefUser = GetRefRootObject(item, data);
                 if (RefUser != null)
@@ -392,7 +392,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             Position position = (Position)GetRefData(item, data);
             hiddenId.Value = position.ID.ToString();
-            ((HtmlInputControl)(object)htmlControl).Value = position.Name;
+            ((HtmlInputControl)htmlControl).Value = position.Name;
 
         }
     }
@@ -461,7 +461,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
         protected override void PutData(FormItem item, ProcessFormData data, Control htmlControl, HtmlInputHidden hiddenId)
         {
-            ((HtmlInputControl)(object)htmlControl).Value = this.GetRefDataName(item, data);
+            ((HtmlInputControl)htmlControl).Value = this.GetRefDataName(item, data);
         }
     }
    }
