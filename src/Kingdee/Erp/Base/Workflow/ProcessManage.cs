@@ -864,7 +864,7 @@ public class ProcessManage
             ModifyFirstNodeInfo(xmlDoc, newServiceId, strNewProcessId, wfInfo["CultureName"].ToString());
         }
 
-        return strNewProcessId.ToString();
+        return strNewProcessId;
     }
 
     public string CopyWFDef(Hashtable wfInfo, out XmlDocument xmlDoc)
