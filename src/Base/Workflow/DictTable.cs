@@ -555,7 +555,6 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             Guid objGuid = Guid.NewGuid();
             ID = objGuid.ToString();
             string strSql = "INSERT HRMS_Tables(ID,Name,Name_CHT,Name_EN,sys_table_name,Description,Built_in,PrimaryKeyID,IsView,IsAllowAddNew,IsAllowEditField,IsEditOption,ViewStatus,IsLocked,TableType) VALUES (?,?,?,?,?,?,1,?,0,0,0,0,0,1,2)";
-            string strSql1 = strSql;
             IDbDataParameter[] prmd = new IDbDataParameter[7];
             prmd[0] = DbUtils.MakeGuidInParam("", objGuid);
             prmd[1] = DbUtils.MakeNVarCharInParam("", __strName, 50);
@@ -564,19 +563,18 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             prmd[4] = DbUtils.MakeNVarCharInParam("", __strSystemName, 50);
             prmd[5] = DbUtils.MakeNVarCharInParam("", __strName, 500);
             prmd[6] = DbUtils.MakeGuidInParam("", Guid.Empty);
-            DbUtils.RunCommand(strSql1, prmd);
+            DbUtils.RunCommand(strSql, prmd);
             if (__strCategoryID == null || __strCategoryID == "")
             {
                 throw new Exception("__strCategoryID is null!");
             }
 
             strSql = "INSERT HRMS_TableCategoryMembers(TableID,CategoryID) VALUES (?,?)";
-            string strSql2 = strSql;
             IDbDataParameter[] prmd2 = new IDbDataParameter[]{
 									DbUtils.MakeGuidInParam("",objGuid),
 									DbUtils.MakeGuidInParam("",new Guid(__strCategoryID))
 								};
-            DbUtils.RunCommand(strSql2, prmd2);
+            DbUtils.RunCommand(strSql, prmd2);
         }
 
         /// <summary>
@@ -644,8 +642,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         /// <returns>New Table Name</returns>
         private string GetNewTableName()
         {
-            string RetValue = "HRMS_UserTable_" + GetMaxValidTableSeq(__adoConn);
-            return RetValue;
+            return "HRMS_UserTable_" + GetMaxValidTableSeq(__adoConn);
         }
 
         /// <summary>
@@ -668,8 +665,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
                 MaxNum = MaxNumInSQLSystable;
             if (MaxNum < MaxNumOfSeek)
                 MaxNum = MaxNumOfSeek;
-            string RetValue = "HRMS_UserField_" + MaxNum;
-            return RetValue;
+            return "HRMS_UserField_" + MaxNum;
         }
 
         /// <summary>
@@ -765,11 +761,10 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             string strSql;
             DataTable dtbResult;
             strSql = "SELECT ID FROM HRMS_Tables WHERE sys_table_name =?";
-            string strSql1 = strSql;
             IDbDataParameter[] prmd = new IDbDataParameter[]{
 									DbUtils.MakeNVarCharInParam("",__strSystemName,50)
 								};
-            DbUtils.RunSelectCommand(strSql1, out dtbResult, prmd);
+            DbUtils.RunSelectCommand(strSql, out dtbResult, prmd);
             if (dtbResult.Rows.Count > 0)
             {
                 RetValue = dtbResult.Rows[0]["ID"].ToString();
@@ -830,9 +825,8 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 									DbUtils.MakeNVarCharInParam("",tableName,50)
 								};
             }
-            string strSql1 = strSql;
             DataTable dtbResult;
-            DbUtils.RunSelectCommand(strSql1, out dtbResult, prmd);
+            DbUtils.RunSelectCommand(strSql, out dtbResult, prmd);
             if (dtbResult.Rows.Count > 0)
             {
                 RetValue = (int.Parse(dtbResult.Rows[0][0].ToString()) > 0);

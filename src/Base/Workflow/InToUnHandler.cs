@@ -342,8 +342,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
         public override void Handle(ProcessInstance processIns, IProcessData data, Guid pId)
         {
-            Guid id = pId;
-            SimpleSchedulerService.Instance.AddJob(GetJobEntry(processIns, id));
+            SimpleSchedulerService.Instance.AddJob(GetJobEntry(processIns, pId));
             this.DeleteBusinissData(processIns.Id);
             ProcessFormKeyData empKeyData = this.GetKeyData(processIns.ProcessId, "不在职对象");
             ProcessFormKeyData positionKeyData = this.GetKeyData(processIns.ProcessId, "职位");
@@ -387,7 +386,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             SpecialCategory category = title == null ? null : title.Category;
 
             DbUtils.RunCommand(sql,
-                            DbUtils.MakeGuidInParam("Id", id),
+                            DbUtils.MakeGuidInParam("Id", pId),
                             DbUtils.MakeGuidInParam("EmplyeeID", data.GetID(empKeyData)),
                             DbUtils.MakeNVarCharInParam("EmplyeeName", data.GetString(empKeyData), 50),
                             DbUtils.MakeGuidInParam("PositionID", data.GetID(positionKeyData)),

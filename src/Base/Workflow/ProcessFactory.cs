@@ -137,10 +137,9 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 				";
             DbInfo db = new DbInfo();
             // The scalar result is unboxed straight to int.
-            int ss = (int)db.RunScalarCommand(
+            return (int)db.RunScalarCommand(
                 sqlText,
                 DbUtils.MakeGuidInParam("ProcessId", procId));
-            return ss;
         }
 
         public Process CreateProcess(Package package

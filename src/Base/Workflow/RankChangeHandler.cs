@@ -563,8 +563,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
         {
             IProcessData data = processIns.ProcessData;
             DateTime runTime = DateTime.Parse(data.GetString(ProcessFormKeyData.GetInstance(processIns.ProcessId, "生效日期")));
-            JobEntry jobEntry = new JobEntry(runTime, this.GetType(), MakeJobEntryArgs(data, processIns.ProcessId, workid));
-            return jobEntry;
+            return new JobEntry(runTime, this.GetType(), MakeJobEntryArgs(data, processIns.ProcessId, workid));
         }
         
          /// <summary>

@@ -202,8 +202,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		public override DataTable GetEmpLastRecord(Guid em_id)
 		{
 			// Always returns a table with no columns and no rows.
-			DataTable dt = new System.Data.DataTable();
-			return dt;
+			return new System.Data.DataTable();
 		}
 
 		private void RecordWithdrawLog()
