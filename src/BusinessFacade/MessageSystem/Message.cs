@@ -14,32 +14,32 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.MessageSystem
         /// Keeps a workflow message (id, receiver user, sender user or Guid.Empty, subject, text)
         /// for the receiver. The flag is not kept (its one caller passes true).
         /// </summary>
-        public static void InsertWorkflowCommonMessage(Guid guid1, Guid guid2, Guid empty, string subject, string messageInfo, bool v)
+        public static void InsertWorkflowCommonMessage(Guid id, Guid receiverId, Guid senderId, string subject, string messageInfo, bool v)
         {
-            Insert(guid1, guid2, empty, subject, messageInfo, "message", null, Guid.Empty);
+            Insert(id, receiverId, senderId, subject, messageInfo, "message", null, Guid.Empty);
         }
 
         /// <summary>One message to each of the users.</summary>
-        public static void SendMessages(UserCollection participants, System.Guid iD, string subject, string messageBody)
+        public static void SendMessages(UserCollection participants, System.Guid senderId, string subject, string messageBody)
         {
             foreach (User user in participants)
             {
-                SendMessageForSingle(user.ID, iD, subject, messageBody);
+                SendMessageForSingle(user.ID, senderId, subject, messageBody);
             }
         }
 
         /// <summary>One task to each of the users: url is the page that handles it, id the object it is about.</summary>
-        public static void SendTasks(UserCollection participants, System.Guid iD, string subject, string messageBody, string v, Guid id)
+        public static void SendTasks(UserCollection participants, System.Guid senderId, string subject, string messageBody, string url, Guid sourceId)
         {
             foreach (User user in participants)
             {
-                SendTaskForSingle(user.ID, iD, subject, messageBody, v, id);
+                SendTaskForSingle(user.ID, senderId, subject, messageBody, url, sourceId);
             }
         }
 
-        public static void SendMessageForSingle(System.Guid iD1, System.Guid iD2, string subject, string body)
+        public static void SendMessageForSingle(System.Guid receiverId, System.Guid senderId, string subject, string body)
         {
-            Insert(Guid.NewGuid(), iD1, iD2, subject, body, "message", null, Guid.Empty);
+            Insert(Guid.NewGuid(), receiverId, senderId, subject, body, "message", null, Guid.Empty);
         }
 
         public static void SendTaskForSingle(Guid recieverId, Guid senderId, string title, string message, string url, Guid sourceId)
@@ -51,9 +51,9 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.MessageSystem
         /// Keeps an alert (id, receiver user, sender user, title, HTML content) for the receiver in
         /// HRMS_Messages. The flag is not kept (its one caller passes false and mails by itself).
         /// </summary>
-        public static void InsertAlertMessage(Guid guid, System.Guid iD1, System.Guid iD2, string mailtitle, string mailcontent, bool v)
+        public static void InsertAlertMessage(Guid id, System.Guid receiverId, System.Guid senderId, string mailtitle, string mailcontent, bool v)
         {
-            Insert(guid, iD1, iD2, mailtitle, mailcontent, "alert", null, null);
+            Insert(id, receiverId, senderId, mailtitle, mailcontent, "alert", null, null);
         }
 
         /// <summary>sourceId: a Guid, or null for none.</summary>

@@ -20,13 +20,13 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.MessageSystem
 		private readonly string content;
 		private readonly string senderName;
 
-		public SynSendToEmailTask(System.Guid iD1, System.Guid iD2, string mailtitle, string mailcontent, string name)
+		public SynSendToEmailTask(System.Guid senderId, System.Guid receiverId, string mailtitle, string mailcontent, string senderName)
 		{
-			senderId = iD1;
-			receiverId = iD2;
+			this.senderId = senderId;
+			this.receiverId = receiverId;
 			title = mailtitle;
 			content = mailcontent;
-			senderName = name;
+			this.senderName = senderName;
 		}
 
 		public void SendEmail()
