@@ -33,11 +33,11 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 		}
 
 		/// <summary>A business of the given type on the object (a record, or the employee himself) of the employee.</summary>
-		public HistoryControl(System.Guid dimissionType, Guid employeeId1, Guid employeeId2)
+		public HistoryControl(System.Guid typeId, Guid objectId, Guid employeeId)
 		{
-			_typeId = dimissionType;
-			_objectId = employeeId1;
-			_employeeId = employeeId2;
+			_typeId = typeId;
+			_objectId = objectId;
+			_employeeId = employeeId;
 		}
 
 		public void Save()
@@ -48,20 +48,20 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 				DbUtils.MakeDateTimeInParam("", DateTime.Now));
 		}
 
-		public void RecordEmp(Guid currentEmID, string idNumber, Guid guid, Guid userID)
+		public void RecordEmp(Guid currentEmID, string idNumber, Guid typeId, Guid userID)
 		{
 			DbUtils.RunCommand(@"INSERT INTO HM_EM_EmpHistory (ID, EM_ID, FIDNumber, FTypeID, FName, FCode, FStatus, FOperatorID, FCreateTime)
 				SELECT ?, EM_ID, ?, ?, Name, Code, Status, ?, ? FROM HM_Employees WHERE EM_ID = ?",
 				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeNVarCharInParam("", idNumber, 50),
-				DbUtils.MakeGuidInParam("", guid), DbUtils.MakeGuidInParam("", userID),
+				DbUtils.MakeGuidInParam("", typeId), DbUtils.MakeGuidInParam("", userID),
 				DbUtils.MakeDateTimeInParam("", DateTime.Now), DbUtils.MakeGuidInParam("", currentEmID));
 		}
 
-		public void RecordWithdrawLog(Guid iD, Guid operatorType, string reason, Guid currentUserId)
+		public void RecordWithdrawLog(Guid recordId, Guid operatorType, string reason, Guid currentUserId)
 		{
 			DbUtils.RunCommand(@"INSERT INTO HRMS_WithdrawLog (ID, FRecordID, FOperatorType, FReason, FOperatorID, FCreateTime)
 				VALUES (?, ?, ?, ?, ?, ?)",
-				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", iD),
+				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", recordId),
 				DbUtils.MakeGuidInParam("", operatorType), DbUtils.MakeNVarCharInParam("", reason, 2000),
 				DbUtils.MakeGuidInParam("", currentUserId), DbUtils.MakeDateTimeInParam("", DateTime.Now));
 		}

@@ -10,17 +10,17 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.OutOfPosition
 	public class OutOfPositionManageUnit
 	{
 		/// <summary>
-		/// Makes unitID the employee's managing unit: the current row, with the kind of leaving v (an
+		/// Makes unitID the employee's managing unit: the current row, with the kind of leaving outOfPositionType (an
 		/// OutOfPositionType number) and the business record processid that set it.
 		/// </summary>
-		public void SetManageUnitForEmp(Guid em_id, Guid unitID, string v, Guid processid)
+		public void SetManageUnitForEmp(Guid em_id, Guid unitID, string outOfPositionType, Guid processid)
 		{
 			DbUtils.RunCommand("UPDATE hm_em_outofpositionmanageunit SET IsCurStatus = 0 WHERE EM_ID = ? AND IsCurStatus = 1",
 				DbUtils.MakeGuidInParam("", em_id));
 			DbUtils.RunCommand(@"INSERT INTO hm_em_outofpositionmanageunit (ID, EM_ID, ManageUnitID, OutOfPositionType, ProcessID, IsCurStatus, CreateTime)
 				VALUES (?, ?, ?, ?, ?, 1, ?)",
 				DbUtils.MakeGuidInParam("", Guid.NewGuid()), DbUtils.MakeGuidInParam("", em_id),
-				DbUtils.MakeGuidInParam("", unitID), DbUtils.MakeVarCharInParam("", v, 10),
+				DbUtils.MakeGuidInParam("", unitID), DbUtils.MakeVarCharInParam("", outOfPositionType, 10),
 				DbUtils.MakeGuidInParam("", processid), DbUtils.MakeDateTimeInParam("", DateTime.Now));
 		}
 	}

@@ -62,10 +62,10 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.RCSystem
         public string Sex { get; set; }
 
         /// <summary>The id of the diploma (rec_diploma) with this name; 0 for none or an unknown name.</summary>
-        public static int GetMainDiplomaId(string v)
+        public static int GetMainDiplomaId(string diplomaName)
         {
             return DbUtils.GetInt32Value(DbUtils.RunScalarCommand("SELECT FID FROM rec_diploma WHERE FName = ?",
-                DbUtils.MakeNVarCharInParam("FName", v, 100)), 0);
+                DbUtils.MakeNVarCharInParam("FName", diplomaName, 100)), 0);
         }
     }
 }

@@ -30,10 +30,10 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.RCSystem
 		public Guid ID { get; set; }
 
 		/// <summary>Gives every requested position of the request this status.</summary>
-		public static void UpdateReqPositionStatus(System.Guid iD, int v)
+		public static void UpdateReqPositionStatus(System.Guid reqAppId, int status)
 		{
 			DbUtils.RunCommand("UPDATE RC_ReqApplicationPosition SET Status = ? WHERE ReqAppID = ?",
-				DbUtils.MakeInt32InParam("Status", v), DbUtils.MakeGuidInParam("ReqAppID", iD));
+				DbUtils.MakeInt32InParam("Status", status), DbUtils.MakeGuidInParam("ReqAppID", reqAppId));
 		}
 	}
 }
