@@ -7,10 +7,10 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
 	public class ActivitySummary
 	{
 		/// <summary>Sets the status of the summary whose id the text holds.</summary>
-		public static void UpdateStatus(string v1, int v2)
+		public static void UpdateStatus(string id, int status)
 		{
 			DbUtils.RunCommand("UPDATE TR_ActivitySummary SET Status = ? WHERE ID = ?",
-				DbUtils.MakeInt32InParam("Status", v2), DbUtils.MakeGuidInParam("ID", new Guid(v1)));
+				DbUtils.MakeInt32InParam("Status", status), DbUtils.MakeGuidInParam("ID", new Guid(id)));
 		}
 	}
 }

@@ -33,18 +33,18 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
 				DbUtils.MakeInt32InParam("RunStatus", RunStatus), DbUtils.MakeInParam("ApproveDate", DbUtils.GetNullValue(ApproveDate)), DbUtils.MakeGuidInParam("ID", _id));
 		}
 
-		/// <summary>The class's channel; v = 1 asks for its main one. Guid.Empty when there is none.</summary>
-		public static Guid GetTheChanelId(Guid classID, int v)
+		/// <summary>The class's channel; isMain = 1 asks for its main one. Guid.Empty when there is none.</summary>
+		public static Guid GetTheChanelId(Guid classID, int isMain)
 		{
 			return DbUtils.GetGuidValue(DbUtils.RunScalarCommand("SELECT ChannelID FROM TR_ClassChannel WHERE ClassID = ? AND IsMain = ?",
-				DbUtils.MakeGuidInParam("ClassID", classID), DbUtils.MakeInt32InParam("IsMain", v)));
+				DbUtils.MakeGuidInParam("ClassID", classID), DbUtils.MakeInt32InParam("IsMain", isMain)));
 		}
 
-		/// <summary>The class's teacher; v = 1 asks for its main one. Guid.Empty when there is none.</summary>
-		public static Guid GetTheTeacherId(Guid classID, int v)
+		/// <summary>The class's teacher; isMain = 1 asks for its main one. Guid.Empty when there is none.</summary>
+		public static Guid GetTheTeacherId(Guid classID, int isMain)
 		{
 			return DbUtils.GetGuidValue(DbUtils.RunScalarCommand("SELECT TeacherID FROM TR_ClassTeacher WHERE ClassID = ? AND IsMain = ?",
-				DbUtils.MakeGuidInParam("ClassID", classID), DbUtils.MakeInt32InParam("IsMain", v)));
+				DbUtils.MakeGuidInParam("ClassID", classID), DbUtils.MakeInt32InParam("IsMain", isMain)));
 		}
 
 		/// <summary>DateTime.MinValue when the activity has none.</summary>

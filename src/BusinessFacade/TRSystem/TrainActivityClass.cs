@@ -10,19 +10,19 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.TRSystem
 	/// </summary>
 	public class TrainActivityClass
 	{
-		/// <summary>The classes of the activity whose id v1 holds (columns Id, ClassId); a non-empty v2 keeps only those of that course class.</summary>
-		public static DataTable GetItemList(string v1, string v2)
+		/// <summary>The classes of the activity whose id activityId holds (columns Id, ClassId); a non-empty classId keeps only those of that course class.</summary>
+		public static DataTable GetItemList(string activityId, string classId)
 		{
 			DataTable table;
-			if (v2 == null || v2.Length == 0)
+			if (classId == null || classId.Length == 0)
 			{
 				DbUtils.RunSelectCommand("SELECT Id, ClassId FROM TR_TrainActivityClass WHERE ActivityId = ?", out table,
-					DbUtils.MakeGuidInParam("ActivityId", new Guid(v1)));
+					DbUtils.MakeGuidInParam("ActivityId", new Guid(activityId)));
 			}
 			else
 			{
 				DbUtils.RunSelectCommand("SELECT Id, ClassId FROM TR_TrainActivityClass WHERE ActivityId = ? AND ClassId = ?", out table,
-					DbUtils.MakeGuidInParam("ActivityId", new Guid(v1)), DbUtils.MakeGuidInParam("ClassId", new Guid(v2)));
+					DbUtils.MakeGuidInParam("ActivityId", new Guid(activityId)), DbUtils.MakeGuidInParam("ClassId", new Guid(classId)));
 			}
 			return table;
 		}
