@@ -23,9 +23,9 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HistorySystem
 			_stops.Add(new object[] { employee.ID, remark, fireDate });
 		}
 
-		public void StartJobLevel(Employee e, string jobName, string jobLevelAName, DateTime inJlDate, string jobCategoryName, string jobSystem, string jobLevelRangeName)
+		public void StartJobLevel(Employee employee, string jobName, string jobLevelAName, DateTime inJlDate, string jobCategoryName, string jobSystem, string jobLevelRangeName)
 		{
-			_starts.Add(new object[] { e.ID, jobName, jobLevelAName, inJlDate, jobCategoryName, jobSystem, jobLevelRangeName });
+			_starts.Add(new object[] { employee.ID, jobName, jobLevelAName, inJlDate, jobCategoryName, jobSystem, jobLevelRangeName });
 		}
 
 		public void Record()

@@ -248,14 +248,14 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 				DbUtils.MakeGuidInParam("EM_ID", empID)));
 		}
 		/// <summary>
-		/// The employees' service status (v): "intoun" takes them out of service (Status 4, the other
+		/// The employees' service status (operation): "intoun" takes them out of service (Status 4, the other
 		/// statuses being 1 in service, 2 left, 3 retired) and stops their accounts; "untoin" puts them
 		/// back in service (Status 1; the caller starts the accounts again). The date (DateTime.MinValue
 		/// going back into service) is kept by the business record and the in-position history, not here.
 		/// </summary>
-		public static void ChangeEmpInfo(string[] emIds, DateTime dt, string v)
+		public static void ChangeEmpInfo(string[] emIds, DateTime date, string operation)
 		{
-			bool inService = v == "untoin";
+			bool inService = operation == "untoin";
 			foreach (string id in emIds)
 			{
 				Guid empId = new Guid(id);
@@ -309,16 +309,16 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 			return parameters;
 		}
 		/// <summary>
-		/// The employees retire on dt: Status 3, RetirementDate dt (NULL for DateTime.MinValue), their
+		/// The employees retire on retirementDate: Status 3, RetirementDate retirementDate (NULL for DateTime.MinValue), their
 		/// accounts stopped. Positions are left to the caller, as in SetDimission.
 		/// </summary>
-		public static void SetRetirement(string[] retiredID, DateTime dt)
+		public static void SetRetirement(string[] retiredID, DateTime retirementDate)
 		{
 			foreach (string id in retiredID)
 			{
 				Guid empId = new Guid(id);
 				DbUtils.RunCommand("UPDATE HM_Employees SET Status = 3, RetirementDate = ? WHERE EM_ID = ?",
-					DbUtils.MakeInParam("", DbUtils.GetNullValue(dt)),
+					DbUtils.MakeInParam("", DbUtils.GetNullValue(retirementDate)),
 					DbUtils.MakeGuidInParam("", empId));
 				DbUtils.RunCommand("UPDATE HRMS_Users SET isstop = 1 WHERE FEmpID = ?", DbUtils.MakeGuidInParam("", empId));
 			}

@@ -7,16 +7,16 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 	public class PositionParttime
 	{
 		/// <summary>
-		/// Ends every part-time position of a leaving employee on dt: the open non-primary
-		/// in-position records are closed with dt as their leaving date and the employee stops
+		/// Ends every part-time position of a leaving employee on leaveDate: the open non-primary
+		/// in-position records are closed with leaveDate as their leaving date and the employee stops
 		/// holding those positions. The reason and operator are not stored.
 		/// </summary>
-		public void EndPartTimeInfo(System.Guid iD, DateTime dt, string value, Guid opID)
+		public void EndPartTimeInfo(System.Guid employeeId, DateTime leaveDate, string value, Guid opID)
 		{
 			DbUtils.RunCommand(@"UPDATE Wf_biz_InPositionInfo SET IsCurStatus = 0, DimissionDate = ?
 				WHERE EM_ID = ? AND IsPrimary = 0 AND IsCurStatus = 1",
-				DbUtils.MakeDateTimeInParam("DimissionDate", dt), DbUtils.MakeGuidInParam("EM_ID", iD));
-			DbUtils.RunCommand("DELETE FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 0", DbUtils.MakeGuidInParam("EmID", iD));
+				DbUtils.MakeDateTimeInParam("DimissionDate", leaveDate), DbUtils.MakeGuidInParam("EM_ID", employeeId));
+			DbUtils.RunCommand("DELETE FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 0", DbUtils.MakeGuidInParam("EmID", employeeId));
 		}
 	}
 }

@@ -37,10 +37,10 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.HumanSystem
 		public SpecialCategory Category { get; set; }
 
 		/// <summary>The employee's title, or null when the employee has none.</summary>
-		public static EmployeeSpeciality GetEmployeeSpeciality(Employee emp2)
+		public static EmployeeSpeciality GetEmployeeSpeciality(Employee employee)
 		{
 			object id = DbUtils.RunScalarCommand("SELECT SpecialityID FROM HM_EM_Speciality_Employee WHERE EM_ID = ?",
-				DbUtils.MakeGuidInParam("EM_ID", emp2.ID));
+				DbUtils.MakeGuidInParam("EM_ID", employee.ID));
 			if (id == null)
 			{
 				return null;
