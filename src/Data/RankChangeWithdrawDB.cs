@@ -6,20 +6,20 @@ namespace Kingdee.ERP.HRMS.Data
 	public class RankChangeWithdrawDB
 	{
 		/// <summary>
-		/// Undoes an effective change: the employee's job level is id again (none for an empty Guid);
+		/// Undoes an effective change: the employee's job level is jobLevelId again (none for an empty Guid);
 		/// the job-level period the change opened on its effective date is dropped and the one it
 		/// closed is open again, its start being his date on the level; the record is withdrawn (2).
 		/// </summary>
-		public void UndoRankChange(Guid guid, Guid empId, Guid id)
+		public void UndoRankChange(Guid recordId, Guid empId, Guid jobLevelId)
 		{
 			object validDate = DbUtils.RunScalarCommand("SELECT FValidDate FROM HR_Wf_biz_RankChangeInfo WHERE ID = ?",
-				DbUtils.MakeGuidInParam("", guid));
+				DbUtils.MakeGuidInParam("", recordId));
 			if (validDate is DateTime)
 			{
 				ReopenJobLevelPeriod(empId, (DateTime)validDate);
 			}
-			SetJobLevel(empId, id);
-			UndoRankChange(guid);
+			SetJobLevel(empId, jobLevelId);
+			UndoRankChange(recordId);
 		}
 
 		/// <summary>Drops the employee's open job-level period that began on the date and opens again the one that ended then.</summary>
@@ -43,15 +43,15 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>Withdraws the record (FIsValidStatus 2).</summary>
-		public void UndoRankChange(Guid guid)
+		public void UndoRankChange(Guid recordId)
 		{
-			DbUtils.RunCommand("UPDATE HR_Wf_biz_RankChangeInfo SET FIsValidStatus = 2 WHERE ID = ?", DbUtils.MakeGuidInParam("", guid));
+			DbUtils.RunCommand("UPDATE HR_Wf_biz_RankChangeInfo SET FIsValidStatus = 2 WHERE ID = ?", DbUtils.MakeGuidInParam("", recordId));
 		}
 
 		/// <summary>Removes the queued job-level change of the employee due on that date.</summary>
-		public void DeleteJob(Guid guid, DateTime dateTime)
+		public void DeleteJob(Guid employeeId, DateTime dateTime)
 		{
-			Kingdee.ERP.HRMS.Common.Schedule.SimpleSchedulerService.Instance.RemoveJob(typeof(Kingdee.ERP.HRMS.Base.Workflow.RankChangeHandler), dateTime, guid.ToString());
+			Kingdee.ERP.HRMS.Common.Schedule.SimpleSchedulerService.Instance.RemoveJob(typeof(Kingdee.ERP.HRMS.Base.Workflow.RankChangeHandler), dateTime, employeeId.ToString());
 		}
 	}
 }

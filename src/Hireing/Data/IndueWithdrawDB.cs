@@ -19,11 +19,11 @@ namespace Hireing.Data
 		/// it opened on the confirmation date is dropped and the one it closed is open again; the record
 		/// is withdrawn (2).
 		/// </summary>
-		public void UndoIndue(Guid guid, Guid emID, Guid jobLevelID)
+		public void UndoIndue(Guid recordId, Guid emID, Guid jobLevelID)
 		{
 			System.Data.DataTable record;
 			DbUtils.RunSelectCommand("SELECT IndueDate, FJobLevelIDAfterIndue FROM Wf_biz_EmployeeIndueInfo WHERE ID = ?", out record,
-				DbUtils.MakeGuidInParam("ID", guid));
+				DbUtils.MakeGuidInParam("ID", recordId));
 			Guid levelAfter = record.Rows.Count == 0 ? Guid.Empty : DbUtils.GetGuidValue(record.Rows[0]["FJobLevelIDAfterIndue"]);
 			if (levelAfter != Guid.Empty && levelAfter != jobLevelID)
 			{
@@ -32,19 +32,19 @@ namespace Hireing.Data
 			}
 			DbUtils.RunCommand("UPDATE HM_EM_WorkInfo SET Type_ = ? WHERE EM_ID = ?",
 				DbUtils.MakeInt32InParam("", ProbationType), DbUtils.MakeGuidInParam("", emID));
-			UndoIndue(guid);
+			UndoIndue(recordId);
 		}
 
 		/// <summary>Withdraws the record (IsValidStatus 2).</summary>
-		public void UndoIndue(Guid guid)
+		public void UndoIndue(Guid recordId)
 		{
-			DbUtils.RunCommand("UPDATE Wf_biz_EmployeeIndueInfo SET IsValidStatus = 2 WHERE ID = ?", DbUtils.MakeGuidInParam("", guid));
+			DbUtils.RunCommand("UPDATE Wf_biz_EmployeeIndueInfo SET IsValidStatus = 2 WHERE ID = ?", DbUtils.MakeGuidInParam("", recordId));
 		}
 
 		/// <summary>Removes the queued confirmation of the employee due on that date.</summary>
-		public void DeleteJob(Guid guid, DateTime dateTime)
+		public void DeleteJob(Guid employeeId, DateTime dateTime)
 		{
-			Kingdee.ERP.HRMS.Common.Schedule.SimpleSchedulerService.Instance.RemoveJob(typeof(Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler), dateTime, guid.ToString());
+			Kingdee.ERP.HRMS.Common.Schedule.SimpleSchedulerService.Instance.RemoveJob(typeof(Kingdee.ERP.HRMS.Base.Workflow.EmployInDueHandler), dateTime, employeeId.ToString());
 		}
 	}
 }
