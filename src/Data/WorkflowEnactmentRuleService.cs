@@ -411,9 +411,9 @@ namespace Kingdee.ERP.HRMS.Data
 				DbUtils.MakeGuidInParam("Id", id));
 		}
 
-		public void SetProcessForm(Guid id1, System.Guid id2)
+		public void SetProcessForm(Guid processId, System.Guid formId)
 		{
-			DbUtils.RunCommand("UPDATE Wf_Processes SET FormId = ? WHERE Id = ?", GuidOrNull("FormId", id2), DbUtils.MakeGuidInParam("Id", id1));
+			DbUtils.RunCommand("UPDATE Wf_Processes SET FormId = ? WHERE Id = ?", GuidOrNull("FormId", formId), DbUtils.MakeGuidInParam("Id", processId));
 		}
 
 		/// <summary>responsibleId is a participant of the process.</summary>
@@ -422,9 +422,9 @@ namespace Kingdee.ERP.HRMS.Data
 			DbUtils.RunCommand("UPDATE Wf_Processes SET ResponsibleId = ? WHERE Id = ?", GuidOrNull("ResponsibleId", responsibleId), DbUtils.MakeGuidInParam("Id", id));
 		}
 
-		public void SetProcessStartActivity(Guid id1, Guid id2)
+		public void SetProcessStartActivity(Guid processId, Guid startActivityId)
 		{
-			DbUtils.RunCommand("UPDATE Wf_Processes SET StartActivityId = ? WHERE Id = ?", GuidOrNull("StartActivityId", id2), DbUtils.MakeGuidInParam("Id", id1));
+			DbUtils.RunCommand("UPDATE Wf_Processes SET StartActivityId = ? WHERE Id = ?", GuidOrNull("StartActivityId", startActivityId), DbUtils.MakeGuidInParam("Id", processId));
 		}
 
 		private void InsertProcess(Guid id, Guid packageId, Guid authorId, string name, int status, bool isCrossCompany, string description, int version, string layout)
@@ -565,10 +565,10 @@ namespace Kingdee.ERP.HRMS.Data
 			InTransaction(delegate { DropActivityRows(processId, id); });
 		}
 
-		public void SetActivityForm(Guid processId, Guid id1, System.Guid id2)
+		public void SetActivityForm(Guid processId, Guid activityId, System.Guid formId)
 		{
-			DbUtils.RunCommand("UPDATE Wf_Activities SET FormId = ? WHERE ProcessId = ? AND Id = ?", GuidOrNull("FormId", id2),
-				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("Id", id1));
+			DbUtils.RunCommand("UPDATE Wf_Activities SET FormId = ? WHERE ProcessId = ? AND Id = ?", GuidOrNull("FormId", formId),
+				DbUtils.MakeGuidInParam("ProcessId", processId), DbUtils.MakeGuidInParam("Id", activityId));
 		}
 
 		public void AddParticipantToActivity(Guid processId, Guid id, Guid participantId)
@@ -676,15 +676,15 @@ namespace Kingdee.ERP.HRMS.Data
 
 		#region Transitions
 
-		public Guid CreateTransition(Guid id1, Guid id2, Guid id3, string name, string layout, string desc)
+		public Guid CreateTransition(Guid fromActivityId, Guid toActivityId, Guid processId, string name, string layout, string desc)
 		{
-			return CreateTransition(id1, id2, id3, name, layout, desc, false);
+			return CreateTransition(fromActivityId, toActivityId, processId, name, layout, desc, false);
 		}
 
-		/// <summary>A transition from activity id1 to activity id2 in process id3; v marks a back transition.</summary>
-		public Guid CreateTransition(Guid id1, Guid id2, Guid id3, string name, string layout, string desc, bool v)
+		/// <summary>A transition from activity fromActivityId to activity toActivityId in process processId; isBackTransition marks a back transition.</summary>
+		public Guid CreateTransition(Guid fromActivityId, Guid toActivityId, Guid processId, string name, string layout, string desc, bool isBackTransition)
 		{
-			return InsertTransition(Guid.NewGuid(), id1, id2, id3, name, layout, desc, v);
+			return InsertTransition(Guid.NewGuid(), fromActivityId, toActivityId, processId, name, layout, desc, isBackTransition);
 		}
 
 		/// <summary>A transition from its XML node (new id): From and To name activities of the process; with its conditions.</summary>
@@ -840,9 +840,9 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>The same, written to the database the connection string connInfo names.</summary>
-		public Guid CreateProcessVariant(string connInfo, Guid guid, int dataType, string name, string name_cht, string name_en, string defaultValue)
+		public Guid CreateProcessVariant(string connInfo, Guid processId, int dataType, string name, string name_cht, string name_en, string defaultValue)
 		{
-			return InsertProcessVariant(connInfo, Guid.NewGuid(), guid, dataType, name, name_cht, name_en, defaultValue);
+			return InsertProcessVariant(connInfo, Guid.NewGuid(), processId, dataType, name, name_cht, name_en, defaultValue);
 		}
 
 		/// <summary>A variable from its XML node (Name, Name_CHT, Name_EN, DataType, DefaultValue), with a new id.</summary>
@@ -967,20 +967,20 @@ namespace Kingdee.ERP.HRMS.Data
 
 		#region Attributes (value as text beside its DataType code)
 
-		public void AddProcessAttribute(Guid id, string key, string v1, int v2)
+		public void AddProcessAttribute(Guid id, string key, string value, int dataType)
 		{
 			DbUtils.RunCommand("INSERT INTO Wf_ProcessAttributes (ProcessId, AttributeKey, AttributeValue, DataType) VALUES (?, ?, ?, ?)",
 				DbUtils.MakeGuidInParam("ProcessId", id),
 				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50),
-				DbUtils.MakeLongVarWCharInParam("AttributeValue", v1),
-				DbUtils.MakeInt32InParam("DataType", v2));
+				DbUtils.MakeLongVarWCharInParam("AttributeValue", value),
+				DbUtils.MakeInt32InParam("DataType", dataType));
 		}
 
-		public void UpdateProcessAttribute(Guid id, string key, string v1, int v2)
+		public void UpdateProcessAttribute(Guid id, string key, string value, int dataType)
 		{
 			DbUtils.RunCommand("UPDATE Wf_ProcessAttributes SET AttributeValue = ?, DataType = ? WHERE ProcessId = ? AND AttributeKey = ?",
-				DbUtils.MakeLongVarWCharInParam("AttributeValue", v1),
-				DbUtils.MakeInt32InParam("DataType", v2),
+				DbUtils.MakeLongVarWCharInParam("AttributeValue", value),
+				DbUtils.MakeInt32InParam("DataType", dataType),
 				DbUtils.MakeGuidInParam("ProcessId", id),
 				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50));
 		}
@@ -993,22 +993,22 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>The row also records the activity's process.</summary>
-		public void AddActivityAttribute(Guid processId, Guid id, string key, string v1, int v2)
+		public void AddActivityAttribute(Guid processId, Guid id, string key, string value, int dataType)
 		{
 			DbUtils.RunCommand(@"INSERT INTO Wf_ActivityAttributes (ActivityId, AttributeKey, AttributeValue, DataType, ProcessID)
 				VALUES (?, ?, ?, ?, ?)",
 				DbUtils.MakeGuidInParam("ActivityId", id),
 				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50),
-				DbUtils.MakeNVarCharInParam("AttributeValue", v1, 300),
-				DbUtils.MakeInt32InParam("DataType", v2),
+				DbUtils.MakeNVarCharInParam("AttributeValue", value, 300),
+				DbUtils.MakeInt32InParam("DataType", dataType),
 				DbUtils.MakeGuidInParam("ProcessID", processId));
 		}
 
-		public void UpdateActivityAttribute(Guid id, string key, string v1, int v2)
+		public void UpdateActivityAttribute(Guid id, string key, string value, int dataType)
 		{
 			DbUtils.RunCommand("UPDATE Wf_ActivityAttributes SET AttributeValue = ?, DataType = ? WHERE ActivityId = ? AND AttributeKey = ?",
-				DbUtils.MakeNVarCharInParam("AttributeValue", v1, 300),
-				DbUtils.MakeInt32InParam("DataType", v2),
+				DbUtils.MakeNVarCharInParam("AttributeValue", value, 300),
+				DbUtils.MakeInt32InParam("DataType", dataType),
 				DbUtils.MakeGuidInParam("ActivityId", id),
 				DbUtils.MakeNVarCharInParam("AttributeKey", key, 50));
 		}
@@ -1068,18 +1068,18 @@ namespace Kingdee.ERP.HRMS.Data
 			});
 		}
 
-		public void AddProcessToCategory(Guid id1, Guid id2)
+		public void AddProcessToCategory(Guid categoryId, Guid processId)
 		{
 			DbUtils.RunCommand("INSERT INTO Wf_ProcessGagoryMembers (CategoryId, ProcessId) VALUES (?, ?)",
-				DbUtils.MakeGuidInParam("CategoryId", id1),
-				DbUtils.MakeGuidInParam("ProcessId", id2));
+				DbUtils.MakeGuidInParam("CategoryId", categoryId),
+				DbUtils.MakeGuidInParam("ProcessId", processId));
 		}
 
-		public void RemoveProcessFromCategory(Guid id1, Guid id2)
+		public void RemoveProcessFromCategory(Guid categoryId, Guid processId)
 		{
 			DbUtils.RunCommand("DELETE FROM Wf_ProcessGagoryMembers WHERE CategoryId = ? AND ProcessId = ?",
-				DbUtils.MakeGuidInParam("CategoryId", id1),
-				DbUtils.MakeGuidInParam("ProcessId", id2));
+				DbUtils.MakeGuidInParam("CategoryId", categoryId),
+				DbUtils.MakeGuidInParam("ProcessId", processId));
 		}
 
 		#endregion
