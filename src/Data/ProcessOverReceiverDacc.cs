@@ -9,12 +9,12 @@ namespace Kingdee.ERP.HRMS.Data
 	/// </summary>
 	public class ProcessOverReceiverDacc
 	{
-		public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string v)
+		public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string condition)
 		{
-			return CreateRecordX(processID, receiverID, type, v, 0);
+			return CreateRecordX(processID, receiverID, type, condition, 0);
 		}
 
-		public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string v, int isCanViewBill)
+		public Guid CreateRecordX(Guid processID, Guid receiverID, int type, string condition, int isCanViewBill)
 		{
 			Guid id = Guid.NewGuid();
 			DbUtils.RunCommand(@"INSERT INTO Wf_ProcessOverReceivers
@@ -24,7 +24,7 @@ namespace Kingdee.ERP.HRMS.Data
 				DbUtils.MakeGuidInParam("ProcessID", processID),
 				DbUtils.MakeGuidInParam("ReceiverID", receiverID),
 				DbUtils.MakeInt32InParam("ReceiverType", type),
-				DbUtils.MakeNVarCharInParam("Condition", v, 50),
+				DbUtils.MakeNVarCharInParam("Condition", condition, 50),
 				DbUtils.MakeInt32InParam("FIsCanViewBill", isCanViewBill));
 			return id;
 		}

@@ -43,10 +43,10 @@ namespace Kingdee.ERP.HRMS.Data
 		}
 
 		/// <summary>The proxies that match a condition on HR_WF_Proxy's columns and the names.</summary>
-		public DataTable Select(string v)
+		public DataTable Select(string condition)
 		{
 			DataTable table;
-			DbUtils.RunSelectCommand(SelectSql + v + " ORDER BY FCreateDate", out table);
+			DbUtils.RunSelectCommand(SelectSql + condition + " ORDER BY FCreateDate", out table);
 			return table;
 		}
 
@@ -85,10 +85,10 @@ namespace Kingdee.ERP.HRMS.Data
 			DbUtils.RunCommand("DELETE FROM HR_WF_ProxyProcess WHERE FProxyID IN (" + Markers(guids) + ")", Params(guids));
 		}
 
-		public void AddProcess(Guid iD, Guid id)
+		public void AddProcess(Guid proxyId, Guid processId)
 		{
 			DbUtils.RunCommand("INSERT INTO HR_WF_ProxyProcess (FProxyID, FProcessID) VALUES (?, ?)",
-				DbUtils.MakeGuidInParam("", iD), DbUtils.MakeGuidInParam("", id));
+				DbUtils.MakeGuidInParam("", proxyId), DbUtils.MakeGuidInParam("", processId));
 		}
 
 		/// <summary>The processes of a proxy (column FProcessID).</summary>

@@ -81,15 +81,15 @@ namespace Kingdee.ERP.HRMS.Form
         /// What the activity may read and edit on the form: for every item, keyed by item.Id.ToString(),
         /// true or false (false where the activity has no row in Frm_FormItemActivities).
         /// </summary>
-        public void IsAllowEditRead(Guid guid1, Guid guid2, out Hashtable htAllowRead, out Hashtable htAllowEdit)
+        public void IsAllowEditRead(Guid formId, Guid activityId, out Hashtable htAllowRead, out Hashtable htAllowEdit)
         {
             DataTable table;
             DbUtils.RunSelectCommand(
                 @"select a.Id, b.AllowRead, b.AllowEdit from Frm_FormItems a
 					left join Frm_FormItemActivities b on b.FormItemId=a.Id and b.ActivityId=?
 					where a.FormId=?", out table,
-                DbUtils.MakeGuidInParam("ActivityId", guid2),
-                DbUtils.MakeGuidInParam("FormId", guid1));
+                DbUtils.MakeGuidInParam("ActivityId", activityId),
+                DbUtils.MakeGuidInParam("FormId", formId));
             htAllowRead = new Hashtable();
             htAllowEdit = new Hashtable();
             foreach (DataRow row in table.Rows)
@@ -104,13 +104,13 @@ namespace Kingdee.ERP.HRMS.Form
         }
 
         /// <summary>The elements of the form with that tag name (e.g. "form"), in document order.</summary>
-        public FormItemCollection GetItemList(Form form, string v)
+        public FormItemCollection GetItemList(Form form, string tagName)
         {
             FormItemCollection list = new FormItemCollection();
             foreach (FormItem item in form.AllItems)
             {
                 HtmlControl element = item as HtmlControl;
-                if (element != null && string.Equals(element.TagName, v, StringComparison.OrdinalIgnoreCase))
+                if (element != null && string.Equals(element.TagName, tagName, StringComparison.OrdinalIgnoreCase))
                     list.Add(item);
             }
             return list;

@@ -6,9 +6,9 @@ namespace Kingdee.ERP.HRMS.Form
     public class FormUtils
     {
         /// <summary>An empty table of form values: one row per item (ItemId, ItemName, ItemValue, ItemValueID).</summary>
-        public static DataTable CreateDataTable(string v)
+        public static DataTable CreateDataTable(string tableName)
         {
-            DataTable table = new DataTable(v);
+            DataTable table = new DataTable(tableName);
             DataColumn column = table.Columns.Add("ItemId", typeof(Guid));
             column.AllowDBNull = false;
             column.Unique = true;

@@ -12,11 +12,11 @@ namespace Kingdee.ERP.HRMS.Common.Schedule
 		public DateTime StartAtTime { get; set; }
 		public Type JobType { get; set; }
 
-		public JobEntry(DateTime time, Type type, string v)
+		public JobEntry(DateTime time, Type type, string argsString)
 		{
 			StartAtTime = time;
 			JobType = type;
-			ArgsString = v;
+			ArgsString = argsString;
 		}
 	}
 }
