@@ -21,10 +21,10 @@ namespace Kingdee.Erp.Base.Workflow
 		}
 
 		/// <summary>The record with this ID (no rows for an unknown one).</summary>
-		public DataTable GetEntityData(string v)
+		public DataTable GetEntityData(string id)
 		{
 			DataTable table;
-			DbUtils.RunSelectCommand("SELECT * FROM " + _tableName + " WHERE ID = ?", out table, DbUtils.MakeGuidInParam("", new Guid(v)));
+			DbUtils.RunSelectCommand("SELECT * FROM " + _tableName + " WHERE ID = ?", out table, DbUtils.MakeGuidInParam("", new Guid(id)));
 			return table;
 		}
 
@@ -78,9 +78,9 @@ namespace Kingdee.Erp.Base.Workflow
 			table.AcceptChanges();
 		}
 
-		public void Delete(string v)
+		public void Delete(string id)
 		{
-			DbUtils.RunCommand("DELETE FROM " + _tableName + " WHERE ID = ?", DbUtils.MakeGuidInParam("", new Guid(v)));
+			DbUtils.RunCommand("DELETE FROM " + _tableName + " WHERE ID = ?", DbUtils.MakeGuidInParam("", new Guid(id)));
 		}
 
 		private void Insert(DataRow row)

@@ -213,10 +213,10 @@ namespace Kingdee.Erp.Base.Workflow
         }
 
         /// <summary>Binds the form (its id) to the definition.</summary>
-        public void Update(KDConnectionInfo connInfo, string processID, string v)
+        public void Update(KDConnectionInfo connInfo, string processID, string formId)
         {
             DbUtils.RunCommand("UPDATE t_wf_DefProcess SET FormId = ? WHERE FProcessID = ?", connInfo.ConnectionString,
-                DbUtils.MakeNVarCharInParam("FormId", v, 36), Id(processID));
+                DbUtils.MakeNVarCharInParam("FormId", formId, 36), Id(processID));
         }
 
         /// <summary>The fields in the order of the INSERT and UPDATE above, the id last.</summary>

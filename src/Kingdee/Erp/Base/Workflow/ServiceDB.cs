@@ -19,17 +19,17 @@ namespace Kingdee.Erp.Base.Workflow
 
         /// <summary>
         /// The published, open definitions (FProcessID, FCode) of the service that the owner id (an
-        /// employee, position or job) is given; with v set, id is a unit's code and the owner is the
+        /// employee, position or job) is given; with byUnitCode set, id is a unit's code and the owner is the
         /// nearest unit on the way up (codes of higher units are prefixes of it) that is given one.
         /// Null when there is none.
         /// </summary>
-        public static DataTable GetOwnedProcess(string serviceId, string id, bool v)
+        public static DataTable GetOwnedProcess(string serviceId, string id, bool byUnitCode)
         {
             DataTable dt;
             string sql = @"SELECT DISTINCT b.FProcessID, b.FCode{0}
                 FROM HRMS_ServiceProcesses a INNER JOIN t_wf_DefProcess b ON b.FProcessID = a.ProcessId{1}
                 WHERE a.ServiceID = ? AND b.FPublishStatus = 1 AND b.FClosed = 0{2}";
-            if (!v)
+            if (!byUnitCode)
             {
                 DbUtils.RunSelectCommand(string.Format(sql, "", "", " AND a.OwnerId = ?"), out dt,
                     DbUtils.MakeNVarCharInParam("ServiceID", serviceId, 36), DbUtils.MakeNVarCharInParam("OwnerId", id, 36));

@@ -28,11 +28,11 @@ namespace Kingdee.Erp.Base.Workflow
 		private const string Columns = "FID, FProcessID, FOwnerID, FOwnerType, FRange";
 
 		/// <summary>The row of that FID (an empty table when there is none).</summary>
-		public DataTable GetEntityData(string v)
+		public DataTable GetEntityData(string id)
 		{
 			DataTable table;
 			DbUtils.RunSelectCommand("SELECT " + Columns + " FROM HR_WF_ProcessRange WHERE FID = ?", out table,
-				DbUtils.MakeGuidInParam("FID", new Guid(v)));
+				DbUtils.MakeGuidInParam("FID", new Guid(id)));
 			return table;
 		}
 
@@ -71,9 +71,9 @@ namespace Kingdee.Erp.Base.Workflow
 			emptyTable.AcceptChanges();
 		}
 
-		public void Delete(string v)
+		public void Delete(string id)
 		{
-			DbUtils.RunCommand("DELETE FROM HR_WF_ProcessRange WHERE FID = ?", DbUtils.MakeGuidInParam("FID", new Guid(v)));
+			DbUtils.RunCommand("DELETE FROM HR_WF_ProcessRange WHERE FID = ?", DbUtils.MakeGuidInParam("FID", new Guid(id)));
 		}
 
 		/// <summary>The codes (column CODE) of the units of this owner in this process, or null when it has none.</summary>
@@ -121,15 +121,15 @@ namespace Kingdee.Erp.Base.Workflow
 		}
 
 		/// <summary>
-		/// Replaces the owner's ranges in the process by the units whose codes text3 lists, written
+		/// Replaces the owner's ranges in the process by the units whose codes quotedUnitCodes lists, written
 		/// as SQL string literals ('01','0102') or null for none.
 		/// </summary>
-		public void SetProcessRange(Guid processID, Guid ownerID, int ownerType, string text3)
+		public void SetProcessRange(Guid processID, Guid ownerID, int ownerType, string quotedUnitCodes)
 		{
 			List<string> codes = new List<string>();
-			if (text3 != null && text3.Trim() != "null")
+			if (quotedUnitCodes != null && quotedUnitCodes.Trim() != "null")
 			{
-				foreach (string literal in text3.Split(','))
+				foreach (string literal in quotedUnitCodes.Split(','))
 				{
 					string code = literal.Trim();
 					codes.Add(code.Substring(1, code.Length - 2).Replace("''", "'"));
