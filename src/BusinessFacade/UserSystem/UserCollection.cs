@@ -50,11 +50,11 @@ namespace Kingdee.ERP.HRMS.BusinessFacade.UserSystem
 		}
 
 		/// <summary>Adds the employee's account.</summary>
-		public void Add(Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Employee user)
+		public void Add(Kingdee.ERP.HRMS.BusinessFacade.HumanSystem.Employee employee)
 		{
-			if (user != null)
+			if (employee != null)
 			{
-				Add(user.User);
+				Add(employee.User);
 			}
 		}
 

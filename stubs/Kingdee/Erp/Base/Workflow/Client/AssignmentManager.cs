@@ -37,11 +37,11 @@ namespace Kingdee.Erp.Base.Workflow.Client
 				DbUtils.MakeNVarCharInParam("AppResourceId", resourceId, 36), DbUtils.MakeNVarCharInParam("Id", businessObjId, 36));
 		}
 
-		public static void StartProcess(KDConnectionInfo connInfo, string processId, string v1, string bizObjName, string name, string v2, string v3, out string procInstId)
+		public static void StartProcess(KDConnectionInfo connInfo, string processId, string bizObjId, string bizObjName, string name, string url, string message, out string procInstId)
 		{
 			string assignmentId;
-			Start(ConnectionString(connInfo), processId, v1, bizObjName, name, v2, v3, UserId(connInfo), out assignmentId);
-			procInstId = v1;
+			Start(ConnectionString(connInfo), processId, bizObjId, bizObjName, name, url, message, UserId(connInfo), out assignmentId);
+			procInstId = bizObjId;
 		}
 
 		public static void StartProcess(KDConnectionInfo connInfo, string processId, object bizObj, string title, string url, string msg, out string procInstId)
@@ -61,19 +61,19 @@ namespace Kingdee.Erp.Base.Workflow.Client
 			StartProcess(connInfo, processId, BizObjId(bizObj), BizObjName(bizObj), title, url, msg, out procInstId, out assignmentId, out htNextActivityInfo);
 		}
 
-		public static void StartProcess(KDConnectionInfo kDConnectionInfo, string processId, string v, string bizObjName, string processTitle1, string url, string titleString, out string procInstId, out string assignmentId, out ArrayList nextActivityInfo)
+		public static void StartProcess(KDConnectionInfo connInfo, string processId, string bizObjId, string bizObjName, string title, string url, string titleString, out string procInstId, out string assignmentId, out ArrayList nextActivityInfo)
 		{
-			nextActivityInfo = Start(ConnectionString(kDConnectionInfo), processId, v, bizObjName, processTitle1, url, titleString, UserId(kDConnectionInfo), out assignmentId);
-			procInstId = v;
+			nextActivityInfo = Start(ConnectionString(connInfo), processId, bizObjId, bizObjName, title, url, titleString, UserId(connInfo), out assignmentId);
+			procInstId = bizObjId;
 		}
 
-		public static void StartProcess(KDConnectionInfo kDConnectionInfo, string processId, string v, string bizObjName, string processTitle1, string url, string titleString, out string procInstId, out string assignmentId, out Hashtable htNextActivityInfo)
+		public static void StartProcess(KDConnectionInfo connInfo, string processId, string bizObjId, string bizObjName, string title, string url, string titleString, out string procInstId, out string assignmentId, out Hashtable htNextActivityInfo)
 		{
-			ArrayList activities = Start(ConnectionString(kDConnectionInfo), processId, v, bizObjName, processTitle1, url, titleString, UserId(kDConnectionInfo), out assignmentId);
+			ArrayList activities = Start(ConnectionString(connInfo), processId, bizObjId, bizObjName, title, url, titleString, UserId(connInfo), out assignmentId);
 			htNextActivityInfo = new Hashtable();
 			foreach (Model.Activity activity in activities)
 				htNextActivityInfo[activity.Id] = activity.Name;
-			procInstId = v;
+			procInstId = bizObjId;
 		}
 
 		private static ArrayList Start(string connstr, string processId, string bizObjId, string bizObjName, string title, string url, string message, string userId, out string assignmentId)

@@ -12,7 +12,7 @@ namespace Kingdee.Erp.Base.Workflow.Enactment
 		/// The definition parsed from the XPDL stored with it (t_wf_DefProcess.FProcessXml); null when
 		/// there is no such definition or it holds no XPDL. All definitions are in the package "Global".
 		/// </summary>
-		public static Model.Process GetProcessDefinition(string v, string processId)
+		public static Model.Process GetProcessDefinition(string packageName, string processId)
 		{
 			DataTable dt;
 			DbUtils.RunSelectCommand("SELECT FProcessXml FROM t_wf_DefProcess WHERE FProcessID = ?", out dt,
