@@ -32,12 +32,12 @@ namespace SqlServerStandIn
             int markers = 0;
             List<Node> top = Tree(Lex(sql, ref markers));
             var parser = new BatchParser(top);
-            List<St> stmts = parser.ParseAll();
+            List<Statement> stmts = parser.ParseAll();
             string tail = Flat(parser.Tail);
             if (stmts.Count == 0) return Flat(top);
 
             bool simpleOnly = true;
-            foreach (St s in stmts) if (s.Type != StType.Simple) simpleOnly = false;
+            foreach (Statement s in stmts) if (s.Type != StatementKind.Simple) simpleOnly = false;
             var sb = new StringBuilder();
             if (simpleOnly)
             {
@@ -57,20 +57,20 @@ namespace SqlServerStandIn
             // anything else becomes one compound statement; T-SQL @variables become its local variables
             var vars = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             var decls = new StringBuilder();
-            foreach (St s in stmts) CollectDeclares(s, vars, decls);
+            foreach (Statement s in stmts) CollectDeclares(s, vars, decls);
             var body = new StringBuilder();
-            foreach (St s in stmts) EmitCompound(s, vars, body);
+            foreach (Statement s in stmts) EmitCompound(s, vars, body);
             sb.Append(Flat(stmts[0].Lead)).Append("BEGIN NOT ATOMIC\n").Append(decls).Append(body).Append("END");
             return sb.Append(tail).ToString();
         }
 
         // ------------------------------------------------------------------ tokens and tree
 
-        enum K { Ws, Comment, Str, Ident, Word, Num, Var, Punct, Group }
+        enum TokenKind { Ws, Comment, Str, Ident, Word, Num, Var, Punct, Group }
 
         sealed class Node
         {
-            public K Kind;
+            public TokenKind Kind;
             public string Text;
             public List<Node> Kids;     // Group only: the nodes between "(" and ")"
             public bool Closed;         // Group only: the ")" was there
@@ -88,15 +88,15 @@ namespace SqlServerStandIn
             {
                 char c = s[i];
                 int st = i;
-                K k;
-                if (char.IsWhiteSpace(c)) { while (i < n && char.IsWhiteSpace(s[i])) i++; k = K.Ws; }
-                else if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n' && s[i] != '\r') i++; k = K.Comment; }
-                else if (c == '/' && i + 1 < n && s[i + 1] == '*') { i = s.IndexOf("*/", i + 2, StringComparison.Ordinal); i = i < 0 ? n : i + 2; k = K.Comment; }
-                else if (c == '\'' || ((c == 'N' || c == 'n') && i + 1 < n && s[i + 1] == '\'')) { i = Quoted(s, c == '\'' ? i : i + 1, '\''); k = K.Str; }
-                else if (c == '[') { i = Quoted(s, i, ']'); k = K.Ident; }
-                else if (c == '"' || c == '`') { i = Quoted(s, i, c); k = K.Ident; }
-                else if (c == '?') { i++; r.Add(new Node { Kind = K.Var, Text = "@p" + (++marker).ToString(CultureInfo.InvariantCulture) }); continue; }
-                else if (c == '@') { i++; while (i < n && (s[i] == '@' || IsWordChar(s[i]))) i++; k = K.Var; }
+                TokenKind k;
+                if (char.IsWhiteSpace(c)) { while (i < n && char.IsWhiteSpace(s[i])) i++; k = TokenKind.Ws; }
+                else if (c == '-' && i + 1 < n && s[i + 1] == '-') { while (i < n && s[i] != '\n' && s[i] != '\r') i++; k = TokenKind.Comment; }
+                else if (c == '/' && i + 1 < n && s[i + 1] == '*') { i = s.IndexOf("*/", i + 2, StringComparison.Ordinal); i = i < 0 ? n : i + 2; k = TokenKind.Comment; }
+                else if (c == '\'' || ((c == 'N' || c == 'n') && i + 1 < n && s[i + 1] == '\'')) { i = Quoted(s, c == '\'' ? i : i + 1, '\''); k = TokenKind.Str; }
+                else if (c == '[') { i = Quoted(s, i, ']'); k = TokenKind.Ident; }
+                else if (c == '"' || c == '`') { i = Quoted(s, i, c); k = TokenKind.Ident; }
+                else if (c == '?') { i++; r.Add(new Node { Kind = TokenKind.Var, Text = "@p" + (++marker).ToString(CultureInfo.InvariantCulture) }); continue; }
+                else if (c == '@') { i++; while (i < n && (s[i] == '@' || IsWordChar(s[i]))) i++; k = TokenKind.Var; }
                 else if (char.IsDigit(c) || (c == '.' && i + 1 < n && char.IsDigit(s[i + 1])))
                 {
                     while (i < n && (char.IsLetterOrDigit(s[i]) || s[i] == '.' || s[i] == '_'))
@@ -104,10 +104,10 @@ namespace SqlServerStandIn
                         i++;
                         if ((s[i - 1] == 'e' || s[i - 1] == 'E') && i + 1 < n && (s[i] == '+' || s[i] == '-') && char.IsDigit(s[i + 1])) i++;
                     }
-                    k = K.Num;
+                    k = TokenKind.Num;
                 }
-                else if (IsWordChar(c)) { while (i < n && IsWordChar(s[i])) i++; k = K.Word; }
-                else { i += i + 1 < n && Array.IndexOf(TwoCharOps, s.Substring(st, 2)) >= 0 ? 2 : 1; k = K.Punct; }
+                else if (IsWordChar(c)) { while (i < n && IsWordChar(s[i])) i++; k = TokenKind.Word; }
+                else { i += i + 1 < n && Array.IndexOf(TwoCharOps, s.Substring(st, 2)) >= 0 ? 2 : 1; k = TokenKind.Punct; }
                 r.Add(new Node { Kind = k, Text = s.Substring(st, i - st) });
             }
             return r;
@@ -133,8 +133,8 @@ namespace SqlServerStandIn
             List<Node> cur = root;
             foreach (Node t in toks)
             {
-                if (t.Kind == K.Punct && t.Text == "(") { var g = new Node { Kind = K.Group, Text = "(", Kids = new List<Node>() }; cur.Add(g); lists.Push(cur); groups.Push(g); cur = g.Kids; }
-                else if (t.Kind == K.Punct && t.Text == ")" && groups.Count > 0) { groups.Pop().Closed = true; cur = lists.Pop(); }
+                if (t.Kind == TokenKind.Punct && t.Text == "(") { var g = new Node { Kind = TokenKind.Group, Text = "(", Kids = new List<Node>() }; cur.Add(g); lists.Push(cur); groups.Push(g); cur = g.Kids; }
+                else if (t.Kind == TokenKind.Punct && t.Text == ")" && groups.Count > 0) { groups.Pop().Closed = true; cur = lists.Pop(); }
                 else cur.Add(t);
             }
             return root;
@@ -148,28 +148,28 @@ namespace SqlServerStandIn
             var sb = new StringBuilder();
             for (int i = Math.Max(a, 0); i <= b && i < l.Count; i++)
             {
-                if (l[i].Kind != K.Group) { sb.Append(l[i].Text); continue; }
+                if (l[i].Kind != TokenKind.Group) { sb.Append(l[i].Text); continue; }
                 sb.Append('(').Append(Flat(l[i].Kids));
                 if (l[i].Closed) sb.Append(')');
             }
             return sb.ToString();
         }
 
-        static bool Sig(Node n) { return n.Kind != K.Ws && n.Kind != K.Comment; }
-        static int Next(List<Node> l, int i) { for (i++; i >= 0 && i < l.Count; i++) if (Sig(l[i])) return i; return -1; }
-        static int Prev(List<Node> l, int i) { for (i--; i >= 0 && i < l.Count; i--) if (Sig(l[i])) return i; return -1; }
+        static bool IsSignificant(Node n) { return n.Kind != TokenKind.Ws && n.Kind != TokenKind.Comment; }
+        static int Next(List<Node> l, int i) { for (i++; i >= 0 && i < l.Count; i++) if (IsSignificant(l[i])) return i; return -1; }
+        static int Prev(List<Node> l, int i) { for (i--; i >= 0 && i < l.Count; i--) if (IsSignificant(l[i])) return i; return -1; }
         // first significant index in [a,b], or -1
         static int First(List<Node> l, int a, int b) { int f = Next(l, a - 1); return f >= 0 && f <= b ? f : -1; }
 
-        static bool W(List<Node> l, int i, params string[] words)
+        static bool IsWord(List<Node> l, int i, params string[] words)
         {
-            if (i < 0 || i >= l.Count || l[i].Kind != K.Word) return false;
+            if (i < 0 || i >= l.Count || l[i].Kind != TokenKind.Word) return false;
             foreach (string w in words) if (string.Equals(l[i].Text, w, StringComparison.OrdinalIgnoreCase)) return true;
             return false;
         }
 
-        static bool P(List<Node> l, int i, string p) { return i >= 0 && i < l.Count && l[i].Kind == K.Punct && l[i].Text == p; }
-        static Node Grp(List<Node> kids) { return new Node { Kind = K.Group, Text = "(", Kids = kids, Closed = true }; }
+        static bool IsPunct(List<Node> l, int i, string p) { return i >= 0 && i < l.Count && l[i].Kind == TokenKind.Punct && l[i].Text == p; }
+        static Node Grp(List<Node> kids) { return new Node { Kind = TokenKind.Group, Text = "(", Kids = kids, Closed = true }; }
         static void Replace(List<Node> l, int a, int b, List<Node> with) { l.RemoveRange(a, b - a + 1); l.InsertRange(a, with); }
 
         // the [start,end] ranges between the top-level commas of l[a..b]
@@ -177,7 +177,7 @@ namespace SqlServerStandIn
         {
             var r = new List<int[]>();
             int s = a;
-            for (int i = a; i <= b; i++) if (P(l, i, ",")) { r.Add(new[] { s, i - 1 }); s = i + 1; }
+            for (int i = a; i <= b; i++) if (IsPunct(l, i, ",")) { r.Add(new[] { s, i - 1 }); s = i + 1; }
             r.Add(new[] { s, b });
             return r;
         }
@@ -204,21 +204,21 @@ namespace SqlServerStandIn
             for (int i = 0; i < l.Count; i++)
             {
                 Node n = l[i];
-                if (n.Kind == K.Group) { Tokens(n.Kids); continue; }
-                if (n.Kind == K.Comment && n.Text.Length > 2 && n.Text[0] == '-' && !char.IsWhiteSpace(n.Text[2])) n.Text = "-- " + n.Text.Substring(2);
-                if (n.Kind == K.Ident && n.Text[0] == '[')
+                if (n.Kind == TokenKind.Group) { Tokens(n.Kids); continue; }
+                if (n.Kind == TokenKind.Comment && n.Text.Length > 2 && n.Text[0] == '-' && !char.IsWhiteSpace(n.Text[2])) n.Text = "-- " + n.Text.Substring(2);
+                if (n.Kind == TokenKind.Ident && n.Text[0] == '[')
                 {
                     string inner = n.Text.Substring(1, n.Text.Length - (n.Text.EndsWith("]", StringComparison.Ordinal) ? 2 : 1)).Replace("]]", "]");
                     n.Text = "`" + inner.Replace("`", "``") + "`";
                 }
-                if (n.Kind == K.Word && n.Text.Equals("Condition", StringComparison.OrdinalIgnoreCase)) n.Text = "`" + n.Text + "`";
+                if (n.Kind == TokenKind.Word && n.Text.Equals("Condition", StringComparison.OrdinalIgnoreCase)) n.Text = "`" + n.Text + "`";
                 DateTime date;
-                if (n.Kind == K.Str && n.Text[0] == '\'' && n.Text.IndexOf('/') > 0 && DateTime.TryParseExact(n.Text.Substring(1, n.Text.Length - 2), UsDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                if (n.Kind == TokenKind.Str && n.Text[0] == '\'' && n.Text.IndexOf('/') > 0 && DateTime.TryParseExact(n.Text.Substring(1, n.Text.Length - 2), UsDates, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
                     n.Text = "'" + date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
-                bool dbo = (n.Kind == K.Word && n.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase)) || (n.Kind == K.Ident && n.Text.Equals("`dbo`", StringComparison.OrdinalIgnoreCase));
-                if (dbo && P(l, i + 1, ".") && i + 2 < l.Count && (l[i + 2].Kind == K.Word || l[i + 2].Kind == K.Ident)) { l.RemoveRange(i, 2); i--; continue; }
+                bool dbo = (n.Kind == TokenKind.Word && n.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase)) || (n.Kind == TokenKind.Ident && n.Text.Equals("`dbo`", StringComparison.OrdinalIgnoreCase));
+                if (dbo && IsPunct(l, i + 1, ".") && i + 2 < l.Count && (l[i + 2].Kind == TokenKind.Word || l[i + 2].Kind == TokenKind.Ident)) { l.RemoveRange(i, 2); i--; continue; }
                 int g = Next(l, i);
-                if (W(l, i, "ISNULL") && g >= 0 && l[g].Kind == K.Group) { n.Text = "IFNULL"; l.RemoveRange(i + 1, g - i - 1); }
+                if (IsWord(l, i, "ISNULL") && g >= 0 && l[g].Kind == TokenKind.Group) { n.Text = "IFNULL"; l.RemoveRange(i + 1, g - i - 1); }
             }
         }
 
@@ -236,14 +236,14 @@ namespace SqlServerStandIn
         // CAST to a char type, or a parenthesised string. Chains with other operators or no string stay numeric.
         static void Concat(List<Node> l)
         {
-            foreach (Node g in l) if (g.Kind == K.Group) Concat(g.Kids);
+            foreach (Node g in l) if (g.Kind == TokenKind.Group) Concat(g.Kids);
             for (int i = 0; i < l.Count; i++)
             {
                 bool str = false, s2 = false, plusOnly = true;
-                int end = Sig(l[i]) ? Operand(l, i, out str) : -1;
+                int end = IsSignificant(l[i]) ? Operand(l, i, out str) : -1;
                 if (end < 0) continue;
                 var ops = new List<int[]> { new[] { i, end } };
-                for (int o = Next(l, end); o >= 0 && l[o].Kind == K.Punct && l[o].Text.Length == 1 && "+-*/%".IndexOf(l[o].Text[0]) >= 0; o = Next(l, end))
+                for (int o = Next(l, end); o >= 0 && l[o].Kind == TokenKind.Punct && l[o].Text.Length == 1 && "+-*/%".IndexOf(l[o].Text[0]) >= 0; o = Next(l, end))
                 {
                     int p = Next(l, o), pe = p < 0 ? -1 : Operand(l, p, out s2);
                     if (pe < 0) break;
@@ -257,14 +257,14 @@ namespace SqlServerStandIn
                     var args = new List<Node>();
                     for (int k = 0; k < ops.Count; k++)
                     {
-                        if (k > 0) args.Add(new Node { Kind = K.Punct, Text = ", " });
+                        if (k > 0) args.Add(new Node { Kind = TokenKind.Punct, Text = ", " });
                         args.AddRange(l.GetRange(ops[k][0], ops[k][1] - ops[k][0] + 1));
                     }
                     Node grp = Grp(args);
                     Concat(grp.Kids);   // CASE .. END operands hold tokens not yet looked at
-                    Replace(l, i, end, new List<Node> { new Node { Kind = K.Word, Text = "CONCAT" }, grp });
+                    Replace(l, i, end, new List<Node> { new Node { Kind = TokenKind.Word, Text = "CONCAT" }, grp });
                 }
-                else if (!W(l, i, "CASE")) i = end;
+                else if (!IsWord(l, i, "CASE")) i = end;
             }
         }
 
@@ -273,37 +273,37 @@ namespace SqlServerStandIn
         {
             str = false;
             Node n = l[i];
-            if (n.Kind == K.Str) { str = true; return i; }
-            if (n.Kind == K.Num || n.Kind == K.Var) return i;
-            if (n.Kind == K.Group)
+            if (n.Kind == TokenKind.Str) { str = true; return i; }
+            if (n.Kind == TokenKind.Num || n.Kind == TokenKind.Var) return i;
+            if (n.Kind == TokenKind.Group)
             {
                 int f = Next(n.Kids, -1), e = f < 0 ? -1 : Operand(n.Kids, f, out str);
                 str &= e >= 0 && Next(n.Kids, e) < 0;
                 return i;
             }
-            if (n.Kind != K.Word && n.Kind != K.Ident) return -1;
-            if (W(l, i, "CASE"))
+            if (n.Kind != TokenKind.Word && n.Kind != TokenKind.Ident) return -1;
+            if (IsWord(l, i, "CASE"))
             {
                 for (int j = i, depth = 0; j < l.Count; j++)
-                    if (W(l, j, "CASE")) depth++;
-                    else if (W(l, j, "END") && --depth == 0) return j;
+                    if (IsWord(l, j, "CASE")) depth++;
+                    else if (IsWord(l, j, "END") && --depth == 0) return j;
                 return -1;
             }
-            if (n.Kind == K.Word && NotOperand.Contains(n.Text)) return -1;
+            if (n.Kind == TokenKind.Word && NotOperand.Contains(n.Text)) return -1;
             int last = i, d, m;
-            while (P(l, d = Next(l, last), ".") && (m = Next(l, d)) >= 0 && (l[m].Kind == K.Word || l[m].Kind == K.Ident || P(l, m, "*"))) last = m;
+            while (IsPunct(l, d = Next(l, last), ".") && (m = Next(l, d)) >= 0 && (l[m].Kind == TokenKind.Word || l[m].Kind == TokenKind.Ident || IsPunct(l, m, "*"))) last = m;
             int g = Next(l, last);
-            if (last != i || n.Kind != K.Word || g < 0 || l[g].Kind != K.Group) return last;
+            if (last != i || n.Kind != TokenKind.Word || g < 0 || l[g].Kind != TokenKind.Group) return last;
             // a function call: CONCAT, or CONVERT / CAST to a char type, gives a string
             string type, len;
             List<Node> a = l[g].Kids;
-            if (W(l, i, "CONCAT")) str = true;
-            else if (W(l, i, "CONVERT"))
+            if (IsWord(l, i, "CONCAT")) str = true;
+            else if (IsWord(l, i, "CONVERT"))
             {
                 List<int[]> args = Items(a, 0, a.Count - 1);
                 str = args.Count >= 2 && TypeOf(a, args[0][0], args[0][1], out type, out len) && IsCharType(type);
             }
-            else if (W(l, i, "CAST"))
+            else if (IsWord(l, i, "CAST"))
             {
                 int asAt = LastAs(a);
                 str = asAt >= 0 && TypeOf(a, asAt + 1, a.Count - 1, out type, out len) && IsCharType(type);
@@ -315,14 +315,14 @@ namespace SqlServerStandIn
 
         static void Converts(List<Node> l)
         {
-            foreach (Node g in l) if (g.Kind == K.Group) Converts(g.Kids);
+            foreach (Node g in l) if (g.Kind == TokenKind.Group) Converts(g.Kids);
             for (int i = 0; i < l.Count; i++)
             {
                 int gi = Next(l, i);
-                if (!W(l, i, "CONVERT", "CAST") || gi < 0 || l[gi].Kind != K.Group) continue;
+                if (!IsWord(l, i, "CONVERT", "CAST") || gi < 0 || l[gi].Kind != TokenKind.Group) continue;
                 List<Node> a = l[gi].Kids;
                 string type, len, rep = null;
-                if (W(l, i, "CAST"))
+                if (IsWord(l, i, "CAST"))
                 {
                     int asAt = LastAs(a);
                     if (asAt >= 0 && TypeOf(a, asAt + 1, a.Count - 1, out type, out len)) rep = CastTo(a, 0, asAt - 1, type, len, null);
@@ -339,17 +339,17 @@ namespace SqlServerStandIn
             }
         }
 
-        static int LastAs(List<Node> l) { for (int i = l.Count - 1; i >= 0; i--) if (W(l, i, "AS")) return i; return -1; }
+        static int LastAs(List<Node> l) { for (int i = l.Count - 1; i >= 0; i--) if (IsWord(l, i, "AS")) return i; return -1; }
 
         // a type written as: word [(len)], within [a,b]
         static bool TypeOf(List<Node> l, int a, int b, out string type, out string len)
         {
             type = len = null;
             int t = First(l, a, b), g = t < 0 ? -1 : Next(l, t);
-            if (t < 0 || l[t].Kind != K.Word) return false;
+            if (t < 0 || l[t].Kind != TokenKind.Word) return false;
             type = l[t].Text.ToLowerInvariant();
             if (g < 0 || g > b) return true;
-            if (l[g].Kind != K.Group || First(l, g + 1, b) >= 0) return false;
+            if (l[g].Kind != TokenKind.Group || First(l, g + 1, b) >= 0) return false;
             len = Flat(l[g].Kids).Trim().ToLowerInvariant();
             return true;
         }
@@ -391,8 +391,8 @@ namespace SqlServerStandIn
             int last = -1;
             for (int i = First(l, a, b); i >= 0 && i <= b; i = Next(l, i))
             {
-                if (P(l, i, ".")) continue;
-                if ((l[i].Kind != K.Word && l[i].Kind != K.Ident) || (last >= 0 && !P(l, Prev(l, i), "."))) return false;
+                if (IsPunct(l, i, ".")) continue;
+                if ((l[i].Kind != TokenKind.Word && l[i].Kind != TokenKind.Ident) || (last >= 0 && !IsPunct(l, Prev(l, i), "."))) return false;
                 last = i;
             }
             string name = last < 0 ? "" : l[last].Text.Trim('`', '"').ToLowerInvariant();
@@ -427,7 +427,7 @@ namespace SqlServerStandIn
 
         static void Aliases(List<Node> l)
         {
-            foreach (Node g in l) if (g.Kind == K.Group) Aliases(g.Kids);
+            foreach (Node g in l) if (g.Kind == TokenKind.Group) Aliases(g.Kids);
             for (int i = 0, a, b; i < l.Count; i++)
             {
                 if (!SelectList(l, i, out a, out b)) continue;
@@ -435,7 +435,7 @@ namespace SqlServerStandIn
                 for (int k = items.Count - 1; k >= 0; k--)
                 {
                     int f = First(l, items[k][0], items[k][1]), eq = f < 0 ? -1 : Next(l, f), x = eq < 0 ? -1 : Next(l, eq);
-                    if (f < 0 || l[f].Kind != K.Str || l[f].Text[0] != '\'' || !P(l, eq, "=") || x < 0 || x > items[k][1]) continue;
+                    if (f < 0 || l[f].Kind != TokenKind.Str || l[f].Text[0] != '\'' || !IsPunct(l, eq, "=") || x < 0 || x > items[k][1]) continue;
                     string alias = l[f].Text.Substring(1, l[f].Text.Length - 2).Replace("''", "'");
                     l.InsertRange(Prev(l, items[k][1] + 1) + 1, Parse(" AS `" + alias.Replace("`", "``") + "`"));
                     l.RemoveRange(f, x - f);
@@ -448,13 +448,13 @@ namespace SqlServerStandIn
         {
             a = b = -1;
             int j = Next(l, i);
-            if (!W(l, i, "SELECT")) return false;
-            if (W(l, j, "DISTINCT", "ALL")) j = Next(l, j);
-            if (W(l, j, "TOP")) j = Next(l, Next(l, j));
+            if (!IsWord(l, i, "SELECT")) return false;
+            if (IsWord(l, j, "DISTINCT", "ALL")) j = Next(l, j);
+            if (IsWord(l, j, "TOP")) j = Next(l, Next(l, j));
             if (j < 0) return false;
             a = j;
             b = l.Count - 1;
-            for (int k = j; k < l.Count; k++) if (W(l, k, SelectListEnd) || P(l, k, ";")) { b = k - 1; break; }
+            for (int k = j; k < l.Count; k++) if (IsWord(l, k, SelectListEnd) || IsPunct(l, k, ";")) { b = k - 1; break; }
             return true;
         }
 
@@ -462,23 +462,23 @@ namespace SqlServerStandIn
 
         static void Top(List<Node> l, bool inPredicate)
         {
-            for (int i = 0; i < l.Count; i++) if (l[i].Kind == K.Group) Top(l[i].Kids, W(l, Prev(l, i), "IN", "ANY", "SOME", "ALL"));
+            for (int i = 0; i < l.Count; i++) if (l[i].Kind == TokenKind.Group) Top(l[i].Kids, IsWord(l, Prev(l, i), "IN", "ANY", "SOME", "ALL"));
             for (int i = 0; i < l.Count; i++)
             {
                 int t = Next(l, i);
-                if (W(l, t, "DISTINCT", "ALL")) t = Next(l, t);
-                int v = W(l, i, "SELECT") && W(l, t, "TOP") ? Next(l, t) : -1;
+                if (IsWord(l, t, "DISTINCT", "ALL")) t = Next(l, t);
+                int v = IsWord(l, i, "SELECT") && IsWord(l, t, "TOP") ? Next(l, t) : -1;
                 if (v < 0) continue;
-                string n = l[v].Kind == K.Num ? l[v].Text : l[v].Kind == K.Group ? Flat(l[v].Kids).Trim() : null;
+                string n = l[v].Kind == TokenKind.Num ? l[v].Text : l[v].Kind == TokenKind.Group ? Flat(l[v].Kids).Trim() : null;
                 int after = Next(l, v);
-                if (n == null || W(l, after, "PERCENT", "WITH")) continue;
+                if (n == null || IsWord(l, after, "PERCENT", "WITH")) continue;
                 l.RemoveRange(t, (after < 0 ? l.Count : after) - t);
 
                 bool setOp = false;
-                for (int k = 0; k < l.Count; k++) setOp |= W(l, k, "UNION", "EXCEPT", "INTERSECT");
+                for (int k = 0; k < l.Count; k++) setOp |= IsWord(l, k, "UNION", "EXCEPT", "INTERSECT");
                 int end = l.Count;
                 for (int k = i + 1; k < l.Count && end == l.Count; k++)
-                    if (W(l, k, "UNION", "EXCEPT", "INTERSECT") || (setOp && W(l, k, "ORDER"))) end = k;
+                    if (IsWord(l, k, "UNION", "EXCEPT", "INTERSECT") || (setOp && IsWord(l, k, "ORDER"))) end = k;
                 int last = Prev(l, end);
                 List<Node> limit = Parse(" LIMIT " + n);
                 if (setOp)
@@ -504,24 +504,24 @@ namespace SqlServerStandIn
         static void StatementFix(List<Node> l)
         {
             int f = Next(l, -1), j = Next(l, f), a = Next(l, QualifiedEnd(l, Next(l, j)));
-            if (W(l, f, "DELETE") && j >= 0 && (l[j].Kind == K.Ident || (l[j].Kind == K.Word && !W(l, j, "FROM", "TOP"))))
+            if (IsWord(l, f, "DELETE") && j >= 0 && (l[j].Kind == TokenKind.Ident || (l[j].Kind == TokenKind.Word && !IsWord(l, j, "FROM", "TOP"))))
             {
                 int k = Next(l, QualifiedEnd(l, j));
-                if (k < 0 || W(l, k, "WHERE")) l.InsertRange(f + 1, Parse(" FROM"));
+                if (k < 0 || IsWord(l, k, "WHERE")) l.InsertRange(f + 1, Parse(" FROM"));
             }
-            else if (W(l, f, "CREATE") && W(l, j, "TABLE") && a >= 0 && l[a].Kind == K.Group)
+            else if (IsWord(l, f, "CREATE") && IsWord(l, j, "TABLE") && a >= 0 && l[a].Kind == TokenKind.Group)
             {
                 List<int[]> items = Items(l[a].Kids, 0, l[a].Kids.Count - 1);
                 for (int k = items.Count - 1; k >= 0; k--) MapColumn(l[a].Kids, items[k][0], items[k][1]);
             }
-            else if (W(l, f, "ALTER") && W(l, j, "TABLE") && W(l, a, "ALTER") && W(l, Next(l, a), "COLUMN"))
+            else if (IsWord(l, f, "ALTER") && IsWord(l, j, "TABLE") && IsWord(l, a, "ALTER") && IsWord(l, Next(l, a), "COLUMN"))
             {
                 l[a].Text = "MODIFY";
                 MapColumn(l, Next(l, Next(l, a)), l.Count - 1);
             }
-            else if (W(l, f, "ALTER") && W(l, j, "TABLE") && W(l, a, "ADD"))
+            else if (IsWord(l, f, "ALTER") && IsWord(l, j, "TABLE") && IsWord(l, a, "ADD"))
             {
-                int s = W(l, Next(l, a), "COLUMN") ? Next(l, Next(l, a)) : Next(l, a);
+                int s = IsWord(l, Next(l, a), "COLUMN") ? Next(l, Next(l, a)) : Next(l, a);
                 List<int[]> items = s < 0 ? new List<int[]>() : Items(l, s, l.Count - 1);
                 for (int k = items.Count - 1; k >= 0; k--) MapColumn(l, items[k][0], items[k][1]);
             }
@@ -529,7 +529,7 @@ namespace SqlServerStandIn
 
         static int QualifiedEnd(List<Node> l, int i)
         {
-            while (i >= 0 && P(l, Next(l, i), ".") && Next(l, Next(l, i)) >= 0) i = Next(l, Next(l, i));
+            while (i >= 0 && IsPunct(l, Next(l, i), ".") && Next(l, Next(l, i)) >= 0) i = Next(l, Next(l, i));
             return i;
         }
 
@@ -537,8 +537,8 @@ namespace SqlServerStandIn
         static void MapColumn(List<Node> l, int a, int b)
         {
             int c = First(l, a, b), t = c < 0 ? -1 : Next(l, c), g = t < 0 ? -1 : Next(l, t);
-            if (c < 0 || W(l, c, "CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX", "KEY") || t < 0 || t > b || l[t].Kind != K.Word) return;
-            bool hasLen = g >= 0 && g <= b && l[g].Kind == K.Group;
+            if (c < 0 || IsWord(l, c, "CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX", "KEY") || t < 0 || t > b || l[t].Kind != TokenKind.Word) return;
+            bool hasLen = g >= 0 && g <= b && l[g].Kind == TokenKind.Group;
             string mapped = DdlType(l[t].Text.ToLowerInvariant(), hasLen ? Flat(l[g].Kids).Trim().ToLowerInvariant() : null);
             if (mapped != null) Replace(l, t, hasLen ? g : t, Parse(mapped));
         }
@@ -563,16 +563,16 @@ namespace SqlServerStandIn
 
         // ------------------------------------------------------------------ batches: IF / BEGIN..END / DECLARE
 
-        enum StType { Simple, If, Block, Declare }
+        enum StatementKind { Simple, If, Block, Declare }
 
-        sealed class St
+        sealed class Statement
         {
-            public StType Type;
+            public StatementKind Type;
             public List<Node> Lead = new List<Node>();   // white space, comments and stray ';' before the statement
             public List<Node> Body = new List<Node>();   // Simple: the statement; If: the condition; Declare: the declarations
             public string Term;                          // ";" when the statement ended with one
-            public St Then, Else;
-            public List<St> Kids;                        // Block
+            public Statement Then, Else;
+            public List<Statement> Kids;                 // Block
         }
 
         sealed class BatchParser
@@ -583,84 +583,84 @@ namespace SqlServerStandIn
                 "RETURN", "PRINT", "WHILE", "CREATE", "ALTER", "DROP", "TRUNCATE"
             };
 
-            readonly List<Node> L;
+            readonly List<Node> nodes;
             int pos;
             public List<Node> Tail = new List<Node>();
 
-            public BatchParser(List<Node> l) { L = l; }
+            public BatchParser(List<Node> l) { nodes = l; }
 
-            public List<St> ParseAll()
+            public List<Statement> ParseAll()
             {
-                var r = new List<St>();
-                for (St s; (s = ParseStmt(false)) != null; ) r.Add(s);
-                Tail = L.GetRange(pos, L.Count - pos);
+                var r = new List<Statement>();
+                for (Statement s; (s = ParseStmt(false)) != null; ) r.Add(s);
+                Tail = nodes.GetRange(pos, nodes.Count - pos);
                 return r;
             }
 
             List<Node> Trivia()
             {
                 var r = new List<Node>();
-                while (pos < L.Count && (!Sig(L[pos]) || P(L, pos, ";"))) r.Add(L[pos++]);
+                while (pos < nodes.Count && (!IsSignificant(nodes[pos]) || IsPunct(nodes, pos, ";"))) r.Add(nodes[pos++]);
                 return r;
             }
 
             List<Node> UpToStatement()
             {
                 int c = pos;
-                while (pos < L.Count && !W(L, pos, Starts) && !P(L, pos, ";")) pos++;
-                return L.GetRange(c, pos - c);
+                while (pos < nodes.Count && !IsWord(nodes, pos, Starts) && !IsPunct(nodes, pos, ";")) pos++;
+                return nodes.GetRange(c, pos - c);
             }
 
-            St ParseStmt(bool inBlock)
+            Statement ParseStmt(bool inBlock)
             {
                 int start = pos;
-                var st = new St { Lead = Trivia() };
-                if (pos >= L.Count || (inBlock && W(L, pos, "END"))) { pos = start; return null; }
-                if (W(L, pos, "IF"))
+                var st = new Statement { Lead = Trivia() };
+                if (pos >= nodes.Count || (inBlock && IsWord(nodes, pos, "END"))) { pos = start; return null; }
+                if (IsWord(nodes, pos, "IF"))
                 {
-                    st.Type = StType.If;
+                    st.Type = StatementKind.If;
                     pos++;
                     st.Body = UpToStatement();
                     st.Then = ParseStmt(inBlock);
                     int save = pos;
                     Trivia();
-                    if (W(L, pos, "ELSE")) { pos++; st.Else = ParseStmt(inBlock); }
+                    if (IsWord(nodes, pos, "ELSE")) { pos++; st.Else = ParseStmt(inBlock); }
                     else pos = save;
                 }
-                else if (W(L, pos, "BEGIN"))
+                else if (IsWord(nodes, pos, "BEGIN"))
                 {
-                    st.Type = StType.Block;
-                    st.Kids = new List<St>();
+                    st.Type = StatementKind.Block;
+                    st.Kids = new List<Statement>();
                     pos++;
-                    for (St s; (s = ParseStmt(true)) != null; ) st.Kids.Add(s);
+                    for (Statement s; (s = ParseStmt(true)) != null; ) st.Kids.Add(s);
                     Trivia();
-                    if (W(L, pos, "END")) pos++;
+                    if (IsWord(nodes, pos, "END")) pos++;
                 }
-                else if (W(L, pos, "DECLARE")) { st.Type = StType.Declare; pos++; st.Body = UpToStatement(); }
+                else if (IsWord(nodes, pos, "DECLARE")) { st.Type = StatementKind.Declare; pos++; st.Body = UpToStatement(); }
                 else ParseSimple(st);
                 return st;
             }
 
             // a statement ends at ';' or where the next one starts (T-SQL needs no ';' between statements)
-            void ParseSimple(St st)
+            void ParseSimple(Statement st)
             {
-                string kind = L[pos].Kind == K.Word ? L[pos].Text.ToUpperInvariant() : "";
+                string kind = nodes[pos].Kind == TokenKind.Word ? nodes[pos].Text.ToUpperInvariant() : "";
                 bool ddl = kind == "CREATE" || kind == "ALTER" || kind == "DROP", hasSource = false;
                 int c = pos, caseDepth = 0, lastSig = pos;
-                for (pos++; pos < L.Count; pos++)
+                for (pos++; pos < nodes.Count; pos++)
                 {
-                    if (P(L, pos, ";")) { st.Term = ";"; st.Body = L.GetRange(c, pos - c); pos++; return; }
-                    if (!Sig(L[pos])) continue;
-                    if (!ddl && L[pos].Kind == K.Word && StartsNext(kind, ref caseDepth, ref hasSource, lastSig)) break;
+                    if (IsPunct(nodes, pos, ";")) { st.Term = ";"; st.Body = nodes.GetRange(c, pos - c); pos++; return; }
+                    if (!IsSignificant(nodes[pos])) continue;
+                    if (!ddl && nodes[pos].Kind == TokenKind.Word && StartsNext(kind, ref caseDepth, ref hasSource, lastSig)) break;
                     lastSig = pos;
                 }
-                st.Body = L.GetRange(c, lastSig - c + 1);
+                st.Body = nodes.GetRange(c, lastSig - c + 1);
                 pos = lastSig + 1;
             }
 
             bool StartsNext(string kind, ref int caseDepth, ref bool hasSource, int prevSig)
             {
-                string w = L[pos].Text.ToUpperInvariant();
+                string w = nodes[pos].Text.ToUpperInvariant();
                 switch (w)
                 {
                     case "CASE": caseDepth++; return false;
@@ -669,7 +669,7 @@ namespace SqlServerStandIn
                     case "SET": return kind != "UPDATE";
                     case "VALUES": hasSource = true; return false;
                     case "SELECT":
-                        if (W(L, prevSig, "UNION", "ALL", "EXCEPT", "INTERSECT")) return false;
+                        if (IsWord(nodes, prevSig, "UNION", "ALL", "EXCEPT", "INTERSECT")) return false;
                         if (kind != "INSERT") return true;
                         bool had = hasSource;   // INSERT .. SELECT continues the INSERT
                         hasSource = true;
@@ -680,36 +680,36 @@ namespace SqlServerStandIn
         }
 
         // IF [NOT] EXISTS (q) INSERT ... VALUES (v)  ->  INSERT ... SELECT v FROM DUAL WHERE [NOT] EXISTS (q)
-        static string FlatIfInsert(St s)
+        static string FlatIfInsert(Statement s)
         {
-            if (s.Type != StType.If || s.Else != null || s.Then == null || s.Then.Type != StType.Simple) return null;
+            if (s.Type != StatementKind.If || s.Else != null || s.Then == null || s.Then.Type != StatementKind.Simple) return null;
             List<Node> cond = s.Body, ins = s.Then.Body;
-            int e = W(cond, Next(cond, -1), "NOT") ? Next(cond, Next(cond, -1)) : Next(cond, -1), q = Next(cond, e);
-            if (!W(cond, e, "EXISTS") || q < 0 || cond[q].Kind != K.Group || Next(cond, q) >= 0 || !W(ins, Next(ins, -1), "INSERT")) return null;
-            int v = ins.FindIndex(n => n.Kind == K.Word && n.Text.Equals("VALUES", StringComparison.OrdinalIgnoreCase)), g = Next(ins, v);
-            if (v < 0 || g < 0 || ins[g].Kind != K.Group || Next(ins, g) >= 0) return null;
+            int e = IsWord(cond, Next(cond, -1), "NOT") ? Next(cond, Next(cond, -1)) : Next(cond, -1), q = Next(cond, e);
+            if (!IsWord(cond, e, "EXISTS") || q < 0 || cond[q].Kind != TokenKind.Group || Next(cond, q) >= 0 || !IsWord(ins, Next(ins, -1), "INSERT")) return null;
+            int v = ins.FindIndex(n => n.Kind == TokenKind.Word && n.Text.Equals("VALUES", StringComparison.OrdinalIgnoreCase)), g = Next(ins, v);
+            if (v < 0 || g < 0 || ins[g].Kind != TokenKind.Group || Next(ins, g) >= 0) return null;
             Fix(cond);
             Fix(ins);
-            v = ins.FindIndex(n => n.Kind == K.Word && n.Text.Equals("VALUES", StringComparison.OrdinalIgnoreCase));
+            v = ins.FindIndex(n => n.Kind == TokenKind.Word && n.Text.Equals("VALUES", StringComparison.OrdinalIgnoreCase));
             g = Next(ins, v);
             return Flat(ins, 0, v - 1) + "SELECT " + Flat(ins[g].Kids).Trim() + " FROM DUAL WHERE " + Flat(cond).Trim() + (s.Then.Term ?? "");
         }
 
         // DECLARE @v type: a local variable named `@v` (quoted, so no column can clash), declared at the top
-        static void CollectDeclares(St s, Dictionary<string, string> vars, StringBuilder decls)
+        static void CollectDeclares(Statement s, Dictionary<string, string> vars, StringBuilder decls)
         {
             if (s == null) return;
-            if (s.Type == StType.If) { CollectDeclares(s.Then, vars, decls); CollectDeclares(s.Else, vars, decls); }
-            if (s.Type == StType.Block) foreach (St k in s.Kids) CollectDeclares(k, vars, decls);
-            if (s.Type != StType.Declare) return;
+            if (s.Type == StatementKind.If) { CollectDeclares(s.Then, vars, decls); CollectDeclares(s.Else, vars, decls); }
+            if (s.Type == StatementKind.Block) foreach (Statement k in s.Kids) CollectDeclares(k, vars, decls);
+            if (s.Type != StatementKind.Declare) return;
             List<Node> l = s.Body;
             foreach (int[] it in Items(l, 0, l.Count - 1))
             {
-                int v = First(l, it[0], it[1]), t = W(l, Next(l, v), "AS") ? Next(l, Next(l, v)) : Next(l, v), g = Next(l, t);
-                if (v < 0 || l[v].Kind != K.Var || t < 0 || t > it[1] || l[t].Kind != K.Word) continue;
-                bool hasLen = g >= 0 && g <= it[1] && l[g].Kind == K.Group;
+                int v = First(l, it[0], it[1]), t = IsWord(l, Next(l, v), "AS") ? Next(l, Next(l, v)) : Next(l, v), g = Next(l, t);
+                if (v < 0 || l[v].Kind != TokenKind.Var || t < 0 || t > it[1] || l[t].Kind != TokenKind.Word) continue;
+                bool hasLen = g >= 0 && g <= it[1] && l[g].Kind == TokenKind.Group;
                 string type = DdlType(l[t].Text.ToLowerInvariant(), hasLen ? Flat(l[g].Kids).Trim().ToLowerInvariant() : null) ?? Flat(l, t, hasLen ? g : t);
-                int eq = l.FindIndex(t, it[1] - t + 1, n => n.Kind == K.Punct && n.Text == "=");   // DECLARE @v type = value
+                int eq = l.FindIndex(t, it[1] - t + 1, n => n.Kind == TokenKind.Punct && n.Text == "=");   // DECLARE @v type = value
                 List<Node> init = eq < 0 ? Parse("NULL") : l.GetRange(eq + 1, it[1] - eq);
                 Fix(init);
                 Rename(init, vars);
@@ -718,11 +718,11 @@ namespace SqlServerStandIn
             }
         }
 
-        static void EmitCompound(St s, Dictionary<string, string> vars, StringBuilder sb)
+        static void EmitCompound(Statement s, Dictionary<string, string> vars, StringBuilder sb)
         {
             if (s == null) return;
-            if (s.Type == StType.Block) foreach (St k in s.Kids) EmitCompound(k, vars, sb);
-            if (s.Type == StType.Simple)
+            if (s.Type == StatementKind.Block) foreach (Statement k in s.Kids) EmitCompound(k, vars, sb);
+            if (s.Type == StatementKind.Simple)
             {
                 Fix(s.Body);
                 SelectAssign(s.Body, vars);
@@ -730,7 +730,7 @@ namespace SqlServerStandIn
                 string text = Flat(s.Body).Trim();
                 if (text.Length > 0) sb.Append(text).Append(";\n");
             }
-            if (s.Type == StType.If)
+            if (s.Type == StatementKind.If)
             {
                 Fix(s.Body);
                 Rename(s.Body, vars);
@@ -752,7 +752,7 @@ namespace SqlServerStandIn
             foreach (int[] it in items)
             {
                 int v = First(l, it[0], it[1]), eq = v < 0 ? -1 : Next(l, v), x = eq < 0 ? -1 : Next(l, eq);
-                if (v < 0 || l[v].Kind != K.Var || !vars.ContainsKey(l[v].Text) || !P(l, eq, "=") || x < 0 || x > it[1]) return;
+                if (v < 0 || l[v].Kind != TokenKind.Var || !vars.ContainsKey(l[v].Text) || !IsPunct(l, eq, "=") || x < 0 || x > it[1]) return;
             }
             var targets = new List<string>();
             for (int k = items.Count - 1; k >= 0; k--)
@@ -763,15 +763,15 @@ namespace SqlServerStandIn
                 b -= x - v;
             }
             l.InsertRange(b + 1, Parse(" INTO " + string.Join(", ", targets.ToArray()) + " "));
-            if (!l.Exists(n => n.Kind == K.Word && n.Text.Equals("LIMIT", StringComparison.OrdinalIgnoreCase))) l.AddRange(Parse(" LIMIT 1"));
+            if (!l.Exists(n => n.Kind == TokenKind.Word && n.Text.Equals("LIMIT", StringComparison.OrdinalIgnoreCase))) l.AddRange(Parse(" LIMIT 1"));
         }
 
         static void Rename(List<Node> l, Dictionary<string, string> vars)
         {
             string local;
             foreach (Node n in l)
-                if (n.Kind == K.Group) Rename(n.Kids, vars);
-                else if (n.Kind == K.Var && vars.TryGetValue(n.Text, out local)) { n.Kind = K.Ident; n.Text = local; }
+                if (n.Kind == TokenKind.Group) Rename(n.Kids, vars);
+                else if (n.Kind == TokenKind.Var && vars.TryGetValue(n.Text, out local)) { n.Kind = TokenKind.Ident; n.Text = local; }
         }
     }
 }
