@@ -107,6 +107,17 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             return user;
         }
 
+        /// <summary>The employee with this id; refuses, with the deleted-employee message, an id that has none.</summary>
+        protected Employee ExistingEmployee(Guid employeeID)
+        {
+            Employee employee = Employee.GetEmployee(employeeID);
+            if (employee == null)
+            {
+                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), employeeID.ToString()));
+            }
+            return employee;
+        }
+
         public string EmployeeName
         {
             get { return m_employeeName; }

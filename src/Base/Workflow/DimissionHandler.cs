@@ -52,11 +52,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 			
 			Process process = processIns.Definition;
 			ProcessFormKeyData keyData = GetKeyData(process, "姓名");
-			Employee employee = Employee.GetEmployee(data.GetID(keyData));
-			if (employee == null)
-			{
-				throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(keyData).ToString()));
-			}
+			Employee employee = ExistingEmployee(data.GetID(keyData));
 			string desp = data.GetString(GetKeyData(process,"备注"));
 			Kingdee.K3.HR.Common.Log.LogProxy.Info("HRC00022", string.Format("{0}：{1}({2})", HRResource.GetResource("辞职：", "009019031884"), employee.Name, employee.Code));
 					
@@ -214,11 +210,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             DeleteBusinissData(processIns.Id); // 删除与该流程实例相关的其它业务表数据
 
             ProcessFormKeyData keyData = GetKeyData(processIns.ProcessId, "姓名");
-            Employee employee = Employee.GetEmployee(data.GetID(keyData));
-            if (employee == null)
-            {
-                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(keyData).ToString()));
-            }
+            Employee employee = ExistingEmployee(data.GetID(keyData));
             Kingdee.K3.HR.Common.Log.LogProxy.Info("HRC00022", string.Format("{0}：{1}({2})", HRResource.GetResource("辞职：", "009019031884"), employee.Name, employee.Code));
             string desp = data.GetString(GetKeyData(processIns.ProcessId, "备注"));
 
@@ -322,11 +314,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             DeleteBusinissData(id); // 删除与该流程实例id相关的其它业务表数据
 
             ProcessFormKeyData keyData = GetKeyData(processIns.ProcessId, "姓名");
-            Employee employee = Employee.GetEmployee(data.GetID(keyData));
-            if (employee == null)
-            {
-                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(keyData).ToString()));
-            }
+            Employee employee = ExistingEmployee(data.GetID(keyData));
             Kingdee.K3.HR.Common.Log.LogProxy.Info("HRC00022", string.Format("{0}：{1}({2})", HRResource.GetResource("辞职：", "009019031884"), employee.Name, employee.Code));
             string desp = data.GetString(GetKeyData(processIns.ProcessId, "备注"));
 

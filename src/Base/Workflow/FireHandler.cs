@@ -220,11 +220,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ProcessFormKeyData unitKeyData = GetKeyData(process, "部门");
             ProcessFormKeyData outPositionUnitData = GetKeyData(process, "辞退后管理部门");
 
-            Employee emp = Employee.GetEmployee(data.GetID(fireEmpKeyData));
-            if (emp == null)
-            {
-                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(fireEmpKeyData).ToString()));
-            }
+            Employee emp = ExistingEmployee(data.GetID(fireEmpKeyData));
             LogProxy.Info("HRC00024", string.Format("{0}：{1}({2})", HRResource.GetResource("辞退：", "009019029317"), emp.Name, emp.Code));
             
             DateTime dtSynPaDate = GetSynPaDate(processIns.ProcessId, data, "辞退日期");  
@@ -414,11 +410,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ProcessFormKeyData unitKeyData = GetKeyData(processId, "部门");
             ProcessFormKeyData outPositionUnitData = GetKeyData(processId, "辞退后管理部门");
 
-            Employee emp = Employee.GetEmployee(data.GetID(fireEmpKeyData));
-            if (emp == null)
-            {
-                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(fireEmpKeyData).ToString()));
-            }
+            Employee emp = ExistingEmployee(data.GetID(fireEmpKeyData));
             DateTime dtSynPaDate = GetSynPaDate(processIns.ProcessId, data, "辞退日期");
             LogProxy.Info("HRC00024", string.Format("{0}：{1}({2})", HRResource.GetResource("辞退：", "009019029317"), emp.Name, emp.Code));
             
@@ -515,11 +507,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
             ProcessFormKeyData unitKeyData = GetKeyData(processIns.ProcessId, "部门");
             ProcessFormKeyData outPositionUnitData = GetKeyData(processIns.ProcessId, "辞退后管理部门");
 
-            Employee emp = Employee.GetEmployee(data.GetID(fireEmpKeyData));
-            if (emp == null)
-            {
-                throw new Exception(string.Format(HRResource.GetResource("Guid为[{0}]的职员不存在，可能已被删除！", "009004053954"), data.GetID(fireEmpKeyData).ToString()));
-            }
+            Employee emp = ExistingEmployee(data.GetID(fireEmpKeyData));
 
             LogProxy.Info("HRC00024", string.Format("{0}：{1}({2})", HRResource.GetResource("辞退：", "009019029317"), emp.Name, emp.Code));
             
