@@ -152,7 +152,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 
 			// This runs only for a select, when there is no form data or the form data has no
 			// input for the item.
-			if((htmlControl is HtmlSelect) && (data == null || data!=null && !data.HasInputValue(item)))
+			if((htmlControl is HtmlSelect) && (data == null || !data.HasInputValue(item)))
 			{
 				this.bSelectControl = true;
 				HtmlSelect select=(HtmlSelect)htmlControl;

@@ -457,7 +457,7 @@ namespace Kingdee.ERP.HRMS.Base.Workflow
 		private void CopyFormDataRow(XmlDocument doc, DataRow source)
 		{
 			Guid itemId = (Guid)source["ItemId"];
-			string valueStr = source["ItemValue"] == System.DBNull.Value ? string.Empty : (string)source["ItemValue"];
+			string valueStr = source["ItemValue"].ToString();
 
 			if(! doc.HasChildNodes)
 			{
