@@ -287,8 +287,15 @@ namespace WorkflowBF.Tests
 			Assert.Contains("未能提交", dora.PostBack(Page, "AssignmentID=" + l.Assignment, "agreeTo"));
 			Assert.Equal(0, Status(l.Assignment));
 
-			// as Max's proxy she edits his form, her pickers bounded by his units, and submits it
+			// Carl, who is not the agent, may not act for Max through the proxy
 			string query = "AssignmentID=" + l.Assignment + "&ProxyID=" + proxy;
+			SiteClient carl = new SiteClient(Account(l.Org.CarlUser));
+			carl.Get(Page, query);
+			Assert.Equal(500, carl.Status);
+			carl.PostBack(Page, query, "agreeTo");
+			Assert.Equal(0, Status(l.Assignment));
+
+			// as Max's proxy she edits his form, her pickers bounded by his units, and submits it
 			string html = dora.Get(Page, query);
 			Assert.DoesNotContain("readonly", Tag(html, "days"));
 			Assert.Contains("GeneralSearch('employee',false,10,'C" + l.Org.Tag + ".01','status=1','select');", html);

@@ -53,7 +53,11 @@ namespace Kingdee.HR.Base
                 if (IsProxyMode && info == null)
                 {
                     Proxy proxy = new Proxy();
-                    info = proxy.GetProxyInfo(new Guid(Request["ProxyID"]));
+                    ProxyInfo found = proxy.GetProxyInfo(new Guid(Request["ProxyID"]));
+                    // Only the proxy's agent may act for its principal.
+                    if (found != null && (WebUtils.CurrentEmployee == null || found.AgentID != WebUtils.CurrentEmployee.ID))
+                        throw new Exception("Not the agent of proxy : " + Request["ProxyID"]);
+                    info = found;
                 }
 
                 return info;
