@@ -289,6 +289,7 @@ namespace WorkflowBF.Tests
 			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 1 AND tempTransfertype = 1", s.Ed));
 			Assert.Equal(s.Position, Scalar("SELECT PositionID FROM ORG_Position_Employee WHERE EmID = ? AND IsPrimary = 0 AND tempTransfertype = 0", s.Ed));
 			Assert.Equal(new DateTime(2980, 1, 2), Scalar("SELECT ApplicationDate FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND PositionID = ? AND IsCurStatus = 1", s.Ed, s.NewPosition));
+			Assert.Equal(s.NewPosition, Scalar("SELECT PositionID FROM Wf_biz_InPositionInfo WHERE EM_ID = ? AND IsCurStatus = 1 AND IsPrimary = 1", s.Ed));
 			Assert.Equal(new DateTime(2984, 3, 1), Scalar("SELECT InPositionDate FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(s.NewLevel, Scalar("SELECT GradeID FROM HM_EM_WorkInfo WHERE EM_ID = ?", s.Ed));
 			Assert.Equal(0, Scalar("SELECT tempTransInOwner FROM ORG_Position_EmpCountChangeInfo WHERE PositionID = ?", s.NewPosition));
