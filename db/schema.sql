@@ -333,6 +333,7 @@ CREATE TABLE T_WF_Method (
   FDescription VARCHAR(255),
   FSequence INT,
   FIsStatic INT,
+  FReturnType INT,
   PRIMARY KEY (FID)
 );
 -- FParentID: the method

@@ -512,6 +512,7 @@ namespace WorkflowBF.Tests
 			method.Name = "Approve";
 			method.Alias = "审批";
 			method.Description = "";
+			method.ReturnType = 1;
 			method.Add(Conn(), null);
 			Parameter parameter = new Parameter();
 			parameter.ID = Guid.NewGuid().ToString();
@@ -535,6 +536,7 @@ namespace WorkflowBF.Tests
 			DataRow row = ServiceDB.GetServiceOperate(new Guid(biz)).Rows[0];
 			Assert.Equal(new object[] { "Check", "审核", "bill.aspx", "Approve", "Bill", "单据" },
 				new object[] { row["OperateName"], row["OperateAlias"], row["FTargetUrl"], row["MethodName"], row["BusinessName"], row["BusinessAlias"] });
+			Assert.Equal(1, Scalar("SELECT FReturnType FROM T_WF_Method WHERE FID = ?", method.ID));
 
 			read.Name = "Bill 2";
 			read.Update(Conn(), null);

@@ -86,6 +86,7 @@ namespace Kingdee.Erp.Base.Workflow
             list.Add("Description", Description);
             list.Add("Sequence", Sequence);
             list.Add("Static", IsStatic);
+            list.Add("ReturnType", ReturnType);
             return list;
         }
         /// <summary>

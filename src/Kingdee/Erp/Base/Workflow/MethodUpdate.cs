@@ -11,16 +11,16 @@ namespace Kingdee.Erp.Base.Workflow
     /// </summary>
     public class MethodUpdate : IDisposable
     {
-        /// <summary>Adds the method the fields (Id, Name, Alias, Description, Sequence, Static) describe.</summary>
+        /// <summary>Adds the method the fields (Id, Name, Alias, Description, Sequence, Static, ReturnType) describe.</summary>
         public void Add(KDConnectionInfo connInfo, ListDictionary listDictionary)
         {
-            DbUtils.RunCommand("INSERT INTO T_WF_Method (FName, FAlias, FDescription, FSequence, FIsStatic, FID) VALUES (?, ?, ?, ?, ?, ?)",
+            DbUtils.RunCommand("INSERT INTO T_WF_Method (FName, FAlias, FDescription, FSequence, FIsStatic, FReturnType, FID) VALUES (?, ?, ?, ?, ?, ?, ?)",
                 connInfo.ConnectionString, Parameters(listDictionary));
         }
 
         public void Update(KDConnectionInfo connInfo, ListDictionary listDictionary)
         {
-            DbUtils.RunCommand("UPDATE T_WF_Method SET FName = ?, FAlias = ?, FDescription = ?, FSequence = ?, FIsStatic = ? WHERE FID = ?",
+            DbUtils.RunCommand("UPDATE T_WF_Method SET FName = ?, FAlias = ?, FDescription = ?, FSequence = ?, FIsStatic = ?, FReturnType = ? WHERE FID = ?",
                 connInfo.ConnectionString, Parameters(listDictionary));
         }
 
@@ -41,6 +41,7 @@ namespace Kingdee.Erp.Base.Workflow
                 DbUtils.MakeNVarCharInParam("FDescription", (string)list["Description"], 255),
                 DbUtils.MakeInt32InParam("FSequence", (int)list["Sequence"]),
                 DbUtils.MakeInt32InParam("FIsStatic", (int)list["Static"]),
+                DbUtils.MakeInt32InParam("FReturnType", (int)list["ReturnType"]),
                 DbUtils.MakeNVarCharInParam("FID", (string)list["Id"], 36) };
         }
     }
