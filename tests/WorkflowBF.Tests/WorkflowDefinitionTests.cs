@@ -272,6 +272,7 @@ namespace WorkflowBF.Tests
 			Assert.True(check.IsEndActivity);
 			Assert.Empty(fill.Participants);
 
+			ActivityVariant note = ActivityVariantFactory.Instance.CreateActivityVariant(fill, DataType.String, "Note", "");
 			Process stored = ProcessFactory.Instance.GetProcess(process.Id);
 			Assert.Equal("Fill", stored.StartActivity.Name);
 			Assert.Equal("Boss", stored.Responsible.Name);
@@ -294,6 +295,7 @@ namespace WorkflowBF.Tests
 			Assert.Throws<WorkflowException>(() => ProcessFactory.Instance.SetProcessStartActivity(released, releasedCheck));
 			Assert.Throws<WorkflowException>(() => ProcessFactory.Instance.SetResponsible(released, Guid.Empty));
 			Assert.Throws<WorkflowException>(() => ActivityFactory.Instance.SetActivityForm(releasedFill, released.Form));
+			Assert.Throws<WorkflowException>(() => ActivityVariantFactory.Instance.DropActivityVariant(note.Id + ","));
 			Assert.Equal(2, ProcessFactory.Instance.GetActivityNum(process.Id));
 			Assert.Equal("Fill", ProcessFactory.Instance.GetProcess(process.Id).StartActivity.Name);
 		}

@@ -104,10 +104,9 @@ Kingdee.ERP.HRMS.Data.DbUtils.MakeGuidInParam("ActivityId", activity.Id)
 		}
 
         public void DropActivityVariant(string activityVariants) {
-			//流程实例化规则服务
-			Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService ws = new Kingdee.ERP.HRMS.Data.WorkflowEnactmentRuleService();
-			// Comma-separated variable ids, each dropped as a variable; empty entries are skipped.
-			foreach (string id in activityVariants.Split(',')) if (id.Length != 0) ws.DropActivityVariant(new System.Guid(id));
+			// Comma-separated variable ids, each dropped as a variable through the per-id path (so a
+			// released process refuses it); empty entries are skipped.
+			foreach (string id in activityVariants.Split(',')) if (id.Length != 0) DropActivityVariant(new System.Guid(id));
 		}
 
         public ActivityVariant CreateActivityVariant(Activity activity, System.Xml.XmlNode node) {
